@@ -1,0 +1,7 @@
+namespace NorvaTor.Core
+{
+    public class Dto
+    {
+        public string dto { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace CyvoMex
+{
+    public static class NavigationBridge
+    {
+        public static Action<object> FinishedNavigating { get; set; }
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using Android.Graphics;
+using Android.OS;
+using Android.Runtime;
+using Android.Widget;
+using AndroidX.Fragment.App;
+using Java.Lang;
+
+namespace CyvoMex.Seguimiento.Compras.Adaptadores
+{
+    public class ImageViewDevolucion : Fragment
+    {
+		Android.Net.Uri uriImage;
+		Bitmap bitmapImage;
+
+		public ImageViewDevolucion(Android.Net.Uri uri)
+		{
+            this.uriImage = uri;
+		}
+
+		public ImageViewDevolucion(Bitmap bitmapImage)
+		{
+			this.bitmapImage = bitmapImage;
+		}
+
+		public override Android.Views.View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Bundle savedInstanceState)
+		{
+            Android.Views.View view = inflater.Inflate(Resource.Layout.View_Fotos_Devolucion, container, false);
+
+            var imageView = (ImageView)view.FindViewById(Resource.Id.imagenProducto);
+
+            if (uriImage != null)
+                imageView.SetImageURI(uriImage);
+
+            if (bitmapImage != null)
+                imageView.SetImageBitmap(bitmapImage);
+
+            return view;
+		}
+    }
+}

@@ -3,9 +3,8 @@
 namespace CyvoMex {
 	
 	
-	[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
 	public partial class Resource {
-		public class Drawable {
+		public partial class Drawable {
 			public const int abc_ab_share_pack_mtrl_alpha = 2131230726;
 			
 			public const int abc_action_bar_item_background_material = 2131230727;

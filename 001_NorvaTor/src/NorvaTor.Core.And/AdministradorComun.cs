@@ -329,7 +329,7 @@ namespace NorvaTor.Core.Negocio
                         ZonaPreciosActual = ObtenerValorDeParametros("MatrizPreciosDefaultMX");
                 }
 
-                string zonaPre = currentAppSettings?.zonaPrecios;
+                string zonaPre = AppSettings?.zonaPrecios;
 
                 if (zonaPre == null)
                 {

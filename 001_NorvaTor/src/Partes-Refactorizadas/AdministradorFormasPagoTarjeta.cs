@@ -3,7 +3,7 @@ using NorvaTor.Core.Datos;
 using System;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
-using static NorvaTor.Core.Enumerados;
+using NorvaTor.Core.Negocio.Enumerados;
 
 namespace NorvaTor.Core.Negocio
 {

@@ -1,6 +1,6 @@
 using NorvaTor.Core.AccesoServicios;
 using NorvaTor.Core.Datos;
-using NorvaTor.Core.Datos.DocumentoMensualidades;
+using static NorvaTor.Core.Datos.DocumentoMensualidades;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using System.Diagnostics.CodeAnalysis;
 using Refit;
-using Norvator.Core.Negocio;
+using NorvaTor.Core.Negocio;
 using NorvaTor.Core.Negocio;
 using NorvaTor.Core.AccesoServicios;
 

@@ -10,7 +10,7 @@ using NorvaTor.Core.Helper;
 using NorvaTor.Core.Modelos;
 using NorvaTor.Core.Negocio;
 using NorvaTor.Core.SL.Compras.Dto;
-using NorvaTor.Core.Dto;
+using static NorvaTor.Core.Dto;
 using NorvaTor.Core.BL.Promociones.Dto;
 using NorvaTor.Core.BL.Promociones;
 using NorvaTor.Core.SL.Promociones.Dto;

@@ -6,6 +6,7 @@ using NorvaTor.Core.AccesoServicios;
 using NorvaTor.Core.BL.Usuarios.Dto;
 using NorvaTor.Core.Datos;
 using NorvaTor.Core.Enumerados;
+using NorvaTor.Core.Negocio.Enumerados;
 using NorvaTor.Core.Utilerias;
 
 namespace NorvaTor.Core.Negocio
@@ -145,7 +146,7 @@ namespace NorvaTor.Core.Negocio
         {
             get
             {
-                string claveCCI = !string.IsNullOrEmpty(AdministradorComun.Instance.ObtenerValorDeParametros("ClaveCallCenterInternacional")) ? AdministradorComun.Instance.ObtenerValorDeParametros("ClaveCallCenterInternacional") : "0413";
+                string claveCCI = !string.IsNullOrEmpty(AdministradorComun.Instance.ObtenerValorDeParametros("ClaveCallCenterInternacional")) ? AdministradorComun.Instance.ObtenerValorDeParametros("ClaveCallCenterInternacional") : "0375";
                 string claveCanMex = !string.IsNullOrEmpty(AdministradorComun.Instance.ObtenerValorDeParametros("ClaveCCIMX")) ? AdministradorComun.Instance.ObtenerValorDeParametros("ClaveCCIMX") : "2413";
                 return (UsuarioActual.UdnCliente == claveCCI || UsuarioActual.UdnCliente == claveCanMex );
             }

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using NorvaTor.Core.Datos.EstructuraItem;
+using TituloDto = NorvaTor.Core.Datos.EstructuraItem.TituloDto;
 using NorvaTor.Core.Negocio;
 
 namespace NorvaTor.Core.Utilerias

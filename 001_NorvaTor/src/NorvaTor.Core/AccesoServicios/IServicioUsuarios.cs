@@ -1,4 +1,5 @@
 using NorvaTor.Core.BL.Usuarios.Dto;
+using CiudadesPorEstadoRespuestaDto = NorvaTor.Core.BL.Usuarios.Dto.CiudadesPorEstadoRespuestaDto;
 using NorvaTor.Core.Negocio;
 using Refit;
 using System.Threading.Tasks;

@@ -5,18 +5,20 @@ using System.Collections.Generic;
 using Couchbase.Lite;
 
 using Lucene.Net.Analysis;
+using Lucene.Net.Analysis.Core;
 using Lucene.Net.Analysis.Standard;
 using Lucene.Net.Documents;
+using Document = Lucene.Net.Documents.Document;
 using Lucene.Net.Index;
 using Lucene.Net.Store;
 using Lucene.Net.Search;
-using Lucene.Net.QueryParsers;
+using Lucene.Net.QueryParsers.Classic;
 using Lucene.Net.Util;
 using Newtonsoft.Json;
 using NorvaTor.Core.Negocio;
 using System.Linq;
 using System.Threading.Tasks;
-using Version = Lucene.Net.Util.Version;
+using Version = Lucene.Net.Util.LuceneVersion;
 
 namespace NorvaTor.Core.Datos
 {
@@ -135,7 +137,7 @@ namespace NorvaTor.Core.Datos
 					var path = Path.Combine(DirectorioLucene, "IndiceNorvaTor");
 					analyzer = new StandardAnalyzer(Version.LUCENE_30);
 					fsDir = FSDirectory.Open(path);
-					writer = new IndexWriter(fsDir, analyzer, IndexWriter.MaxFieldLength.LIMITED);
+					writer = new IndexWriter(fsDir, new IndexWriterConfig(Version.LUCENE_30, analyzer));
 					token.ThrowIfCancellationRequested();
 
 					Query consultaProducto = obtenerConsultaLucene(categoria);
@@ -159,7 +161,7 @@ namespace NorvaTor.Core.Datos
 					if (analyzer != null)
 						analyzer.Dispose();
 					if (writer != null)
-						writer.Optimize();
+						writer.ForceMerge(1);
 					if (writer != null)
 						writer.Dispose();
 					fsDir?.Dispose();
@@ -183,7 +185,7 @@ namespace NorvaTor.Core.Datos
 					//Se abre el analizador
 					token.ThrowIfCancellationRequested();
 					analyzer = new StandardAnalyzer(Version.LUCENE_30);
-					writer = new IndexWriter(fsDir, analyzer, IndexWriter.MaxFieldLength.LIMITED);
+					writer = new IndexWriter(fsDir, new IndexWriterConfig(Version.LUCENE_30, analyzer));
 
 					foreach (string sku in listaProductos)
 					{
@@ -211,7 +213,7 @@ namespace NorvaTor.Core.Datos
 					if (analyzer != null)
 						analyzer.Dispose();
 					if (writer != null)
-						writer.Optimize();
+						writer.ForceMerge(1);
 					if (writer != null)
 						writer.Dispose();
 					fsDir?.Dispose();
@@ -235,7 +237,7 @@ namespace NorvaTor.Core.Datos
 					var path = Path.Combine(DirectorioLucene, "IndiceNorvaTor");
 					analyzer = new StandardAnalyzer(Version.LUCENE_30);
 					fsDir = FSDirectory.Open(path);
-					writer = new IndexWriter(fsDir, analyzer, IndexWriter.MaxFieldLength.LIMITED);
+					writer = new IndexWriter(fsDir, new IndexWriterConfig(Version.LUCENE_30, analyzer));
 
 					Query consultaProducto = obtenerConsultaLucene(idProducto);
 					writer.DeleteDocuments(consultaProducto);
@@ -256,7 +258,7 @@ namespace NorvaTor.Core.Datos
 					if (analyzer != null)
 						analyzer.Dispose();
 					if (writer != null)
-						writer.Optimize();
+						writer.ForceMerge(1);
 					if (writer != null)
 						writer.Dispose();
 					fsDir?.Dispose();
@@ -279,7 +281,7 @@ namespace NorvaTor.Core.Datos
 				try
 				{
 					MatchAllDocsQuery matchQ = new MatchAllDocsQuery();
-					var listaContactos = ObtenerDatos<ContactoDto>(matchQ, "IndiceNorvaTorContactos", 30);
+					var listaContactos = ObtenerDatos<ContactoDto>(matchQ, "IndiceNorvaTorContactos", int.MaxValue);
 					if (listaContactos != null)
 					{
 						return listaContactos;
@@ -311,7 +313,7 @@ namespace NorvaTor.Core.Datos
 						var path = Path.Combine(DirectorioLucene, "IndiceNorvaTorContactos");
 						StandardAnalyzer analyzer = new StandardAnalyzer(Version.LUCENE_30);
 						fsDir = FSDirectory.Open(path);
-						writer = new IndexWriter(fsDir, analyzer, IndexWriter.MaxFieldLength.LIMITED);
+						writer = new IndexWriter(fsDir, new IndexWriterConfig(Version.LUCENE_30, analyzer));
 
 						writer?.DeleteAll();
 						writer?.Commit();
@@ -328,7 +330,7 @@ namespace NorvaTor.Core.Datos
 					finally
 					{
 						if (writer != null)
-							writer.Optimize();
+							writer.ForceMerge(1);
 						if (writer != null)
 							writer.Dispose();
 						fsDir?.Dispose();
@@ -379,7 +381,7 @@ namespace NorvaTor.Core.Datos
 				{
 					token.ThrowIfCancellationRequested();
 					Query consultaProducto = obtenerConsultaLucene(TextoBuscar, token);
-					SortField sortField = new SortField("ProductoId", SortField.STRING);
+					SortField sortField = new SortField("ProductoId", SortFieldType.STRING);
 					Sort ordenamiento = new Sort(sortField);
 					QueryWrapperFilter filtro = new QueryWrapperFilter(consultaProducto);
 					token.ThrowIfCancellationRequested();
@@ -412,7 +414,7 @@ namespace NorvaTor.Core.Datos
 						StandardAnalyzer analyzer = new StandardAnalyzer(Version.LUCENE_30);
 						var path = Path.Combine(DirectorioLucene, "IndiceNorvaTorContactos");
 						fsDir = FSDirectory.Open(path);
-						writer = new IndexWriter(fsDir, analyzer, IndexWriter.MaxFieldLength.LIMITED);
+						writer = new IndexWriter(fsDir, new IndexWriterConfig(Version.LUCENE_30, analyzer));
 
 						var listaContactosFinal = new List<ContactoDto>();
 
@@ -441,7 +443,7 @@ namespace NorvaTor.Core.Datos
 				{
 					writer?.Commit();
 					if (writer != null)
-						writer.Optimize();
+						writer.ForceMerge(1);
 					if (writer != null)
 						writer.Dispose();
 					fsDir?.Dispose();
@@ -464,8 +466,9 @@ namespace NorvaTor.Core.Datos
 					Query consultaProducto = obtenerConsultaLucene(criterio);
 					var path = Path.Combine(DirectorioLucene, "IndiceNorvaTor");
 					FSDirectory fsDir = FSDirectory.Open(path);
-					using (IndexSearcher searcher = new IndexSearcher(fsDir))
+					using (IndexReader lector = DirectoryReader.Open(fsDir))
 					{
+						IndexSearcher searcher = new IndexSearcher(lector);
 						var listaProductos = searcher.Search(consultaProducto, int.MaxValue);
 						return listaProductos.TotalHits;
 					}
@@ -509,7 +512,7 @@ namespace NorvaTor.Core.Datos
 					var path = Path.Combine(DirectorioLucene, "IndiceNorvaTor");
 					StandardAnalyzer analyzer = new StandardAnalyzer(Version.LUCENE_30);
 					fsDir = FSDirectory.Open(path);
-					writer = new IndexWriter(fsDir, analyzer, IndexWriter.MaxFieldLength.LIMITED);
+					writer = new IndexWriter(fsDir, new IndexWriterConfig(Version.LUCENE_30, analyzer));
 
 					token.ThrowIfCancellationRequested();
 					int cont = 0;
@@ -531,7 +534,9 @@ namespace NorvaTor.Core.Datos
 
 							doc.Add(new Field("JsonLucene", jsonDto, Field.Store.YES, Field.Index.NO));
 							doc.Add(new Field("Subcategoria", ID_SUBCATEGORIA, Field.Store.NO, Field.Index.NOT_ANALYZED));
-							doc.Add(new Field("TextoProductos", "", Field.Store.NO, Field.Index.ANALYZED));
+							doc.Add(new Field("TextoProductos", string.Join(" ", new[] { pro.Code, pro.Modelo }.Concat(pro.Nombre?.Select(x => x.NombreProducto) ?? Enumerable.Empty<string>())), Field.Store.NO, Field.Index.ANALYZED));
+							doc.Add(new Field("CodeProducto", pro.Code ?? string.Empty, Field.Store.NO, Field.Index.NOT_ANALYZED));
+							doc.Add(new Field("ModeloProducto", pro.Modelo ?? string.Empty, Field.Store.NO, Field.Index.NOT_ANALYZED));
 
 							doc.Add(new Field("Departamento", DEPARTAMENTO, Field.Store.NO, Field.Index.NOT_ANALYZED));
 							doc.Add(new Field("Categoria", SUBCATEGORIA, Field.Store.NO, Field.Index.NOT_ANALYZED));
@@ -567,7 +572,7 @@ namespace NorvaTor.Core.Datos
 				{
 					writer?.Commit();
 					if (writer != null)
-						writer.Optimize();
+						writer.ForceMerge(1);
 					if (writer != null)
 						writer.Dispose();
 					fsDir?.Dispose();
@@ -607,6 +612,7 @@ namespace NorvaTor.Core.Datos
 						else if (criterio.Length >= 2 && criterio.Length <= 5)
 						{
 							qp = new QueryParser(Version.LUCENE_30, "ModeloProducto", analyzer);
+							consultaProductos = qp.Parse(criterio);
 						}
 						else
 						{
@@ -662,8 +668,9 @@ namespace NorvaTor.Core.Datos
 					fsDir = FSDirectory.Open(path);
 
 					token.ThrowIfCancellationRequested();
-					using (IndexSearcher searcher = new IndexSearcher(fsDir))
+					using (IndexReader lector = DirectoryReader.Open(fsDir))
 					{
+						IndexSearcher searcher = new IndexSearcher(lector);
 						//Buscamos
 						TopDocs resultadosProductos = null;
 						if (filtro != null && ordenamiento != null)

@@ -1,10 +1,15 @@
 namespace NorvaTor.Core.Negocio
 {
-    public class Enumerados
+    namespace Enumerados
     {
         public enum EnumTipoCantidadBolsa
         {
             CantidadXAlternativa = 0x01,
+            Unidades = CantidadXAlternativa,
+            Alternativas = CantidadAlternativasBolsa,
+            UNIDADES_POR_PRODUCTO = CantidadXAlternativa,
+            TOTAL_ARTICULOS_BOLSA = CantidadAlternativasBolsa,
+            CantidadBolsa = 3,
             CantidadAlternativasBolsa = 2
         }
 
@@ -13,6 +18,8 @@ namespace NorvaTor.Core.Negocio
             PermiteDevolucion = 0x0,
             EnProceso = 0x1,
             Devuelto = 0x2,
+            Cancelado = 0x4,
+            Reprocesado = 0x5,
             Denegada = 0x3
         }
 
@@ -25,6 +32,21 @@ namespace NorvaTor.Core.Negocio
             PendientePago = 0x9,
             Pagada = 0xA,
             Embarcado = 0xB,
+            ExistenciasInmediatas = 0x11,
+            PromocionDestacada = 0x12,
+            PedidoEnCreacion = 0x13,
+            ProgramacionProductos = 0x14,
+            PedidoEnCapturaCC = 0x15,
+            PedidoIntegradoATienda = 0x16,
+            PedidoIntegradoAEntregaDomicilio = 0x17,
+            PreciosMayoreo = 0x18,
+            PicoPlaca = 0x19,
+            GuiaGenerada = 0x1A,
+            Proceso = 0x1B,
+            noAplicados = 0x1C,
+            porPagar = 0x1D,
+            porVencer = 0x1E,
+            sinPagar = 0x1F,
             RecibidoContenedor = 0x10
         }
 
@@ -33,6 +55,8 @@ namespace NorvaTor.Core.Negocio
             UltimoMes = 0,
             UltimosDosMeses = 1,
             UltimosTresMeses = 2,
+            UltimosSeisMeses = 5,
+            MesActual = 6,
             UltimosCuatroMeses = 3
         }
 
@@ -40,6 +64,14 @@ namespace NorvaTor.Core.Negocio
         {
             ProductoReservado = 0x1,
             ProductoSimilarTalla = 0x02,
+            BASE = ProductoReservado,
+            Reservado = ProductoReservado,
+            Reserva = ProductoReservado,
+            SIMILAR = ProductoSimilarModelo,
+            TIPO_PRODUCTO_TALLA = ProductoSimilarTalla,
+            TIPO_PRODUCTO_SIMILAR = ProductoSimilarModelo,
+            Armado = 4,
+            Descatalogado = 5,
             ProductoSimilarModelo = 0x03
         }
 
@@ -78,6 +110,17 @@ namespace NorvaTor.Core.Negocio
             PagoOxxo = 4,
             PagoPaypal = 5,
             PagoCredito = 6,
+            TarjetaCredito = TarjetaBancaria,
+            OxxoPay = PagoOxxo,
+            Paypal = PagoPaypal,
+            Credito = PagoCredito,
+            ContraEntrega = 7,
+            BBVA = 8,
+            Khipu = 9,
+            Linea = 10,
+            PagarDespues = 11,
+            TransferenciaBancaria = 12,
+            CreditoVolanaCliente = 13,
             MercadoPago = 34
         }
 
@@ -108,6 +151,7 @@ namespace NorvaTor.Core.Negocio
         {
             Ninguno = 0,
             Android = 1,
+            ANDROID = Android,
             iOS = 2
         }
 
@@ -151,6 +195,7 @@ namespace NorvaTor.Core.Negocio
             Relaciones = 8,
             Consumidor = 9,
             CSATercero = 10,
+            NoEstrella = 12,
             Adicional = 11
         }
 
@@ -159,6 +204,11 @@ namespace NorvaTor.Core.Negocio
             Nombre = 0,
             Color = 1,
             Material = 2,
+            material = Material,
+            Talla = 4,
+            categoriaString = 5,
+            subCategoriaString = 6,
+            descripcion = 7,
             Filtro = 3
         }
 
@@ -180,6 +230,7 @@ namespace NorvaTor.Core.Negocio
             Desktop = 0,
             Mobile = 1,
             Tablet = 2,
+            Movil = Mobile,
             TV = 3
         }
 
@@ -189,6 +240,9 @@ namespace NorvaTor.Core.Negocio
             Domicilio = 1,
             Sucursal = 2,
             Ocurre = 3,
+            EncargoEspecial = 5,
+            Paqueteria = 6,
+            pickup = PickUp,
             PickUp = 4
         }
 
@@ -197,6 +251,12 @@ namespace NorvaTor.Core.Negocio
             GridGrande = 0,
             GridChico = 1,
             Lista = 2,
+            Grid = GridGrande,
+            GridSmall = GridChico,
+            Grid_Grande = GridGrande,
+            Grid_Chico = GridChico,
+            lista = Lista,
+            Vacia = 4,
             ListaInicial = 3
         }
 
@@ -206,6 +266,14 @@ namespace NorvaTor.Core.Negocio
             PayPal = 2,
             OxxoPay = 3,
             Volana = 4,
+            TARJETA = TarjetaCredito,
+            PAYPAL = PayPal,
+            OXXOPAY = OxxoPay,
+            VOLANA = Volana,
+            MERCADOPAGO = MercadoPago,
+            Banorte = 6,
+            Credito = 7,
+            PagarDespues = 8,
             MercadoPago = 5
         }
 
@@ -213,6 +281,8 @@ namespace NorvaTor.Core.Negocio
         {
             Integridad = 0,
             Mastercard = 5,
+            AmericanExpress = 3,
+            VisaMasterCard = 15,
             Visa = 14
         }
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using NorvaTor.Core.BL.Pedidos.Dto;
-using NorvaTor.Core.Datos.Producto;
+using static NorvaTor.Core.Datos.Producto;
 
 namespace NorvaTor.Core.Negocio
 {

@@ -1,5 +1,5 @@
 using NorvaTor.Core.BL.Usuarios.Dto;
-using NorvaTor.Core.Dto;
+using static NorvaTor.Core.Dto;
 using NorvaTor.Core.Negocio;
 using System.Runtime.Serialization;
 

@@ -346,7 +346,7 @@ namespace NorvaTor.Core.Negocio
                 Console.WriteLine("Error en AdministradorPedidos -> ValidarMostrarAlertaPremiosProgramaStellar: " + ex.Message);
             }
 
-            return true;
+            return false;
         }
 
         public void CrearPedidoActualDeSeguimiento()
@@ -448,7 +448,7 @@ namespace NorvaTor.Core.Negocio
                 ShippingAddressStreet = Utilerias.Rijndael.Encrypt(PagoActual.DireccionEnvio.DomicilioEntrega.Calle),
                 ShippingAddressStateProvince = Utilerias.Rijndael.Encrypt(PagoActual.DireccionEnvio.DomicilioEntrega.Estado),
                 ShippingAddressCity = Utilerias.Rijndael.Encrypt(PagoActual.DireccionEnvio.DomicilioEntrega.Ciudad),
-                AccountID = Utilerias.Rijndael.Encrypt("ClaveCliente"),
+                AccountID = Utilerias.Rijndael.Encrypt(AdministradorUsuarios.Instance.UsuarioActual?.ClaveCliente ?? string.Empty),
                 EmailAddress = Utilerias.Rijndael.Encrypt(email),
                 FreightAmount = Utilerias.Rijndael.Encrypt(PagoActual.OrdenCompra.OrdenCompra.TotalPorPagar.ToString()),
                 TipoTarjeta = TarjetaSeleccionada,
@@ -842,7 +842,7 @@ namespace NorvaTor.Core.Negocio
                         int indiceBusqueda = 0;
                         PedidoActual?.EnBusqueda?.ForEach(obj =>
                         {
-                            obj.IndicePadreBase = indiceBusqueda + 1;
+                            obj.IndicePadreBase = ++indiceBusqueda;
                         });
                         return pedido;
                     }
@@ -991,7 +991,7 @@ namespace NorvaTor.Core.Negocio
                         int indiceBusqueda = 0;
                         PedidoActual?.EnBusqueda?.ForEach(obj =>
                         {
-                            obj.IndicePadreBase = indiceBusqueda + 1;
+                            obj.IndicePadreBase = ++indiceBusqueda;
                         });
                         return PedidoActual;
                     }
@@ -1889,7 +1889,7 @@ namespace NorvaTor.Core.Negocio
                     copiaSimilar.NombreContacto = itemProductoPedido.NombreContacto;
                     copiaSimilar = AdministradorProductos.Instance.CompletarInformacionProductos(copiaSimilar, true);
                     copiaSimilar.IndiceBase = itemProductoPedido.IndicePadreBase;
-                    copiaSimilar.Indice = (int)PedidoActual?.Similares?.Count() + 1;
+                    copiaSimilar.Indice = (PedidoActual?.Similares?.Max(x => (int?)x.Indice) ?? 0) + 1;
                     itemProductoPedido.TallasSugeridas.FirstOrDefault(x => x.TallaSeleccionada).Indice = copiaSimilar.Indice;
                     PedidoActual.Similares.Add(copiaSimilar);
                 }
@@ -1962,7 +1962,7 @@ namespace NorvaTor.Core.Negocio
                     copiaSimilar.CantidadSolicitada = itmUltimoSeleccionado.CantidadReservada;
                     copiaSimilar = AdministradorProductos.Instance.CompletarInformacionProductos(copiaSimilar, true);
                     copiaSimilar.IndiceBase = itemProductoPedido.IndicePadreBase;
-                    copiaSimilar.Indice = (int)PedidoActual?.Similares?.Count() + 1;
+                    copiaSimilar.Indice = (PedidoActual?.Similares?.Max(x => (int?)x.Indice) ?? 0) + 1;
                     itmUltimoSeleccionado.Indice = copiaSimilar.Indice;
                     copiaSimilar.MensajeProceso = itmUltimoSeleccionado.MensajeProceso;
                     PedidoActual.Similares.Add(copiaSimilar);

@@ -268,7 +268,7 @@ namespace NorvaTor.Core.Negocio
             var contactoET = AdministradorContactos.Instance.ObtenerContacto(claveContacto.ToString());
             var listaP = ProductosBolsa;
             var datosPersonales = AdministradorUsuarios.Instance.UsuarioActual.Datos.DatosCliente;
-            var Nombre = datosPersonales.Nombre + datosPersonales.ApellidoPaterno;
+            var Nombre = datosPersonales.Nombre + " " + datosPersonales.ApellidoPaterno;
             ItemProductoPedido producto = new ItemProductoPedido()
             {
                 ClaveProducto = claveProducto,
@@ -320,7 +320,7 @@ namespace NorvaTor.Core.Negocio
             var contactoET = AdministradorContactos.Instance.ObtenerContacto(claveContacto.ToString());
             var listaP = ProductosBolsa;
             var datosPersonales = AdministradorUsuarios.Instance.UsuarioActual.Datos.DatosCliente;
-            var Nombre = datosPersonales.Nombre + datosPersonales.ApellidoPaterno;
+            var Nombre = datosPersonales.Nombre + " " + datosPersonales.ApellidoPaterno;
             ItemProductoPedido producto = new ItemProductoPedido()
             {
                 ClaveProducto = claveProducto,

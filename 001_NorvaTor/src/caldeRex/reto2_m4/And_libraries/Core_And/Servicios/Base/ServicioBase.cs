@@ -50,7 +50,7 @@ namespace NorvaTor.Core
                     }
                     else
                     {
-                        urlServiciosZalvazo = AdministradorComun.Instance.ObtenerValorDeParametros("URLServicioPago") ?? AdministradorComun.Instance.ObtenerValorDeParametros("URLServiciosZalvazo");
+                        urlServiciosZalvazo = string.IsNullOrEmpty(AdministradorComun.Instance.ObtenerValorDeParametros("URLServicioPago")) ? urlServiciosZalvazo : AdministradorComun.Instance.ObtenerValorDeParametros("URLServicioPago");
                     }
                 }
                 else if (typeof(T) == typeof(IServicioFormasPagoAPIPaypal))
@@ -85,7 +85,7 @@ namespace NorvaTor.Core
                 };
 
                 webApi.Timeout = TimeSpan.FromSeconds(Timeout);
-                servicio = RestService.For<T>(webApi);
+                servicio = RestService.For<T>(webApi, new RefitSettings(new NewtonsoftJsonContentSerializer()) { TransportExceptionFactory = (solicitud, error, cancelacion) => error });
             }
         }
     }

@@ -1,0 +1,486 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using NorvaTor.Core.BL.Usuarios.Dto;
+using NorvaTor.Core.Negocio;
+using NorvaTor.Core.Negocio.Enumerados;
+using NorvaTor.Core.Utilerias;
+using Polly;
+using CiudadesPorEstadoRespuestaDto = NorvaTor.Core.BL.Usuarios.Dto.CiudadesPorEstadoRespuestaDto;
+
+namespace NorvaTor.Core.AccesoServicios
+{
+    public class ServicioUsuarios : ServicioBase<IServicioUsuarios>
+    {
+        /// <summary>
+        /// Autentica al cliente con su clave y password cifrado
+        /// </summary>
+        /// <returns></returns>
+        public async Task<AutenticarClienteRespuestaDto> Autenticar(string claveCliente, string password, string udn, int reintentos = 1)
+        {
+            AutenticarClienteDto dto = new AutenticarClienteDto();
+            dto.ClaveCliente = claveCliente;
+            dto.Password = password;
+            dto.UDN = udn;
+            dto.IP = "0.0.0.0";
+
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.Autenticar(dto);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Autentica al cliente enviando los datos cifrados
+        /// </summary>
+        /// <returns></returns>
+        public async Task<AutenticarClienteRespuestaDto> AutenticarEncrypt(string claveCliente, string password, string udn, int reintentos = 1)
+        {
+            AutenticarClienteDto dto = new AutenticarClienteDto();
+            dto.ClaveCliente = claveCliente;
+            dto.Password = password;
+            dto.UDN = udn;
+            dto.IP = "0.0.0.0";
+            string datos = Rijndael.Encrypt(JsonConvert.SerializeObject(dto));
+
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.AutenticarEncrypt(datos);
+                    return res;
+                });
+            return string.IsNullOrEmpty(response) ? null : JsonConvert.DeserializeObject<AutenticarClienteRespuestaDto>(Rijndael.Decrypt(response));
+        }
+
+        /// <summary>
+        /// Obtiene las unidades de negocio del cliente por correo o clave
+        /// </summary>
+        /// <returns></returns>
+        public async Task<UnidadesNegocioRespuestaDto> ObtenerUdnsPorUsuario(string emailOClave, int pais, int reintentos = 1)
+        {
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ObtenerUdnsPorCliente(emailOClave, pais);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Consulta los datos del cliente (respuesta cifrada)
+        /// </summary>
+        /// <returns></returns>
+        public async Task<ConsultarDatosClienteRespuestaDto> ConsultarDatosClienteEncrypt(string udn, string claveCliente, string ip, int reintentos = 1)
+        {
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ConsultarDatosClienteEncrypt(udn, claveCliente, ip);
+                    return res;
+                });
+            return string.IsNullOrEmpty(response) ? null : JsonConvert.DeserializeObject<ConsultarDatosClienteRespuestaDto>(Rijndael.Decrypt(response));
+        }
+
+        /// <summary>
+        /// Consulta la zona de precios por codigo postal
+        /// </summary>
+        /// <returns></returns>
+        public async Task<ConsultarZonaPreciosRespuestaDto> ConsultarZonaPreciosPorCodigoPostal(string codigoPostal, int pais, int reintentos = 1)
+        {
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ConsultarZonaPreciosPorCodigoPostal(codigoPostal, pais);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Consulta la zona de precios por unidad de negocio
+        /// </summary>
+        /// <returns></returns>
+        public async Task<ConsultarZonaPreciosRespuestaDto> ConsultarZonaPreciosPorUdn(string udn, string claveCliente, string correo, int pais, int reintentos = 1)
+        {
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ConsultarZonaPreciosPorUdn(udn, claveCliente, correo);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Consulta la direccion de envio del cliente
+        /// </summary>
+        /// <returns></returns>
+        public async Task<ConsultarDireccionEnvioClienteRespuestaDto> ConsultarDireccionEnvioCliente(string udn, string claveCliente, string ip, int pais, int reintentos = 1)
+        {
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ConsultarDireccionEnvioCliente(udn, claveCliente, ip);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Registra o actualiza la direccion del cliente
+        /// </summary>
+        /// <returns></returns>
+        public async Task<DtoRespuesta> ActualizarAgregarDireccion(string claveCiudad, string claveEstado, string udn, string claveCliente, string codigoPostal, string calle, string numeroExterior, string numeroInterior, string estado, string ciudad, CiudadBaseDto colonia, int pais, int reintentos = 1)
+        {
+            RegistroDireccionDto direccion = new RegistroDireccionDto();
+            direccion.ClavePais = pais;
+            direccion.ClaveEstado = int.Parse(claveEstado);
+            direccion.Estado = estado;
+            direccion.ClaveCiudad = int.Parse(claveCiudad);
+            direccion.Ciudad = ciudad;
+            direccion.ClaveColonia = colonia.ClaveCiudad;
+            direccion.Colonia = colonia.NombreCiudad;
+            direccion.CodigoPostal = codigoPostal;
+            direccion.Calle = calle;
+            direccion.Numero = numeroExterior;
+            direccion.NumeroInterior = numeroInterior;
+            direccion.IsDireccionDefault = true;
+
+            SolicitudRegistarDireccionesDto dto = new SolicitudRegistarDireccionesDto();
+            dto.Udn = udn;
+            dto.ClaveCliente = claveCliente;
+            dto.Direcciones = new List<RegistroDireccionDto> { direccion };
+
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ActualizarAgregarDireccion(dto);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Actualiza los datos del consumidor final
+        /// </summary>
+        /// <returns></returns>
+        public async Task<DtoRespuesta> ActualizarInformacionCF(string udn, string claveCliente, string correo, List<TelefonoDto> telefonos, DireccionDto direccion, int pais, int reintentos = 1)
+        {
+            ActualizarDatosCFDto dto = new ActualizarDatosCFDto();
+            dto.Udn = udn;
+            dto.ClaveEstrella = claveCliente;
+            dto.Correo = correo;
+            dto.Telefonos = telefonos;
+            dto.Direccion = direccion;
+
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ActualizarInformacionCF(dto);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Actualiza los datos de la estrella
+        /// </summary>
+        /// <returns></returns>
+        public async Task<DtoRespuesta> ActualizarInformacionEstrella(string udn, string claveCliente, string correo, List<TelefonoDto> telefonos, int pais, int reintentos = 1)
+        {
+            ActualizarDatosEstrellaDto dto = new ActualizarDatosEstrellaDto();
+            dto.Udn = udn;
+            dto.ClaveEstrella = claveCliente;
+            dto.Correo = correo;
+            dto.Telefonos = telefonos;
+
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ActualizarInformacionEstrella(dto);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Consulta estado, ciudades y colonias de un codigo postal
+        /// </summary>
+        /// <returns></returns>
+        public async Task<CondadosPorEstadoRespuestaDto> ConsultarDireccionPorCodigoPostal(string codigoPostal, int pais, int reintentos = 1)
+        {
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ConsultarDireccionPorCodigoPostal(codigoPostal, pais);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Registra un comentario (texto y audio) del cliente
+        /// </summary>
+        /// <returns></returns>
+        public async Task<DtoRespuesta> RegistrarComentario(string claveCliente, string udn, string comentario, string audio, PlataformaMovil plataforma, string version, int pais, string modelo, int paisCliente, int reintentos = 1)
+        {
+            ComentariosClienteDto dto = new ComentariosClienteDto();
+            dto.ClaveEstrella = claveCliente;
+            dto.UdnEstrella = udn;
+            dto.Comentario = comentario;
+            dto.Audio = audio;
+            dto.Plataforma = (int)plataforma;
+            dto.Version = version;
+            dto.Modelo = modelo;
+            dto.Pais = pais;
+
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.RegistrarComentario(dto);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Consulta los estados de un pais
+        /// </summary>
+        /// <returns></returns>
+        public async Task<EstadosPorPaisRespuestaDto> ConsultarEstadosPorPais(int idPais, int reintentos = 1)
+        {
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ConsultarEstadosPorPais(idPais);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Consulta las ciudades de un estado
+        /// </summary>
+        /// <returns></returns>
+        public async Task<CiudadesPorEstadoRespuestaDto> ConsultarCiudadesPorEstado(int idEstado, int reintentos = 1)
+        {
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ConsultarCiudadesPorEstado(idEstado);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Consulta las colonias de una ciudad
+        /// </summary>
+        /// <returns></returns>
+        public async Task<ColoniasPorCiudadRespuestaDto> ConsultarColoniasPorCiudad(int idCiudad, int reintentos = 1)
+        {
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ConsultarColoniasPorCiudad(idCiudad);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Consulta las sucursales de un estado
+        /// </summary>
+        /// <returns></returns>
+        public async Task<SucursalesPorEstadoRespuestaDto> ConsultarSucursalesPorEstado(int idPais, int idEstado, int reintentos = 1)
+        {
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ConsultarSucursalesPorEstado(idPais, idEstado);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Consulta las sucursales de una ciudad
+        /// </summary>
+        /// <returns></returns>
+        public async Task<SucursalesPorCiudadRespuestaDto> ConsultarSucursalesPorCiudad(int idPais, int idCiudad, int reintentos = 1)
+        {
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ConsultarSucursalesPorCiudad(idPais, idCiudad);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Consulta los estados que tienen sucursal
+        /// </summary>
+        /// <returns></returns>
+        public async Task<EstadosPorPaisRespuestaDto> ConsultarEstadosConSucursal(int idPais, int reintentos = 1)
+        {
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ConsultarEstadosConSucursal(idPais);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Consulta las ciudades que tienen sucursal
+        /// </summary>
+        /// <returns></returns>
+        public async Task<CiudadesPorEstadoRespuestaDto> ConsultarCiudadesConSucursal(int idEstado, int reintentos = 1)
+        {
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ConsultarCiudadesConSucursal(idEstado);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Registra la configuracion del cliente
+        /// </summary>
+        /// <returns></returns>
+        public async Task<DtoRespuesta> RegistrarConfiguracion(ClienteConfiguracionDto dto, int reintentos = 1)
+        {
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.RegistrarConfiguracion(dto);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Actualiza la configuracion del cliente
+        /// </summary>
+        /// <returns></returns>
+        public async Task<DtoRespuesta> ActualizarConfiguracion(ClienteConfiguracionDto dto, int reintentos = 1)
+        {
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ActualizarConfiguracion(dto);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Consulta la configuracion del cliente
+        /// </summary>
+        /// <returns></returns>
+        public async Task<ConfiguracionDto> ConsultarConfiguracionPorCliente(string idCliente, int reintentos = 1)
+        {
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ConsultarConfiguracionPorCliente(idCliente);
+                    return res;
+                });
+            return response;
+        }
+
+        /// <summary>
+        /// Consulta un parametro de la configuracion del cliente
+        /// </summary>
+        /// <returns></returns>
+        public async Task<ConfiguracionDto> ConsultarConfiguracionPorParametro(string idCliente, string parametro, int reintentos = 1)
+        {
+            var response = await Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt =>
+                {
+                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
+                }).ExecuteAsync(async () =>
+                {
+                    var res = await servicio.ConsultarConfiguracionPorParametro(idCliente, parametro);
+                    return res;
+                });
+            return response;
+        }
+    }
+}

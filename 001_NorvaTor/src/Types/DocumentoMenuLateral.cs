@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace NorvaTor.Core.Datos
+{
+    public class DocumentoMenuLateral : IDocBase, IDocumentosMd5
+    {
+        public string Id { get; set; }
+        public string Type { get; set; }
+        public string Md5 { get; set; }
+        public bool TerminoIndexar { get; set; }
+        public List<EstructuraItem> Estructura { get; set; }
+    }
+}

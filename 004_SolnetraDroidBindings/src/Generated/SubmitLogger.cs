@@ -45,7 +45,7 @@ namespace Com.Solnetra.Internal.Crash {
 		public static unsafe void SubmitCustomError (global::Java.Lang.Throwable p0)
 		{
 			global::Java.Interop.JniArgumentValue* __args = stackalloc global::Java.Interop.JniArgumentValue [1];
-			__args [0] = new global::Java.Interop.JniArgumentValue ((p0 == null) ? IntPtr.Zero : ((global::Java.Lang.Object) p0).Handle);
+			__args [0] = new global::Java.Interop.JniArgumentValue ((p0 == null) ? IntPtr.Zero : p0.Handle);
 			_members.StaticMethods.InvokeVoidMethod ("submitCustomError.(Ljava/lang/Throwable;)V", __args);
 			GC.KeepAlive (p0);
 		}

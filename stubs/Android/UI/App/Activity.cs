@@ -1,0 +1,226 @@
+// Stand-in for Android.App.Activity and Application: a screen with a window (view tree), lifecycle calls driven by the activity manager, options menu and results.
+using System;
+using System.Threading.Tasks;
+using Android.Content;
+using Android.Content.PM;
+using Android.Content.Res;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+
+namespace Android.App
+{
+    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+
+    public class Activity : ContextThemeWrapper
+    {
+        Window window;
+        IMenu optionsMenu;
+
+        public Activity() { }
+        protected Activity(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
+
+        public Intent Intent { get; set; }
+        public virtual Window Window => window ??= new Window(this);
+        public IWindowManager WindowManager => WindowManagerImpl.Instance;
+        public LayoutInflater LayoutInflater => LayoutInflater.From(this);
+        public virtual MenuInflater MenuInflater => new MenuInflater(this);
+        public Application Application => Application.Current;
+        public bool IsFinishing { get; internal set; }
+        public bool IsDestroyed { get; internal set; }
+        public bool IsResumed { get; internal set; }
+        internal bool IsStarted { get; set; }
+        public View CurrentFocus => Window.CurrentFocus;
+        public ComponentName CallingActivity => Caller == null ? null : new ComponentName(Caller, Caller.GetType());
+        internal Activity Caller { get; set; }
+        internal int RequestCode { get; set; } = -1;
+        internal Result ResultCode { get; set; } = Result.Canceled;
+        internal Intent ResultData { get; set; }
+        public ScreenOrientation RequestedOrientation { get; set; }
+        public Java.Lang.ICharSequence TitleFormatted { get => Title == null ? null : new Java.Lang.String(Title); set => Title = value?.ToString(); }
+        public virtual string Title { get; set; }
+        public override Resources Resources => base.Resources;
+        ActionBar actionBar;
+        public ActionBar ActionBar => actionBar ??= new ActionBar();
+        public FragmentManager FragmentManager => new FragmentManager((this as AndroidX.Fragment.App.FragmentActivity)?.SupportFragmentManager ?? throw new InvalidOperationException("FragmentManager needs a FragmentActivity host here"));
+
+        public void SetTitle(int resId) => Title = GetString(resId);
+
+        public virtual void SetContentView(int layoutResID)
+        {
+            Window.ContentParent.RemoveAllViews();
+            LayoutInflater.Inflate(layoutResID, Window.ContentParent, true);
+            OnContentChanged();
+        }
+
+        public virtual void SetContentView(View view)
+        {
+            Window.ContentParent.RemoveAllViews();
+            if (view.Parent is ViewGroup p) p.RemoveView(view);
+            Window.ContentParent.AddView(view);
+            OnContentChanged();
+        }
+
+        public virtual void SetContentView(View view, ViewGroup.LayoutParams lp) { view.LayoutParameters = lp; SetContentView(view); }
+        public virtual void AddContentView(View view, ViewGroup.LayoutParams lp) => Window.ContentParent.AddView(view, lp);
+        public virtual void OnContentChanged() { }
+
+        public View FindViewById(int id) => Window.DecorView.FindViewById(id);
+        public T FindViewById<T>(int id) where T : View => FindViewById(id) as T;
+
+        protected virtual void OnCreate(Bundle savedInstanceState) { }
+        protected virtual void OnPostCreate(Bundle savedInstanceState) { }
+        protected virtual void OnStart() { }
+        protected virtual void OnRestart() { }
+        protected virtual void OnResume() { }
+        protected virtual void OnPostResume() { }
+        protected virtual void OnPause() { }
+        protected virtual void OnStop() { }
+        protected virtual void OnDestroy() { }
+        protected virtual void OnNewIntent(Intent intent) { }
+        protected virtual void OnSaveInstanceState(Bundle outState) { }
+        protected virtual void OnRestoreInstanceState(Bundle savedInstanceState) { }
+        protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
+        public virtual void OnConfigurationChanged(Configuration newConfig) { }
+        public virtual void OnLowMemory() { }
+        public virtual void OnWindowFocusChanged(bool hasFocus) { }
+        public virtual void OnAttachedToWindow() { }
+        public virtual bool OnTouchEvent(MotionEvent e) => false;
+        public virtual bool DispatchTouchEvent(MotionEvent e) => OnTouchEvent(e);
+        public virtual void OnUserInteraction() { }
+
+        public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e)
+        {
+            if (keyCode == Keycode.Back) { OnBackPressed(); return true; }
+            return false;
+        }
+
+        public virtual bool OnKeyUp(Keycode keyCode, KeyEvent e) => false;
+
+        public virtual void OnBackPressed() => Finish();
+
+        public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
+        public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
+        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
+        public virtual bool OnMenuItemSelected(int featureId, IMenuItem item) => OnOptionsItemSelected(item);
+        public virtual void OnOptionsMenuClosed(IMenu menu) { }
+        public virtual bool OnNavigateUp() { Finish(); return true; }
+
+        /// <summary>The options menu (action bar), built on first use and after InvalidateOptionsMenu.</summary>
+        public IMenu OptionsMenu => optionsMenu ??= BuildOptionsMenu();
+
+        internal virtual IMenu BuildOptionsMenu()
+        {
+            var menu = new Menu(this);
+            if (OnCreateOptionsMenu(menu)) OnPrepareOptionsMenu(menu);
+            return menu;
+        }
+
+        public virtual void InvalidateOptionsMenu() => optionsMenu = null;
+
+        /// <summary>Delivers a tap on an options menu item, as the action bar does.</summary>
+        public virtual bool PerformOptionsItem(IMenuItem item)
+        {
+            if (item is MenuItem mi && mi.InvokeClickListener()) return true;
+            return OnMenuItemSelected(0, item);
+        }
+
+        public virtual void Finish() => ActivityThread.Finish(this);
+        public void FinishAffinity() { foreach (var a in ActivityThread.Stack.ToArray()) a.Finish(); }
+        public void FinishAndRemoveTask() => FinishAffinity();
+        public bool MoveTaskToBack(bool nonRoot) { ActivityThread.MoveTaskToBack(); return true; }
+        public void Recreate() => ActivityThread.Recreate(this);
+
+        public void SetResult(Result resultCode) { ResultCode = resultCode; ResultData = null; }
+        public void SetResult(Result resultCode, Intent data) { ResultCode = resultCode; ResultData = data; }
+
+        public void StartActivityForResult(Intent intent, int requestCode) => ActivityThread.StartActivity(this, intent, requestCode, null);
+        public void StartActivityForResult(Type type, int requestCode) => StartActivityForResult(new Intent(this, type), requestCode);
+        public void StartActivity(Type type) => StartActivity(new Intent(this, type));
+        public void OverridePendingTransition(int enterAnim, int exitAnim) { }
+
+        public void RunOnUiThread(Action action)
+        {
+            if (Looper.MainLooper.IsCurrentThread) action();
+            else new Handler(Looper.MainLooper).Post(action);
+        }
+
+        public void RunOnUiThread(Java.Lang.IRunnable action) => RunOnUiThread(action.Run);
+
+        public void RequestPermissions(string[] permissions, int requestCode) => ActivityThread.GrantPermissions(this, permissions, requestCode);
+        public bool ShouldShowRequestPermissionRationale(string permission) => false;
+        public bool RequestWindowFeature(WindowFeatures featureId) => true;
+        public ISharedPreferences GetPreferences(FileCreationMode mode) => GetSharedPreferences(GetType().Name, mode);
+
+        internal void PerformCreate(Bundle state) { OnCreate(state); OnPostCreate(state); }
+        internal void PerformStart() { IsStarted = true; OnStart(); }
+        internal void PerformRestart() => OnRestart();
+        internal void PerformResume() { IsResumed = true; OnResume(); OnPostResume(); DeviceState.Resumed(this); }
+        internal void PerformPause() { IsResumed = false; OnPause(); }
+        internal void PerformStop() { IsStarted = false; OnStop(); }
+        internal void PerformDestroy() { IsDestroyed = true; OnDestroy(); }
+        internal void PerformNewIntent(Intent i) => OnNewIntent(i);
+        internal void PerformSaveState(Bundle b) => OnSaveInstanceState(b);
+        internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
+    }
+
+    public class ContextThemeWrapper : ContextWrapper
+    {
+        public ContextThemeWrapper() { }
+        public ContextThemeWrapper(Context @base, int themeResId) : base(@base) { }
+        protected ContextThemeWrapper(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
+        public virtual void SetTheme(int resid) { }
+    }
+
+    /// <summary>The framework action bar of a non-AppCompat activity: its state, kept for the device.</summary>
+    public class ActionBar : Java.Lang.Object
+    {
+        public string Title { get; set; }
+        public View CustomView { get; set; }
+        public bool IsShowing { get; private set; } = true;
+        public bool HomeAsUpEnabled { get; private set; }
+        public bool ShowCustom { get; private set; }
+        public void SetDisplayHomeAsUpEnabled(bool enabled) => HomeAsUpEnabled = enabled;
+        public void SetHomeButtonEnabled(bool enabled) { }
+        public void SetDisplayShowCustomEnabled(bool enabled) => ShowCustom = enabled;
+        public void SetDisplayShowTitleEnabled(bool enabled) { }
+        public void Hide() => IsShowing = false;
+        public void Show() => IsShowing = true;
+    }
+
+    public class Application : ContextWrapper
+    {
+        internal static Application Current;
+        internal static string PackageNameValue = "com.cyvomex.app";
+
+        public Application() { Current ??= this; }
+        protected Application(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { Current = this; }
+
+        /// <summary>The application context (the [Application] instance, or a plain one until the device creates it).</summary>
+        public static Context Context => Current ??= new Application();
+
+        public virtual void OnCreate() { }
+        public virtual void OnTerminate() { }
+        public virtual void OnLowMemory() { }
+        public virtual void OnTrimMemory(TrimMemory level) { }
+        public override Context ApplicationContext => this;
+
+        public interface IActivityLifecycleCallbacks : IJavaObject
+        {
+            void OnActivityCreated(Activity activity, Bundle savedInstanceState);
+            void OnActivityDestroyed(Activity activity);
+            void OnActivityPaused(Activity activity);
+            void OnActivityResumed(Activity activity);
+            void OnActivitySaveInstanceState(Activity activity, Bundle outState);
+            void OnActivityStarted(Activity activity);
+            void OnActivityStopped(Activity activity);
+        }
+
+        internal readonly System.Collections.Generic.List<IActivityLifecycleCallbacks> Callbacks = new System.Collections.Generic.List<IActivityLifecycleCallbacks>();
+        public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => Callbacks.Add(callback);
+        public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => Callbacks.Remove(callback);
+    }
+
+    public enum TrimMemory { Complete = 80, Moderate = 60, Background = 40, UiHidden = 20, RunningCritical = 15, RunningLow = 10, RunningModerate = 5 }
+}

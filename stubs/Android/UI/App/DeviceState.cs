@@ -1,0 +1,241 @@
+// Stand-in for the phone's system UI as the headless device sees it: the activity stack, open dialogs, toasts, notifications, the main loop, and input dispatch.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android.Content;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+
+namespace Android.App
+{
+    public static class DeviceState
+    {
+        static readonly List<Dialog> dialogs = new List<Dialog>();
+        static readonly List<string> toasts = new List<string>();
+        static readonly List<Notification> notifications = new List<Notification>();
+        static readonly List<Intent> external = new List<Intent>();
+        static readonly List<Exception> crashes = new List<Exception>();
+
+        /// <summary>The activity on top of the stack (the screen), or null.</summary>
+        public static Activity CurrentActivity => ActivityThread.Stack.LastOrDefault();
+        /// <summary>All live activities, bottom first.</summary>
+        public static IReadOnlyList<Activity> Activities => ActivityThread.Stack.ToList();
+        /// <summary>True after the app moved its task to the back (home screen).</summary>
+        public static bool InBackground { get; internal set; }
+        /// <summary>Showing dialogs (AlertDialog, DialogFragment, ProgressDialog...), oldest first.</summary>
+        public static IReadOnlyList<Dialog> Dialogs { get { lock (dialogs) return dialogs.ToList(); } }
+        /// <summary>The open popup menu, or null.</summary>
+        public static AndroidX.AppCompat.Widget.PopupMenu OpenPopup { get; internal set; }
+        /// <summary>The view tree of the current activity's window.</summary>
+        public static ViewGroup RootView => CurrentActivity?.Window.DecorView;
+        /// <summary>The window that receives input: the top dialog, else the activity.</summary>
+        public static ViewGroup TopWindow => Dialogs.LastOrDefault()?.Window.DecorView ?? RootView;
+        public static IReadOnlyList<string> Toasts { get { lock (toasts) return toasts.ToList(); } }
+        public static IReadOnlyList<Notification> Notifications { get { lock (notifications) return notifications.ToList(); } }
+        /// <summary>Intents no activity of the app handles (browser, dialer, share, camera...).</summary>
+        public static IReadOnlyList<Intent> ExternalIntents { get { lock (external) return external.ToList(); } }
+        /// <summary>Exceptions thrown on the UI thread (on a phone, the app would have crashed).</summary>
+        public static IReadOnlyList<Exception> Crashes { get { lock (crashes) return crashes.ToList(); } }
+        /// <summary>Raised for every uncaught UI-thread exception.</summary>
+        public static event Action<Exception> Crashed;
+
+        public static List<string> TakeToasts() { lock (toasts) { var l = toasts.ToList(); toasts.Clear(); return l; } }
+        public static List<Notification> TakeNotifications() { lock (notifications) { var l = notifications.ToList(); notifications.Clear(); return l; } }
+        public static List<Intent> TakeExternalIntents() { lock (external) { var l = external.ToList(); external.Clear(); return l; } }
+        public static List<Exception> TakeCrashes() { lock (crashes) { var l = crashes.ToList(); crashes.Clear(); return l; } }
+
+        internal static void ToastShown(string text) { lock (toasts) toasts.Add(text); }
+        internal static void NotificationPosted(Notification n) { lock (notifications) notifications.Add(n); }
+        internal static void ExternalIntent(Intent i) { lock (external) external.Add(new Intent(i)); }
+        internal static void DialogShown(Dialog d) { lock (dialogs) { dialogs.Remove(d); dialogs.Add(d); } }
+        internal static void DialogGone(Dialog d) { lock (dialogs) dialogs.Remove(d); }
+        internal static void Resumed(Activity a) => InBackground = false;
+
+        internal static void ActivityGone(Activity a)
+        {
+            lock (dialogs) dialogs.RemoveAll(d => d.Context == a || d.OwnerActivity == a);
+        }
+
+        public static void ReportCrash(Exception e)
+        {
+            if (e is TargetInvocationException t && t.InnerException != null) e = t.InnerException;
+            lock (crashes) crashes.Add(e);
+            Console.Error.WriteLine("FATAL EXCEPTION (main): " + e);
+            Crashed?.Invoke(e);
+        }
+
+        /// <summary>Makes the calling thread the UI thread (main looper + SynchronizationContext).</summary>
+        public static void Prepare() => Looper.PrepareMainLooper();
+
+        /// <summary>Creates and starts the app's [Application] class (or a plain Application), as the system does first.</summary>
+        public static Application StartApplication(string packageName = null)
+        {
+            Prepare();
+            if (packageName != null) Application.PackageNameValue = packageName;
+            var type = ActivityThread.AppTypes().FirstOrDefault(t => typeof(Application).IsAssignableFrom(t) && t.GetCustomAttribute<ApplicationAttribute>() != null);
+            Application app;
+            if (type == null) app = new Application();
+            else
+            {
+                var ctor = type.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(IntPtr), typeof(Android.Runtime.JniHandleOwnership) }, null);
+                app = ctor != null ? (Application)ctor.Invoke(new object[] { IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer }) : (Application)Activator.CreateInstance(type, true);
+            }
+            Application.Current = app;
+            Run(app.OnCreate);
+            return app;
+        }
+
+        /// <summary>The activity class marked MainLauncher.</summary>
+        public static Type MainLauncher => ActivityThread.AppTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+
+        /// <summary>Starts the launcher activity (as a tap on the app icon), or brings the task back if it is running.</summary>
+        public static void LaunchMain()
+        {
+            if (CurrentActivity != null) { Run(ActivityThread.BringToFront); return; }
+            var i = new Intent(Application.Context, MainLauncher ?? throw new InvalidOperationException("No [Activity(MainLauncher = true)] in the app"));
+            i.SetAction(Intent.ActionMain).AddCategory(Intent.CategoryLauncher).AddFlags(ActivityFlags.NewTask);
+            StartActivity(i);
+        }
+
+        /// <summary>Delivers an intent from outside the app (a deep link, a notification, a launcher shortcut).</summary>
+        public static void StartActivity(Intent intent) => Run(() => ActivityThread.StartActivity(null, intent, -1, null));
+
+        /// <summary>Sends a broadcast to the app's receivers.</summary>
+        public static void SendBroadcast(Intent intent) => Run(() => ActivityThread.SendBroadcast(Application.Context, intent));
+
+        /// <summary>Starts one of the app's services with an intent.</summary>
+        public static void StartService(Intent intent) => Run(() => ActivityThread.StartService(intent));
+
+        /// <summary>Runs an action on the UI thread (inline when called there), reporting its exception as a crash.</summary>
+        public static void Run(Action action)
+        {
+            var looper = Looper.MainLooper;
+            if (looper.IsCurrentThread)
+            {
+                try { action(); } catch (Exception e) { ReportCrash(e); }
+                return;
+            }
+            using (var done = new ManualResetEventSlim())
+            {
+                looper.Enqueue(() => { try { action(); } finally { done.Set(); } }, 0, null, null);
+                done.Wait();
+            }
+        }
+
+        /// <summary>Runs the main loop until the app is idle: no due message, no running async-void handler, and nothing queued within quietMs.
+        /// Returns false if still busy after timeoutMs. Must be called on the UI thread.</summary>
+        public static bool RunUntilIdle(int timeoutMs = 30000, int quietMs = 100)
+        {
+            var looper = Looper.MainLooper;
+            if (!looper.IsCurrentThread) throw new InvalidOperationException("RunUntilIdle must run on the UI thread");
+            var end = System.Environment.TickCount + timeoutMs;
+            var quietSince = System.Environment.TickCount;
+            while (System.Environment.TickCount - end < 0)
+            {
+                if (looper.RunOne()) { quietSince = System.Environment.TickCount; continue; }
+                long next = looper.NextDelay();
+                bool busy = Volatile.Read(ref looper.PendingOperations) > 0 || (next >= 0 && next <= quietMs);
+                if (!busy && System.Environment.TickCount - quietSince >= quietMs) return true;
+                if (busy) quietSince = System.Environment.TickCount;
+                looper.Wait(Math.Min(quietMs, 20));
+            }
+            return false;
+        }
+
+        /// <summary>Runs the main loop for a time (messages due in that time run), e.g. for "wait MS".</summary>
+        public static void RunFor(int millis)
+        {
+            var looper = Looper.MainLooper;
+            var end = System.Environment.TickCount + millis;
+            while (System.Environment.TickCount - end < 0)
+            {
+                if (looper.RunOne()) continue;
+                looper.Wait(Math.Max(1, Math.Min(20, end - System.Environment.TickCount)));
+            }
+        }
+
+        /// <summary>Finds a view by id in the top window (dialog first), then in the activity.</summary>
+        public static View FindView(int id) => TopWindow?.FindViewById(id) ?? RootView?.FindViewById(id);
+
+        /// <summary>Finds a view by its id name (as in @+id/name).</summary>
+        public static View FindView(string idName)
+        {
+            var id = Android.Content.Res.ResourceTable.IdOf("Id", idName, false);
+            if (id == 0) id = Android.Resource.IdOf("id", idName);
+            return id == 0 ? null : FindView(id);
+        }
+
+        /// <summary>Id name of a view (app or framework id), or null.</summary>
+        public static string IdName(View v) => v.Id == View.NoId ? null : Android.Content.Res.ResourceTable.NameOf("Id", v.Id) ?? Android.Resource.NameOf(v.Id);
+
+        public static void Click(View v) => Run(() => v.PerformClick());
+        public static void LongClick(View v) => Run(() => v.PerformLongClick());
+
+        /// <summary>Types text into a text field: focus, then the new text (text-changed events fire).</summary>
+        public static void Type(TextView v, string text) => Run(() => { v.RequestFocus(); v.Text = text; });
+
+        public static void EditorAction(TextView v, Android.Views.InputMethods.ImeAction action) => Run(() => v.OnEditorAction(action));
+        public static void SetChecked(CompoundButton v, bool value) => Run(() => { if (v.Checked != value) v.PerformClick(); });
+
+        /// <summary>Picks item n: a spinner selects it; a list/grid clicks it; a number picker takes the value.</summary>
+        public static void SelectItem(View v, int position) => Run(() =>
+        {
+            if (v is Spinner s) s.SetSelection(position);
+            else if (v is NumberPicker np) np.SetValueFromUser(np.MinValue + position);
+            else if (v is AutoCompleteTextView ac) ac.PerformCompletion(position);
+            else if (v is AdapterView av) av.PerformItemClick(av.GetViewForPosition(position), position, av.GetItemIdAtPosition(position));
+        });
+
+        public static void LongClickItem(AdapterView v, int position) => Run(() => v.PerformItemLongClick(v.GetViewForPosition(position), position, v.GetItemIdAtPosition(position)));
+
+        /// <summary>The options menu of the current activity (action bar/toolbar items).</summary>
+        public static IMenu OptionsMenu => CurrentActivity?.OptionsMenu;
+
+        /// <summary>Taps a menu item by id: the open popup menu first, else the options menu.</summary>
+        public static bool MenuItem(int id)
+        {
+            bool done = false;
+            Run(() =>
+            {
+                var popup = OpenPopup;
+                if (popup != null && popup.Menu.FindItem(id) is IMenuItem pi) { done = true; popup.ItemClicked(pi); return; }
+                var a = CurrentActivity;
+                var item = a?.OptionsMenu.FindItem(id);
+                if (item == null && id == Android.Resource.Id.Home && a != null) item = new Menu(a).Add(0, id, 0, "home");
+                if (item != null) { done = true; a.PerformOptionsItem(item); }
+            });
+            return done;
+        }
+
+        /// <summary>Taps a button of the top dialog: -1 positive, -2 negative, -3 neutral.</summary>
+        public static bool DialogButton(int which)
+        {
+            var d = Dialogs.LastOrDefault(x => x is AlertDialog) as AlertDialog;
+            var b = d?.GetButton(which);
+            if (b == null || b.Visibility != ViewStates.Visible) return false;
+            Click(b);
+            return true;
+        }
+
+        /// <summary>The back key: closes the popup or top dialog, else goes to the activity.</summary>
+        public static void Back() => Run(() =>
+        {
+            if (OpenPopup != null) { OpenPopup.Dismiss(); return; }
+            var d = Dialogs.LastOrDefault();
+            if (d != null)
+            {
+                if (!d.DispatchKey(Keycode.Back)) d.OnBackPressed();
+                return;
+            }
+            var a = CurrentActivity;
+            if (a == null) return;
+            if (!a.OnKeyDown(Keycode.Back, new KeyEvent(KeyEventActions.Down, Keycode.Back))) a.OnBackPressed();
+        });
+
+        /// <summary>Opens a posted notification as a tap on it does.</summary>
+        public static void OpenNotification(PostedNotification n) => Run(() => NotificationManager.Open(n));
+    }
+}

@@ -1,0 +1,340 @@
+// Stand-in for Android.App.Dialog, AlertDialog (+Builder), ProgressDialog, Toast and Android.Content dialog interfaces: dialogs are view trees the device lists and taps.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+
+namespace Android.Content
+{
+    public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
+
+    public class DialogClickEventArgs : EventArgs
+    {
+        public DialogClickEventArgs(int which) { Which = which; }
+        public int Which { get; }
+    }
+
+    public interface IDialogInterface : IJavaObject
+    {
+        void Cancel();
+        void Dismiss();
+    }
+
+    public interface IDialogInterfaceOnClickListener : IJavaObject { void OnClick(IDialogInterface dialog, int which); }
+    public interface IDialogInterfaceOnDismissListener : IJavaObject { void OnDismiss(IDialogInterface dialog); }
+    public interface IDialogInterfaceOnCancelListener : IJavaObject { void OnCancel(IDialogInterface dialog); }
+    public interface IDialogInterfaceOnShowListener : IJavaObject { void OnShow(IDialogInterface dialog); }
+    public interface IDialogInterfaceOnKeyListener : IJavaObject { bool OnKey(IDialogInterface dialog, Keycode keyCode, KeyEvent e); }
+}
+
+namespace Android.App
+{
+    public class Dialog : Java.Lang.Object, IDialogInterface
+    {
+        Window window;
+        bool created;
+        IDialogInterfaceOnDismissListener dismissListener;
+        IDialogInterfaceOnShowListener showListener;
+        IDialogInterfaceOnCancelListener cancelListener;
+
+        public Dialog(Context context) { Context = context; }
+        public Dialog(Context context, int themeResId) : this(context) { }
+        protected Dialog(Context context, bool cancelable, IDialogInterfaceOnCancelListener cancelListener) : this(context) { Cancelable = cancelable; this.cancelListener = cancelListener; }
+        protected Dialog(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
+
+        public Context Context { get; private set; }
+        public Window Window => window ??= new Window(Context);
+        public bool IsShowing { get; private set; }
+        public bool Cancelable { get; private set; } = true;
+        public bool CanceledOnTouchOutside { get; private set; } = true;
+        public string Title { get; private set; }
+        public Android.App.Activity OwnerActivity { get; set; }
+        public LayoutInflater LayoutInflater => LayoutInflater.From(Context);
+
+        public event EventHandler DismissEvent;
+        public event EventHandler CancelEvent;
+        public event EventHandler ShowEvent;
+        public event EventHandler<DialogKeyEventArgs> KeyPress;
+
+        public void SetContentView(int layoutResID) { Window.ContentParent.RemoveAllViews(); LayoutInflater.Inflate(layoutResID, Window.ContentParent, true); }
+        public void SetContentView(View view) { if (view.Parent is ViewGroup p) p.RemoveView(view); Window.SetContentView(view); }
+        public void SetContentView(View view, ViewGroup.LayoutParams lp) { view.LayoutParameters = lp; SetContentView(view); }
+        public View FindViewById(int id) { EnsureCreated(); return Window.DecorView.FindViewById(id); }
+        public T FindViewById<T>(int id) where T : View => FindViewById(id) as T;
+        public void SetCancelable(bool flag) => Cancelable = flag;
+        public void SetCanceledOnTouchOutside(bool cancel) => CanceledOnTouchOutside = cancel;
+        public virtual void SetTitle(string title) => Title = title;
+        public virtual void SetTitle(int titleId) => Title = Context.GetString(titleId);
+        public void SetTitle(Java.Lang.ICharSequence title) => SetTitle(title?.ToString());
+        public bool RequestWindowFeature(int featureId) => true;
+        public void SetOnDismissListener(IDialogInterfaceOnDismissListener l) => dismissListener = l;
+        public void SetOnShowListener(IDialogInterfaceOnShowListener l) => showListener = l;
+        public void SetOnCancelListener(IDialogInterfaceOnCancelListener l) => cancelListener = l;
+        public View CurrentFocus => Window.CurrentFocus;
+
+        protected virtual void OnCreate(Bundle savedInstanceState) { }
+        protected virtual void OnStart() { }
+        protected virtual void OnStop() { }
+        public virtual void OnBackPressed() { if (Cancelable) Cancel(); }
+
+        void EnsureCreated()
+        {
+            if (created) return;
+            created = true;
+            OnCreate(null);
+        }
+
+        public void Create() => EnsureCreated();
+
+        public virtual void Show()
+        {
+            if (IsShowing) return;
+            EnsureCreated();
+            IsShowing = true;
+            OnStart();
+            DeviceState.DialogShown(this);
+            showListener?.OnShow(this);
+            ShowEvent?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void Hide() { if (IsShowing) { IsShowing = false; DeviceState.DialogGone(this); } }
+
+        public virtual void Dismiss()
+        {
+            if (!IsShowing) return;
+            IsShowing = false;
+            OnStop();
+            DeviceState.DialogGone(this);
+            dismissListener?.OnDismiss(this);
+            DismissEvent?.Invoke(this, EventArgs.Empty);
+        }
+
+        public virtual void Cancel()
+        {
+            cancelListener?.OnCancel(this);
+            CancelEvent?.Invoke(this, EventArgs.Empty);
+            Dismiss();
+        }
+
+        internal bool DispatchKey(Keycode code)
+        {
+            if (KeyPress == null) return false;
+            var a = new DialogKeyEventArgs(true, code, new KeyEvent(KeyEventActions.Up, code));
+            KeyPress(this, a);
+            return a.Handled;
+        }
+    }
+
+    public class DialogKeyEventArgs : EventArgs
+    {
+        public DialogKeyEventArgs(bool handled, Keycode keyCode, KeyEvent e) { Handled = handled; KeyCode = keyCode; Event = e; }
+        public bool Handled { get; set; }
+        public Keycode KeyCode { get; }
+        public KeyEvent Event { get; }
+    }
+
+    /// <summary>What an alert dialog shows: title, message, custom view, items and up to three buttons; builds its view tree.</summary>
+    internal class AlertContent
+    {
+        public const int Button1 = 16908313, Button2 = 16908314, Button3 = 16908315, TitleId = 16908310, ListId = 16908298;
+        public string Title, Message;
+        public View View;
+        public int ViewLayout;
+        public string[] Items;
+        public IListAdapter Adapter;
+        public EventHandler<DialogClickEventArgs> ItemsHandler;
+        public readonly Dictionary<int, (string text, EventHandler<DialogClickEventArgs> handler)> Buttons = new Dictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
+        public int CheckedItem = -1;
+        TextView message;
+
+        public void Build(Dialog d)
+        {
+            var ctx = d.Context;
+            var root = new LinearLayout(ctx) { Orientation = Orientation.Vertical };
+            if (Title != null) root.AddView(new TextView(ctx) { Id = TitleId, Text = Title });
+            message = new TextView(ctx) { Id = Android.Resource.Id.Message, Text = Message ?? "" };
+            if (Message == null) message.Visibility = ViewStates.Gone;
+            root.AddView(message);
+            if (Items != null || Adapter != null)
+            {
+                var list = new ListView(ctx) { Id = ListId };
+                list.Adapter = Adapter ?? new ArrayAdapter<string>(ctx, Android.Resource.Layout.SimpleListItem1, Items);
+                list.ItemClick += (s, e) =>
+                {
+                    ItemsHandler?.Invoke(d, new DialogClickEventArgs(e.Position));
+                    if (CheckedItem < 0) d.Dismiss(); else CheckedItem = e.Position;
+                };
+                root.AddView(list);
+            }
+            if (ViewLayout != 0) View = LayoutInflater.From(ctx).Inflate(ViewLayout, null);
+            if (View != null) { if (View.Parent is ViewGroup p) p.RemoveView(View); root.AddView(View); }
+            foreach (var which in new[] { (int)DialogButtonType.Neutral, (int)DialogButtonType.Negative, (int)DialogButtonType.Positive })
+            {
+                var b = new Button(ctx) { Id = which == -1 ? Button1 : which == -2 ? Button2 : Button3 };
+                if (Buttons.TryGetValue(which, out var info))
+                {
+                    b.Text = info.text ?? "";
+                    int w = which;
+                    b.Click += (s, e) => { Buttons[w].handler?.Invoke(d, new DialogClickEventArgs(w)); d.Dismiss(); };
+                }
+                else b.Visibility = ViewStates.Gone;
+                root.AddView(b);
+            }
+            d.SetContentView(root);
+        }
+
+        public void SetMessage(string m)
+        {
+            Message = m;
+            if (message != null) { message.Text = m ?? ""; message.Visibility = m == null ? ViewStates.Gone : ViewStates.Visible; }
+        }
+    }
+
+    /// <summary>The builder both AlertDialog classes share.</summary>
+    public abstract class AlertBuilder<TSelf, TDialog> : Java.Lang.Object where TSelf : AlertBuilder<TSelf, TDialog> where TDialog : Dialog
+    {
+        internal readonly AlertContent C = new AlertContent();
+        bool cancelable = true;
+        EventHandler dismiss;
+        IDialogInterfaceOnDismissListener dismissListener;
+        IDialogInterfaceOnCancelListener cancelListener;
+
+        protected AlertBuilder(Context context) { Context = context; }
+        public Context Context { get; }
+        TSelf Me => (TSelf)this;
+        string S(int id) => Context.GetString(id);
+
+        public TSelf SetTitle(string title) { C.Title = title; return Me; }
+        public TSelf SetTitle(int titleId) { C.Title = S(titleId); return Me; }
+        public TSelf SetTitle(Java.Lang.ICharSequence title) { C.Title = title?.ToString(); return Me; }
+        public TSelf SetCustomTitle(View view) => Me;
+        public TSelf SetMessage(string message) { C.Message = message; return Me; }
+        public TSelf SetMessage(int messageId) { C.Message = S(messageId); return Me; }
+        public TSelf SetMessage(Java.Lang.ICharSequence message) { C.Message = message?.ToString(); return Me; }
+        public TSelf SetIcon(int iconId) => Me;
+        public TSelf SetIcon(Android.Graphics.Drawables.Drawable icon) => Me;
+        public TSelf SetView(View view) { C.View = view; return Me; }
+        public TSelf SetView(int layoutResId) { C.ViewLayout = layoutResId; return Me; }
+        public TSelf SetCancelable(bool cancelable) { this.cancelable = cancelable; return Me; }
+        public TSelf SetInverseBackgroundForced(bool useInverseBackground) => Me;
+        public TSelf SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { C.Buttons[-1] = (text, handler); return Me; }
+        public TSelf SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetPositiveButton(S(textId), handler);
+        public TSelf SetPositiveButton(string text, IDialogInterfaceOnClickListener l) => SetPositiveButton(text, Wrap(l));
+        public TSelf SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { C.Buttons[-2] = (text, handler); return Me; }
+        public TSelf SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNegativeButton(S(textId), handler);
+        public TSelf SetNegativeButton(string text, IDialogInterfaceOnClickListener l) => SetNegativeButton(text, Wrap(l));
+        public TSelf SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { C.Buttons[-3] = (text, handler); return Me; }
+        public TSelf SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNeutralButton(S(textId), handler);
+        public TSelf SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { C.Items = items; C.ItemsHandler = handler; return Me; }
+        public TSelf SetItems(int itemsId, EventHandler<DialogClickEventArgs> handler) => SetItems(Context.Resources.GetStringArray(itemsId), handler);
+        public TSelf SetAdapter(IListAdapter adapter, EventHandler<DialogClickEventArgs> handler) { C.Adapter = adapter; C.ItemsHandler = handler; return Me; }
+        public TSelf SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) { C.Items = items; C.CheckedItem = checkedItem; C.ItemsHandler = handler; return Me; }
+        public TSelf SetOnDismissListener(IDialogInterfaceOnDismissListener l) { dismissListener = l; return Me; }
+        public TSelf SetOnCancelListener(IDialogInterfaceOnCancelListener l) { cancelListener = l; return Me; }
+
+        static EventHandler<DialogClickEventArgs> Wrap(IDialogInterfaceOnClickListener l) => l == null ? null : (s, e) => l.OnClick((IDialogInterface)s, e.Which);
+
+        internal abstract TDialog NewDialog(AlertContent content);
+
+        public TDialog Create()
+        {
+            var d = NewDialog(C);
+            d.SetCancelable(cancelable);
+            if (dismissListener != null) d.SetOnDismissListener(dismissListener);
+            if (cancelListener != null) d.SetOnCancelListener(cancelListener);
+            return d;
+        }
+
+        public TDialog Show()
+        {
+            var d = Create();
+            d.Show();
+            return d;
+        }
+    }
+
+    public class AlertDialog : Dialog
+    {
+        public class Builder : AlertBuilder<Builder, AlertDialog>
+        {
+            public Builder(Context context) : base(context) { }
+            public Builder(Context context, int themeResId) : base(context) { }
+            internal override AlertDialog NewDialog(AlertContent content) => new AlertDialog(Context, content);
+        }
+
+        internal readonly AlertContent Content;
+
+        protected AlertDialog(Context context) : this(context, new AlertContent()) { }
+        protected AlertDialog(Context context, int themeResId) : this(context, new AlertContent()) { }
+        internal AlertDialog(Context context, AlertContent content) : base(context) { Content = content; }
+
+        protected override void OnCreate(Bundle savedInstanceState) { base.OnCreate(savedInstanceState); Content.Build(this); }
+        public override void SetTitle(string title) { base.SetTitle(title); Content.Title = title; }
+        public void SetMessage(string message) => Content.SetMessage(message);
+        public void SetMessage(Java.Lang.ICharSequence message) => Content.SetMessage(message?.ToString());
+        public void SetView(View view) => Content.View = view;
+        public void SetIcon(int resId) { }
+        public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => Content.Buttons[whichButton] = (text, handler);
+        public void SetButton(string text, EventHandler<DialogClickEventArgs> handler) => SetButton(-1, text, handler);
+        public void SetButton2(string text, EventHandler<DialogClickEventArgs> handler) => SetButton(-2, text, handler);
+        public void SetButton3(string text, EventHandler<DialogClickEventArgs> handler) => SetButton(-3, text, handler);
+        public Button GetButton(int whichButton) => FindViewById<Button>(whichButton == -1 ? AlertContent.Button1 : whichButton == -2 ? AlertContent.Button2 : AlertContent.Button3);
+        public ListView ListView => FindViewById<ListView>(AlertContent.ListId);
+    }
+
+    public enum ProgressDialogStyle { Spinner = 0, Horizontal = 1 }
+
+    public class ProgressDialog : AlertDialog
+    {
+        public ProgressDialog(Context context) : base(context) { }
+        public ProgressDialog(Context context, int theme) : base(context) { }
+
+        public bool Indeterminate { get; set; } = true;
+        public int Max { get; set; } = 100;
+        public int Progress { get; set; }
+        public void SetProgressStyle(ProgressDialogStyle style) { }
+        public void SetIndeterminate(bool indeterminate) => Indeterminate = indeterminate;
+        public void IncrementProgressBy(int diff) => Progress += diff;
+
+        public static ProgressDialog Show(Context context, string title, string message) => Show(context, title, message, true, false);
+
+        public static ProgressDialog Show(Context context, string title, string message, bool indeterminate, bool cancelable)
+        {
+            var d = new ProgressDialog(context);
+            d.SetTitle(title);
+            d.SetMessage(message);
+            d.Indeterminate = indeterminate;
+            d.SetCancelable(cancelable);
+            d.Show();
+            return d;
+        }
+    }
+}
+
+namespace Android.Widget
+{
+    public enum ToastLength { Short = 0, Long = 1 }
+
+    public class Toast : Java.Lang.Object
+    {
+        public Toast(Context context) { Context = context; }
+        public Context Context { get; }
+        public string Text { get; private set; }
+        public ToastLength Duration { get; set; }
+        public View View { get; set; }
+
+        public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context) { Text = text, Duration = duration };
+        public static Toast MakeText(Context context, int resId, ToastLength duration) => MakeText(context, context.GetString(resId), duration);
+        public static Toast MakeText(Context context, Java.Lang.ICharSequence text, ToastLength duration) => MakeText(context, text?.ToString(), duration);
+
+        public void SetText(string s) => Text = s;
+        public void SetText(int resId) => Text = Context.GetString(resId);
+        public void SetGravity(Android.Views.GravityFlags gravity, int xOffset, int yOffset) { }
+        public void Show() => Android.App.DeviceState.ToastShown(Text ?? (View as TextView)?.Text ?? View?.FindFirstText());
+        public void Cancel() { }
+    }
+}

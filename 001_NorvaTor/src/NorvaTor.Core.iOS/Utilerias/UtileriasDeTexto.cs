@@ -47,7 +47,7 @@ namespace NorvaTor.Core.Utilerias
 
         public static bool EsNombreValido(string nombre)
         {
-            string regularExpressionNombre = "^([A-za-zÀ-ÿñÑ]*((\\s))*)+[A-Za-zÀ-ÿñÑ]*$";
+            string regularExpressionNombre = "^([A-Za-zÀ-ÿñÑ]*((\\s))*)+[A-Za-zÀ-ÿñÑ]*$";
             var res = new Regex(regularExpressionNombre);
             return res.IsMatch(nombre);
         }

@@ -1840,4 +1840,19 @@ namespace NorvaTor.Core.Datos.ConstantUtils.CoreUtilerias
 	}
 }
 
+namespace CyvoMex
+{
+	public partial class Resource
+	{
+		public partial class String
+		{
+			public const int mensaje_permisos = 2131822101;
+			public const int premia_acumulado = 2131822102;
+			public const int premia_faltante = 2131822103;
+			public const int premia_meta = 2131822104;
+			public const int sin_cargos_cancelacion = 2131822105;
+		}
+	}
+}
+
 #pragma warning restore 1591

@@ -138,9 +138,9 @@ namespace CyvoMex
                     var ancho = Imagen.Width;
                     var topImagen = view.Top;
                     var yMitadImagen = topImagen + alto / 2;
-                    string textoDrawer = String.Format("{0}, {1}, {2}, {3}", productoSeleccionado.PrecioCF, productoSeleccionado.Color,
+                    string textoDrawer = string.Format("{0}, {1}, {2}, {3}", productoSeleccionado.PrecioCF, productoSeleccionado.Color,
                                                                                 productoSeleccionado.Material, productoSeleccionado.CodeModelo);
-                    string textoViP = String.Format("{0} - {1} {2}", productoSeleccionado.Color, productoSeleccionado.Material, productoSeleccionado.CodeModelo);
+                    string textoViP = string.Format("{0} - {1} {2}", productoSeleccionado.Color, productoSeleccionado.Material, productoSeleccionado.CodeModelo);
 
                     ((ZalvazoApp.ActividadActual as CatalogoActivity)).CrearDialogoZoomImagen(productoSeleccionado.Vistas, null,
                                                     textoDrawer, textoViP, productoSeleccionado.EsSMP, Imagen, xImagen, yMitadImagen, ancho, alto);
@@ -250,7 +250,7 @@ namespace CyvoMex
                 vh.Estrella.Visibility = ViewStates.Visible;
             }
 
-            string tagImagen = String.Format("prod_{0}", producto.ClaveProducto); //para identificar la imagen solo del adaptador
+            string tagImagen = string.Format("prod_{0}", producto.ClaveProducto); //para identificar la imagen solo del adaptador
             string urlimg = AdministradorComun.Instance.urlImagenMEDIUM + producto.Imagen;
             ImagesUtilities.DisplayImage(vh.Imagen, urlimg, 250, Resource.Drawable.imagen_no_disponible,
                 producto.Imagen.EndsWith("pm.jpg"), null); //cuadrada

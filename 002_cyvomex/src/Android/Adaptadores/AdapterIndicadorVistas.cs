@@ -6,7 +6,7 @@ using Android.Graphics.Drawables;
 using Android.Views;
 using Android.Widget;
 using NorvaTor.Core.Datos;
-using NorvaTor.Core.Datos.Producto;
+using static NorvaTor.Core.Datos.Producto;
 using NorvaTor.Core.Negocio;
 
 namespace CyvoMex

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Android.Graphics;
 using Android.Widget;
 using Android.Views;
-using NorvaTor.Core.Datos.Producto;
+using static NorvaTor.Core.Datos.Producto;
 using NorvaTor.Core.Negocio;
 using Java.Util;
 using AndroidX.RecyclerView.Widget;

@@ -5,7 +5,7 @@ using Android.Views;
 using Android.Widget;
 using NorvaTor.Core.Datos;
 using SectionedRecyclerView;
-using static NorvaTor.Core.Negocio.AdministradorAccesorios;
+//using static NorvaTor.Core.Negocio.AdministradorAccesorios;
 
 namespace CyvoMex
 {

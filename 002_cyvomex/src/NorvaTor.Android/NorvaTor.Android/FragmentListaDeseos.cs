@@ -1,6 +1,6 @@
 using NorvaTor.Core.Conectividad;
 using NorvaTor.Core.Datos;
-using NorvaTor.Core.Datos.ListaDeDeseos;
+using static NorvaTor.Core.Datos.ListaDeDeseos;
 using NorvaTor.Core.Datos.Personalizacion;
 using NorvaTor.Core.Negocio;
 using NorvaTor.Core.Utilerias;
@@ -289,7 +289,7 @@ namespace CyvoMex
                 {
                     var producto = administrador.ObtenerProductoLucene(alt.idProducto);
 
-                    producto.EnUso = await administrador.ChecarUso(producto?.Id);
+                    producto.EnUso = await administrador.ChecarUso(producto?.Id, false);
                     var actualizarResultados = await administrador.ActualizarProductoLucene(producto);
 
                     if (actualizarResultados)

@@ -638,11 +638,11 @@ namespace CyvoMex
             {
                 if (ValidateConexionInternet.internet)
                 {
-                    if (administrador?.UltimaBusqueda?.Trim() != e.NewText.Trim())
+                    if (administrador?.UltimaBusqueda?.Trim() != e.Query.Trim())
                     {
                         (ZalvazoApp.ActividadActual as CatalogoActivity).SetProgressVisibility(ViewStates.Visible);
 
-                        administrador.UltimaBusqueda = e.NewText;
+                        administrador.UltimaBusqueda = e.Query;
                         this.EjecutarBusqueda();
 
                         ViewsUtils.HideKeyboard(Activity);

@@ -288,9 +288,9 @@ namespace CyvoMex
                         if (ruta == null)
                         {
                             (ZalvazoApp.ActividadActual as CatalogoActivity).MostrarDialogoSoloAceptar(
-                                a: textoTitulo,
-                                b: textoBody,
-                                onAceptarClick: null
+                                titulo: textoTitulo,
+                                mensaje: textoBody,
+                                btnAceptar: null
                             );
                         }
                         else
@@ -313,14 +313,14 @@ namespace CyvoMex
                             var cancelar = (ZalvazoApp.ActividadActual as CatalogoActivity).Resources.GetString(Resource.String.cancel);
 
                             (ZalvazoApp.ActividadActual as CatalogoActivity).MostrarDialogoGenerico(
-                                title: titulo,
-                                message: mensaje,
-                                onAceptar: onAceptar,
-                                onCancelar: onCancelar,
-                                positiveClick: null,
-                                positiveButtonText: aceptar,
-                                negativeButtonText: cancelar,
-                                onDismiss: null
+                                titulo: titulo,
+                                mensaje: mensaje,
+                                botonAceptar: onAceptar,
+                                botonCancelar: onCancelar,
+                                botonNeutral: null,
+                                textoBotonAceptar: aceptar,
+                                textoBotonCancelar: cancelar,
+                                textoBotonNeutral: null
                             );
                         }
 
@@ -457,7 +457,7 @@ namespace CyvoMex
                                     if (listValores?.Count > 0)
                                     {
                                         await FuncionesCatalogo.Instance.NavegarAProductos(
-                                        listClave: listValores);
+                                        codes: listValores);
                                     }
                                 }
                                 else
@@ -555,8 +555,8 @@ namespace CyvoMex
             {
                 var titulo = ZalvazoApp.ActividadActual.Resources.GetString(Resource.String.app_name);
                 (ZalvazoApp.ActividadActual as CatalogoActivity).MostrarDialogoSoloAceptar(
-                    a: titulo,
-                    b: e.Message,
+                    titulo: titulo,
+                    mensaje: e.Message,
                     null
                 );
             }
@@ -577,8 +577,8 @@ namespace CyvoMex
                 var titulo = ZalvazoApp.ActividadActual.Resources.GetString(Resource.String.app_name);
 
                 (ZalvazoApp.ActividadActual as CatalogoActivity).MostrarDialogoSoloAceptar(
-                    a: titulo,
-                    b: textoAMostrar,
+                    titulo: titulo,
+                    mensaje: textoAMostrar,
                     null
                 );
             }

@@ -4,7 +4,7 @@ using Android.Graphics;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using NorvaTor.Core.Datos.Producto;
+using static NorvaTor.Core.Datos.Producto;
 using NorvaTor.Core.Negocio;
 using AndroidX.Fragment.App;
 using Com.Nostra13.Universalimageloader.Core;

@@ -418,7 +418,7 @@ namespace CyvoMex
                 mCancelar.Enabled = true;
             };
 
-            catalogoActivity.MostrarDialogoGenerico(titulo, mensaje, clickAceptarCancelarHandler, clickCancelarHandler, btnAceptarCancelar: btnAceptarCancelar, btnCancelar: btnCancelar);
+            catalogoActivity.MostrarDialogoGenerico(titulo, mensaje, clickAceptarCancelarHandler, clickCancelarHandler, textoBotonAceptar: btnAceptarCancelar, textoBotonCancelar: btnCancelar);
         }
 
         private async Task realizarPagoTarjeta()
@@ -449,7 +449,7 @@ namespace CyvoMex
                             {
                             };
                             actividad.SetProgressVisibility(ViewStates.Gone);
-                            actividad.MostrarDialogoGenerico(titulo, mensaje, clickAceptarCancelarHandler, clickCancelarHandler, btnAceptarCancelar: btnAceptarCancelar, btnCancelar: btnCancelar);
+                            actividad.MostrarDialogoGenerico(titulo, mensaje, clickAceptarCancelarHandler, clickCancelarHandler, textoBotonAceptar: btnAceptarCancelar, textoBotonCancelar: btnCancelar);
                         }
                         else
                         {
@@ -477,7 +477,7 @@ namespace CyvoMex
                     };
 
                     actividad.SetProgressVisibility(ViewStates.Gone);
-                    actividad.MostrarDialogoGenerico(titulo, mensaje, clickAceptarCancelarHandler, btnAceptarCancelar: btnAceptarCancelar);
+                    actividad.MostrarDialogoGenerico(titulo, mensaje, clickAceptarCancelarHandler, textoBotonAceptar: btnAceptarCancelar);
                 }
             }
             catch (Exception ex)
@@ -873,7 +873,7 @@ namespace CyvoMex
                         FragmentTransaction transaction = (ZalvazoApp.ActividadActual as CatalogoActivity).SupportFragmentManager.BeginTransaction();
                         transaction.SetCustomAnimations(Resource.Animation.right_left, Resource.Animation.right_left_back, Resource.Animation.left_right, Resource.Animation.left_right_back);
                         transaction.AddToBackStack(null);
-                        FragmentConfirmarPago confirmarPagoFragment = new FragmentConfirmarPago(respuestaServicio, FormaPagoOrden.Linea);
+                        FragmentConfirmarPago confirmarPagoFragment = new FragmentConfirmarPago(respuestaServicio, FormaPagoOrden.Linea, null);
                         transaction.Replace(Resource.Id.frameContainer, confirmarPagoFragment, FragmentConfirmarPago.TAG);
                         transaction.Commit();
                     }

@@ -164,7 +164,7 @@ namespace CyvoMex
             {
                 string text = currentPage.text.Substring(currentPage.text.IndexOf(" "));
                 Regex ItemRegex = new Regex(@"[0-9]{7}");
-                List<Match> list = ItemRegex.Matches(text).ToList();
+                List<Match> list = ItemRegex.Matches(text).Cast<Match>().ToList();
                 List<string> codes = new List<string>();
                 foreach (Match match in list)
                 {
@@ -221,7 +221,7 @@ namespace CyvoMex
             ActividadDrawer.RetrocederWebView += RetrocederWebView;
             web_view.Download += async (sender, e) =>
             {
-                var grantValid = await verificadorPermiso.VerificarPermiso(Permission.Storage);
+                var grantValid = await verificadorPermiso.VerificarPermiso(Plugin.Permissions.Abstractions.Permission.Storage);
                 if (grantValid)
                 {
                     try
@@ -334,7 +334,7 @@ namespace CyvoMex
             }
             else
             {
-                (ZalvazoApp.ActividadActual as CatalogoActivity).MostrarProductos(resultados, String.Empty);
+                (ZalvazoApp.ActividadActual as CatalogoActivity).MostrarProductos(resultados, String.Empty, null, true);
             }
         }
     }

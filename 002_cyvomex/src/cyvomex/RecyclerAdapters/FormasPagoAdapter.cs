@@ -5,6 +5,7 @@ using Android.Views;
 using Android.Widget;
 using NorvaTor.Core.Negocio;
 using NorvaTor.Core.Negocio.Enumerados;
+using NorvaTor.Core.Negocio.Entidades;
 using NorvaTor.Core.Utilerias;
 using AndroidX.CardView.Widget;
 using AndroidX.RecyclerView.Widget;

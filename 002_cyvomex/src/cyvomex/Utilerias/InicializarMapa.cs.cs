@@ -147,7 +147,7 @@ namespace CyvoMex.Sucursales.Utilerias
                         if (!ConnectionUtils.ValidarGPS())
                         {
                             //Si no está prendido
-                            ViewsUtils.MostrarMensaje(NorvaTor.Core.Negocio.ZalvazoApp.ActividadActual.Resources.GetString(NorvaTor.Core.Datos.ConstantUtils.CoreUtilerias.Resource.String.GPSActivoMapa), "long");
+                            ViewsUtils.MostrarMensaje(ZalvazoApp.ActividadActual.Resources.GetString(NorvaTor.Core.Datos.ConstantUtils.CoreUtilerias.Resource.String.GPSActivoMapa), "long");
                         }
                     });
                 });
@@ -165,7 +165,7 @@ namespace CyvoMex.Sucursales.Utilerias
                 //lanza la verificación del GPS
                 VerificarGPS();
 
-                var TextoInicial = NorvaTor.Core.Negocio.ZalvazoApp.ActividadActual.GetString(NorvaTor.Core.Datos.ConstantUtils.CoreUtilerias.Resource.String.LocacionActual);
+                var TextoInicial = ZalvazoApp.ActividadActual.GetString(NorvaTor.Core.Datos.ConstantUtils.CoreUtilerias.Resource.String.LocacionActual);
 
                 AndroidX.Fragment.App.Fragment mapFragment = Fragmento.SupportFragmentManager.FindFragmentById(Resource.Id.mapView);
 
@@ -339,7 +339,7 @@ namespace CyvoMex.Sucursales.Utilerias
         {
             //Aqui tengo el mapa querido programador, dele cariño
 
-            string TextoInicial = NorvaTor.Core.Negocio.ZalvazoApp.ActividadActual.GetString(NorvaTor.Core.Datos.ConstantUtils.CoreUtilerias.Resource.String.LocacionActual);
+            string TextoInicial = ZalvazoApp.ActividadActual.GetString(NorvaTor.Core.Datos.ConstantUtils.CoreUtilerias.Resource.String.LocacionActual);
 
             if (mapa != null)
             {

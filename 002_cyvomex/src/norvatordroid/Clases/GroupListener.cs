@@ -54,10 +54,10 @@ namespace CyvoMex
                     EstructuraItem subItem = fragment.itemsBanner[groupPosition].Items[0];
                     if ((subItem?.Items?.Count ?? 0) == 0)
                         ((fragment.Activity ?? ZalvazoApp.ActividadActual) as CatalogoActivity)
-                            .DescargarPaqueteProductos(subItem, destacado: true);
+                            .DescargarPaqueteProductos(subItem, agregarAPila: true);
                     else
                         ((fragment.Activity ?? ZalvazoApp.ActividadActual) as CatalogoActivity)
-                            .MostrarSubCategorias(subItem, destacado: true);
+                            .MostrarSubCategorias(subItem, agregarPila: true);
 
                     return true;
                 }
@@ -68,7 +68,7 @@ namespace CyvoMex
                     ((fragment.Activity ?? ZalvazoApp.ActividadActual) as CatalogoActivity).SetProgressVisibility(ViewStates.Visible);
 
                     ((fragment.Activity ?? ZalvazoApp.ActividadActual) as CatalogoActivity)
-                        .DescargarPaqueteProductos(fragment.itemsBanner[groupPosition], destacado: true);
+                        .DescargarPaqueteProductos(fragment.itemsBanner[groupPosition], agregarAPila: true);
                 }
             }
 

@@ -228,7 +228,7 @@ namespace CyvoMex
 					if (constraint.Length() == 0 && last_constraint == null) return;
 
 
-					List<ContactoDto> buscarProductos = results.Values.ToArray().Select(r => r.ToNetObject<ContactoDto>()).ToList().OrderBy(x => x.Nombre).ToList();
+					List<ContactoDto> buscarProductos = results.Values.ToArray<Java.Lang.Object>().Select(r => r.ToNetObject<ContactoDto>()).ToList().OrderBy(x => x.Nombre).ToList();
 
 					_adapter.contactos = buscarProductos;
 					_adapter.NotifyDataSetChanged();

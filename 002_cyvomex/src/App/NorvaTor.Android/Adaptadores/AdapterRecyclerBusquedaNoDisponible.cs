@@ -11,7 +11,7 @@ using Android.Views.Animations;
 using Android.Views.InputMethods;
 using Android.Widget;
 using NorvaTor.Core;
-using NorvaTor.Core.Datos.Producto;
+using static NorvaTor.Core.Datos.Producto;
 using NorvaTor.Core.Negocio;
 using NorvaTor.Core.Vistas;
 using AndroidX.RecyclerView.Widget;

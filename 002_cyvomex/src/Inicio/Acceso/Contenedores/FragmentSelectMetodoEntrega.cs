@@ -286,7 +286,7 @@ namespace CyvoMex.Inicio.Acceso.Contenedores
                 {
                     var PrefereciaPorUDN = parametros.FirstOrDefault(x => x.Nombre == "UnidadDeNegocioId");
                     LoginUDNs loginUdn = new LoginUDNs(Actividad);
-                    await loginUdn.LogUDN(PrefereciaPorUDN.Valor, Usuario.ClaveCliente, "", "");
+                    await loginUdn.LogUDN(PrefereciaPorUDN.Valor, Usuario.ClaveCliente, "", "", "");
 
                     catalogoActivity.lblPreferenciaEnvio.Text = TxtDireccionEntrega.Text;
 

@@ -21,7 +21,7 @@ using Android.Util;
 using CyvoMex.Utilerias.Dialogos;
 using Android.Content;
 using Android.Animation;
-using NorvaTor.Core.Datos.ListaDeDeseos;
+using static NorvaTor.Core.Datos.ListaDeDeseos;
 using Android.Graphics;
 using static NorvaTor.Core.Negocio.AdministradorProductos;
 using static AndroidX.ViewPager.Widget.ViewPager;
@@ -339,7 +339,7 @@ namespace CyvoMex
                 {
                     
                     seleccionado = false;
-                    Task<bool> proceso = administradorProductos.ChecarUso(producto?.Id);
+                    Task<bool> proceso = administradorProductos.ChecarUso(producto?.Id, false);
                     btncorazon.SetImageResource(Resource.Drawable.if_ic_wish_list_partes_sup_inf);
                     proceso.ContinueWith(x => {
                         producto.EnUso = x.Result;

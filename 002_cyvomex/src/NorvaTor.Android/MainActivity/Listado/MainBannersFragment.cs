@@ -187,7 +187,7 @@ namespace CyvoMex
                     searchView1.LayoutParameters.Width = sizeInit;
                     lista.Visibility = ViewStates.Gone;
 
-                    ultimaBusqueda = e.NewText;
+                    ultimaBusqueda = e.Query;
                     ViewsUtils.HideKeyboard(Activity);
 
                     (Activity as CatalogoActivity).SetProgressVisibility(ViewStates.Visible);

@@ -31,7 +31,7 @@ using System.Text;
 using AndroidX.Core.Content.Resources;
 using CyvoMex.Premia;
 using NorvaTor.Core.Negocio.Enumerados;
-using NorvaTor.Core.Datos.ListaDeDeseos;
+using static NorvaTor.Core.Datos.ListaDeDeseos;
 using CyvoMex.Seguimiento.Compras.Contenedores;
 using Org.Json;
 using CyvoMex.BolsaCompra.Pedido.Contenedores;
@@ -1733,7 +1733,7 @@ namespace CyvoMex
             {
 
                 case "MainBannersFragment":
-                    fragment = new Banners.Contenedores.MainBannersFragment();
+                    fragment = new MainBannersFragment();
                     break;
                 case "FragmentListaCatalogos":
                     fragment = new FragmentListaCatalogos();
@@ -2183,7 +2183,7 @@ namespace CyvoMex
             }
         }
 
-        public DialogAgregarBolsa ShowDialogBolsa(Producto product, bool deseos)
+        public DialogAgregarBolsa ShowDialogBolsa(Producto product, bool deseos = false)
         {
             dialog = null;
             EjecutarGC();
@@ -2410,7 +2410,7 @@ namespace CyvoMex
                             (ZalvazoApp.ActividadActual as CatalogoActivity).SetProgressVisibility(ViewStates.Visible);
                             if (!string.IsNullOrEmpty(notificacionValor))
                             {
-                                var datosnotificacion = notificacionValor.Split(',', StringSplitOptions.None);
+                                var datosnotificacion = notificacionValor.Split(new[] { ',' }, StringSplitOptions.None);
                                 List<string> codigoBusqueda = new List<string>();
                                 if (datosnotificacion != null && datosnotificacion.Length > 1)
                                 {
@@ -2874,7 +2874,7 @@ namespace CyvoMex
         #endregion
 
 
-        public async void ObtenerUDNSAsync()
+        public async Task ObtenerUDNSAsync()
         {
             try
             {

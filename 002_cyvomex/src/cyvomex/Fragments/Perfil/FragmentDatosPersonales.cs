@@ -587,9 +587,9 @@ namespace CyvoMex
             {
                 if (ValidateConexionInternet.internet == false)
                 {
-                    string title = ((ZalvazoApp.ActividadActual).Resources.GetString(Resource.String.tabbar_mydata));
+                    string titulo = ((ZalvazoApp.ActividadActual).Resources.GetString(Resource.String.tabbar_mydata));
                     string mensaje = ((ZalvazoApp.ActividadActual).Resources.GetString(Resource.String.internet_required_2));
-                    (ZalvazoApp.ActividadActual as CatalogoActivity).MostrarDialogoSoloAceptar(title, mensaje, null);
+                    (ZalvazoApp.ActividadActual as CatalogoActivity).MostrarDialogoSoloAceptar(titulo, mensaje, null);
                     return;
                 }
                 if (telefono.Text.Length == 0)

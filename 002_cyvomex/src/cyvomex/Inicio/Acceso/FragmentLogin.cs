@@ -27,7 +27,7 @@ using NorvaTor.Core.Utilerias;
 using ZXing.Common;
 using Android.Graphics;
 using NorvaTor.Core.BL.Comun.Dto;
-using NorvaTor.Core.Datos.ListaDeDeseos;
+using static NorvaTor.Core.Datos.ListaDeDeseos;
 using CyvoMex.Bolsa;
 using Newtonsoft.Json;
 using Android.Text;

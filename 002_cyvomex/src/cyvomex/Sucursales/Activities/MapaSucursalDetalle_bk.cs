@@ -26,7 +26,7 @@ using Locaction = Android.Locations.Location;
 using Thread = System.Threading.Thread;
 using AndroidX.Fragment.App;
 using Android.Gms.Maps;
-using CyvoMex.Resources.Resources;
+//using CyvoMex.Resources.Resources;
 
 using CyvoMex.Sucursales.Utilerias;
 using Java.Interop;
@@ -70,10 +70,10 @@ namespace CyvoMex.Sucursales.Utilerias
       SetContentView(Resource.Layout.activity_mapa_sucursal_detalle);
 
       // Inicia código de navegación en android auto
-      if (Xamarin.Android.Support.Car.Navigation.NavigationBridge.FinishedNavigating != null)
+      if (NavigationBridge.FinishedNavigating != null)
       {
-        Xamarin.Android.Support.Car.Navigation.NavigationBridge.FinishedNavigating(this);
-        Xamarin.Android.Support.Car.Navigation.NavigationBridge.FinishedNavigating = null;
+        NavigationBridge.FinishedNavigating(this);
+        NavigationBridge.FinishedNavigating = null;
       }
 
 

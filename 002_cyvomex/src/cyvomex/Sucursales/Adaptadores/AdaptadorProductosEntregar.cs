@@ -48,7 +48,7 @@ namespace CyvoMex.Sucursales.Adaptadores
             h.Folio.Text = mProducto.Folio;
             h.Orden.Text = mProducto.Orden;
             h.Color.Text = mProducto.Color;
-            h.Fecha.Text = mProducto.FechaRegistro.Split(" ")[0];
+            h.Fecha.Text = mProducto.FechaRegistro.Split(' ')[0];
             h.Talla.Text = mProducto.Talla;
         }
 

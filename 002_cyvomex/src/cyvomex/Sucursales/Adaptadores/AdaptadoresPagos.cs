@@ -48,7 +48,7 @@ namespace CyvoMex.Sucursales.Adaptadores
             h.Folio.Text = producto.Folio;
             h.Orden.Text = producto.Orden;
             h.Color.Text = producto.Color;
-            h.Fecha.Text = producto.FechaRegistro.Split(" ")[0];
+            h.Fecha.Text = producto.FechaRegistro.Split(' ')[0];
             h.Talla.Text = producto.Talla;
         }
 

@@ -22,7 +22,7 @@ using Newtonsoft.Json;
 using Android;
 using Android.Content.PM;
 using NorvaTor.Core.Datos;
-using NorvaTor.Core.Datos.ListaDeDeseos;
+using static NorvaTor.Core.Datos.ListaDeDeseos;
 using NorvaTor.Core.Datos.Ofertas;
 using Android.Util;
 using NorvaTor.Core;
@@ -121,20 +121,20 @@ namespace CyvoMex.Utilerias.Clases
 
                 //obtener datos de bolsa de nuevo ya que se cambio la sucursal
                 await AdministradorBolsa.Instance.ObtenerBolsaUdn();
-                ZalvazoApp.ActividadActual.CreateFlightShortcut();
+                (ZalvazoApp.ActividadActual as CatalogoActivity).CreateFlightShortcut();
             }
             catch (ExcepcionLocal ex)
             {
                 var texto = ZalvazoApp.ActividadActual.Resources.GetString(Resource.String.text_aviso);
-                ZalvazoApp.ActividadActual.MostrarDialogoSoloAceptar(texto, ex.Message);
+                (ZalvazoApp.ActividadActual as CatalogoActivity).MostrarDialogoSoloAceptar(texto, ex.Message);
             }
             catch (Exception ex)
             {
                 System.Console.WriteLine("Error en FragmentLogin -> LogUDN: " + ex.Message);
                 var texto = ZalvazoApp.ActividadActual.Resources.GetString(Resource.String.text_aviso);
                 var message = ZalvazoApp.ActividadActual.Resources.GetString(Resource.String.text_error_login);
-                ZalvazoApp.ActividadActual.MostrarDialogoSoloAceptar(texto, message);
-                await ZalvazoApp.ActividadActual.CerrarSesion(true);
+                (ZalvazoApp.ActividadActual as CatalogoActivity).MostrarDialogoSoloAceptar(texto, message);
+                await (ZalvazoApp.ActividadActual as CatalogoActivity).CerrarSesion(true);
             }
             finally
             {
@@ -198,7 +198,7 @@ namespace CyvoMex.Utilerias.Clases
                                         ZalvazoApp.ActividadActual.SupportFragmentManager.FindFragmentByTag("FragmentEstadosPedidos2") != null ||
                                         ZalvazoApp.ActividadActual.SupportFragmentManager.FindFragmentByTag("FragmentEstadosPedidos") != null)
                                     {
-                                        ZalvazoApp.ActividadActual.InitFragments();
+                                        (ZalvazoApp.ActividadActual as CatalogoActivity).InitFragments();
                                     }
                                 }
                             }
@@ -217,7 +217,7 @@ namespace CyvoMex.Utilerias.Clases
                                        ZalvazoApp.ActividadActual.SupportFragmentManager.FindFragmentByTag("FragmentEstadosPedidos2") != null ||
                                         ZalvazoApp.ActividadActual.SupportFragmentManager.FindFragmentByTag("FragmentEstadosPedidos") != null)
                             {
-                                ZalvazoApp.ActividadActual.InitFragments();
+                                (ZalvazoApp.ActividadActual as CatalogoActivity).InitFragments();
                             }
                         }
                     });

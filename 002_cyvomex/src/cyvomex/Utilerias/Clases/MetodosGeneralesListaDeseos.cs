@@ -9,7 +9,7 @@ using NorvaTor.Core.Negocio;
 using CyvoMex.Utilerias.Clases;
 using Java.Lang;
 using System;
-using NorvaTor.Core.Datos.ListaDeDeseos;
+using static NorvaTor.Core.Datos.ListaDeDeseos;
 using Android.Graphics;
 using Java.Util;
 using Android;

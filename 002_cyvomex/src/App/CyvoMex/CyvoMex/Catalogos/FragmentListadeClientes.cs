@@ -11,7 +11,7 @@ using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using Android.Graphics;
 using Android.Widget;
-using CyvoMex.Firebase;
+//using CyvoMex.Firebase;
 using Newtonsoft.Json;
 using CyvoMex.Utilerias.Clases;
 using Android.Views.Animations;

@@ -72,9 +72,9 @@ namespace CyvoMex
                         using (var stream = resolver.OpenOutputStream(uri))
                         {
 
-                            await stream.WriteAsync(bytes);
+                            await stream.WriteAsync(bytes, 0, bytes.Length);
                             stream.Close();
-                            await stream.DisposeAsync();
+                            stream.Dispose();
                         }
 
                         uriPath = GetPathFromURI(uri, resolver).Result;

@@ -44,7 +44,7 @@ using static Android.Icu.Text.Transliterator;
 using Android.Media.TV;
 using NorvaTor.Core.BL.Notificaciones;
 using static Android.App.DatePickerDialog;
-using static NorvaTor.Core.DaL.DaLUsuario;
+//using static NorvaTor.Core.DaL.DaLUsuario;
 
 namespace CyvoMex.Promociones.Contenedor
 {

@@ -176,7 +176,7 @@ namespace CyvoMex.Catalogo.Contenedores
             }
             else
             {
-                (ZalvazoApp.ActividadActual as CatalogoActivity).MostrarProductos(resultados, "");
+                (ZalvazoApp.ActividadActual as CatalogoActivity).MostrarProductos(resultados, "", null, true);
             }
         }
 

@@ -93,7 +93,7 @@ namespace CyvoMex
                     ? AdministradorComun.Instance.ObtenerValorDeParametros("PromocionesActivas").Equals("1")
                     ? true : false : false;
             string permitirParsUDN = permitirUdns;
-            var UDNSPermitidasClickCollect = permitirParsUDN.Split(",");
+            var UDNSPermitidasClickCollect = permitirParsUDN.Split(',');
             if (usuario != null)
             {
                 if (usuario.PaisCliente == 1 && !usuario.UdnCliente.Equals("0375"))

@@ -18,7 +18,7 @@ using Android.Graphics;
 
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
-using BaseDrawerActivity = CyvoMex.Utilerias.Clases.BaseDrawerActivity;
+using BaseDrawerActivity = CyvoMex.BaseDrawerActivity;
 using Fragment = AndroidX.Fragment.App.Fragment;
 using FragmentManager = AndroidX.Fragment.App.FragmentManager;
 using FragmentTransaction = AndroidX.Fragment.App.FragmentTransaction;

@@ -113,7 +113,7 @@ namespace CyvoMex
         }
 
         void ChangeLanguage(object sender, EventArgs e) {
-            if (AdministradorComun.Instance.PaisActualNumerico != (int) TipoPais.Mexico)
+            if (AdministradorComun.Instance.PaisActualNumerico != (int) PaisesPorcentajes.Mexico)
             {
                 if ((Activity ?? ZalvazoApp.ActividadActual) is CatalogoActivity)
                 {

@@ -116,7 +116,7 @@ namespace CyvoMex.Promociones.Contenedor
                 }
 
                 var fecha = "";
-                var aux = txtDateReminder.Text.Split("/");
+                var aux = txtDateReminder.Text.Split('/');
                 for (int i = 0; i < aux.Length; i++)
                 {
                     fecha = (i < aux.Length - 1 ? "/" : "") + aux[i] + fecha;

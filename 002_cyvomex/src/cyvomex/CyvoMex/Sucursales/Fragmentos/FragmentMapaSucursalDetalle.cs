@@ -20,7 +20,7 @@ using Android.Gms.Location;
 
 using Newtonsoft.Json;
 
-using NorvaTor.Core.Datos.DocumentoSucursalDto;
+using static NorvaTor.Core.Datos.DocumentoSucursalDto;
 using CyvoMex.Sucursales.Contenedores;
 using CyvoMex.Sucursales.Utilerias;
 using CyvoMex.Utilerias.Clases;

@@ -19,7 +19,7 @@ namespace CyvoMex.Utilerias.Clases
 			this.mensaje = (Application.Context as ZalvazoApp).ObtenerMensajePermisos();
 		}
 
-		public async Task<bool> VerificarPermiso(Permission[] permisos)
+		public async Task<bool> VerificarPermiso(params Permission[] permisos)
 		{
 			bool mostrarDialogo = true;
 

@@ -11,6 +11,7 @@ using NorvaTor.Core.Datos;
 using NorvaTor.Core.Negocio;
 using NorvaTor.Core.Utilerias;
 using CyvoMex.Utilerias.Clases;
+using CyvoMex.Utilerias.Fragmentos;
 using static NorvaTor.Core.Datos.Producto;
 using Dialog = Android.App.Dialog;
 

@@ -1,7 +1,7 @@
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using NorvaTor.Core.Datos.DocumentoBancosDto;
+using static NorvaTor.Core.Datos.DocumentoBancosDto;
 using NorvaTor.Core.Negocio;
 using AndroidX.Fragment.App;
 using System.Collections.Generic;

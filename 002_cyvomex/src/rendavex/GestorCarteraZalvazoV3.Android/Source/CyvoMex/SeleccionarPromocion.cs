@@ -1,7 +1,7 @@
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using NorvaTor.Core.Datos.DocumentoMensualidades;
+using static NorvaTor.Core.Datos.DocumentoMensualidades;
 using NorvaTor.Core.Negocio;
 using AndroidX.Fragment.App;
 using System;

@@ -15,7 +15,7 @@ using NorvaTor.Core.Negocio;
 using NorvaTor.Core.BL.Usuarios.Dto;
 using CyvoMex;
 using CyvoMex.Recursos.Graficos;
-using static NorvaTor.Core.Negocio.AdministradorStock;
+//using static NorvaTor.Core.Negocio.AdministradorStock;
 using CyvoMex.BolsaCompra.Pedido.Adaptadores;
 using NorvaTor.Core.Compartidos;
 using Android.Graphics;

@@ -10,7 +10,7 @@ using Android.Gms.Location;
 using Android.Gms.Common.Apis;
 using Android.Runtime;
 using NorvaTor.Core.Negocio;
-using static NorvaTor.Core.Negocio.AdministradorPCT;
+//using static NorvaTor.Core.Negocio.AdministradorPCT;
 using Android.Util;
 using Android.Graphics;
 using System.Net;

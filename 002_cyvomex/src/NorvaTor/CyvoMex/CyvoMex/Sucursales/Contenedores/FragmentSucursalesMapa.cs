@@ -162,7 +162,7 @@ namespace CyvoMex.Sucursales.Contenedores
 					mapa.SetInfoWindowAdapter(new InfoWindowAdapterMap(Context));
 					mapa.InfoWindowClick += MostrarDetallesSucursal;
 
-					bool GPS = await new ValidarGPS().GPSHabilitado();
+					bool GPS = ConnectionUtils.ValidarGPS();
 					if (GPS)
 					{
 						mapa.MyLocationEnabled = true;
@@ -313,7 +313,7 @@ namespace CyvoMex.Sucursales.Contenedores
 					if (item.Latitude != "" && item.Longitude != "")
 					{
 						var direccion = "";
-						var directionArray = item.Direccion.Split(" ");
+						var directionArray = item.Direccion.Split(' ');
 						int i = 1;
 						for (int j = 0; j < directionArray.Length; j++)
 						{

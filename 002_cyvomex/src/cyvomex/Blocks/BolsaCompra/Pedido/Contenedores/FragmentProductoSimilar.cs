@@ -14,7 +14,7 @@ using Plugin.CurrentActivity;
 using Plugin.Media.Abstractions;
 using Android.Content.Res;
 using SectionedRecyclerview.Droid;
-using static CyvoMex.BolsaCompra.ItemConsignacionAdapter;
+//using static CyvoMex.BolsaCompra.ItemConsignacionAdapter;
 using CyvoMex.Comunes.Tutorial;
 
 namespace CyvoMex.BolsaCompra.Pedido.Contenedores
@@ -152,7 +152,7 @@ namespace CyvoMex.BolsaCompra.Pedido.Contenedores
                     });
                 }
 
-                if (tieneSimilar?.TipoProducto == Core.Negocio.Enumerados.EnumTipoProducto.BASE)
+                if (tieneSimilar?.TipoProducto == NorvaTor.Core.Negocio.Enumerados.EnumTipoProducto.BASE)
                 {
                     productoPedido.TallasSugeridas?.ForEach(x =>
                     {
@@ -168,7 +168,7 @@ namespace CyvoMex.BolsaCompra.Pedido.Contenedores
                     });
                 }
 
-                if (tieneSimilar?.TipoProducto == Core.Negocio.Enumerados.EnumTipoProducto.SIMILAR)
+                if (tieneSimilar?.TipoProducto == NorvaTor.Core.Negocio.Enumerados.EnumTipoProducto.SIMILAR)
                 {
                     var similar = productoPedido.ProductosSimilares.Where(x => x.ClaveProducto == tieneSimilar.ClaveProducto).FirstOrDefault();
                     similar.UltimoSeleccionado = true;
@@ -255,7 +255,7 @@ namespace CyvoMex.BolsaCompra.Pedido.Contenedores
                                 });
                             }
 
-                            if (tieneSimilar?.TipoProducto == Core.Negocio.Enumerados.EnumTipoProducto.BASE)
+                            if (tieneSimilar?.TipoProducto == NorvaTor.Core.Negocio.Enumerados.EnumTipoProducto.BASE)
                             {
                                 productoPedido.TallasSugeridas?.ForEach(x =>
                                 {
@@ -271,7 +271,7 @@ namespace CyvoMex.BolsaCompra.Pedido.Contenedores
                                 });
                             }
 
-                            if (tieneSimilar?.TipoProducto == Core.Negocio.Enumerados.EnumTipoProducto.SIMILAR)
+                            if (tieneSimilar?.TipoProducto == NorvaTor.Core.Negocio.Enumerados.EnumTipoProducto.SIMILAR)
                             {
                                 var similar = productoPedido.ProductosSimilares.Where(x => x.ClaveProducto == tieneSimilar.ClaveProducto).FirstOrDefault();
                                 similar.UltimoSeleccionado = true;
@@ -334,7 +334,7 @@ namespace CyvoMex.BolsaCompra.Pedido.Contenedores
                             }
                         });
 
-                        if (tieneSimilar?.TipoProducto == Core.Negocio.Enumerados.EnumTipoProducto.BASE)
+                        if (tieneSimilar?.TipoProducto == NorvaTor.Core.Negocio.Enumerados.EnumTipoProducto.BASE)
                         {
                             var talla = productoPedido.TallasSugeridas.Where(x => x.TallaId == tieneSimilar.ClaveTalla)?.FirstOrDefault();
                             talla.TallaSeleccionada = true;
@@ -345,7 +345,7 @@ namespace CyvoMex.BolsaCompra.Pedido.Contenedores
                                 x.Seleccionado = false;
                             });
                         }
-                        if (tieneSimilar?.TipoProducto == Core.Negocio.Enumerados.EnumTipoProducto.SIMILAR)
+                        if (tieneSimilar?.TipoProducto == NorvaTor.Core.Negocio.Enumerados.EnumTipoProducto.SIMILAR)
                         {
                             var similar = productoPedido.ProductosSimilares.Where(x => x.ClaveProducto == tieneSimilar.ClaveProducto).FirstOrDefault();
                             similar.UltimoSeleccionado = true;
@@ -466,7 +466,7 @@ namespace CyvoMex.BolsaCompra.Pedido.Contenedores
                         ItemProductoPedido tallaUltimaSeleccionada = null;
                         if (item.TallaSeleccionada)
                         {
-                            tallaUltimaSeleccionada = AdministradorPedidos.Instance?.PedidoActual?.Similares?.Where(x => x.TipoProducto == Core.Negocio.Enumerados.EnumTipoProducto.BASE && x.ClaveTalla == item.TallaId && x.ClaveProductoBase == productos.ClaveProducto && x.ClaveContacto == productos.ClaveContacto)?.FirstOrDefault();
+                            tallaUltimaSeleccionada = AdministradorPedidos.Instance?.PedidoActual?.Similares?.Where(x => x.TipoProducto == NorvaTor.Core.Negocio.Enumerados.EnumTipoProducto.BASE && x.ClaveTalla == item.TallaId && x.ClaveProductoBase == productos.ClaveProducto && x.ClaveContacto == productos.ClaveContacto)?.FirstOrDefault();
                         }
 
                         if (tallaUltimaSeleccionada?.UltimoSeleccionado == true)
@@ -511,7 +511,7 @@ namespace CyvoMex.BolsaCompra.Pedido.Contenedores
 
                             if (item.TallaSeleccionada)
                             {
-                                tallaUltimaSeleccionada = AdministradorPedidos.Instance?.PedidoActual?.Similares?.Where(x => x.TipoProducto == Core.Negocio.Enumerados.EnumTipoProducto.BASE && x.ClaveTalla == item.TallaId && x.ClaveProductoBase == productoPedido.ClaveProducto && x.ClaveContacto == productoPedido.ClaveContacto)?.FirstOrDefault();
+                                tallaUltimaSeleccionada = AdministradorPedidos.Instance?.PedidoActual?.Similares?.Where(x => x.TipoProducto == NorvaTor.Core.Negocio.Enumerados.EnumTipoProducto.BASE && x.ClaveTalla == item.TallaId && x.ClaveProductoBase == productoPedido.ClaveProducto && x.ClaveContacto == productoPedido.ClaveContacto)?.FirstOrDefault();
                             }
 
                             if (tallaUltimaSeleccionada?.ClaveTalla != item.TallaId)

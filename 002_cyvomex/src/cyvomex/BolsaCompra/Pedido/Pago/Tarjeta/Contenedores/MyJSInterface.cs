@@ -2,8 +2,8 @@ using Android.Content;
 using Android.Webkit;
 using NorvaTor.Core;
 using NorvaTor.Core.Datos;
-using NorvaTor.Core.Datos.DocumentoBancosDto;
-using NorvaTor.Core.Datos.DocumentoMensualidades;
+using static NorvaTor.Core.Datos.DocumentoBancosDto;
+using static NorvaTor.Core.Datos.DocumentoMensualidades;
 using NorvaTor.Core.Negocio;
 using NorvaTor.Core.Negocio.Enumerados;
 using NorvaTor.Core.Utilerias;
@@ -429,7 +429,7 @@ namespace CyvoMex.BolsaCompra.Pedido.Pago.Tarjeta.Contenedores
 
                             transaction.AddToBackStack(null);
 
-                            var fragConfirmarPago = new FragmentConfirmarPago(respuestaServicio, Enumerados.FormaPagoOrden.TarjetaCredito);
+                            var fragConfirmarPago = new FragmentConfirmarPago(respuestaServicio, Enumerados.FormaPagoOrden.TarjetaCredito, null);
 
                             transaction.Replace(Resource.Id.FrameCatalogo, fragConfirmarPago, FragmentConfirmarPago.TAG);
 

@@ -1,6 +1,7 @@
 using System;
 using NorvaTor.Core.Negocio;
 using Newtonsoft.Json.Linq;
+using Crashlytics = Com.Crashlytics.Android;
 
 namespace CyvoMex
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Android.App;
 using Android.Content;
@@ -51,19 +52,15 @@ namespace CyvoMex
             {
                 return false;
             }
-            return Regex.IsMatch(correo.Trim(), @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+            return Regex.IsMatch(correo.Trim(), @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
         }
 
         /// <summary>
-        /// Contraseña de al menos 8 caracteres con letras y numeros.
+        /// Contraseña de al menos 6 caracteres, sin espacios.
         /// </summary>
         public static bool IsValidPassword(string contrasena)
         {
-            if (string.IsNullOrEmpty(contrasena) || contrasena.Length < 8)
-            {
-                return false;
-            }
-            return Regex.IsMatch(contrasena, "[A-Za-z]") && Regex.IsMatch(contrasena, "[0-9]");
+            return !string.IsNullOrEmpty(contrasena) && contrasena.Length >= 6 && !contrasena.Any(char.IsWhiteSpace);
         }
 
         /// <summary>

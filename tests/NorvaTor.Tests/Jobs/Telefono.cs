@@ -1,0 +1,37 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Newtonsoft.Json.Linq;
+
+namespace NorvaTor.Tests.Jobs
+{
+    /// <summary>Runs the app on the device stand-in in its own process, with a fresh data folder, and drives it with device commands.</summary>
+    public static class Telefono
+    {
+        /// <summary>Runs the commands (one per line) from the launcher on; returns what the device printed.</summary>
+        public static string Ejecutar(string ordenes, string carpeta = null)
+        {
+            carpeta = carpeta ?? Path.Combine(Path.GetTempPath(), "norvator-device-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(carpeta);
+            var inicio = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Device.exe") + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+            };
+            inicio.EnvironmentVariables["ANDROID_DATA"] = carpeta;
+            inicio.EnvironmentVariables["HOME"] = carpeta;
+            using (var p = Process.Start(inicio))
+            {
+                p.StandardInput.WriteLine(ordenes.Replace("\r", "") + "\nquit");
+                p.StandardInput.Close();
+                var salida = p.StandardOutput.ReadToEnd();
+                p.WaitForExit(120000);
+                return salida;
+            }
+        }
+
+        /// <summary>What the backend stand-in kept for the run in that data folder (orders, charges, contacts...).</summary>
+        public static JObject Estado(string carpeta) => JObject.Parse(File.ReadAllText(Path.Combine(carpeta, "backend", "estado.json")));
+    }
+}

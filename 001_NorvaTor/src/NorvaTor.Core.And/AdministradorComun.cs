@@ -317,6 +317,13 @@ namespace NorvaTor.Core.Negocio
 
         }
 
+        public string ClaveCallCenterNacional => ObtenerValorDeParametros("ClaveCallCenterNacional");
+        public string ClaveCallCenterInternacional => ObtenerValorDeParametros("ClaveCallCenterInternacional");
+        // Valores de TipoEnvioId en la configuración del cliente: "1" domicilio, "2" sucursal
+        public string TipoEnvioEntregaDomicilio => "1";
+        public string TipoEnvioEnTienda => "2";
+        public string UdnPredeterminada => AdministradorUsuarios.Instance.UsuarioActual?.NombreUdnCliente;
+
         public string ZonaPreciosActual
         {
             get

@@ -42,7 +42,7 @@ namespace NorvaTor.Core.Negocio
         public decimal Tax { get; set; }
 
         [DataMember]
-        public DateTime? FechaEntrega { get; set; }
+        public string FechaEntrega { get; set; }
 
         [DataMember]
         public DateTime? ReservadoForaneo { get; set; }

@@ -20,7 +20,7 @@ namespace NorvaTor.Core.Negocio
         public string CodeModelo { get; set; }
 
         [DataMember]
-        public string Talla { get; set; }
+        public Producto.TallaDto Talla { get; set; }
 
         [DataMember]
         public string NombreContacto { get; set; }

@@ -9,7 +9,7 @@ namespace NorvaTor.Core.Negocio
             Alternativas = CantidadAlternativasBolsa,
             UNIDADES_POR_PRODUCTO = CantidadXAlternativa,
             TOTAL_ARTICULOS_BOLSA = CantidadAlternativasBolsa,
-            CantidadBolsa = 3,
+            CantidadBolsa = CantidadAlternativasBolsa,
             CantidadAlternativasBolsa = 2
         }
 

@@ -1641,7 +1641,7 @@ namespace NorvaTor.Core.Negocio
                         ClaveContacto = alternativa.ClaveContacto.GetValueOrDefault(),
                         ClaveProducto = alternativa.ClaveProducto,
                         ClaveTalla = alternativa.ClaveTalla,
-                        Estatus = alternativa.Resultado
+                        Estatus = alternativa.Resultado == Enumerados.ResultadoReservadoAlternativa.MensajeSimilar ? Enumerados.ResultadoReservadoAlternativa.NegadoBusqueda : alternativa.Resultado
                     });
                 }
 

@@ -310,6 +310,13 @@ namespace NorvaTor.Core.Negocio
 
         }
 
+        // Forma en que lo llama el catálogo web (iPaper): el producto es para el propio cliente (contacto 0), al precio vigente de la página
+        public void AgregarProducto(string productoId, short productoTallaId, string productoTallaDescripcion, int cantidad, decimal productoPrecio, string tipoProducto, decimal PrecioVigente, bool esIpaper)
+            => AgregarProducto(productoId, productoTallaId, productoTallaDescripcion, cantidad, 0, tipoProducto, PrecioVigente, esIpaper);
+
+        public Task<bool> ChecarCantidadProductos(Enumerados.EnumTipoCantidadBolsa CantidadBolsaPorUnidad, string productoId, short ProductoTallaId, string productoTallaDescripcion, int cantidad, decimal productoPrecio, string tipoProducto, decimal PrecioVigente, bool esIpaper)
+            => ChecarCantidadProductos(CantidadBolsaPorUnidad, productoId, ProductoTallaId, productoTallaDescripcion, cantidad, 0, tipoProducto, PrecioVigente, esIpaper);
+
         public async Task<bool> ChecarCantidadProductos(Enumerados.EnumTipoCantidadBolsa tipo, string claveProducto = null, short claveTalla = 0, string talla = null, int cantidad = 0, long claveContacto = 0, string estatus = null, decimal precio = 0, bool check = false)
         {
             var auxCantidadXAlternativa = AdministradorComun.Instance.ObtenerValorDeParametros("UnidadesXAlternativa");

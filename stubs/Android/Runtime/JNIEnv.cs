@@ -324,12 +324,4 @@ namespace Android.Runtime
             return handle == IntPtr.Zero ? null : JavaPeers.Elements(handle, typeof(T)).Cast<T>().ToList();
         }
     }
-
-    public static class JavaObjectExtensions
-    {
-        public static T[] ToArray<T>(this Java.Lang.Object value)
-        {
-            return value == null ? null : JavaPeers.Elements(value.Handle, typeof(T)).Cast<T>().ToArray();
-        }
-    }
 }

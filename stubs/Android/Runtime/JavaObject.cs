@@ -69,6 +69,12 @@ namespace Java.Lang
             return value == null ? null : GetObject<Object>(JavaPeers.ToHandle(value), Android.Runtime.JniHandleOwnership.TransferLocalRef);
         }
 
+        // The elements of this Java array (Mono.Android's JavaObjectExtensions.ToArray; an instance method so callers need no using).
+        public T[] ToArray<T>()
+        {
+            return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<T>(JavaPeers.Elements(Handle, typeof(T))));
+        }
+
         public override string ToString()
         {
             object java = JavaPeers.JavaOf(this);

@@ -45,7 +45,7 @@ namespace Android
         }
 
         /// <summary>Id of "@android:kind/name" (names as in android.R, e.g. text1, simple_list_item_1).</summary>
-        internal static int IdOf(string kind, string name)
+        public static int IdOf(string kind, string name)
         {
             var t = typeof(Resource).GetNestedType(char.ToUpperInvariant(kind[0]) + kind.Substring(1));
             var key = name.Replace("_", "");
@@ -53,7 +53,7 @@ namespace Android
             return f != null ? (int)f.GetValue(null) : Content.Res.ResourceTable.IdOf("android:" + kind, name);
         }
 
-        internal static string NameOf(int id)
+        public static string NameOf(int id)
         {
             foreach (var t in typeof(Resource).GetNestedTypes())
                 foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.Static))

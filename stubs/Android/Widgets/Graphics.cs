@@ -135,9 +135,12 @@ namespace Android.Graphics
 
         public void SetValues(float[] values) { Array.Copy(values, v, 9); }
 
-        public bool PostScale(float sx, float sy)
+        public bool PostScale(float sx, float sy) => PostScale(sx, sy, 0, 0);
+
+        // M' = S(sx, sy, px, py) * M: the scale about the pivot (px, py) applied after this matrix.
+        public bool PostScale(float sx, float sy, float px, float py)
         {
-            for (int i = 0; i < 3; i++) { v[i] *= sx; v[3 + i] *= sy; }
+            for (int i = 0; i < 3; i++) { v[i] = sx * v[i] + (px - sx * px) * v[6 + i]; v[3 + i] = sy * v[3 + i] + (py - sy * py) * v[6 + i]; }
             return true;
         }
 

@@ -178,6 +178,105 @@ namespace Android.Media
         {
         }
     }
+    public enum AudioSource
+    {
+        Default = 0,
+        Mic = 1,
+    }
+
+    public enum ChannelIn
+    {
+        Mono = 16,
+        Stereo = 12,
+    }
+
+    public enum Encoding
+    {
+        Pcm16bit = 2,
+        Pcm8bit = 3,
+    }
+
+    // The device has no microphone: it feeds the PCM data of the WAV file in DeviceRecording, then silence, at the real rate.
+    public class AudioRecord : Java.Lang.Object
+    {
+        public static string DeviceRecording { get; set; }
+
+        private readonly int bytesPorSegundo;
+        private byte[] datos = new byte[0];
+        private long entregados;
+        private System.Diagnostics.Stopwatch reloj;
+
+        public AudioRecord(AudioSource audioSource, int sampleRateInHz, ChannelIn channelConfig, Encoding audioFormat, int bufferSizeInBytes)
+        {
+            bytesPorSegundo = sampleRateInHz * (channelConfig == ChannelIn.Stereo ? 2 : 1) * (audioFormat == Encoding.Pcm8bit ? 1 : 2);
+        }
+
+        public static int GetMinBufferSize(int sampleRateInHz, ChannelIn channelConfig, Encoding audioFormat)
+        {
+            // About 40 ms of audio, like a phone's recorder.
+            return sampleRateInHz / 25 * (channelConfig == ChannelIn.Stereo ? 2 : 1) * (audioFormat == Encoding.Pcm8bit ? 1 : 2);
+        }
+
+        public void StartRecording()
+        {
+            datos = DeviceRecording != null && File.Exists(DeviceRecording) ? DatosWav(File.ReadAllBytes(DeviceRecording)) : new byte[0];
+            entregados = 0;
+            reloj = System.Diagnostics.Stopwatch.StartNew();
+        }
+
+        // Blocks until sizeInBytes of audio have been "heard", like the real recorder.
+        public int Read(byte[] audioData, int offsetInBytes, int sizeInBytes)
+        {
+            if (reloj == null)
+            {
+                return -3;
+            }
+            long listos = (long)(reloj.Elapsed.TotalSeconds * bytesPorSegundo) - entregados;
+            if (listos < sizeInBytes)
+            {
+                System.Threading.Thread.Sleep((int)Math.Ceiling((sizeInBytes - listos) * 1000.0 / bytesPorSegundo));
+            }
+            sizeInBytes &= ~1;
+            for (int i = 0; i < sizeInBytes; i++)
+            {
+                audioData[offsetInBytes + i] = entregados + i < datos.Length ? datos[entregados + i] : (byte)0;
+            }
+            entregados += sizeInBytes;
+            return sizeInBytes;
+        }
+
+        public void Stop()
+        {
+            reloj = null;
+        }
+
+        public void Release()
+        {
+            reloj = null;
+            datos = new byte[0];
+        }
+
+        // The bytes of a WAV file's "data" chunk (the whole file when it has no RIFF header: raw PCM).
+        private static byte[] DatosWav(byte[] archivo)
+        {
+            if (archivo.Length < 12 || System.Text.Encoding.ASCII.GetString(archivo, 0, 4) != "RIFF")
+            {
+                return archivo;
+            }
+            for (int i = 12; i + 8 <= archivo.Length;)
+            {
+                int largo = BitConverter.ToInt32(archivo, i + 4);
+                if (System.Text.Encoding.ASCII.GetString(archivo, i, 4) == "data")
+                {
+                    var datos = new byte[Math.Min(largo, archivo.Length - i - 8)];
+                    Array.Copy(archivo, i + 8, datos, 0, datos.Length);
+                    return datos;
+                }
+                i += 8 + largo + (largo & 1);
+            }
+            return new byte[0];
+        }
+    }
 }
 
 namespace Android.Media.TV

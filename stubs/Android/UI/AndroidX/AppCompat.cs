@@ -125,8 +125,10 @@ namespace AndroidX.AppCompat.App
 
         protected override void OnCreate(Bundle savedInstanceState) { base.OnCreate(savedInstanceState); content.Build(this); }
         public override void SetTitle(string title) { base.SetTitle(title); content.Title = title; }
+        public override string Message => content.Message;
         public void SetMessage(string message) => content.SetMessage(message);
         public void SetView(View view) => content.View = view;
+        public void SetIcon(int resId) { }
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => content.Buttons[whichButton] = (text, handler);
         public Button GetButton(int whichButton) => FindViewById<Button>(whichButton == -1 ? AlertContent.Button1 : whichButton == -2 ? AlertContent.Button2 : AlertContent.Button3);
         public ListView ListView => FindViewById<ListView>(AlertContent.ListId);
@@ -253,36 +255,6 @@ namespace AndroidX.AppCompat.Widget
     {
         public AppCompatImageView(Context context) : base(context) { }
         public AppCompatImageView(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class AppCompatTextView : TextView
-    {
-        public AppCompatTextView(Context context) : base(context) { }
-        public AppCompatTextView(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class AppCompatEditText : EditText
-    {
-        public AppCompatEditText(Context context) : base(context) { }
-        public AppCompatEditText(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class AppCompatButton : Button
-    {
-        public AppCompatButton(Context context) : base(context) { }
-        public AppCompatButton(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class AppCompatCheckBox : CheckBox
-    {
-        public AppCompatCheckBox(Context context) : base(context) { }
-        public AppCompatCheckBox(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class SwitchCompat : CompoundButton
-    {
-        public SwitchCompat(Context context) : base(context) { }
-        public SwitchCompat(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
     }
 }
 

@@ -45,7 +45,7 @@ namespace AndroidX.Fragment.App
         public int TargetRequestCode { get; private set; }
         public FragmentManager FragmentManager => Manager;
         public FragmentManager ParentFragmentManager => Manager ?? throw new InvalidOperationException("Fragment " + this + " not associated with a fragment manager.");
-        public FragmentManager ChildFragmentManager => child ??= new FragmentManager(Activity, this);
+        public FragmentManager ChildFragmentManager => child ??= new FragmentManager(null, this);
         public LayoutInflater LayoutInflater => LayoutInflater.From(Activity);
 
         public FragmentActivity RequireActivity() => Activity ?? throw new InvalidOperationException("Fragment " + this + " not attached to an activity.");
@@ -174,9 +174,11 @@ namespace AndroidX.Fragment.App
         int nextId;
         bool posted;
 
-        internal FragmentManager(FragmentActivity activity, Fragment parent) { Activity = activity; Parent = parent; }
+        readonly FragmentActivity activity;
 
-        internal FragmentActivity Activity { get; }
+        internal FragmentManager(FragmentActivity activity, Fragment parent) { this.activity = activity; Parent = parent; }
+
+        internal FragmentActivity Activity => activity ?? Parent?.Activity;
         internal Fragment Parent { get; }
         public IList<Fragment> Fragments => Added.ToList();
         public int BackStackEntryCount => backStack.Count;

@@ -42,7 +42,8 @@ namespace Android.App
         public override Resources Resources => base.Resources;
         ActionBar actionBar;
         public ActionBar ActionBar => actionBar ??= new ActionBar();
-        public FragmentManager FragmentManager => new FragmentManager((this as AndroidX.Fragment.App.FragmentActivity)?.SupportFragmentManager ?? throw new InvalidOperationException("FragmentManager needs a FragmentActivity host here"));
+        /// <summary>The framework fragment manager; here the same manager as SupportFragmentManager.</summary>
+        public AndroidX.Fragment.App.FragmentManager FragmentManager => (this as AndroidX.Fragment.App.FragmentActivity)?.SupportFragmentManager ?? throw new InvalidOperationException("FragmentManager needs a FragmentActivity host here");
 
         public void SetTitle(int resId) => Title = GetString(resId);
 
@@ -117,7 +118,20 @@ namespace Android.App
             return menu;
         }
 
-        public virtual void InvalidateOptionsMenu() => optionsMenu = null;
+        bool menuPending;
+
+        /// <summary>Drops the options menu and rebuilds it on the next turn of the loop (as the action bar does).</summary>
+        public virtual void InvalidateOptionsMenu()
+        {
+            optionsMenu = null;
+            if (menuPending) return;
+            menuPending = true;
+            new Handler(Looper.MainLooper).Post(() =>
+            {
+                menuPending = false;
+                if (optionsMenu == null && IsResumed && !IsFinishing) optionsMenu = BuildOptionsMenu();
+            });
+        }
 
         /// <summary>Delivers a tap on an options menu item, as the action bar does.</summary>
         public virtual bool PerformOptionsItem(IMenuItem item)
@@ -156,7 +170,7 @@ namespace Android.App
         internal void PerformCreate(Bundle state) { OnCreate(state); OnPostCreate(state); }
         internal void PerformStart() { IsStarted = true; OnStart(); }
         internal void PerformRestart() => OnRestart();
-        internal void PerformResume() { IsResumed = true; OnResume(); OnPostResume(); DeviceState.Resumed(this); }
+        internal void PerformResume() { IsResumed = true; OnResume(); OnPostResume(); DeviceState.Resumed(this); if (optionsMenu == null) InvalidateOptionsMenu(); }
         internal void PerformPause() { IsResumed = false; OnPause(); }
         internal void PerformStop() { IsStarted = false; OnStop(); }
         internal void PerformDestroy() { IsDestroyed = true; OnDestroy(); }
@@ -192,7 +206,7 @@ namespace Android.App
     public class Application : ContextWrapper
     {
         internal static Application Current;
-        internal static string PackageNameValue = "com.cyvomex.app";
+        internal static string PackageNameValue = Android.Content.PM.PackageManager.ManifestPackage ?? "com.cyvomex.app";
 
         public Application() { Current ??= this; }
         protected Application(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { Current = this; }
@@ -205,21 +219,6 @@ namespace Android.App
         public virtual void OnLowMemory() { }
         public virtual void OnTrimMemory(TrimMemory level) { }
         public override Context ApplicationContext => this;
-
-        public interface IActivityLifecycleCallbacks : IJavaObject
-        {
-            void OnActivityCreated(Activity activity, Bundle savedInstanceState);
-            void OnActivityDestroyed(Activity activity);
-            void OnActivityPaused(Activity activity);
-            void OnActivityResumed(Activity activity);
-            void OnActivitySaveInstanceState(Activity activity, Bundle outState);
-            void OnActivityStarted(Activity activity);
-            void OnActivityStopped(Activity activity);
-        }
-
-        internal readonly System.Collections.Generic.List<IActivityLifecycleCallbacks> Callbacks = new System.Collections.Generic.List<IActivityLifecycleCallbacks>();
-        public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => Callbacks.Add(callback);
-        public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => Callbacks.Remove(callback);
     }
 
     public enum TrimMemory { Complete = 80, Moderate = 60, Background = 40, UiHidden = 20, RunningCritical = 15, RunningLow = 10, RunningModerate = 5 }

@@ -32,12 +32,10 @@ namespace Android.App
 
         internal static IEnumerable<Type> AppTypes()
         {
-            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (var a in Android.Content.Res.ResourceTable.AndroidAssemblies())
             {
-                if (a.IsDynamic || a.GetName().Name == "Mono.Android") continue;
-                Type[] ts;
-                try { ts = a.GetTypes(); } catch (ReflectionTypeLoadException e) { ts = e.Types.Where(x => x != null).ToArray(); }
-                foreach (var t in ts) if (!t.IsAbstract && t.IsClass) yield return t;
+                if (a == typeof(ActivityThread).Assembly) continue;
+                foreach (var t in Android.Content.Res.ResourceTable.TypesOf(a)) if (!t.IsAbstract && t.IsClass) yield return t;
             }
         }
 
@@ -70,6 +68,7 @@ namespace Android.App
                 if ((flags & ActivityFlags.SingleTop) != 0)
                 {
                     existing.Intent = intent;
+                    if (existing.IsResumed) existing.PerformPause();
                     existing.PerformNewIntent(intent);
                     if (!existing.IsStarted) { existing.PerformRestart(); existing.PerformStart(); }
                     existing.PerformResume();
@@ -80,9 +79,10 @@ namespace Android.App
             }
             else if ((flags & ActivityFlags.SingleTop) != 0 && top != null && top.GetType() == type)
             {
-                top.PerformPause();
+                if (top.IsResumed) top.PerformPause();
                 top.Intent = intent;
                 top.PerformNewIntent(intent);
+                if (!top.IsStarted) { top.PerformRestart(); top.PerformStart(); }
                 top.PerformResume();
                 return;
             }
@@ -91,16 +91,13 @@ namespace Android.App
             act.Intent = intent;
             if (requestCode >= 0) { act.Caller = caller; act.RequestCode = requestCode; }
             Stack.Add(act);
-            var cbs = Application.Current?.Callbacks.ToArray() ?? new Application.IActivityLifecycleCallbacks[0];
             act.PerformCreate(null);
-            foreach (var c in cbs) c.OnActivityCreated(act, null);
             if (act.IsFinishing) { Remove(act); return; }
             act.PerformStart();
             act.PerformResume();
-            foreach (var c in cbs) c.OnActivityResumed(act);
             if (top != null && Stack.Contains(top))
             {
-                top.PerformStop();
+                if (top.IsStarted) top.PerformStop();
                 if (NoHistory(top)) Destroy(top, false);
             }
         }

@@ -125,9 +125,26 @@ namespace Android.App
             }
         }
 
-        /// <summary>Runs the main loop until the app is idle: no due message, no running async-void handler, and nothing queued within quietMs.
-        /// Returns false if still busy after timeoutMs. Must be called on the UI thread.</summary>
-        public static bool RunUntilIdle(int timeoutMs = 30000, int quietMs = 100)
+        /// <summary>A "still working in the background" check the device may set (e.g. backend requests in flight).
+        /// When null: thread-pool workers busy beyond those busy when the app was last idle.</summary>
+        public static Func<bool> BackgroundBusy { get; set; }
+        /// <summary>How long background work alone (no UI message) keeps the app from being idle.</summary>
+        public static int BackgroundGraceMs { get; set; } = 0;
+        static int workerBaseline;
+
+        static int BusyWorkers()
+        {
+            ThreadPool.GetMaxThreads(out var max, out _);
+            ThreadPool.GetAvailableThreads(out var free, out _);
+            return max - free;
+        }
+
+        /// <summary>Sets the phone's language (values-xx resources follow it), e.g. "es" or "en".</summary>
+        public static void SetLocale(string language) => Android.Content.Res.Resources.System.Configuration.Locale = new Java.Util.Locale(language);
+
+        /// <summary>Runs the main loop until the app is idle: no message due within delayedMs, no running async-void handler, no background
+        /// work (BackgroundBusy), and quietMs without activity. Returns false if still busy after timeoutMs. Must be called on the UI thread.</summary>
+        public static bool RunUntilIdle(int timeoutMs = 30000, int quietMs = 100, int delayedMs = 800)
         {
             var looper = Looper.MainLooper;
             if (!looper.IsCurrentThread) throw new InvalidOperationException("RunUntilIdle must run on the UI thread");
@@ -137,8 +154,12 @@ namespace Android.App
             {
                 if (looper.RunOne()) { quietSince = System.Environment.TickCount; continue; }
                 long next = looper.NextDelay();
-                bool busy = Volatile.Read(ref looper.PendingOperations) > 0 || (next >= 0 && next <= quietMs);
-                if (!busy && System.Environment.TickCount - quietSince >= quietMs) return true;
+                bool busy = Volatile.Read(ref looper.PendingOperations) > 0 || (next >= 0 && next <= Math.Max(quietMs, delayedMs));
+                int workers = BusyWorkers();
+                if (workers < workerBaseline) workerBaseline = workers;
+                bool background = BackgroundBusy != null ? BackgroundBusy() : workers > workerBaseline;
+                if (background && System.Environment.TickCount - quietSince < BackgroundGraceMs) { looper.Wait(10); continue; }
+                if (!busy && System.Environment.TickCount - quietSince >= quietMs) { workerBaseline = BusyWorkers(); return true; }
                 if (busy) quietSince = System.Environment.TickCount;
                 looper.Wait(Math.Min(quietMs, 20));
             }
@@ -174,8 +195,14 @@ namespace Android.App
         public static void Click(View v) => Run(() => v.PerformClick());
         public static void LongClick(View v) => Run(() => v.PerformLongClick());
 
-        /// <summary>Types text into a text field: focus, then the new text (text-changed events fire).</summary>
-        public static void Type(TextView v, string text) => Run(() => { v.RequestFocus(); v.Text = text; });
+        /// <summary>Types text into a text field (focus, then the new text; text-changed events fire); a search view gets the query and submits it.</summary>
+        public static void Type(View v, string text) => Run(() =>
+        {
+            v.RequestFocus();
+            if (v is SearchView sv) sv.SetQuery(text, true);
+            else if (v is TextView tv) tv.Text = text;
+            else throw new ArgumentException(v + " takes no text");
+        });
 
         public static void EditorAction(TextView v, Android.Views.InputMethods.ImeAction action) => Run(() => v.OnEditorAction(action));
         public static void SetChecked(CompoundButton v, bool value) => Run(() => { if (v.Checked != value) v.PerformClick(); });
@@ -205,7 +232,11 @@ namespace Android.App
                 var a = CurrentActivity;
                 var item = a?.OptionsMenu.FindItem(id);
                 if (item == null && id == Android.Resource.Id.Home && a != null) item = new Menu(a).Add(0, id, 0, "home");
-                if (item != null) { done = true; a.PerformOptionsItem(item); }
+                if (item == null) return;
+                done = true;
+                var av = item.ActionView;
+                if (av != null && av.HasClickHandler) av.PerformClick();
+                else if (!a.PerformOptionsItem(item) && av is ICollapsibleActionView && !item.IsActionViewExpanded) item.ExpandActionView();
             });
             return done;
         }
@@ -213,8 +244,8 @@ namespace Android.App
         /// <summary>Taps a button of the top dialog: -1 positive, -2 negative, -3 neutral.</summary>
         public static bool DialogButton(int which)
         {
-            var d = Dialogs.LastOrDefault(x => x is AlertDialog) as AlertDialog;
-            var b = d?.GetButton(which);
+            var d = Dialogs.LastOrDefault();
+            var b = d?.Window.DecorView.FindViewById(which == -1 ? AlertContent.Button1 : which == -2 ? AlertContent.Button2 : AlertContent.Button3);
             if (b == null || b.Visibility != ViewStates.Visible) return false;
             Click(b);
             return true;

@@ -52,6 +52,8 @@ namespace Android.App
         public bool Cancelable { get; private set; } = true;
         public bool CanceledOnTouchOutside { get; private set; } = true;
         public string Title { get; private set; }
+        /// <summary>The message of an alert dialog (null for other dialogs).</summary>
+        public virtual string Message => null;
         public Android.App.Activity OwnerActivity { get; set; }
         public LayoutInflater LayoutInflater => LayoutInflater.From(Context);
 
@@ -243,6 +245,7 @@ namespace Android.App
         public TDialog Create()
         {
             var d = NewDialog(C);
+            if (C.Title != null) d.SetTitle(C.Title);
             d.SetCancelable(cancelable);
             if (dismissListener != null) d.SetOnDismissListener(dismissListener);
             if (cancelListener != null) d.SetOnCancelListener(cancelListener);
@@ -274,6 +277,7 @@ namespace Android.App
 
         protected override void OnCreate(Bundle savedInstanceState) { base.OnCreate(savedInstanceState); Content.Build(this); }
         public override void SetTitle(string title) { base.SetTitle(title); Content.Title = title; }
+        public override string Message => Content.Message;
         public void SetMessage(string message) => Content.SetMessage(message);
         public void SetMessage(Java.Lang.ICharSequence message) => Content.SetMessage(message?.ToString());
         public void SetView(View view) => Content.View = view;

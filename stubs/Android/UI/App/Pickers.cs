@@ -15,7 +15,11 @@ namespace Android.Widget
         public int DayOfMonth { get; private set; } = DateTime.Today.Day;
         public long MinDate { get; set; }
         public long MaxDate { get; set; }
-        public DateTime DateTime => new DateTime(Year, Month + 1, DayOfMonth);
+        public DateTime DateTime
+        {
+            get => new DateTime(Year, Month + 1, DayOfMonth);
+            set => UpdateDate(value.Year, value.Month - 1, value.Day);
+        }
         public void UpdateDate(int year, int month, int dayOfMonth) { Year = year; Month = month; DayOfMonth = dayOfMonth; }
     }
 

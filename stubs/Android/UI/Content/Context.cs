@@ -87,7 +87,8 @@ namespace Android.Content
 
         public string GetString(int resId) => Resources.GetString(resId);
         public string GetString(int resId, params Java.Lang.Object[] args) => Resources.GetString(resId, args);
-        public Java.Lang.ICharSequence GetText(int resId) => new Java.Lang.String(Resources.GetString(resId));
+        public string GetText(int resId) => Resources.GetString(resId);
+        public Java.Lang.ICharSequence GetTextFormatted(int resId) => new Java.Lang.String(Resources.GetString(resId));
         public Android.Graphics.Color GetColor(int resId) => Resources.GetColor(resId, null);
         public Android.Graphics.Drawables.Drawable GetDrawable(int resId) => Resources.GetDrawable(resId, null);
         public TypedArray ObtainStyledAttributes(int[] attrs) => new TypedArray();

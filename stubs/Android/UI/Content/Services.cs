@@ -33,12 +33,14 @@ namespace Android.Content.PM
     {
         public string PackageName { get; set; }
         public string DataDir => Context.DataFolder;
+        public string Name { get; set; }
         public Android.OS.Bundle MetaData { get; set; } = new Android.OS.Bundle();
     }
 
     public class ActivityInfo : Java.Lang.Object
     {
         public string PackageName { get; set; }
+        public ApplicationInfo ApplicationInfo => new ApplicationInfo { PackageName = PackageName };
         public string Name { get; set; }
     }
 
@@ -165,6 +167,15 @@ namespace Android.Content
         }
 
         public string GetType(Android.Net.Uri uri) => null;
+    }
+}
+
+namespace Android.Content
+{
+    public static class ContentUris
+    {
+        public static Android.Net.Uri WithAppendedId(Android.Net.Uri contentUri, long id) => Android.Net.Uri.Parse(contentUri.ToString().TrimEnd('/') + "/" + id);
+        public static long ParseId(Android.Net.Uri contentUri) => long.TryParse(contentUri.LastPathSegment, out var id) ? id : -1;
     }
 }
 

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Xml.Linq;
 using Android.Content;
 using Android.Content.Res;
+using LinearLayoutParamsAlias = Android.Widget.LinearLayout.LayoutParams;
 
 namespace Android.Views
 {
@@ -51,6 +52,7 @@ namespace Android.Views
         public Context Context { get; }
 
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
+        public static LayoutInflater FromContext(Context context) => From(context);
 
         public LayoutInflater CloneInContext(Context newContext) => new LayoutInflater(newContext);
 
@@ -115,7 +117,9 @@ namespace Android.Views
                 view = Instantiate(type);
             }
             if (attrs.Get("id") is string id) view.Id = attrs.ResolveId(id);
-            view.LayoutParameters = new ViewGroup.MarginLayoutParams(Dimension(attrs.Get("layout_width")), Dimension(attrs.Get("layout_height")));
+            int w = Dimension(attrs.Get("layout_width")), h = Dimension(attrs.Get("layout_height"));
+            view.LayoutParameters = parent != null ? parent.GenerateLayoutParams(w, h) : new ViewGroup.MarginLayoutParams(w, h);
+            if (view.LayoutParameters is LinearLayoutParamsAlias ll && float.TryParse(attrs.Get("layout_weight"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var wt)) ll.Weight = wt;
             view.OnInflate(attrs);
             if (view is ViewGroup g) InflateChildren(e, g);
             view.OnFinishInflate();
@@ -187,7 +191,7 @@ namespace Android.Views
             {
                 string key = baseType.Name + ":" + name;
                 if (types.TryGetValue(key, out var t)) return t;
-                var all = AppDomain.CurrentDomain.GetAssemblies().SelectMany(SafeTypes).Where(x => baseType.IsAssignableFrom(x) && !x.IsAbstract).ToList();
+                var all = ResourceTable.AndroidAssemblies().SelectMany(ResourceTable.TypesOf).Where(x => Assignable(baseType, x)).ToList();
                 if (!name.Contains('.'))
                     t = frameworkPrefixes.Select(p => all.FirstOrDefault(x => x.FullName == p + name)).FirstOrDefault(x => x != null);
                 else
@@ -209,11 +213,9 @@ namespace Android.Views
             }
         }
 
-        static IEnumerable<Type> SafeTypes(Assembly a)
+        static bool Assignable(Type baseType, Type t)
         {
-            try { return a.GetTypes(); }
-            catch (ReflectionTypeLoadException ex) { return ex.Types.Where(x => x != null); }
-            catch { return Type.EmptyTypes; }
+            try { return !t.IsAbstract && baseType.IsAssignableFrom(t); } catch { return false; }
         }
     }
 

@@ -218,12 +218,28 @@ namespace Android.Views
         public LayerType LayerType { get; private set; }
         public void SetLayerType(LayerType type, Android.Graphics.Paint paint) => LayerType = type;
         public virtual void Invalidate() { }
+        public void Draw(Android.Graphics.Canvas canvas) => OnDraw(canvas);
+        protected virtual void OnDraw(Android.Graphics.Canvas canvas) { }
+        public int NextFocusLeftId { get; set; } = NoId;
+        public int NextFocusRightId { get; set; } = NoId;
+        public int NextFocusUpId { get; set; } = NoId;
+        public int NextFocusDownId { get; set; } = NoId;
+        public ScrollbarStyles ScrollBarStyle { get; set; }
+        public bool ScrollbarFadingEnabled { get; set; } = true;
+        public bool DrawingCacheEnabled { get; set; }
+        public void BuildDrawingCache() { }
         public virtual void RequestLayout() { }
         public void ForceLayout() { }
         public void BringToFront() { }
         public void Measure(int widthMeasureSpec, int heightMeasureSpec) => OnMeasure(widthMeasureSpec, heightMeasureSpec);
-        protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) =>
-            SetMeasuredDimension(MeasureSpec.GetMode(widthMeasureSpec) == MeasureSpecMode.Unspecified ? Width : MeasureSpec.GetSize(widthMeasureSpec), MeasureSpec.GetMode(heightMeasureSpec) == MeasureSpecMode.Unspecified ? Height : MeasureSpec.GetSize(heightMeasureSpec));
+        /// <summary>Headless measure: the spec's size, or (unspecified) the view's size, else the screen's.</summary>
+        protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
+        {
+            var dm = Android.Content.Res.Resources.System.DisplayMetrics;
+            int w = MeasureSpec.GetMode(widthMeasureSpec) == MeasureSpecMode.Unspecified ? (Width > 0 ? Width : dm.WidthPixels) : MeasureSpec.GetSize(widthMeasureSpec);
+            int h = MeasureSpec.GetMode(heightMeasureSpec) == MeasureSpecMode.Unspecified ? (Height > 0 ? Height : dm.HeightPixels) : MeasureSpec.GetSize(heightMeasureSpec);
+            SetMeasuredDimension(w, h);
+        }
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { MeasuredWidth = measuredWidth; MeasuredHeight = measuredHeight; }
         public void Layout(int l, int t, int r, int b) { Left = l; Top = t; Width = r - l; Height = b - t; }
         public void SetMinimumHeight(int h) { }
@@ -275,6 +291,8 @@ namespace Android.Views
     }
 
     public enum TextAlignment { Inherit = 0, Gravity = 1, TextStart = 2, TextEnd = 3, Center = 4, ViewStart = 5, ViewEnd = 6 }
+
+    public enum ScrollbarStyles { InsideOverlay = 0, InsideInset = 16777216, OutsideOverlay = 33554432, OutsideInset = 50331648 }
 
     public enum OverScrollMode { Always = 0, IfContentScrolls = 1, Never = 2 }
 

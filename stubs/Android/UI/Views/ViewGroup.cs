@@ -49,6 +49,7 @@ namespace Android.Views
         public virtual int ChildCount => children.Count;
         public IReadOnlyList<View> Children => children;
         public DescendantFocusability DescendantFocusability { get; set; }
+        public Android.Views.Animations.LayoutAnimationController LayoutAnimation { get; set; }
 
         public virtual View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
         public int IndexOfChild(View child) => children.IndexOf(child);
@@ -62,12 +63,16 @@ namespace Android.Views
             if (child == null) throw new ArgumentNullException(nameof(child));
             if (child.Parent != null) throw new InvalidOperationException("The specified child already has a parent. You must call removeView() on the child's parent first.");
             if (lp != null) child.LayoutParameters = lp;
+            else if (child.LayoutParameters == null) child.LayoutParameters = GenerateLayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
             child.Parent = this;
             if (index < 0 || index > children.Count) children.Add(child); else children.Insert(index, child);
             OnViewAdded(child);
         }
 
         public virtual void OnViewAdded(View child) { }
+
+        /// <summary>Layout parameters of this group's kind, as the inflater and AddView give its children.</summary>
+        protected internal virtual LayoutParams GenerateLayoutParams(int width, int height) => new MarginLayoutParams(width, height);
         public virtual bool OnInterceptTouchEvent(MotionEvent e) => false;
 
         public virtual void RemoveView(View child)

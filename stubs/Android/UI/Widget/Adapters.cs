@@ -349,6 +349,19 @@ namespace Android.Widget
         }
 
         public void SmoothScrollToPosition(int position) { }
+
+        /// <summary>The list position (first visible item), to restore after the list is rebuilt.</summary>
+        public Android.OS.IParcelable OnSaveInstanceState()
+        {
+            var b = new Android.OS.Bundle();
+            b.PutInt("selection", SelectedItemPosition);
+            return b;
+        }
+
+        public void OnRestoreInstanceState(Android.OS.IParcelable state)
+        {
+            if (state is Android.OS.Bundle b && b.ContainsKey("selection")) SetSelection(b.GetInt("selection"));
+        }
         public void SmoothScrollToPositionFromTop(int position, int offset) { }
         public void SetSelectionFromTop(int position, int y) => SetSelection(position);
 

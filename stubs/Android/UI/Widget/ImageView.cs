@@ -104,47 +104,4 @@ namespace Android.Widget
             Indeterminate = attrs.Get("indeterminate") != "false" && attrs.Get("style")?.Contains("Horizontal") != true;
         }
     }
-
-    public class SeekBar : ProgressBar
-    {
-        public class ProgressChangedEventArgs : EventArgs
-        {
-            public ProgressChangedEventArgs(SeekBar seekBar, int progress, bool fromUser) { SeekBar = seekBar; Progress = progress; FromUser = fromUser; }
-            public SeekBar SeekBar { get; }
-            public int Progress { get; }
-            public bool FromUser { get; }
-        }
-
-        int progress;
-        public SeekBar(Context context) : base(context) { Indeterminate = false; }
-        public SeekBar(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { Indeterminate = false; }
-        public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
-        public override int Progress
-        {
-            get => progress;
-            set { progress = value; ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, value, false)); }
-        }
-    }
-
-    public class RatingBar : ProgressBar
-    {
-        public class RatingBarChangeEventArgs : EventArgs
-        {
-            public RatingBarChangeEventArgs(RatingBar ratingBar, float rating, bool fromUser) { RatingBar = ratingBar; Rating = rating; FromUser = fromUser; }
-            public RatingBar RatingBar { get; }
-            public float Rating { get; }
-            public bool FromUser { get; }
-        }
-
-        float rating;
-        public RatingBar(Context context) : base(context) { Indeterminate = false; }
-        public RatingBar(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { Indeterminate = false; }
-        public event EventHandler<RatingBarChangeEventArgs> RatingBarChange;
-        public int NumStars { get; set; } = 5;
-        public float Rating
-        {
-            get => rating;
-            set { rating = value; RatingBarChange?.Invoke(this, new RatingBarChangeEventArgs(this, value, false)); }
-        }
-    }
 }

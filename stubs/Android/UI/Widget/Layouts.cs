@@ -18,6 +18,8 @@ namespace Android.Widget
             public GravityFlags Gravity { get; set; }
         }
 
+        protected internal override ViewGroup.LayoutParams GenerateLayoutParams(int width, int height) => new LayoutParams(width, height);
+
         public FrameLayout(Context context) : base(context) { }
         public FrameLayout(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
         public FrameLayout(Context context, Android.Util.IAttributeSet attrs, int defStyle) : base(context, attrs) { }
@@ -34,6 +36,8 @@ namespace Android.Widget
             public float Weight { get; set; }
             public GravityFlags Gravity { get; set; }
         }
+
+        protected internal override ViewGroup.LayoutParams GenerateLayoutParams(int width, int height) => new LayoutParams(width, height);
 
         public LinearLayout(Context context) : base(context) { }
         public LinearLayout(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
@@ -73,22 +77,12 @@ namespace Android.Widget
             public int[] GetRules() => rules;
         }
 
+        protected internal override ViewGroup.LayoutParams GenerateLayoutParams(int width, int height) => new LayoutParams(width, height);
+
         public RelativeLayout(Context context) : base(context) { }
         public RelativeLayout(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
         public RelativeLayout(Context context, Android.Util.IAttributeSet attrs, int defStyle) : base(context, attrs) { }
         protected RelativeLayout(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
-    }
-
-    public class TableLayout : LinearLayout
-    {
-        public TableLayout(Context context) : base(context) { }
-        public TableLayout(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class TableRow : LinearLayout
-    {
-        public TableRow(Context context) : base(context) { }
-        public TableRow(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class ScrollView : FrameLayout

@@ -1,4 +1,4 @@
-// Stand-in for Android.Widget.TextView, EditText, Button and the compound buttons (CheckBox, RadioButton, Switch): text, hint, error, checked state and their events.
+// Stand-in for Android.Widget.TextView, EditText, AutoCompleteTextView, Button and the compound buttons (CheckBox, RadioButton, RadioGroup): text, hint, error, checked state and their events.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -280,21 +280,6 @@ namespace Android.Widget
         public RadioButton(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
         protected RadioButton(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
         public override void Toggle() { if (!Checked) Checked = true; }
-    }
-
-    public class Switch : CompoundButton
-    {
-        public Switch(Context context) : base(context) { }
-        public Switch(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
-        protected Switch(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
-        public string TextOn { get; set; }
-        public string TextOff { get; set; }
-    }
-
-    public class ToggleButton : CompoundButton
-    {
-        public ToggleButton(Context context) : base(context) { }
-        public ToggleButton(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class RadioGroup : LinearLayout

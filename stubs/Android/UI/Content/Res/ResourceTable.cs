@@ -20,9 +20,53 @@ namespace Android.Content.Res
         /// <summary>Folder of the resource XML files (Resources/ beside the binaries).</summary>
         public static string Folder { get; set; } = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
 
+        static bool assembliesLoaded;
+
+        /// <summary>Loads the assemblies beside the binaries (the app's among them), as the APK's are all loaded on a phone.</summary>
+        public static void LoadAppAssemblies()
+        {
+            lock (gate)
+            {
+                if (assembliesLoaded) return;
+                assembliesLoaded = true;
+                var loaded = new HashSet<string>(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name), StringComparer.OrdinalIgnoreCase);
+                foreach (var file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory).Where(f => f.EndsWith(".dll", StringComparison.OrdinalIgnoreCase) || f.EndsWith(".exe", StringComparison.OrdinalIgnoreCase)))
+                {
+                    try
+                    {
+                        var name = AssemblyName.GetAssemblyName(file);
+                        if (loaded.Add(name.Name)) Assembly.Load(name);
+                    }
+                    catch { }
+                }
+            }
+        }
+
+        /// <summary>Assemblies that can hold Android types: this one and those referencing it (the app, the bindings).</summary>
+        public static IEnumerable<Assembly> AndroidAssemblies()
+        {
+            LoadAppAssemblies();
+            var me = typeof(ResourceTable).Assembly;
+            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                bool ok;
+                try { ok = a == me || (!a.IsDynamic && a.GetReferencedAssemblies().Any(n => n.Name == me.GetName().Name)); } catch { ok = false; }
+                if (ok) yield return a;
+            }
+        }
+
+        /// <summary>The loadable types of an assembly (types that fail to load are skipped).</summary>
+        public static IEnumerable<Type> TypesOf(Assembly a)
+        {
+            Type[] ts;
+            try { ts = a.GetTypes(); } catch (ReflectionTypeLoadException e) { ts = e.Types.Where(x => x != null).ToArray(); } catch { ts = Type.EmptyTypes; }
+            return ts;
+        }
+
         static void Load()
         {
             if (byId != null) return;
+            LoadAppAssemblies();
             var ids = new Dictionary<string, Dictionary<int, string>>(StringComparer.OrdinalIgnoreCase);
             var names = new Dictionary<string, Dictionary<string, int>>(StringComparer.OrdinalIgnoreCase);
             foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())

@@ -10,7 +10,7 @@ namespace Android.Content.Res
 {
     public class Resources : Java.Lang.Object
     {
-        public class NotFoundException : Exception
+        public class NotFoundException : Java.Lang.RuntimeException
         {
             public NotFoundException() { }
             public NotFoundException(string message) : base(message) { }
@@ -78,7 +78,8 @@ namespace Android.Content.Res
         }
 
         public string GetString(int id, params Java.Lang.Object[] formatArgs) => Format(GetString(id), formatArgs);
-        public Java.Lang.ICharSequence GetText(int id) => new Java.Lang.String(GetString(id));
+        public string GetText(int id) => GetString(id);
+        public Java.Lang.ICharSequence GetTextFormatted(int id) => new Java.Lang.String(GetString(id));
 
         public string GetQuantityString(int id, int quantity, params Java.Lang.Object[] formatArgs)
         {
@@ -129,7 +130,8 @@ namespace Android.Content.Res
         }
 
         public int[] GetIntArray(int id) => GetStringArray(id).Select(s => int.Parse(s, CultureInfo.InvariantCulture)).ToArray();
-        public Java.Lang.ICharSequence[] GetTextArray(int id) => GetStringArray(id).Select(s => (Java.Lang.ICharSequence)new Java.Lang.String(s)).ToArray();
+        public string[] GetTextArray(int id) => GetStringArray(id);
+        public Java.Lang.ICharSequence[] GetTextArrayFormatted(int id) => GetStringArray(id).Select(s => (Java.Lang.ICharSequence)new Java.Lang.String(s)).ToArray();
 
         public Android.Graphics.Color GetColor(int id) => GetColor(id, null);
 
@@ -195,7 +197,8 @@ namespace Android.Content.Res
 
     public class Configuration : Java.Lang.Object
     {
-        public Configuration() { Locale = Java.Util.Locale.Default; }
+        /// <summary>A phone set to Mexican Spanish (the app's market) unless the device changes it (DeviceState.SetLocale).</summary>
+        public Configuration() { Locale = new Java.Util.Locale("es", "MX"); }
         public Configuration(Configuration o) { SetTo(o); }
         public Java.Util.Locale Locale { get; set; }
         public Orientation Orientation { get; set; } = Orientation.Portrait;

@@ -92,10 +92,10 @@ namespace Device
                     DeviceState.Click(Vista(Arg(1)));
                     break;
                 case "type":
-                    DeviceState.Type((TextView)Vista(Arg(1)), partes.Length > 2 ? partes[2] : "");
+                    DeviceState.Type(Vista(Arg(1)), partes.Length > 2 ? partes[2] : "");
                     break;
                 case "select":
-                    DeviceState.SelectItem((AdapterView)Vista(Arg(1)), int.Parse(Arg(2)));
+                    DeviceState.SelectItem(Vista(Arg(1)), int.Parse(Arg(2)));
                     break;
                 case "item":
                     Item(Vista(Arg(1)), Arg(2));
@@ -173,7 +173,7 @@ namespace Device
                 Vistas(sb, a.Window.DecorView, 1);
             foreach (var d in DeviceState.Dialogs)
             {
-                sb.AppendLine("dialog: " + d.GetType().Name + (d.Title != null ? " \"" + d.Title + "\"" : "") + (d is AlertDialog ad && ad.Message != null ? " message=\"" + ad.Message + "\"" : ""));
+                sb.AppendLine("dialog: " + d.GetType().Name + (d.Title != null ? " \"" + d.Title + "\"" : "") + (d.Message != null ? " message=\"" + d.Message + "\"" : ""));
                 Vistas(sb, d.Window.DecorView, 1);
             }
             foreach (var t in DeviceState.TakeToasts())

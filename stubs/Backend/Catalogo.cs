@@ -34,8 +34,16 @@ namespace Backend
         {
             var deps = new JArray(D.Catalogo["Departamentos"].Select(d =>
             {
+                // A department with "Carrusel" opens as one screen (its subcategories and carousel) instead of unfolding.
+                bool pantalla = (bool?)d["Carrusel"] ?? false;
                 var subs = new JArray(d["Subcategorias"].Where(s => D.Productos.Any(p => (string)p["Sub"] == (string)s["Id"] && EnPais(p, pais)))
-                    .Select(s => Nodo(Subcategoria((string)d["Id"], (string)s["Id"], pais), "productos", (string)s["Es"], (string)s["En"], 0, 2, "productos" + s["Id"])));
+                    .Select(s => Nodo(Subcategoria((string)d["Id"], (string)s["Id"], pais), "productos", (string)s["Es"], (string)s["En"], 0, pantalla ? 3 : 2, "productos" + s["Id"])));
+                if (pantalla && subs.Any())
+                {
+                    var hoja = Nodo(d["Id"] + "_" + pais, "productos", (string)d["Es"], (string)d["En"], 0, 2, "productos" + d["Id"] + "_todo", subs);
+                    hoja["DetalleCarrusel"] = O("CarruselId", "Carrusel_" + d["Id"] + "_" + pais);
+                    subs = new JArray(hoja);
+                }
                 var nodo = Nodo(d["Id"] + "_" + pais + ":departamento", "productos", (string)d["Es"], (string)d["En"], 0, 1, "productos" + d["Id"], subs);
                 nodo["DetalleCarrusel"] = O("CarruselId", "Carrusel_" + d["Id"] + "_" + pais);
                 return nodo;
@@ -63,7 +71,8 @@ namespace Backend
                 Nodo("sucursales", "sucursales", "Sucursales", "Branches", 0, 0),
                 Nodo("ayuda", "ayuda", "Ayuda", "Help", 0, 0),
                 Nodo("iniciar_sesion", "sesion", "Iniciar sesión", "Log in", 0, 0),
-                Nodo("cerrar_sesion", "sesion", "Cerrar sesión", "Log out", 0, 0)));
+                Nodo("cerrar_sesion", "sesion", "Cerrar sesión", "Log out", 0, 0),
+                Nodo("recordatorios", "recordatorios", "Recordatorios", "Reminders", 1, 0)));
         }
 
         /// <summary>Cate_DEP_SUB_PAIS (the subcategory node + its products) and Carrusel_DEP_PAIS (product ids + products).</summary>

@@ -31,6 +31,28 @@ namespace Backend
                 foreach (var cambio in Estado["CambiosCliente"]?.Children<JProperty>() ?? Enumerable.Empty<JProperty>())
                     TodosLosClientes.FirstOrDefault(c => (string)c["Id"] == cambio.Name)?.Merge(cambio.Value);
             }
+            else if (File.Exists(Path.Combine(carpeta, "pedidos.json")))
+            {
+                // The customers' earlier orders and balance documents, dated back from today.
+                var historia = Leer(carpeta, "pedidos.json");
+                foreach (JObject o in historia["Pedidos"])
+                {
+                    o["FechaPedido"] = DateTime.Today.AddDays(-(int)o["DiasAtras"]).AddHours(11);
+                    if (o["Cancelado"] != null) o["FechaCancelacion"] = DateTime.Today.AddDays(-(int)o["Cancelado"]).AddHours(18);
+                    Lista("Pedidos").Add(o);
+                }
+                foreach (JObject x in historia["Saldos"])
+                {
+                    x["Fecha"] = DateTime.Today.AddDays(-(int)x["DiasAtras"]).AddHours(11);
+                    Lista("Saldos").Add(x);
+                }
+            }
+            if ((previo == null || !File.Exists(previo)) && File.Exists(Path.Combine(carpeta, "contactos.json")))
+            {
+                // The star customers' books of customers, as the contacts service keeps them.
+                foreach (JObject c in Leer(carpeta, "contactos.json")["Contactos"])
+                    Lista("Contactos").Add(c);
+            }
         }
 
         static JObject Leer(string carpeta, string archivo) => JObject.Parse(File.ReadAllText(Path.Combine(carpeta, archivo)));
@@ -95,9 +117,10 @@ namespace Backend
                 var udns = cl["Udns"].Cast<JObject>().ToList();
                 if (string.Equals((string)cl["Email"], c, StringComparison.OrdinalIgnoreCase) || "U" + (string)cl["Id"] == c)
                     return (cl, udns.FirstOrDefault(u => udn == null || (string)u["UDN"] == udn) ?? udns.FirstOrDefault());
-                var fila = udns.FirstOrDefault(u => (string)u["ClaveCliente"] == c && (udn == null || (string)u["UDN"] == udn));
+                // Any of the customer's numbers (typed with ten digits, leading zeros) names the customer; the UDN asked for picks its row.
+                var fila = udns.FirstOrDefault(u => (string)u["ClaveCliente"] == c || (c.Length > 0 && c.All(char.IsDigit) && (string)u["ClaveCliente"] == c.TrimStart('0')));
                 if (fila != null)
-                    return (cl, fila);
+                    return (cl, udns.FirstOrDefault(u => udn != null && (string)u["UDN"] == udn) ?? fila);
             }
             return (null, null);
         }

@@ -10,7 +10,7 @@ namespace Backend
     public static class Otros
     {
         static Datos D => Servidor.Datos;
-        static readonly string[] Estatus = { "Cancelado", "En búsqueda", "", "", "", "", "", "", "Reservado", "Pendiente de pago", "Pagado" };
+        static readonly string[] Estatus = { "Cancelado", "En búsqueda", "En camino", "Recibido", "", "", "", "", "Reservado", "Pendiente de pago", "Pagado", "Embarcado" };
 
         public static void Agregar(IDictionary<string, Func<Solicitud, object>> t)
         {
@@ -41,7 +41,7 @@ namespace Backend
             t["/Notificaciones/ConsultarRecordatorios/*"] = s => R("Correcto", O("Recordatorio", new JArray(D.Lista("Recordatorios").Where(r => (string)r["ClienteId"] == s.Q("_1")))));
             t["/Notificaciones/RegistrarRecordatorio"] = s => GuardarRecordatorio(s, true);
             t["/Notificaciones/ActualizarRecordatorio"] = s => GuardarRecordatorio(s, false);
-            t["/Notificaciones/EliminarRecordatorio"] = s => Quitar("Recordatorios", "Id", Txt(Cuerpo(s), "Id"), "Correcto");
+            t["/Notificaciones/EliminarRecordatorio"] = s => Quitar("Recordatorios", "Id", Txt(Cuerpo(s), "Id"), "PasoSatisfactorio");
             t["/Notificaciones/RegistrarToken"] = s => Txt(Cuerpo(s), "Token") is string tk && tk != "" ? Registrar("TokensPush", Cuerpo(s)) : Error("Falta el token");
             t["/Cambios/Consultas/MotivosCambio"] = s => R(DePedidos(s), new { Motivos = D.General["MotivosCambio"].Select(m => new { Id = (int)m[0], Nombre = (string)m[1] }) });
             t["/Cambios/Devoluciones/Registro"] = Devolucion;
@@ -80,6 +80,9 @@ namespace Backend
             D.Lista("Pedidos").Cast<JObject>().Where(o => (string)o["ClaveCliente"] == clave && (udn == null || (string)o["Udn"] == udn))
                 .SelectMany(o => o["Productos"].Cast<JObject>().Select(l => (o, l)));
 
+        /// <summary>Reserved or pending payment: not paid yet, so its deadline can be extended.</summary>
+        static bool PorPagar(JObject o) => (int)o["Estatus"] == 8 || (int)o["Estatus"] == 9;
+
         static JObject Detalle((JObject o, JObject l) x)
         {
             var p = D.Producto((string)x.l["Code"]);
@@ -87,10 +90,10 @@ namespace Backend
             var contacto = x.l["ClaveContacto"]?.Type == JTokenType.String ? D.Lista("Contactos").FirstOrDefault(c => (string)c["ClaveContacto"] == (string)x.l["ClaveContacto"]) : null;
             return O("ClaveProducto", x.l["ClaveProducto"], "Code", x.l["Code"], "Modelo", Int((string)p?["Modelo"]),
                 "ClaveTalla", x.l["ClaveTalla"], "DescripcionTalla", x.l["DescripcionTalla"], "Precio", x.l["PrecioVenta"],
-                "PrecioConDescuentoCliente", x.l["PrecioEspecial"], "DescuentoCliente", x.l["Ahorro"], "FechaPedido", fecha,
-                "FechaCancelacion", (int)x.o["Estatus"] == 0 ? (DateTime?)fecha : null, "FechaCompromiso", fecha.AddDays(3),
-                "Cantidad", x.l["Cantidad"], "NumeroPedido", x.o["Folio"].ToString(), "PermiteProrroga", (int)x.o["Estatus"] == 9 && x.l["Prorroga"] == null,
-                "Prorroga", x.l["Prorroga"] != null, "SeCancela", (int)x.o["Estatus"] == 9, "ProximoCancelar", false,
+                "PrecioConDescuentoCliente", x.l["PrecioEspecial"], "DescuentoCliente", x.l["TotalDescuentoCliente"], "FechaPedido", fecha,
+                "FechaCancelacion", (int)x.o["Estatus"] == 0 ? (DateTime?)x.o["FechaCancelacion"] ?? fecha : PorPagar(x.o) ? (DateTime?)x.l["Prorroga"] ?? fecha.Date.AddDays(2) : null, "FechaCompromiso", fecha.AddDays(3),
+                "Cantidad", x.l["Cantidad"], "NumeroPedido", x.o["Folio"].ToString(), "PermiteProrroga", PorPagar(x.o) && x.l["Prorroga"] == null,
+                "Prorroga", x.l["Prorroga"] != null, "SeCancela", PorPagar(x.o), "ProximoCancelar", false,
                 "SesionPedido", x.o["Sesion"], "ClavePromocion", 0, "ClaveContacto", contacto?["ClaveContacto"],
                 "NombreContacto", contacto?["Nombre"], "Imagen", "M" + x.l["Code"] + ".jpg", "Vistas", new JArray(O("Vista", "L" + x.l["Code"] + "_1.jpg")),
                 "TieneMP", true, "HoraCancelacion", "23:59", "CantidadTotalUnidades", x.l["Cantidad"],
@@ -115,7 +118,7 @@ namespace Backend
             var b = Cuerpo(s);
             int n = 0;
             foreach (var p in Val(b, "Productos") ?? new JArray())
-                foreach (var x in Lineas(Txt(b, "ClaveCliente"), Txt(b, "Udn")).Where(x => (string)x.o["Folio"] == Txt(p, "NumeroPedido") && (int)x.o["Estatus"] == 9
+                foreach (var x in Lineas(Txt(b, "ClaveCliente"), Txt(b, "Udn")).Where(x => (string)x.o["Folio"] == Txt(p, "NumeroPedido") && PorPagar(x.o)
                     && x.l["Prorroga"] == null && (string)x.l["Code"] == (D.Producto(Txt(p, "ClaveProducto") ?? Txt(p, "Code"))?["Code"]?.ToString())))
                 {
                     x.l["Prorroga"] = DateTime.Today.AddDays(3);
@@ -124,15 +127,30 @@ namespace Backend
             return n == 0 ? Error("No hay productos a los que aplicar prórroga") : R("Correcto");
         }
 
+        /// <summary>Cancels the chosen lines of unpaid orders; a line of an order with other lines goes to a cancelled part of the same folio.</summary>
         static object CancelarProductos(Solicitud s)
         {
             var b = Cuerpo(s);
-            var sesiones = (Val(b, "Productos") ?? new JArray()).Select(p => Txt(p, "SesionPedido")).ToList();
-            List<JObject> pedidos;
-            pedidos = D.Lista("Pedidos").Cast<JObject>().Where(o => (string)o["ClaveCliente"] == Txt(b, "ClaveCliente") && sesiones.Contains((string)o["Sesion"])
-                && (int)o["Estatus"] == Int(Txt(b, "ClaveEstatusPedido"), (int)o["Estatus"]) && (int)o["Estatus"] != 10 && (int)o["Estatus"] != 0).ToList();
-            pedidos.ForEach(o => { o["Estatus"] = 0; o["FechaCancelacion"] = DateTime.Now; });
-            return pedidos.Count == 0 ? Error("No hay productos que se puedan cancelar") : R("Correcto");
+            int n = 0;
+            foreach (var p in Val(b, "Productos") ?? new JArray())
+            {
+                var x = Lineas(Txt(b, "ClaveCliente"), Txt(b, "Udn")).FirstOrDefault(y => y.o["Folio"].ToString() == Txt(p, "NumeroPedido") && (int)y.o["Estatus"] != 10 && (int)y.o["Estatus"] != 0
+                    && (string)y.l["Code"] == D.Producto(Txt(p, "ClaveProducto") ?? Txt(p, "Code"))?["Code"]?.ToString() && (int)y.l["ClaveTalla"] == Int(Txt(p, "ClaveTalla"), (int)y.l["ClaveTalla"]));
+                if (x.o == null)
+                    continue;
+                var cancelado = x.o;
+                if (x.o["Productos"].Count() > 1)
+                {
+                    x.l.Remove();
+                    cancelado = (JObject)x.o.DeepClone();
+                    cancelado["Productos"] = new JArray(x.l);
+                    D.Lista("Pedidos").Add(cancelado);
+                }
+                cancelado["Estatus"] = 0;
+                cancelado["FechaCancelacion"] = DateTime.Now;
+                n++;
+            }
+            return n == 0 ? Error("No hay productos que se puedan cancelar") : R("Correcto");
         }
 
         static IEnumerable<JObject> Pagados(string clave, string udn) => D.Lista("Pedidos").Cast<JObject>().Where(o => (string)o["ClaveCliente"] == clave && (udn == null || (string)o["Udn"] == udn) && (int)o["Estatus"] == 10);
@@ -152,25 +170,27 @@ namespace Backend
             });
         }
 
-        static object ResumenSaldos(string clave, string udn, int dias, bool promociones)
+        /// <summary>The customer's balance documents of the last days (Estatus D available, A applied, N cancelled; SoloOferta ones are promotion balances).</summary>
+        static IEnumerable<JObject> SaldosDe(string clave, int dias) => D.Lista("Saldos").Cast<JObject>()
+            .Where(x => (string)x["ClaveCliente"] == clave && (DateTime)x["Fecha"] >= DateTime.Now.AddDays(-dias));
+
+        static bool Promo(JObject x) => (bool?)x["SoloOferta"] ?? false;
+
+        static readonly Dictionary<string, string> EstatusSaldo = new Dictionary<string, string> { ["D"] = "Disponible", ["A"] = "Aplicado", ["N"] = "Cancelado", ["PROMO"] = "Promoción" };
+
+        /// <summary>The summary groups by status, promotion balances apart as PROMO; the promotions summary only those, by status.</summary>
+        static object ResumenSaldos(string clave, string udn, int dias, bool promociones) => R("Correcto", new
         {
-            var desde = DateTime.Now.AddDays(-dias);
-            var pedidos = D.Lista("Pedidos").Cast<JObject>().Where(o => (string)o["ClaveCliente"] == clave && (udn == null || (string)o["Udn"] == udn) && (DateTime)o["FechaPedido"] >= desde).ToList();
-            if (promociones)
-                pedidos = pedidos.Where(o => o["Productos"].Any(l => (int?)l["ClavePromocion"] > 0)).ToList();
-            return R("Correcto", new
-            {
-                ResumenSaldos = pedidos.GroupBy(o => (int)o["Estatus"]).Select(g => new { EstatusClave = g.Key.ToString(), EstatusDescripcion = Estatus[g.Key], CantidadDocumentos = g.Count(), ImporteDocumentos = g.SelectMany(o => o["Productos"]).Sum(l => (decimal)l["Importe"]) })
-            });
-        }
+            ResumenSaldos = SaldosDe(clave, dias).Where(x => !promociones || Promo(x)).GroupBy(x => Promo(x) && !promociones ? "PROMO" : (string)x["Estatus"])
+                .Select(g => new { EstatusClave = g.Key, EstatusDescripcion = EstatusSaldo[g.Key], CantidadDocumentos = g.Count(), ImporteDocumentos = g.Sum(x => (decimal)x["Importe"]) })
+        });
 
         static object Saldos(Solicitud s)
         {
             var b = Cuerpo(s);
-            var desde = DateTime.Now.AddDays(-Int(Txt(b, "DiasAtras"), 365));
-            var pedidos = D.Lista("Pedidos").Cast<JObject>().Where(o => (string)o["ClaveCliente"] == Txt(b, "ClaveCliente") && (DateTime)o["FechaPedido"] >= desde
-                && (Txt(b, "Estatus") == null || (string)o["Estatus"] == Txt(b, "Estatus"))).ToList();
-            return R("Correcto", new { Saldos = pedidos.Select(o => new { Folio = (long)o["Folio"], Fecha = (DateTime)o["FechaPedido"], Estatus = Estatus[(int)o["Estatus"]], Importe = o["Productos"].Sum(l => (decimal)l["Importe"]) }) });
+            var estatus = Txt(b, "Estatus");
+            return R("Correcto", new { Saldos = SaldosDe(Txt(b, "ClaveCliente"), Int(Txt(b, "DiasAtras"), 365)).Where(x => estatus == null || (estatus == "PROMO" ? Promo(x) : !Promo(x) && (string)x["Estatus"] == estatus))
+                .Select(x => new { Folio = (string)x["Folio"], Documento = (string)x["Documento"], Fecha = (DateTime)x["Fecha"], Importe = (decimal)x["Importe"], SoloOferta = Promo(x), Estatus = (string)x["Estatus"] }) });
         }
 
         static object CargosCancelacion(Solicitud s) => R("Correcto", new
@@ -219,6 +239,8 @@ namespace Backend
             clave = nuevo ? D.NuevoFolio() : (long)previo["ClaveContacto"];
             b["ClaveContacto"] = clave;
             b["Activo"] = true;
+            if (b["Direccion"] == null || b["Direccion"].Type == JTokenType.Null)
+                b["Direccion"] = new JObject();
             if (nuevo) D.Lista("Contactos").Add(b); else previo.Replace(b);
             return nuevo ? R("Exitoso", new { ContactoClave = clave }) : R("Exitoso");
         }
@@ -292,12 +314,13 @@ namespace Backend
             var estados = D.Lista("EstatusNotificaciones");
             return R("Correcto", new
             {
+                // Each customer has his own copy of a notification: its id is the customer's number and the notification's.
                 MNotificaciones = D.General["Notificaciones"].Select(n => new
                 {
-                    Id = (long)n["Id"], AplicationId = Int(D.Parametro("CentinelaAplicacionNorvaTor")), ClienteId = cliente, IdiomaId = idioma, NotificacionCatalogoId = (int)n["Id"],
+                    Id = (long.TryParse(cliente, out var numero) ? numero : 0) * 1000 + (long)n["Id"], AplicationId = Int(D.Parametro("CentinelaAplicacionNorvaTor")), ClienteId = cliente, IdiomaId = idioma, NotificacionCatalogoId = (int)n["Id"],
                     FechaRegistro = DateTime.Today.ToString("yyyy-MM-dd"), FechaInicio = DateTime.Today.ToString("yyyy-MM-dd"), FechaFin = DateTime.Today.AddMonths(1).ToString("yyyy-MM-dd"),
                     Titulo = (string)n[idioma == 2 ? "En" : "Es"], Subtitulo = "", Contenido = (string)n[idioma == 2 ? "MsgEn" : "MsgEs"],
-                    EstatusNotificacionId = Int((string)estados.LastOrDefault(e => (string)e["ClienteId"] == cliente && (string)e["IdmNotificacion"] == n["Id"].ToString())?["EstatusId"], 1),
+                    EstatusNotificacionId = Int((string)estados.LastOrDefault(e => (string)e["IdmNotificacion"] == ((long.TryParse(cliente, out var numero) ? numero : 0) * 1000 + (long)n["Id"]).ToString())?["EstatusId"], 1),
                     IsExpanded = false
                 }).Where(n => n.EstatusNotificacionId != 3)
             });
@@ -306,9 +329,9 @@ namespace Backend
         static object EstatusNotificacion(Solicitud s)
         {
             var b = Cuerpo(s);
-            if (!D.General["Notificaciones"].Any(n => n["Id"].ToString() == Txt(b, "IdmNotificacion")))
+            if (!long.TryParse(Txt(b, "IdmNotificacion"), out var idm) || !D.General["Notificaciones"].Any(n => (long)n["Id"] == idm % 1000))
                 return Error("La notificación no existe");
-            b["ClienteId"] = b["ClienteId"] ?? s.E("ClaveUdn");
+            b["ClienteId"] = b["ClienteId"] ?? (idm / 1000).ToString();
             return Registrar("EstatusNotificaciones", b);
         }
 
@@ -322,7 +345,7 @@ namespace Backend
                 return Error("El recordatorio no existe");
             b["Id"] = nuevo ? (int)(D.NuevoFolio() % 1000000) : (int)previo["Id"];
             if (nuevo) D.Lista("Recordatorios").Add(b); else previo.Replace(b);
-            return R("Correcto");
+            return R("Correcto", null, "OK");
         }
 
         // ---- returns -------------------------------------------------------------------------------------------
@@ -390,12 +413,12 @@ namespace Backend
                 return Error("El correo no es válido");
             if (D.Cliente(correo).cliente != null)
                 return Error("El correo " + correo + " ya está registrado");
-            if (string.IsNullOrWhiteSpace(Txt(b, "Nombre")) || (Txt(b, "Contrasena") ?? "").Length < 6)
+            if (string.IsNullOrWhiteSpace(Txt(b, "Nombre")) || registrar && (Txt(b, "Contrasena") ?? "").Length < 6)
                 return Error("Nombre y contraseña (mínimo 6 caracteres) son obligatorios");
             if (!registrar)
                 return R("Exitoso");
             var colonia = D.General["Estados"].SelectMany(e => e["Ciudades"].SelectMany(c => c["Colonias"].Select(k => new { e, c, k }))).FirstOrDefault(x => (long)x.k[0] == (long?)Val(b, "ColoniaId"));
-            var sucursal = D.General["Sucursales"].FirstOrDefault(x => (string)x["IdSucursal"] == Txt(b, "SucursalId")) ?? D.General["Sucursales"].First();
+            var sucursal = D.General["Sucursales"].FirstOrDefault(x => Int(((string)x["IdSucursal"]).Substring(1)) == Int(Txt(b, "SucursalId"))) ?? D.General["Sucursales"].First();
             var id = D.NuevoFolio();
             var pais = Int(Txt(b, "PaisId"), 1);
             var cliente = O("Id", id, "Email", correo, "Password", Cifrado.Claro(Txt(b, "Contrasena")),
@@ -419,7 +442,7 @@ namespace Backend
             if (c == null || !D.Lista("Afiliaciones").Contains(c))
                 return Error("El cliente no tiene afiliación digital que dar de baja");
             c.Remove();
-            return R("Exitoso");
+            return R("Exitoso", null, "La cuenta " + Txt(b, "ClaveCliente") + " fue eliminada");
         }
 
         static object CodigoSeguro(Solicitud s)
@@ -434,7 +457,7 @@ namespace Backend
 
         static object Premia(string clave)
         {
-            var ganado = (double)Pagados(clave, null).Where(o => ((DateTime)o["FechaPedido"]).Month == DateTime.Today.Month).SelectMany(o => o["Productos"]).Sum(l => (decimal)l["Importe"]);
+            var ganado = (double)Pagados(clave, null).Where(o => ((DateTime)o["FechaPedido"]).ToString("yyyy-MM") == DateTime.Today.ToString("yyyy-MM")).SelectMany(o => o["Productos"]).Sum(l => (decimal)l["Importe"]);
             const double meta = 10000;
             return new
             {
@@ -457,7 +480,7 @@ namespace Backend
                 case "mostrarTerminodCondiciones":
                     return "Términos y condiciones de la membresía: vigencia de un año a partir de la compra.";
                 case "cargarConfig":
-                    return new { Latitud = "19.4326", Longitud = "-99.1332", campania = "1", telefonoRedDescuentos = "5555550001", webViewUrl = "http://tienda.example/membresia" };
+                    return new { Latitud = "19.4326", Longitud = "-99.1332", campania = "1", telefonoRedDescuentos = "5555550001", webViewUrl = "http://tienda.example/membresia/red?campania=1" };
                 case "showRegistro":
                     {
                         var b = Cuerpo(s);
@@ -472,9 +495,9 @@ namespace Backend
                         var activo = c != null && ((bool)c["Estrella"] || pagado > 0);
                         return new
                         {
-                            Activo = activo, Nombre = c == null ? null : c["Nombre"] + " " + c["ApellidoPaterno"], ccliclave = clave, campania = 1, centroCosto = (string)udn?["UDN"],
+                            Activo = activo, Nombre = c == null ? null : c["Nombre"] + " " + c["ApellidoPaterno"], ccliclave = activo ? clave : null, campania = 1, centroCosto = (string)udn?["UDN"],
                             UdnAdquirioMembresia = (string)udn?["NombreUDN"], clubDescuentos = activo, MontoTotal = pagado.ToString("0.00"), mvtaFolio = activo ? "M" + clave : null,
-                            fechaCompra = DateTime.Today.AddMonths(-1).ToString("dd/MM/yyyy"), HoraCompra = "12:00", fechaVigencia = DateTime.Today.AddMonths(11).ToString("dd/MM/yyyy")
+                            fechaCompra = DateTime.Today.AddMonths(-1).ToString("dd/MM/yyyy"), HoraCompra = "12:00", fechaVigencia = DateTime.Today.AddMonths(11).ToString("dd/MM/yyyy hh:mm:ss tt", new System.Globalization.CultureInfo("es-ES"))
                         };
                     }
             }

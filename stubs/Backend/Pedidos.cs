@@ -21,7 +21,7 @@ namespace Backend
             t["/Pedidos/Cancelacion/Busqueda"] = CancelarBusqueda;
             t["/Pedidos/Cancelacion/Pedido"] = CancelarPedido;
             t["/Pedidos/Registro/SesionActiva"] = s => Sesion(Num(s)) == null ? Error("La sesión de pedido no existe") : R("Correcto", new { FoliosGenerados = new object[0] });
-            t["/Pedidos/Registro/ObtenerPromocionRegalos"] = s => R("Correcto", new { AplicaPromocionRegalo = false, Promociones = new object[0] });
+            t["/Pedidos/Registro/ObtenerPromocionRegalos"] = Regalos;
             t["/Pedidos/Registro/ConfirmacionPedidoMovil"] = Confirmar;
             t["/Pedidos/Consultas/NuevoFolioPago"] = s => R("Correcto", new { FolioPago = D.NuevoFolio().ToString() });
             t["/Pedidos/Registro/OrdenCompra"] = GenerarOrden;
@@ -52,14 +52,14 @@ namespace Backend
 
         static JObject Sesion(long clave) => D.Lista("Sesiones").Cast<JObject>().FirstOrDefault(x => (long)x["Clave"] == clave);
 
-        /// <summary>Units of a product size still free: stock minus reservations of open sessions and of live orders.</summary>
+        /// <summary>Units of a product size still free: stock minus reservations of open sessions and of live orders (the earlier orders of data/pedidos.json are already out of the stock).</summary>
         public static int Disponible(JObject p, int talla)
         {
             var code = (string)p["Code"];
             Func<JToken, bool> es = a => (string)a["Code"] == code && (int)a["ClaveTalla"] == talla;
             return (int)p["Existencia"]
                 - D.Lista("Sesiones").SelectMany(x => x["Alternativas"]).Where(a => es(a) && !(bool)a["Busqueda"]).Sum(a => (int)a["Cantidad"])
-                - D.Lista("Pedidos").Where(o => (int)o["Estatus"] != 0).SelectMany(o => o["Productos"]).Where(es).Sum(a => (int)a["Cantidad"]);
+                - D.Lista("Pedidos").Where(o => (int)o["Estatus"] != 0 && o["DiasAtras"] == null).SelectMany(o => o["Productos"]).Where(es).Sum(a => (int)a["Cantidad"]);
         }
 
         static object Inicializar(Solicitud s)
@@ -84,7 +84,7 @@ namespace Backend
             decimal venta = pr[0], especial = Math.Round(venta * (100 - (int)sesion["Descuento"]) / 100m, 2);
             var tax = (int)sesion["Pais"] == 2 ? Math.Round(especial * reservada * 0.0825m, 2) : 0;
             return O("PrecioVenta", venta, "PrecioEspecial", especial, "Importe", especial * reservada,
-                "Ahorro", (venta - especial) * reservada, "TotalDescuentoCliente", (venta - especial) * reservada, "Tax", tax);
+                "Ahorro", 0m, "TotalDescuentoCliente", (venta - especial) * reservada, "Tax", tax);
         }
 
         static object Reservar(Solicitud s)
@@ -178,6 +178,36 @@ namespace Backend
             return n == 0 ? Error("No había productos que cancelar") : R("Correcto", new { Alternativas = new object[0] });
         }
 
+        /// <summary>Gift promotions of the session's country whose minimum the reserved amount reaches: each gift in stock is reserved at its gift price.</summary>
+        static object Regalos(Solicitud s)
+        {
+            var sesion = Sesion(Num(s));
+            if (sesion == null)
+                return Error("La sesión de pedido no existe o expiró");
+            sesion["Alternativas"].Where(x => (bool?)x["Regalo"] == true).ToList().ForEach(x => x.Remove());
+            var monto = sesion["Alternativas"].Where(x => !(bool)x["Busqueda"]).Sum(x => (decimal)Precio(sesion, D.Producto((string)x["Code"]), 0, (int)x["Cantidad"])["Importe"]);
+            var promociones = new JArray();
+            foreach (var pr in (D.General["PromocionesRegalo"] ?? new JArray()).Where(x => (int)x["Pais"] == (int)sesion["Pais"] && monto >= (decimal)x["MontoMinimo"]))
+            {
+                var regalos = new JArray();
+                foreach (var g in pr["Regalos"])
+                {
+                    var p = D.Producto((string)g["Code"]);
+                    var talla = Catalogo.ClaveTalla((string)p["Tallas"][0]);
+                    if (Disponible(p, talla) <= 0)
+                        continue;
+                    var linea = Linea(p, talla, 1, "0", false);
+                    linea["Regalo"] = true; linea["PrecioRegalo"] = g["Precio"];
+                    ((JArray)sesion["Alternativas"]).Add(linea);
+                    regalos.Add(O("ClaveProducto", p["Code"], "Code", p["Code"], "ClaveTalla", talla, "DescripcionTalla", p["Tallas"][0],
+                        "CantidadSolicitada", 1, "RrePCantidad", 1, "Precio", g["Precio"], "UnicoPrecio", true));
+                }
+                if (regalos.Count > 0)
+                    promociones.Add(O("ClavePromocion", pr["Clave"], "Regalos", regalos));
+            }
+            return R("Correcto", O("AplicaPromocionRegalo", promociones.Count > 0, "Promociones", promociones));
+        }
+
         static object CancelarBusqueda(Solicitud s)
         {
             var b = Cuerpo(s);
@@ -209,11 +239,13 @@ namespace Backend
             if (sesion == null)
                 return Error("La sesión de pedido no existe o expiró");
             var pedidas = (Val(b, "Alternativas") ?? new JArray()).ToList();
+            foreach (var g in (Val(b, "AlternativasRegaloCancelar") ?? new JArray()).Where(g => (bool?)Val(g, "Cancelar") != false))
+                sesion["Alternativas"].Where(x => (bool?)x["Regalo"] == true && (string)x["Code"] == (string)D.Producto(Txt(g, "Producto"))?["Code"]).ToList().ForEach(x => x.Remove());
             var folios = new JArray();
             foreach (var busqueda in new[] { false, true })
             {
                 var lineas = sesion["Alternativas"].Where(x => (bool)x["Busqueda"] == busqueda
-                    && (pedidas.Count == 0 || pedidas.Any(a => D.Producto(Txt(a, "ClaveProducto"))?["Code"]?.ToString() == (string)x["Code"] && I(Txt(a, "ClaveTalla")) == (int)x["ClaveTalla"]))).ToList();
+                    && (pedidas.Count == 0 || (bool?)x["Regalo"] == true || pedidas.Any(a => D.Producto(Txt(a, "ClaveProducto"))?["Code"]?.ToString() == (string)x["Code"] && I(Txt(a, "ClaveTalla")) == (int)x["ClaveTalla"]))).ToList();
                 if (lineas.Count == 0)
                     continue;
                 var folio = D.NuevoFolio();
@@ -222,6 +254,8 @@ namespace Backend
                     var p = D.Producto((string)x["Code"]);
                     var l = (JObject)x.DeepClone();
                     l.Merge(Precio(sesion, p, (int)x["Cantidad"], (int)x["Cantidad"]));
+                    if ((bool?)x["Regalo"] == true)
+                        l.Merge(O("PrecioVenta", x["PrecioRegalo"], "PrecioEspecial", x["PrecioRegalo"], "Importe", x["PrecioRegalo"], "TotalDescuentoCliente", 0m, "Tax", 0m));
                     return l;
                 }));
                 D.Lista("Pedidos").Add(O("Folio", folio, "Sesion", sesion["Clave"], "ClaveCliente", sesion["ClaveCliente"],
@@ -243,7 +277,7 @@ namespace Backend
             if (pedidos.Count == 0)
                 return Error("No hay pedidos pendientes de pago con esos folios");
             var lineas = pedidos.SelectMany(o => o["Productos"]).ToList();
-            decimal subtotal = lineas.Sum(x => (decimal)x["PrecioVenta"] * (int)x["Cantidad"]), descuento = lineas.Sum(x => (decimal)x["Ahorro"]);
+            decimal subtotal = lineas.Sum(x => (decimal)x["PrecioVenta"] * (int)x["Cantidad"]), descuento = lineas.Sum(x => (decimal)x["Ahorro"] + (decimal)x["TotalDescuentoCliente"]);
             decimal tax = lineas.Sum(x => (decimal)x["Tax"]), flete = Dec(Val(b, "Paqueteria"), "Costo");
             var total = subtotal - descuento + tax + flete;
             var folioPago = D.NuevoFolio();

@@ -121,6 +121,9 @@ namespace Device
                 case "open":
                     Abrir(Arg(1));
                     break;
+                case "picture":
+                    Android.Provider.MediaStore.DevicePicture = partes.Length > 1 ? Path.GetFullPath(linea.Substring(8)) : null;
+                    break;
                 case "location":
                     Android.Locations.LocationManager.SetDeviceLocation(double.Parse(Arg(1), System.Globalization.CultureInfo.InvariantCulture), double.Parse(Arg(2), System.Globalization.CultureInfo.InvariantCulture));
                     break;
@@ -198,6 +201,8 @@ namespace Device
                     detalle.Append(" \"" + tv.Text.Replace("\n", "\\n") + "\"");
                 if (!string.IsNullOrEmpty(tv.Hint))
                     detalle.Append(" hint=\"" + tv.Hint + "\"");
+                if (!string.IsNullOrEmpty(tv.Error))
+                    detalle.Append(" error=\"" + tv.Error + "\"");
                 if (v is CompoundButton cb)
                     detalle.Append(cb.Checked ? " checked" : " unchecked");
             }

@@ -319,9 +319,9 @@ namespace NorvaTor.Core.Negocio
 
         public string ClaveCallCenterNacional => ObtenerValorDeParametros("ClaveCallCenterNacional");
         public string ClaveCallCenterInternacional => ObtenerValorDeParametros("ClaveCallCenterInternacional");
-        // Valores de TipoEnvioId en la configuración del cliente: "1" domicilio, "2" sucursal
-        public string TipoEnvioEntregaDomicilio => "1";
-        public string TipoEnvioEnTienda => "2";
+        // TipoEnvioId que CatalogoActivity registra por omisión, como FragmentLogin: "1" a las UDN de call center, "2" a las demás
+        public string TipoEnvioEntregaDomicilio => "2";
+        public string TipoEnvioEnTienda => "1";
         public string UdnPredeterminada => AdministradorUsuarios.Instance.UsuarioActual?.NombreUdnCliente;
 
         public string ZonaPreciosActual

@@ -64,9 +64,9 @@ namespace CyvoMex
         {
             try
             {
-                string nombre = EA.View.GetTag(Resource.String.tag_nombre).ToString();
-                string apellidos = EA.View.GetTag(Resource.String.tag_apellidos).ToString();
-                string celular = EA.View.GetTag(Resource.String.tag_celular).ToString();
+                string nombre = EA.View.GetTag(Resource.String.nombreContactoSoporte).ToString();
+                string apellidos = EA.View.GetTag(Resource.String.correoContactoSoporte).ToString();
+                string celular = EA.View.GetTag(Resource.String.telefonoContactoSoporte).ToString();
 
                 Dialog?.Dismiss();
 

@@ -72,9 +72,27 @@ namespace Java.Lang
     }
 
     [Register("java/lang/Integer")]
-    public sealed class Integer : Object
+    public sealed class Integer : Object, IConvertible
     {
         readonly int value;
+
+        TypeCode IConvertible.GetTypeCode() => TypeCode.Int32;
+        bool IConvertible.ToBoolean(IFormatProvider p) => value != 0;
+        byte IConvertible.ToByte(IFormatProvider p) => checked((byte)value);
+        char IConvertible.ToChar(IFormatProvider p) => checked((char)value);
+        DateTime IConvertible.ToDateTime(IFormatProvider p) => ((IConvertible)value).ToDateTime(p);
+        decimal IConvertible.ToDecimal(IFormatProvider p) => value;
+        double IConvertible.ToDouble(IFormatProvider p) => value;
+        short IConvertible.ToInt16(IFormatProvider p) => checked((short)value);
+        int IConvertible.ToInt32(IFormatProvider p) => value;
+        long IConvertible.ToInt64(IFormatProvider p) => value;
+        sbyte IConvertible.ToSByte(IFormatProvider p) => checked((sbyte)value);
+        float IConvertible.ToSingle(IFormatProvider p) => value;
+        string IConvertible.ToString(IFormatProvider p) => value.ToString(p);
+        object IConvertible.ToType(Type t, IFormatProvider p) => System.Convert.ChangeType(value, t, p);
+        ushort IConvertible.ToUInt16(IFormatProvider p) => checked((ushort)value);
+        uint IConvertible.ToUInt32(IFormatProvider p) => checked((uint)value);
+        ulong IConvertible.ToUInt64(IFormatProvider p) => checked((ulong)value);
 
         public Integer(int value) : base(JavaPeers.NewJava(value), JniHandleOwnership.TransferLocalRef)
         {

@@ -12,6 +12,7 @@ namespace Android
             public const int Message = 16908299;
             public const int Text1 = 16908308;
             public const int Content = 16908290;
+            public const int List = 16908298;
         }
 
         public sealed class Layout

@@ -305,20 +305,21 @@ namespace Android.Graphics
             return DecodeByteArray(b, 0, b.Length, opts);
         }
 
-        /// <summary>Decodes a drawable resource from the app's Resources/drawable* folders.</summary>
+        /// <summary>Decodes a drawable or mipmap resource from the app's Resources/drawable* or mipmap* folders; an image the
+        /// app names but that has no file is a blank placeholder.</summary>
         public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id)
         {
-            string name = Android.Content.Res.ResourceTable.NameOf("Drawable", id);
-            if (name == null) return null;
+            string name = Android.Content.Res.ResourceTable.NameOf(id, out var tipo);
+            if (name == null || (tipo != "Drawable" && tipo != "Mipmap")) return null;
             string root = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
-            if (!Directory.Exists(root)) return null;
-            foreach (var dir in Directory.GetDirectories(root, "drawable*"))
-                foreach (var f in Directory.GetFiles(dir, name + ".*"))
-                {
-                    var bmp = DecodeFile(f);
-                    if (bmp != null) return bmp;
-                }
-            return null;
+            if (Directory.Exists(root))
+                foreach (var dir in Directory.GetDirectories(root, tipo.ToLowerInvariant() + "*"))
+                    foreach (var f in Directory.GetFiles(dir, name + ".*"))
+                    {
+                        var bmp = DecodeFile(f);
+                        if (bmp != null) return bmp;
+                    }
+            return Bitmap.CreateBitmap(48, 48, Bitmap.Config.Argb8888);
         }
     }
 

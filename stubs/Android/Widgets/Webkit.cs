@@ -199,6 +199,15 @@ namespace Android.Webkit
             });
         }
 
+        /// <summary>A tap on the page: its touches (down, then up, mid-screen) reach the touch listeners, then the click.</summary>
+        public override bool PerformClick()
+        {
+            float x = Width / 2f, y = Height / 2f;
+            DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, x, y));
+            DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, x, y));
+            return base.PerformClick();
+        }
+
         /// <summary>Follows a link of the shown page as a tap would: the client may take it over.</summary>
         public void OpenLink(string url)
         {

@@ -683,7 +683,7 @@ namespace NorvaTor.Core.Negocio
                 string claveUnicaCliente = cliente.ClaveCliente;
                 int pais = AdministradorComun.Instance.PaisActualNumerico;
 
-                if (!string.IsNullOrEmpty(comentario) && !string.IsNullOrEmpty(audio))
+                if (!string.IsNullOrEmpty(comentario) || !string.IsNullOrEmpty(audio))
                 {
                     DtoRespuesta respuesta = await servicioUsuarios.RegistrarComentario(claveUnicaCliente, udn, comentario, audio, plataformaMovil, version,
                         pais, modelo, AdministradorComun.Instance.PaisActualNumerico).ConfigureAwait(true);

@@ -738,10 +738,11 @@ namespace NorvaTor.Core.Datos
 											token.ThrowIfCancellationRequested();
 											AdministradorProductos.Instance.ProductosAnteriores.AddRange(productosLista as List<Producto>);
 											token.ThrowIfCancellationRequested();
+											var publicados = productosLista as List<Producto>;
+											productosLista = new List<T>();
 											Task.Delay(500).ContinueWith((x) =>
 									  {
-										  productos.PublicarProductos?.Invoke(productosLista as List<Producto>);
-										  productosLista = new List<T>();
+										  productos.PublicarProductos?.Invoke(publicados);
 									  });
 										}
 									}

@@ -225,7 +225,7 @@ namespace CyvoMex
 
                     (ZalvazoApp.ActividadActual as Activity).RunOnUiThread(async () =>
                     {
-                        await BuscarPorCP(txtCodigoPostalCliente.Text);
+                        await ObtenerEstados(); await BuscarPorCP(txtCodigoPostalCliente.Text);
                         var colonia = Colonias.Where(c => c.Nombre == contacto.Direccion.Colonia).FirstOrDefault();
                         autoCompleteTextColoniaCliente.SetText(colonia.Nombre, false);
                         txtCalle.Text = contacto.Direccion.Calle;

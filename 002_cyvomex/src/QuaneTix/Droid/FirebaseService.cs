@@ -97,7 +97,7 @@ namespace CyvoMex
                     intent.PutExtra(key, data[key]);
                 }
 
-                PendingIntent pendingIntent = PendingIntent.GetActivity(this, FirebaseService.NOTIFICATION_ID, intent, PendingIntentFlags.NoCreate);
+                PendingIntent pendingIntent = PendingIntent.GetActivity(this, FirebaseService.NOTIFICATION_ID, intent, PendingIntentFlags.UpdateCurrent);
 
                 JObject? json = obtenerJson(data);
                 string header = !json.ContainsKey("header") ? "Zalvazo" : json.GetValue("header").ToString();

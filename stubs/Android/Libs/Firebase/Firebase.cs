@@ -202,7 +202,7 @@ namespace Firebase.Messaging
                 datos.Properties().ToDictionary(p => p.Name, p => p.Value.Type == JTokenType.String ? (string)p.Value : p.Value.ToString(Newtonsoft.Json.Formatting.None)),
                 nota == null ? null : new RemoteMessage.Notification((string)nota["title"], (string)nota["body"]));
             var tipo = AppDomain.CurrentDomain.GetAssemblies()
-                .Where(a => a != typeof(FirebaseMessagingService).Assembly)
+                .Where(a => a != typeof(FirebaseMessagingService).Assembly && a.GetReferencedAssemblies().Any(r => r.Name == typeof(FirebaseMessagingService).Assembly.GetName().Name))
                 .SelectMany(a =>
                 {
                     try

@@ -146,6 +146,14 @@ namespace Android.Provider
             DeviceContact[] contactos;
             lock (DeviceContacts)
             {
+                if (DeviceContacts.Count == 0)
+                {
+                    // A phone's address book is seldom empty: a few everyday entries.
+                    DeviceContacts.Add(new DeviceContact("Marta Gómez", "55 1111 2222", "marta@correo.mx"));
+                    DeviceContacts.Add(new DeviceContact("Jorge Ramírez", "+52 (55) 3333-4444", null));
+                    DeviceContacts.Add(new DeviceContact("Sofía Torres", null, "sofia@correo.mx"));
+                    DeviceContacts.Add(new DeviceContact("Pedro", null, null));
+                }
                 contactos = DeviceContacts.ToArray();
             }
             var ruta = uri.ToString();

@@ -168,7 +168,7 @@ namespace AndroidX.Fragment.App
         internal readonly List<Fragment> Added = new List<Fragment>();
         readonly List<Fragment> active = new List<Fragment>();
         readonly List<FragmentTransaction> backStack = new List<FragmentTransaction>();
-        readonly List<FragmentTransaction> pending = new List<FragmentTransaction>();
+        readonly List<object> pending = new List<object>(); // transactions and pops, run in the order they were asked for
         readonly List<IOnBackStackChangedListener> listeners = new List<IOnBackStackChangedListener>();
         int state;
         int nextId;
@@ -176,7 +176,8 @@ namespace AndroidX.Fragment.App
 
         readonly FragmentActivity activity;
 
-        internal FragmentManager(FragmentActivity activity, Fragment parent) { this.activity = activity; Parent = parent; }
+        // A child manager made late (after its fragment came up) starts at its fragment's state, as Android's does.
+        internal FragmentManager(FragmentActivity activity, Fragment parent) { this.activity = activity; Parent = parent; state = parent?.State ?? None; }
 
         internal FragmentActivity Activity => activity ?? Parent?.Activity;
         internal Fragment Parent { get; }
@@ -197,13 +198,18 @@ namespace AndroidX.Fragment.App
         {
             int id = t.AddToStack ? nextId++ : -1;
             if (now) { Run(t); return id; }
-            pending.Add(t);
+            Pendiente(t);
+            return id;
+        }
+
+        void Pendiente(object op)
+        {
+            pending.Add(op);
             if (!posted)
             {
                 posted = true;
                 new Handler(Looper.MainLooper).Post(() => { posted = false; ExecutePendingTransactions(); });
             }
-            return id;
         }
 
         public bool ExecutePendingTransactions()
@@ -213,7 +219,7 @@ namespace AndroidX.Fragment.App
             {
                 var t = pending[0];
                 pending.RemoveAt(0);
-                Run(t);
+                if (t is FragmentTransaction ft) Run(ft); else ((Func<bool>)t)();
                 any = true;
             }
             return any;
@@ -235,13 +241,18 @@ namespace AndroidX.Fragment.App
             Activity?.InvalidateOptionsMenu();
         }
 
-        public void PopBackStack() => new Handler(Looper.MainLooper).Post(() => PopBackStackImmediate());
-        public void PopBackStack(string name, int flags) => new Handler(Looper.MainLooper).Post(() => PopBackStackImmediate(name, flags));
-        public void PopBackStack(int id, int flags) => new Handler(Looper.MainLooper).Post(() => PopBackStackImmediate(id, flags));
+        public void PopBackStack() => Pendiente((Func<bool>)PopTop);
+        public void PopBackStack(string name, int flags) => Pendiente((Func<bool>)(() => PopNombre(name, flags)));
+        public void PopBackStack(int id, int flags) => Pendiente((Func<bool>)(() => PopId(id, flags)));
 
         public bool PopBackStackImmediate()
         {
             ExecutePendingTransactions();
+            return PopTop();
+        }
+
+        bool PopTop()
+        {
             foreach (var f in Added.ToArray())
             {
                 var c = f.ChildManagerOrNull;
@@ -255,6 +266,11 @@ namespace AndroidX.Fragment.App
         public bool PopBackStackImmediate(string name, int flags)
         {
             ExecutePendingTransactions();
+            return PopNombre(name, flags);
+        }
+
+        bool PopNombre(string name, int flags)
+        {
             int i = name == null ? ((flags & PopBackStackInclusive) != 0 ? 0 : backStack.Count) : backStack.FindLastIndex(t => t.Name == name);
             if (i < 0) return false;
             if ((flags & PopBackStackInclusive) == 0 && name != null) i++;
@@ -266,6 +282,11 @@ namespace AndroidX.Fragment.App
         public bool PopBackStackImmediate(int id, int flags)
         {
             ExecutePendingTransactions();
+            return PopId(id, flags);
+        }
+
+        bool PopId(int id, int flags)
+        {
             int i = backStack.FindIndex(t => t.Id == id);
             if (i < 0) return false;
             if ((flags & PopBackStackInclusive) == 0) i++;

@@ -129,7 +129,7 @@ namespace Android.App
         /// When null: thread-pool workers busy beyond those busy when the app was last idle.</summary>
         public static Func<bool> BackgroundBusy { get; set; }
         /// <summary>How long background work alone (no UI message) keeps the app from being idle.</summary>
-        public static int BackgroundGraceMs { get; set; } = 0;
+        public static int BackgroundGraceMs { get; set; } = 1000;
         static int workerBaseline;
 
         static int BusyWorkers()
@@ -179,14 +179,31 @@ namespace Android.App
         }
 
         /// <summary>Finds a view by id in the top window (dialog first), then in the activity.</summary>
-        public static View FindView(int id) => TopWindow?.FindViewById(id) ?? RootView?.FindViewById(id);
+        public static View FindView(int id) => Mostrada(TopWindow, id) ?? Mostrada(RootView, id) ?? TopWindow?.FindViewById(id) ?? RootView?.FindViewById(id);
+
+        /// <summary>Of several views with one id (list rows), the first that is itself shown: a person taps the one on screen.</summary>
+        static View Mostrada(View v, int id)
+        {
+            if (v == null || v.Visibility != ViewStates.Visible && v.Id == id)
+                return null;
+            if (v.Id == id)
+                return v;
+            if (v is ViewGroup g)
+                for (int i = 0; i < g.ChildCount; i++)
+                    if (Mostrada(g.GetChildAt(i), id) is View r)
+                        return r;
+            return null;
+        }
 
         /// <summary>Finds a view by its id name (as in @+id/name).</summary>
         public static View FindView(string idName)
         {
             var id = Android.Content.Res.ResourceTable.IdOf("Id", idName, false);
-            if (id == 0) id = Android.Resource.IdOf("id", idName);
-            return id == 0 ? null : FindView(id);
+            // An expanded menu item's action view (a toolbar search field) goes by the item's id.
+            var item = id == 0 ? null : CurrentActivity?.OptionsMenu.FindItem(id);
+            var v = id == 0 ? null : FindView(id) ?? (item != null && item.IsActionViewExpanded ? item.ActionView : null);
+            if (v == null) id = Android.Resource.IdOf("id", idName);
+            return v ?? (id == 0 ? null : FindView(id));
         }
 
         /// <summary>Id name of a view (app or framework id), or null.</summary>
@@ -195,25 +212,42 @@ namespace Android.App
         public static void Click(View v) => Run(() => v.PerformClick());
         public static void LongClick(View v) => Run(() => v.PerformLongClick());
 
+        /// <summary>Presses a view and holds it for some milliseconds (touch down, the app runs, touch up).</summary>
+        public static void Press(View v, int millis)
+        {
+            Run(() => v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, 0, 0)));
+            RunFor(millis);
+            Run(() => v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, 0, 0)));
+        }
+
         /// <summary>Types text into a text field (focus, then the new text; text-changed events fire); a search view gets the query and submits it.</summary>
         public static void Type(View v, string text) => Run(() =>
         {
             v.RequestFocus();
             if (v is SearchView sv) sv.SetQuery(text, true);
-            else if (v is TextView tv) tv.Text = text;
+            else if (v is TextView tv)
+            {
+                // A text ending in \n is followed by the keyboard's action key (search, go, done...).
+                var tecla = text.EndsWith("\\n");
+                tv.Text = tecla ? text.Substring(0, text.Length - 2) : text;
+                if (tecla) tv.OnEditorAction(tv.ImeOptions == 0 ? Android.Views.InputMethods.ImeAction.Done : tv.ImeOptions);
+            }
             else throw new ArgumentException(v + " takes no text");
         });
 
         public static void EditorAction(TextView v, Android.Views.InputMethods.ImeAction action) => Run(() => v.OnEditorAction(action));
         public static void SetChecked(CompoundButton v, bool value) => Run(() => { if (v.Checked != value) v.PerformClick(); });
 
-        /// <summary>Picks item n: a spinner selects it; a list/grid clicks it; a number picker takes the value.</summary>
+        /// <summary>Picks item n: a spinner selects it; a list/grid clicks it; a number picker takes the value; a radio group checks its n-th button.</summary>
         public static void SelectItem(View v, int position) => Run(() =>
         {
             if (v is Spinner s) s.SetSelection(position);
             else if (v is NumberPicker np) np.SetValueFromUser(np.MinValue + position);
+            // A picker built in code has no id: selecting in its layout picks in it.
+            else if (v is ViewGroup g && g.ChildCount == 1 && g.GetChildAt(0) is NumberPicker hijo) hijo.SetValueFromUser(hijo.MinValue + position);
             else if (v is AutoCompleteTextView ac) ac.PerformCompletion(position);
             else if (v is AdapterView av) av.PerformItemClick(av.GetViewForPosition(position), position, av.GetItemIdAtPosition(position));
+            else if (v is RadioGroup rg) rg.GetChildAt(position).PerformClick();
         });
 
         public static void LongClickItem(AdapterView v, int position) => Run(() => v.PerformItemLongClick(v.GetViewForPosition(position), position, v.GetItemIdAtPosition(position)));
@@ -231,12 +265,18 @@ namespace Android.App
                 if (popup != null && popup.Menu.FindItem(id) is IMenuItem pi) { done = true; popup.ItemClicked(pi); return; }
                 var a = CurrentActivity;
                 var item = a?.OptionsMenu.FindItem(id);
-                if (item == null && id == Android.Resource.Id.Home && a != null) item = new Menu(a).Add(0, id, 0, "home");
+                bool home = id == Android.Resource.Id.Home || Android.Content.Res.ResourceTable.NameOf("Id", id) == "home";
+                if (item == null && home && a != null) item = new Menu(a).Add(0, Android.Resource.Id.Home, 0, "home");
                 if (item == null) return;
                 done = true;
                 var av = item.ActionView;
                 if (av != null && av.HasClickHandler) av.PerformClick();
-                else if (!a.PerformOptionsItem(item) && av is ICollapsibleActionView && !item.IsActionViewExpanded) item.ExpandActionView();
+                else
+                {
+                    a.PerformOptionsItem(item);
+                    // As on Android, a collapsible action view (a search field) opens when its item is tapped.
+                    if (av is ICollapsibleActionView && !item.IsActionViewExpanded) item.ExpandActionView();
+                }
             });
             return done;
         }

@@ -111,8 +111,12 @@ namespace Android.App
             IsShowing = false;
             OnStop();
             DeviceState.DialogGone(this);
-            dismissListener?.OnDismiss(this);
-            DismissEvent?.Invoke(this, EventArgs.Empty);
+            // As on Android, the dismiss listeners hear of it through a posted message.
+            new Handler(Looper.MainLooper).Post(() =>
+            {
+                dismissListener?.OnDismiss(this);
+                DismissEvent?.Invoke(this, EventArgs.Empty);
+            });
         }
 
         public virtual void Cancel()

@@ -60,7 +60,15 @@ namespace Android.Widget
         public abstract T this[int position] { get; }
         public override Java.Lang.Object GetItem(int position) => ToJava(this[position]);
 
-        internal static Java.Lang.Object ToJava(object o) => o == null ? null : o as Java.Lang.Object ?? new Java.Lang.String(o.ToString());
+        internal static Java.Lang.Object ToJava(object o) => o == null ? null : o is int i ? new Java.Lang.Integer(i) : o is string t ? new Java.Lang.String(t) : o as Java.Lang.Object ?? new Envuelto(o);
+
+        /// <summary>A managed item handed to Java (Android.Runtime.JavaObject): its Instance is the item.</summary>
+        sealed class Envuelto : Java.Lang.Object
+        {
+            public Envuelto(object instance) { Instance = instance; }
+            public object Instance { get; }
+            public override string ToString() => Instance.ToString();
+        }
     }
 
     public class ArrayAdapter : BaseAdapter, IFilterable
@@ -159,6 +167,8 @@ namespace Android.Widget
 
         protected abstract FilterResults PerformFiltering(Java.Lang.ICharSequence constraint);
         protected abstract void PublishResults(Java.Lang.ICharSequence constraint, FilterResults results);
+        public virtual Java.Lang.ICharSequence ConvertResultToStringFormatted(Java.Lang.Object resultValue) => resultValue == null ? null : new Java.Lang.String(resultValue.ToString());
+        public string ConvertResultToString(Java.Lang.Object resultValue) => ConvertResultToStringFormatted(resultValue)?.ToString();
 
         public void InvokeFilter(string constraint) => InvokeFilter(constraint == null ? null : new Java.Lang.String(constraint));
 
@@ -300,6 +310,7 @@ namespace Android.Widget
         IListAdapter adapter;
         readonly Observer observer;
         readonly List<View> items = new List<View>();
+        readonly List<int> tipos = new List<int>();
 
         protected AbsListView(Context context) : base(context) { observer = new Observer(this); }
         protected AbsListView(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { observer = new Observer(this); }
@@ -319,11 +330,16 @@ namespace Android.Widget
             set
             {
                 adapter?.UnregisterDataSetObserver(observer);
+                // A new adapter starts with no views to recycle.
+                foreach (var v in items) RemoveView(v);
+                items.Clear();
                 adapter = value;
                 adapter?.RegisterDataSetObserver(observer);
                 Rebind();
             }
         }
+
+        int TipoDeVista(int position) => adapter is BaseAdapter b ? b.GetItemViewType(position) : 0;
 
         public IReadOnlyList<View> ItemViews => items;
         public override View GetViewForPosition(int position) => position >= 0 && position < items.Count ? items[position] : null;
@@ -332,16 +348,21 @@ namespace Android.Widget
         internal void Rebind()
         {
             var old = items.ToList();
+            var oldTipos = tipos.ToList();
             foreach (var v in old) RemoveView(v);
             items.Clear();
+            tipos.Clear();
             int n = adapter?.Count ?? 0;
             for (int i = 0; i < n; i++)
             {
-                var convert = i < old.Count && old[i].Parent == null ? old[i] : null;
+                // Only a view of the same type is recycled; type -1 (IGNORE_ITEM_VIEW_TYPE) never is.
+                int tipo = TipoDeVista(i);
+                var convert = i < old.Count && old[i].Parent == null && tipo >= 0 && oldTipos[i] == tipo ? old[i] : null;
                 var v = adapter.GetView(i, convert, this);
                 if (v == null) continue;
                 if (v.Parent is ViewGroup p) p.RemoveView(v);
                 items.Add(v);
+                tipos.Add(tipo);
                 AddView(v);
             }
             UpdateEmptyView();

@@ -88,7 +88,8 @@ namespace Android.Widget
         }
 
         Android.Text.IInputFilter[] filters;
-        public void SetFilters(Android.Text.IInputFilter[] value) { filters = value; if (text.Length > 0) text = ApplyFilters(text); }
+        // As on Android, filters apply to what is typed from now on, not to the text already there.
+        public void SetFilters(Android.Text.IInputFilter[] value) { filters = value; }
         public Android.Text.IInputFilter[] GetFilters() => filters ?? new Android.Text.IInputFilter[0];
 
         public void AddTextChangedListener(Android.Text.ITextWatcher watcher) => watchers.Add(watcher);
@@ -193,15 +194,23 @@ namespace Android.Widget
         public void SetAdapter(IListAdapter adapter) => Adapter = adapter;
         public int Threshold { get; set; } = 2;
         public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
-        public void SetText(string text, bool filter) => Text = text;
+        bool sinFiltro;
+        public void SetText(string text, bool filter) { sinFiltro = !filter; Text = text; sinFiltro = false; }
         public void ShowDropDown() { }
         public void DismissDropDown() { }
+
+        /// <summary>Typing filters the suggestions through the adapter's filter once the text reaches the threshold.</summary>
+        public override string Text
+        {
+            get => base.Text;
+            set { base.Text = value; if (!sinFiltro && (value ?? "").Length >= Threshold && Adapter is IFilterable f) f.Filter?.InvokeFilter(value); }
+        }
 
         /// <summary>Picks the suggestion at a position, as a tap in the drop-down does.</summary>
         public void PerformCompletion(int position)
         {
             var item = Adapter?.GetItem(position);
-            if (item != null) Text = item.ToString();
+            if (item != null) SetText((Adapter as IFilterable)?.Filter?.ConvertResultToString(item) ?? item.ToString(), false);
             ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, this, position, Adapter?.GetItemId(position) ?? position));
         }
     }

@@ -6,7 +6,7 @@ using NorvaTor.Core.BL.Usuarios.Dto;
 namespace CyvoMex.Afiliacion.Adapters
 {
     /// <summary>
-    /// Ciudades (municipios) del estado para el spinner de direccion; el elemento se entrega como JavaHolder.
+    /// Ciudades (municipios) del estado para el spinner de direccion; el elemento se entrega como JavaObjectHandler.
     /// </summary>
     public class AdapterSpinnerCiudades : Android.Widget.BaseAdapter<CiudadesPorEstadoDto>
     {
@@ -25,7 +25,7 @@ namespace CyvoMex.Afiliacion.Adapters
 
         public override Java.Lang.Object GetItem(int position)
         {
-            return new JavaHolder(Ciudades[position]);
+            return new JavaObjectHandler(Ciudades[position]);
         }
 
         public override long GetItemId(int position)

@@ -4,6 +4,7 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using NorvaTor.Core.BL.Usuarios.Dto;
+using CyvoMex.Utilerias.Clases;
 
 namespace CyvoMex.Afiliacion.Adapters
 {
@@ -43,7 +44,7 @@ namespace CyvoMex.Afiliacion.Adapters
 
         public override Java.Lang.Object GetItem(int position)
         {
-            return new JavaHolder(MatchItems[position]);
+            return new JavaObjectHandler(MatchItems[position]);
         }
 
         public override long GetItemId(int position)
@@ -74,6 +75,11 @@ namespace CyvoMex.Afiliacion.Adapters
                     .Where(x => (x.Nombre ?? string.Empty).IndexOf(texto, System.StringComparison.OrdinalIgnoreCase) >= 0)
                     .ToList();
                 return new FilterResults { Values = new JavaHolder(encontradas), Count = encontradas.Count };
+            }
+
+            public override Java.Lang.ICharSequence ConvertResultToStringFormatted(Java.Lang.Object resultValue)
+            {
+                return new Java.Lang.String(ObjectTypeHelper.Cast<ColoniasPorCiudadDto>(resultValue)?.Nombre ?? string.Empty);
             }
 
             protected override void PublishResults(Java.Lang.ICharSequence constraint, FilterResults results)

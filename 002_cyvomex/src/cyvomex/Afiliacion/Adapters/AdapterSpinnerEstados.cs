@@ -7,7 +7,7 @@ using NorvaTor.Core.BL.Usuarios.Dto;
 namespace CyvoMex.Afiliacion.Adapters
 {
     /// <summary>
-    /// Estados del pais para el spinner de direccion; el elemento se entrega como JavaHolder.
+    /// Estados del pais para el spinner de direccion; el elemento se entrega como JavaObjectHandler.
     /// </summary>
     public class AdapterSpinnerEstados : BaseAdapter<EstadosPorPaisDto>
     {
@@ -26,7 +26,7 @@ namespace CyvoMex.Afiliacion.Adapters
 
         public override Java.Lang.Object GetItem(int position)
         {
-            return new JavaHolder(Estados[position]);
+            return new JavaObjectHandler(Estados[position]);
         }
 
         public override long GetItemId(int position)

@@ -182,8 +182,8 @@ namespace CyvoMex
 
                         var adaptador = new IntentsAdapter(Activity, new IntentsAdapter.IntentItem[]
                         {
-                            new IntentsAdapter.IntentItem{ Label = Resources.GetString(Resource.String.tomar_foto), Icon = IgaleryApplicationIcon },
-                            new IntentsAdapter.IntentItem{ Label = Resources.GetString(Resource.String.galeria), Icon = IcameraApplicationIcon }
+                            new IntentsAdapter.IntentItem{ Label = Resources.GetString(Resource.String.galeria), Icon = IgaleryApplicationIcon },
+                            new IntentsAdapter.IntentItem{ Label = Resources.GetString(Resource.String.tomar_foto), Icon = IcameraApplicationIcon }
                         });
 
                         async void DialogMenu_Click(object ss, DialogClickEventArgs ee)

@@ -161,6 +161,7 @@ namespace CyvoMex.Sucursales.Contenedores
 
                     FragmentTransaction fragTransaction = this.FragmentManager.BeginTransaction();
                     mapView = SupportMapFragment.NewInstance(mapOptions);
+                    fragTransaction.Replace(Resource.Id.mapView, mapView).Commit();
 
                     Fragmento = ZalvazoApp.ActividadActual as CatalogoActivity;
                 }

@@ -148,8 +148,8 @@ namespace CyvoMex.Inicio.Acceso.Contenedores
                                         {
                                             _currentUDN = listaUdnCliente.FirstOrDefault(x => x.UDN == unidadNegocio.Valor);
                                             listViewUdns.SetSelection(listaUdnCliente.IndexOf(_currentUDN));
-                                            _currentUDN.Seleccionado = true;
-                                            _adapter.NotifyDataSetChanged();
+                                            _currentUDN?.Seleccionado = true;
+                                            _adapter?.NotifyDataSetChanged();
                                         }
 
                                         CambiarAOcurre();
@@ -377,7 +377,7 @@ namespace CyvoMex.Inicio.Acceso.Contenedores
                     result = await AdministradorUsuarios.Instance.RegistrarConfiguracion(clienteConfig);
                 }
 
-                if (result != null && result.EstatusProceso == EstatusProceso.Exitoso)
+                if (result != null && result.EstatusProceso == EstatusProceso.Correcto)
                 {
                     ConfiguracionDto configuracionDto = await AdministradorUsuarios.Instance.ConsultarConfiguracionPorCliente(Usuario.ClaveUnicaCliente);
 

@@ -59,7 +59,7 @@ namespace CyvoMex.Sucursales.Contenedores
 			{
 				Activity.RunOnUiThread(() =>
 				{
-					if (mapView == null)
+					if (mapView == null || !mapView.IsAdded)
 					{
 
 						var options = new GoogleMapOptions()
@@ -69,6 +69,7 @@ namespace CyvoMex.Sucursales.Contenedores
 						var ft = FragmentManager.BeginTransaction();
 
 						mapView = SupportMapFragment.NewInstance(options);
+						ft.Replace(Resource.Id.map, mapView).Commit();
 					}
 					mapView.GetMapAsync(this);
 
@@ -96,7 +97,7 @@ namespace CyvoMex.Sucursales.Contenedores
 			{
 				lisTempCorrecta.Add(sucursal);
 			}
-			this.Sucursales.AddRange(lisTempCorrecta);
+			this.Sucursales = lisTempCorrecta;
 		}
 
 		/// <summary>

@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace NorvaTor.Tests.Jobs
+{
+    public class CatalogoTests
+    {
+        const string Inicio = "tap tv_aceptar\n";
+
+        const string ComoAna = Inicio + "menu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\n" +
+            "type editTextcontrasena Ana12345\ntap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nitem list_slidermenu 0\n";
+
+        static string Buscar(string texto) => "type search_src_text " + texto + "\\n\n";
+
+        static string Carpeta() => Path.Combine(Path.GetTempPath(), "norvator-catalogo-" + Guid.NewGuid().ToString("N"));
+
+        static string[] Pantallas(string salida) => salida.Split(new[] { "activity: " }, StringSplitOptions.RemoveEmptyEntries);
+
+        static bool Compartido(string carpeta) => File.Exists(Path.Combine(carpeta, "sdcard", "ZalvazoCompartir", "share.jpg"));
+
+        [Fact]
+        public void LaBusquedaPorTextoListaLosProductosPorCodigoAbreElDetalleYSinCoincidenciasLoDice()
+        {
+            var p = Pantallas(Telefono.Ejecutar(Inicio + Buscar("playera") + "dump\nmenu item_lista_view\ndump\nmenu item_grid2_view\ndump\n" +
+                "back\n" + Buscar("2000101") + "dump\nback\n" + Buscar("zzzz") + "dump"));
+            Assert.Contains("fragments: FragmentProductos", p[0]);
+            Assert.Contains("gridView2 GridRecyclerView items=2", p[0]);
+            Assert.Contains("lbl_precio_prod TextView \"$ 179.00  MXN\"", p[0]);
+            Assert.Contains("list RecyclerView items=2", p[1]);
+            Assert.Contains("tvProductoModelo TextView \"100-0102\"", p[1]);
+            Assert.Contains("gridView1 GridRecyclerView items=2", p[2]);
+            Assert.Contains("fragments: FragmentDetalleProducto", p[3]);
+            Assert.Contains("price TextView \"$ 829.00  MXN\"", p[3]);
+            Assert.Contains("Género: Unisex", p[3]);
+            Assert.Contains("message=\"No se encontraron productos\"", p[4]);
+            Assert.DoesNotContain("crash:", string.Concat(p));
+        }
+
+        [Fact]
+        public void UnaCategoriaAbreSusSubcategoriasYCarruselYUnProductoSusFotosYSeComparte()
+        {
+            var carpeta = Carpeta();
+            var p = Pantallas(Telefono.Ejecutar(Inicio + "item expandable_list_view_main_categories 2\ndump\n" +
+                "item ListSubcategorias 0\nmenu item_lista_view\nitem list 1 ivBackground\ndump\ntap btnclose\n" +
+                "item list 1\ndump\ntap toolbarIconButton_Left\ndump", carpeta));
+            Assert.Contains("fragments: SubCategoriaFragment", p[0]);
+            Assert.Contains("tit_item_accesorio TextView \"Bolsas\"", p[0]);
+            Assert.Contains("RecyclerCarouselProductosSubCategoria RecyclerView items=2", p[0]);
+            Assert.Contains("list RecyclerView items=2", p[1]);
+            Assert.Contains("dialog: Dialog", p[1]);
+            Assert.Contains("PhotoView image=uri:http://cdn-imgmoviles.example/Produccion/IMAGENES/MEDIUM/M_L3000102_1.jpg", p[1]);
+            Assert.Contains("fragments: FragmentDetalleProducto", p[2]);
+            Assert.Contains("DetalleColor TextView \"300-0102\"", p[2]);
+            Assert.Contains("price TextView \"$ 459.00  MXN\"", p[2]);
+            Assert.Contains("M_L3000102_2.jpg", p[2]);
+            Assert.True(Compartido(carpeta));
+        }
+
+        [Fact]
+        public void ElCatalogoWebAlTocarUnaPaginaAbreSuProducto()
+        {
+            var p = Pantallas(Telefono.Ejecutar(Inicio + "item list_slidermenu 2\ndump\nitem catalog_list 2 image\ndump\n" +
+                "tap webview\ndump"));
+            Assert.Contains("fragments: FragmentListaCatalogos", p[0]);
+            Assert.Contains("titulo_catalogo TextView \"TENIS\"", p[0]);
+            Assert.Contains("fragments: FragmentWebView", p[1]);
+            Assert.Contains("fragments: FragmentDetalleProducto", p[2]);
+            Assert.Contains("DetalleColor TextView \"200-0101\"", p[2]);
+        }
+
+        [Fact]
+        public void LasPromocionesMuestranSuTextoYSeComparten()
+        {
+            var carpeta = Carpeta();
+            var p = Pantallas(Telefono.Ejecutar(Inicio + "item list_slidermenu 5\ndump\nmenu action_share\nwait 1500", carpeta));
+            Assert.Contains("fragments: FragmentPromociones", p[0]);
+            Assert.Contains("desc_promocional TextView \"10% en tenis\"", p[0]);
+            Assert.True(Compartido(carpeta));
+        }
+
+        [Fact]
+        public void AgregarALaBolsaPideTallaYGuardaTallaCantidadYClienteQueLuegoSeEditan()
+        {
+            var p = Pantallas(Telefono.Ejecutar(ComoAna + Buscar("2000101") + "tap agregarABolsaButton\n" +
+                "item lv_clientes_bolsa 0\ntap btn_aceptar_dialog\ndump\nselect product_seek 2\ntap but_mas\ntap btn_aceptar_dialog\n" +
+                "item list_slidermenu 4\ndump\nitem figuras_recyclerView 0 LinearRecyclerHolder\ntap numberPlusButton\n" +
+                "tap btn_aceptarDetalle\ndump"));
+            Assert.Contains("toast: Selecciona una talla", p[0]);
+            Assert.Contains("fragments: FragmentDetalleProducto, DialogAgregarBolsa", p[0]);
+            Assert.Contains("fragments: FragmentListadeClientes, FragmentListaProductosBolsa", p[1]);
+            Assert.Contains("Numero TextView \"25\"", p[1]);
+            Assert.Contains("Contacto TextView \"Ana López\"", p[1]);
+            Assert.Contains("cantidad TextView \"x2\"", p[1]);
+            Assert.Contains("precioTotale TextView \"$ 1,658.00  MXN\"", p[1]);
+            Assert.Contains("cantidad TextView \"x3\"", p[2]);
+            Assert.Contains("precioTotale TextView \"$ 2,487.00  MXN\"", p[2]);
+        }
+
+        [Fact]
+        public void LaListaDeDeseosPasaUnProductoALaBolsaYBorraOtro()
+        {
+            var p = Pantallas(Telefono.Ejecutar(ComoAna + Buscar("2000101") + "tap heartIcon\nback\n" + Buscar("3000101") +
+                "tap heartIcon\nitem list_slidermenu 3\ndump\nitem recycler_view 0 container\nselect product_seek 1\n" +
+                "item lv_clientes_bolsa 0\ntap btn_aceptar_dialog\ndump\nitem recycler_view 0 check\nmenu action_delete\nbutton positive\n" +
+                "dump\nitem list_slidermenu 4\ndump"));
+            Assert.Contains("recycler_view RecyclerView items=2", p[0]);
+            Assert.Contains("txtModelo TextView \"300-0101\"", p[0]);
+            Assert.Contains("recycler_view RecyclerView items=1", p[1]);
+            Assert.DoesNotContain("\"200-0101\"", p[1]);
+            Assert.Contains("recycler_view RecyclerView items=0", p[2]);
+            Assert.Contains("Modelo TextView \"200-0101\"", p[3]);
+            Assert.Contains("Numero TextView \"24\"", p[3]);
+        }
+    }
+}

@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace NorvaTor.Tests.Jobs
+{
+    public class PagoTests
+    {
+        // Carla (USA, call-center branch: home delivery, pays now) orders a T-shirt and opens the card form.
+        const string HastaLaTarjeta =
+            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail carla@example.com\ntype editTextcontrasena Carla2024\n" +
+            "tap BtnLoginCorreoAceptar\nwait 1000\nbutton positive\nbutton positive\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
+            "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\ntap agregarABolsaButton\nitem lv_clientes_bolsa 0\n" +
+            "select product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\ntap buttonaccion\nbutton positive\nwait 1000\n" +
+            "tap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\nbutton positive\nwait 1000\nbutton positive\nwait 1500\n" +
+            "button positive\nwait 1500\ndump\ntap btnAceptarTarjeta\nwait 1500\ndump\nitem rvFormasPago 0 linearPedido\nwait 1500\n" +
+            "type txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\ntype txtAnioVigenciaTarjeta 30\ntap ckVisa\n";
+
+        static string Carpeta() => Path.Combine(Path.GetTempPath(), "norvator-pago-" + Guid.NewGuid().ToString("N"));
+
+        [Fact]
+        public void ElPedidoSePagaConTarjetaYQuedaPagado()
+        {
+            var carpeta = Carpeta();
+            var pantalla = Telefono.Ejecutar(HastaLaTarjeta + "type txtCodigoTarjeta 123\ntap btnAceptarConfir\nwait 2000\ndump", carpeta);
+            var partes = pantalla.Split(new[] { "activity:" }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Contains("PagoTarjetaFragment", partes[0]);
+            Assert.Contains("tvPaqueteriaActual TextView \"Estafeta\"", partes[0]);
+            Assert.Contains("tvImpuesto TextView \"$ 0.99", partes[0]);
+            Assert.Contains("tvTotalPagar TextView \"$ 111.99", partes[0]);
+            Assert.Contains("tv_FPagos TextView \"Pago con tarjeta\"", partes[1]);
+            Assert.Contains("tv_FPagos TextView \"PayPal\"", partes[1]);
+            Assert.Contains("DialogConfirmarPedido", partes[2]);
+            var estado = Telefono.Estado(carpeta);
+            var cargo = estado["Cargos"].Single();
+            Assert.True((bool)cargo["Aprobado"]);
+            Assert.Equal(111.99m, (decimal)cargo["Importe"]);
+            Assert.Equal("****1111", (string)cargo["Tarjeta"]);
+            var pedido = estado["Pedidos"].Single(o => (string)o["ClaveCliente"] == "400003" && (string)o["Autorizacion"] == (string)cargo["CodigoAutorizacion"]);
+            Assert.Equal(10, (int)pedido["Estatus"]);
+            Assert.Contains("foliopedido TextView \"Folio " + pedido["Folio"] + "\"", partes[2]);
+        }
+
+        [Fact]
+        public void ElBancoRechazaUnCodigoEquivocadoYLaAppMuestraSuMensajeConReintentar()
+        {
+            var carpeta = Carpeta();
+            var pantalla = Telefono.Ejecutar(HastaLaTarjeta + "type txtCodigoTarjeta 999\ntap btnAceptarConfir\nwait 2000\ndump", carpeta);
+            var ultima = pantalla.Substring(pantalla.LastIndexOf("activity:"));
+            Assert.Contains("FragmentConfirmarPago", ultima);
+            Assert.Contains("error_text TextView \"Código de seguridad incorrecto\"", ultima);
+            Assert.Contains("reintentar Button", ultima);
+            var estado = Telefono.Estado(carpeta);
+            var cargo = estado["Cargos"].Single();
+            Assert.False((bool)cargo["Aprobado"]);
+            Assert.Equal("Código de seguridad incorrecto", (string)cargo["Motivo"]);
+            Assert.Null((string)estado["Pedidos"].Single(o => (string)o["ClaveCliente"] == "400003" && (int)o["Estatus"] == 9)["Autorizacion"]);
+        }
+    }
+}

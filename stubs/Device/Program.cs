@@ -121,6 +121,9 @@ namespace Device
                 case "open":
                     Abrir(Arg(1));
                     break;
+                case "press":
+                    DeviceState.Press(Vista(Arg(1)), int.Parse(Arg(2)));
+                    break;
                 case "picture":
                     Android.Provider.MediaStore.DevicePicture = partes.Length > 1 ? Path.GetFullPath(linea.Substring(8)) : null;
                     break;
@@ -181,6 +184,8 @@ namespace Device
             }
             foreach (var t in DeviceState.TakeToasts())
                 sb.AppendLine("toast: " + t);
+            foreach (var i in DeviceState.TakeExternalIntents())
+                sb.AppendLine("intent: " + i);
             foreach (var n in DeviceState.TakeNotifications())
                 sb.AppendLine("notification: " + n);
             foreach (var e in DeviceState.TakeCrashes())
@@ -206,6 +211,8 @@ namespace Device
                 if (v is CompoundButton cb)
                     detalle.Append(cb.Checked ? " checked" : " unchecked");
             }
+            if (v is Android.Webkit.WebView wv && wv.Url != null)
+                detalle.Append(" url=" + wv.Url);
             if (v is ImageView iv && iv.ImageSource != null)
                 detalle.Append(" image=" + iv.ImageSource);
             if (!v.Enabled)

@@ -199,13 +199,21 @@ namespace Android.Webkit
             });
         }
 
-        /// <summary>A tap on the page: its touches (down, then up, mid-screen) reach the touch listeners, then the click.</summary>
+        /// <summary>A tap on the page: its touches (down, then up, mid-screen) reach the touch listeners, then the click;
+        /// the page's link (its first one, as the page has no layout) is followed.</summary>
         public override bool PerformClick()
         {
             float x = Width / 2f, y = Height / 2f;
             DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, x, y));
             DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, x, y));
-            return base.PerformClick();
+            bool handled = base.PerformClick();
+            var link = Regex.Match(PageContent ?? "", @"<a\s[^>]*href\s*=\s*""([^""]+)""", RegexOptions.IgnoreCase);
+            if (link.Success)
+            {
+                var href = WebUtility.HtmlDecode(link.Groups[1].Value);
+                OpenLink(Regex.IsMatch(href, "^[a-zA-Z][a-zA-Z0-9+.-]*:") ? href : new System.Uri(new System.Uri(Url), href).ToString());
+            }
+            return handled || link.Success;
         }
 
         /// <summary>Follows a link of the shown page as a tap would: the client may take it over.</summary>

@@ -48,6 +48,7 @@ namespace NorvaTor.Tests.Jobs
                 "item list_slidermenu 10\nitem listView 2\ndump\nitem listView 0\ndump\nitem listView 1\ntap btnMapa\nlocation 19.40 -99.15\ndump\n" +
                 "item list_slidermenu 9\ndump\nitem list_slidermenu 12\ntap imgb_block\ndump\nbutton positive\n" +
                 "tap btnvoz\ntype txtMensajeVoz Quiero mas tallas de tenis\ntap btnaceptar\ndump\nbutton positive\n" +
+                "tap btnvoz\npress btngrabar 2000\ntap btnaceptar\nbutton positive\n" +
                 "item list_slidermenu 5\nitem listView 0\nmenu btn_delete_acc\ntap btnEliminarCuenta\nbutton positive\ndump", CarpetaAna)));
             // USA: the help page, then the language changed to English.
             usa = new Lazy<string[]>(() => Dumps(Telefono.Ejecutar(
@@ -171,12 +172,13 @@ namespace NorvaTor.Tests.Jobs
         }
 
         [Fact]
-        public void ElComentarioEscritoLlegaAlServidor()
+        public void ElComentarioEscritoYElDeVozLleganAlServidor()
         {
             Assert.Contains("message=\"Comentario enviado\"", c.Ana[5]);
-            var comentario = Telefono.Estado(c.CarpetaAna)["Comentarios"].Single();
-            Assert.Equal("Quiero mas tallas de tenis", (string)comentario["Comentario"]);
-            Assert.Equal("100001", (string)comentario["ClaveEstrella"]);
+            var comentarios = Telefono.Estado(c.CarpetaAna)["Comentarios"];
+            Assert.Equal("Quiero mas tallas de tenis", (string)comentarios[0]["Comentario"]);
+            Assert.Equal("100001", (string)comentarios[0]["ClaveEstrella"]);
+            Assert.False(string.IsNullOrEmpty((string)comentarios[1]["Audio"]));
         }
 
         [Fact]

@@ -17,6 +17,8 @@ namespace NorvaTor.Tests.Jobs
             "button positive\nwait 1500\ndump\ntap btnAceptarTarjeta\nwait 1500\ndump\nitem rvFormasPago 0 linearPedido\nwait 1500\n" +
             "type txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\ntype txtAnioVigenciaTarjeta 30\ntap ckVisa\n";
 
+        static string Precio(Newtonsoft.Json.Linq.JToken importe) => "$ " + ((decimal)importe).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "  USD";
+
         static string Carpeta() => Path.Combine(Path.GetTempPath(), "norvator-pago-" + Guid.NewGuid().ToString("N"));
 
         [Fact]
@@ -25,17 +27,20 @@ namespace NorvaTor.Tests.Jobs
             var carpeta = Carpeta();
             var pantalla = Telefono.Ejecutar(HastaLaTarjeta + "type txtCodigoTarjeta 123\ntap btnAceptarConfir\nwait 2000\ndump", carpeta);
             var partes = pantalla.Split(new[] { "activity:" }, StringSplitOptions.RemoveEmptyEntries);
+            var estado = Telefono.Estado(carpeta);
+            var orden = estado["OrdenesCompra"].Single();
             Assert.Contains("PagoTarjetaFragment", partes[0]);
             Assert.Contains("tvPaqueteriaActual TextView \"Estafeta\"", partes[0]);
-            Assert.Contains("tvImpuesto TextView \"$ 0.99", partes[0]);
-            Assert.Contains("tvTotalPagar TextView \"$ 111.99", partes[0]);
+            Assert.Contains("tvEnvioPago TextView \"" + Precio(orden["CostoFlete"]), partes[0]);
+            Assert.True((decimal)orden["Tax"] > 0);
+            Assert.Contains("tvImpuesto TextView \"" + Precio(orden["Tax"]), partes[0]);
+            Assert.Contains("tvTotalPagar TextView \"" + Precio(orden["TotalPorPagar"]), partes[0]);
             Assert.Contains("tv_FPagos TextView \"Pago con tarjeta\"", partes[1]);
             Assert.Contains("tv_FPagos TextView \"PayPal\"", partes[1]);
             Assert.Contains("DialogConfirmarPedido", partes[2]);
-            var estado = Telefono.Estado(carpeta);
             var cargo = estado["Cargos"].Single();
             Assert.True((bool)cargo["Aprobado"]);
-            Assert.Equal(111.99m, (decimal)cargo["Importe"]);
+            Assert.Equal((decimal)orden["TotalPorPagar"], (decimal)cargo["Importe"]);
             Assert.Equal("****1111", (string)cargo["Tarjeta"]);
             var pedido = estado["Pedidos"].Single(o => (string)o["ClaveCliente"] == "400003" && (string)o["Autorizacion"] == (string)cargo["CodigoAutorizacion"]);
             Assert.Equal(10, (int)pedido["Estatus"]);

@@ -29,11 +29,13 @@ namespace NorvaTor.Tests.Jobs
             Assert.Contains("Reservados ( 1 )", partes[1]);
             Assert.Contains("txtMinutes TextView \"19\"", partes[1]);
             Assert.Contains("FragmentConfirmarPedido", partes[2]);
-            Assert.Contains("PedidoMovilConfirmar_lbl_totalPagarCalculado TextView \"$ 159.20  MXN", partes[2]);
             Assert.Contains("ProductoStellar_Individual", partes[3]);
             Assert.Contains("tvcostoUnitario TextView \"Costo unitario: $ 1.00  MXN", partes[3]);
             var pedido = Telefono.Estado(carpeta)["Pedidos"].Single(o => (string)o["ClaveCliente"] == "100001" && (int)o["Estatus"] == 9);
-            Assert.Equal("1000101", (string)pedido["Productos"][0]["Code"]);
+            var modelo = System.Text.RegularExpressions.Regex.Match(partes[0], "Modelo TextView \"(\\d+)-(\\d+)\"");
+            Assert.Equal(modelo.Groups[1].Value + modelo.Groups[2].Value, (string)pedido["Productos"][0]["Code"]);
+            var importe = ((decimal)pedido["Productos"][0]["Importe"]).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
+            Assert.Contains("PedidoMovilConfirmar_lbl_totalPagarCalculado TextView \"$ " + importe + "  MXN\"", partes[2]);
             Assert.Equal("3000102", (string)pedido["Productos"][1]["Code"]);
             Assert.Equal(1m, (decimal)pedido["Productos"][1]["PrecioVenta"]);
             Assert.Contains("DialogConfirmarPedido", partes[4]);

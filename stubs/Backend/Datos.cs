@@ -46,6 +46,12 @@ namespace Backend
                     x["Fecha"] = DateTime.Today.AddDays(-(int)x["DiasAtras"]).AddHours(11);
                     Lista("Saldos").Add(x);
                 }
+                foreach (JObject x in historia["Oxxo"] ?? new JArray())
+                {
+                    x["Fecha"] = DateTime.Today.AddDays(-(int)x["DiasAtras"]).AddHours(11);
+                    x["Expira"] = ((DateTime)x["Fecha"]).AddDays(3);
+                    Lista("Oxxo").Add(x);
+                }
             }
             if ((previo == null || !File.Exists(previo)) && File.Exists(Path.Combine(carpeta, "contactos.json")))
             {

@@ -92,7 +92,7 @@ namespace Backend
                 "ClaveTalla", x.l["ClaveTalla"], "DescripcionTalla", x.l["DescripcionTalla"], "Precio", x.l["PrecioVenta"],
                 "PrecioConDescuentoCliente", x.l["PrecioEspecial"], "DescuentoCliente", x.l["TotalDescuentoCliente"], "FechaPedido", fecha,
                 "FechaCancelacion", (int)x.o["Estatus"] == 0 ? (DateTime?)x.o["FechaCancelacion"] ?? fecha : PorPagar(x.o) ? (DateTime?)x.l["Prorroga"] ?? fecha.Date.AddDays(2) : null, "FechaCompromiso", fecha.AddDays(3),
-                "Cantidad", x.l["Cantidad"], "NumeroPedido", x.o["Folio"].ToString(), "PermiteProrroga", PorPagar(x.o) && x.l["Prorroga"] == null,
+                "Cantidad", x.l["Cantidad"], "NumeroPedido", (int)x.o["Estatus"] == 9 && (string)x.o["Autorizacion"] is string referencia ? referencia : x.o["Folio"].ToString(), "PermiteProrroga", PorPagar(x.o) && x.l["Prorroga"] == null,
                 "Prorroga", x.l["Prorroga"] != null, "SeCancela", PorPagar(x.o), "ProximoCancelar", false,
                 "SesionPedido", x.o["Sesion"], "ClavePromocion", 0, "ClaveContacto", contacto?["ClaveContacto"],
                 "NombreContacto", contacto?["Nombre"], "Imagen", "M" + x.l["Code"] + ".jpg", "Vistas", new JArray(O("Vista", "L" + x.l["Code"] + "_1.jpg")),
@@ -103,7 +103,7 @@ namespace Backend
         static object Resumen(Solicitud s)
         {
             var lineas = Lineas(s.Q("claveCliente"), s.Q("udn")).ToList();
-            var grupos = lineas.GroupBy(x => (int)x.o["Estatus"]).OrderBy(g => g.Key);
+            var grupos = lineas.Where(x => (int)x.o["Estatus"] != 0).GroupBy(x => (int)x.o["Estatus"]).OrderBy(g => g.Key);
             return R("Correcto", O("Mensaje", lineas.Count == 0 ? "No tienes pedidos" : "", "TipoEntrega", "Domicilio",
                 "ResumenPedidos", new JArray(grupos.Select(g => O("ClaveEstatusPedido", g.Key,
                     "CantidadTotalProductos", g.Sum(x => (int)x.l["Cantidad"]), "ImporteTotalProductos", g.Sum(x => (decimal)x.l["Importe"]),
@@ -369,7 +369,7 @@ namespace Backend
             var guia = (bool?)Val(b, "ProcesarConGuia") == true ? "DV" + id : null;
             b["DevolucionId"] = id; b["Guia"] = guia; b["Importe"] = importe; b["Fecha"] = DateTime.Now;
             D.Agregar("Devoluciones", b);
-            return R(DePedidos(s), new { VentasPorPeriodo = new[] { new { DevolucionId = id, Guia = guia } } });
+            return R(DePedidos(s), new { VentasPorPeriodo = new[] { new { DevolucionId = id, Guia = guia } } }, null);
         }
 
         static object Devoluciones(Solicitud s)

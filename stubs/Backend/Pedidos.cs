@@ -299,14 +299,18 @@ namespace Backend
         {
             var b = Cuerpo(s);
             var pedidos = PedidosDe(Val(b, "Folios"));
+            if (pedidos.Count == 0 && !(Val(b, "Folios") ?? new JArray()).Any() && D.Lista("Cargos").Any(x => (string)x["CodigoAutorizacion"] == Txt(b, "CodigoAutorizacion") && (string)x["FolioPago"] == Txt(b, "FolioPago") && (bool?)x["Aprobado"] == true))
+                return R("Correcto", new { EstatusCargoTarjeta = 1, FolioOrden = 0L, Fecha = DateTime.Now.ToString("dd/MM/yyyy HH:mm"), ReferenciaPago = Txt(b, "CodigoAutorizacion") });
             if (pedidos.Count == 0 || pedidos.Any(o => (int)o["Estatus"] != 9))
                 return Error("Los folios no están pendientes de pago");
             var forma = Txt(b, "FormaPago") ?? "TarjetaBancaria";
             var autorizacion = Txt(b, "CodigoAutorizacion") ?? Txt(b, "AutorizacionPaypal");
             var folioPago = Txt(b, "FolioPago");
+            if (forma == "PagoOxxo" || forma == "4")
+                autorizacion = autorizacion ?? Txt(Val(b, "OrdenCompra"), "Referencia");
             bool pagado;
             pagado = forma == "PagoOxxo" || forma == "4"
-                ? D.Lista("Oxxo").Any(x => (string)x["Referencia"] == autorizacion || (string)x["FolioPago"] == folioPago)
+                ? D.Lista("Oxxo").Any(x => (string)x["Referencia"] == autorizacion || (!string.IsNullOrEmpty(folioPago) && (string)x["FolioPago"] == folioPago))
                 : D.Lista("Cargos").Concat(D.Lista("PagosPayPal")).Concat(D.Lista("Creditos")).Any(x => !string.IsNullOrEmpty(autorizacion) && (string)x["CodigoAutorizacion"] == autorizacion && (bool?)x["Aprobado"] != false);
             if (!pagado)
                 return R("Correcto", new { EstatusCargoTarjeta = 2, FolioOrden = 0L }, "No existe un cargo aprobado con esa autorización");

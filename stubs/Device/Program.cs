@@ -109,6 +109,27 @@ namespace Device
                     if (!DeviceState.DialogButton(cual))
                         throw new InvalidOperationException("no hay ese botón");
                     break;
+                case "home":
+                    DeviceState.Home();
+                    break;
+                case "swipe":
+                    var lista = (AndroidX.RecyclerView.Widget.RecyclerView)Vista(Arg(1));
+                    var p = Arg(2).Split(' ');
+                    var direccion = p.Length > 1 && p[1] == "right" ? AndroidX.RecyclerView.Widget.ItemTouchHelper.Right : AndroidX.RecyclerView.Widget.ItemTouchHelper.Left;
+                    DeviceState.Run(() => AndroidX.RecyclerView.Widget.ItemTouchHelper.Swipe(lista, int.Parse(p[0]), direccion));
+                    break;
+                case "notification":
+                    DeviceState.OpenNotification(NotificationManager.Active[int.Parse(Arg(1))]);
+                    break;
+                case "marker":
+                    var titulo = linea.Substring(7);
+                    var conMarca = Android.Gms.Maps.GoogleMap.All.Last(x => x.Markers.Any(m => m.Title == titulo));
+                    DeviceState.Run(() => conMarca.PerformMarkerClick(conMarca.Markers.Last(m => m.Title == titulo)));
+                    break;
+                case "infowindow":
+                    var conVentana = Android.Gms.Maps.GoogleMap.All.Last(x => x.InfoWindowMarker != null);
+                    DeviceState.Run(() => conVentana.PerformInfoWindowClick(conVentana.InfoWindowMarker));
+                    break;
                 case "back":
                     DeviceState.Back();
                     break;
@@ -213,6 +234,8 @@ namespace Device
             }
             if (v is Android.Webkit.WebView wv && wv.Url != null)
                 detalle.Append(" url=" + wv.Url);
+            if (v is Android.Gms.Maps.MapView mv)
+                detalle.Append(" " + mv.Map.Describe().Replace("\n", "\n" + new string(' ', nivel * 2 + 2)));
             if (v is ImageView iv && iv.ImageSource != null)
                 detalle.Append(" image=" + iv.ImageSource);
             if (!v.Enabled)

@@ -484,6 +484,14 @@ namespace NorvaTor.Core.Negocio
                         nombre = string.Empty;
                     return nombre;
                 }
+                else if (tipoDato == Enumerados.TipoDatoObtener.Talla)
+                    return string.Join(", ", datoProducto?.Tallas?.Select(x => x.descTalla) ?? Enumerable.Empty<string>());
+                else if (tipoDato == Enumerados.TipoDatoObtener.descripcion)
+                    return datoProducto?.descripcionProducto?.Where(x => x.IdiomaId == int.Parse(idioma)).Select(x => x.Descripcion).FirstOrDefault() ?? string.Empty;
+                else if (tipoDato == Enumerados.TipoDatoObtener.categoriaString)
+                    return datoProducto?.Departamento?.Trim() ?? string.Empty;
+                else if (tipoDato == Enumerados.TipoDatoObtener.subCategoriaString)
+                    return datoProducto?.Subcategoria?.Trim() ?? string.Empty;
             }
             catch (Exception ex)
             {

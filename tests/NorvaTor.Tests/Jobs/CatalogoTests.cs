@@ -33,6 +33,7 @@ namespace NorvaTor.Tests.Jobs
             Assert.Contains("fragments: FragmentDetalleProducto", p[3]);
             Assert.Contains("price TextView \"$ 829.00  MXN\"", p[3]);
             Assert.Contains("Género: Unisex", p[3]);
+            Assert.Contains("textView_Complemento TextView \"24, 25, 26, 27\"", p[3]);
             Assert.Contains("message=\"No se encontraron productos\"", p[4]);
             Assert.DoesNotContain("crash:", string.Concat(p));
         }
@@ -54,28 +55,33 @@ namespace NorvaTor.Tests.Jobs
             Assert.Contains("DetalleColor TextView \"300-0102\"", p[2]);
             Assert.Contains("price TextView \"$ 459.00  MXN\"", p[2]);
             Assert.Contains("M_L3000102_2.jpg", p[2]);
+            Assert.Contains("intent: Intent { act=android.intent.action.CHOOSER }", p[3]);
             Assert.True(Compartido(carpeta));
         }
 
         [Fact]
-        public void ElCatalogoWebAlTocarUnaPaginaAbreSuProducto()
+        public void ElCatalogoWebAbreElProductoDeLaPaginaYElIPaperLoAgregaALaBolsaSoloConSesion()
         {
-            var p = Pantallas(Telefono.Ejecutar(Inicio + "item list_slidermenu 2\ndump\nitem catalog_list 2 image\ndump\n" +
-                "tap webview\ndump"));
-            Assert.Contains("fragments: FragmentListaCatalogos", p[0]);
+            const string Botas = "item list_slidermenu 2\nitem catalog_list 3 image\ntap webview\ndump\n";
+            var p = Pantallas(Telefono.Ejecutar(Inicio + "item list_slidermenu 2\ndump\nitem catalog_list 2 image\ntap webview\ndump\n" + Botas +
+                "button positive\n" + ComoAna.Substring(Inicio.Length) + Botas + "item list_slidermenu 4\ndump"));
             Assert.Contains("titulo_catalogo TextView \"TENIS\"", p[0]);
-            Assert.Contains("fragments: FragmentWebView", p[1]);
-            Assert.Contains("fragments: FragmentDetalleProducto", p[2]);
-            Assert.Contains("DetalleColor TextView \"200-0101\"", p[2]);
+            Assert.Contains("fragments: FragmentDetalleProducto", p[1]);
+            Assert.Contains("DetalleColor TextView \"200-0101\"", p[1]);
+            Assert.Contains("message=\"Inicia sesión para agregar productos\"", p[2]);
+            Assert.Contains("toast: Producto agregado a la bolsa", p[3]);
+            Assert.Contains("Modelo TextView \"200-0201\"", p[4]);
+            Assert.Contains("cantidad TextView \"x1\"", p[4]);
         }
 
         [Fact]
         public void LasPromocionesMuestranSuTextoYSeComparten()
         {
             var carpeta = Carpeta();
-            var p = Pantallas(Telefono.Ejecutar(Inicio + "item list_slidermenu 5\ndump\nmenu action_share\nwait 1500", carpeta));
+            var p = Pantallas(Telefono.Ejecutar(Inicio + "item list_slidermenu 5\ndump\nmenu action_share\ndump", carpeta));
             Assert.Contains("fragments: FragmentPromociones", p[0]);
             Assert.Contains("desc_promocional TextView \"10% en tenis\"", p[0]);
+            Assert.Contains("intent: Intent { act=android.intent.action.CHOOSER }", p[1]);
             Assert.True(Compartido(carpeta));
         }
 

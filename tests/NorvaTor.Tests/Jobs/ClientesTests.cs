@@ -118,5 +118,21 @@ namespace NorvaTor.Tests.Jobs
             Assert.Equal(new[] { 250.5m, -100m }, registros.Select(r => (decimal)r["Importe"]).ToArray());
             Assert.All(registros, r => Assert.Equal(300102, (int)r["ContactoId"]));
         }
+
+        [Fact]
+        public void DeslizarMarcaUnProductoEntregadoYBorraUnMovimientoDelLibro()
+        {
+            var carpeta = Carpeta();
+            var p = Pantallas(Telefono.Ejecutar(MisClientes + "item recyclerview_contactos 0\ntap btnOperaciones\nswipe rv_productosAEntregar 0 right\ndump\n" +
+                "back\nback\nitem recyclerview_contactos 1\ntap btnRegistroVentas\nmenu itemEditar\ntype edtMontoPago_view_detalle_registros 250.50\n" +
+                "tap rbtCargoMontoPago_view_detalle_registros\ntap btnAgregar_view_detalle_registros\nback\nitem recyclerview_contactos 1\n" +
+                "tap btnRegistroVentas\ndump\nswipe simpleRecyclerView 0 left\ndump", carpeta));
+            Assert.Contains("tvEstatusEntrega_tarjetaVenta TextView \"Entregado\"", p[0]);
+            Assert.Contains("simpleRecyclerView RecyclerView items=1", p[1]);
+            Assert.Contains("simpleRecyclerView RecyclerView items=0", p[2]);
+            var pedido = Lista(carpeta, "Pedidos").Single(x => (int)x["Folio"] == 400004);
+            Assert.True((bool)pedido["Productos"].Single(x => (string)x["ClaveContacto"] == "300101")["Entregado"]);
+            Assert.Empty(Lista(carpeta, "VentasContacto"));
+        }
     }
 }

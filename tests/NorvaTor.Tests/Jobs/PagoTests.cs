@@ -28,7 +28,7 @@ namespace NorvaTor.Tests.Jobs
             var pantalla = Telefono.Ejecutar(HastaLaTarjeta + "type txtCodigoTarjeta 123\ntap btnAceptarConfir\nwait 2000\ndump", carpeta);
             var partes = pantalla.Split(new[] { "activity:" }, StringSplitOptions.RemoveEmptyEntries);
             var estado = Telefono.Estado(carpeta);
-            var orden = estado["OrdenesCompra"].Single();
+            var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "400003");
             Assert.Contains("PagoTarjetaFragment", partes[0]);
             Assert.Contains("tvPaqueteriaActual TextView \"Estafeta\"", partes[0]);
             Assert.Contains("tvEnvioPago TextView \"" + Precio(orden["CostoFlete"]), partes[0]);
@@ -61,6 +61,32 @@ namespace NorvaTor.Tests.Jobs
             Assert.False((bool)cargo["Aprobado"]);
             Assert.Equal("Código de seguridad incorrecto", (string)cargo["Motivo"]);
             Assert.Null((string)estado["Pedidos"].Single(o => (string)o["ClaveCliente"] == "400003" && (int)o["Estatus"] == 9)["Autorizacion"]);
+        }
+
+        [Fact]
+        public void EnMexicoSeGeneraLaFichaOxxoConSuReferenciaYElRegaloRechazadoNoEntra()
+        {
+            var carpeta = Carpeta();
+            var pantalla = Telefono.Ejecutar(
+                "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail elena@example.com\ntype editTextcontrasena Elena2024\n" +
+                "tap BtnLoginCorreoAceptar\nwait 1000\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
+                "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\ntap agregarABolsaButton\nitem lv_clientes_bolsa 0\n" +
+                "select product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\ntap buttonaccion\nbutton positive\nwait 1000\n" +
+                "tap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\ntap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\n" +
+                "button positive\nwait 1500\ntap btnAceptarTarjeta\nwait 1500\ndump\nitem rvFormasPago 0 linearPedido\nwait 2000\ndump\nbutton positive\nwait 2000\ndump", carpeta);
+            var partes = pantalla.Split(new[] { "activity:" }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Contains("tv_FPagos TextView \"OXXO Pay\"", partes[0]);
+            Assert.Contains("tv_FPagos TextView \"Pago con tarjeta\"", partes[0]);
+            Assert.Contains("en efectivo en una tienda OXXO", partes[1]);
+            Assert.Contains("FragmentOxxoPay", partes[2]);
+            var estado = Telefono.Estado(carpeta);
+            var ficha = estado["Oxxo"].Single(x => (string)x["ClaveCliente"] == "600005");
+            var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "600005");
+            Assert.Equal((decimal)orden["TotalPorPagar"], (decimal)ficha["Importe"]);
+            var pedido = estado["Pedidos"].Single(o => (string)o["ClaveCliente"] == "600005");
+            Assert.Equal(9, (int)pedido["Estatus"]);
+            Assert.Equal((string)ficha["Referencia"], (string)pedido["Autorizacion"]);
+            Assert.DoesNotContain(pedido["Productos"], l => (bool?)l["Regalo"] == true);
         }
     }
 }

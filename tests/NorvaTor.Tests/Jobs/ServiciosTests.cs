@@ -44,7 +44,7 @@ namespace NorvaTor.Tests.Jobs
             Assert.Equal(4, marcas.Count);
             Assert.Contains(marcas, l => l.Contains("Sucursal Zapopan | Av. Vallarta 5000  @ 20.676,-103.43"));
             Assert.Contains("map camera=20.67,-103.35 zoom=12", p[0]);
-            Assert.Contains("infowindow Sucursal Guadalajara", p[1]);
+            Assert.Contains("infowindow Sucursal Guadalajara [Sucursal Guadalajara | Av. Chapultepec 80]", p[1]);
             Assert.Contains("txvNombre TextView \"Sucursal Guadalajara\"", p[1]);
             Assert.Contains("marker Mi ubicación |  @ 20.67,-103.35", p[1]);
         }

@@ -253,6 +253,24 @@ namespace Android.Gms.Maps
             InfoWindowView = adaptador?.GetInfoWindow(marker) ?? adaptador?.GetInfoContents(marker);
         }
 
+        private static IEnumerable<string> Textos(View v)
+        {
+            if (v is TextView tv)
+            {
+                yield return tv.Text?.Replace("\n", " ").Trim();
+            }
+            else if (v is ViewGroup g)
+            {
+                for (int i = 0; i < g.ChildCount; i++)
+                {
+                    foreach (var t in Textos(g.GetChildAt(i)))
+                    {
+                        yield return t;
+                    }
+                }
+            }
+        }
+
         /// <summary>Text of what the map shows, for the device's dump.</summary>
         public string Describe()
         {
@@ -273,6 +291,10 @@ namespace Android.Gms.Maps
             if (InfoWindowMarker != null)
             {
                 sb.Append("\n  infowindow ").Append(InfoWindowMarker.Title);
+                if (InfoWindowView != null)
+                {
+                    sb.Append(" [").Append(string.Join(" | ", Textos(InfoWindowView))).Append(']');
+                }
             }
             return sb.ToString();
         }

@@ -100,6 +100,9 @@ namespace Android.App
             StartActivity(i);
         }
 
+        /// <summary>The home key: the app's task goes to the background.</summary>
+        public static void Home() => Run(ActivityThread.MoveTaskToBack);
+
         /// <summary>Delivers an intent from outside the app (a deep link, a notification, a launcher shortcut).</summary>
         public static void StartActivity(Intent intent) => Run(() => ActivityThread.StartActivity(null, intent, -1, null));
 

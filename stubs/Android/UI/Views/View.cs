@@ -244,7 +244,7 @@ namespace Android.Views
         public void Layout(int l, int t, int r, int b) { Left = l; Top = t; Width = r - l; Height = b - t; }
         public void SetMinimumHeight(int h) { }
         public void SetMinimumWidth(int w) { }
-        public void StartAnimation(Android.Views.Animations.Animation animation) { }
+        public void StartAnimation(Android.Views.Animations.Animation animation) => animation?.StartOn(this);
         public void ClearAnimation() { }
         public ViewPropertyAnimator Animate() => new ViewPropertyAnimator(this);
         public void PerformHapticFeedback(FeedbackConstants feedback) { }

@@ -49,10 +49,11 @@ namespace Android.Widget
         }
 
         public void SetScaleType(ScaleType type) { }
-        public void SetColorFilter(Android.Graphics.Color color) { }
-        public void SetColorFilter(Android.Graphics.Color color, Android.Graphics.PorterDuff.Mode mode) { }
-        public void SetColorFilter(Android.Graphics.ColorFilter cf) { }
-        public void ClearColorFilter() { }
+        public Android.Graphics.ColorFilter ColorFilter { get; private set; }
+        public void SetColorFilter(Android.Graphics.Color color) => SetColorFilter(color, Android.Graphics.PorterDuff.Mode.SrcAtop);
+        public void SetColorFilter(Android.Graphics.Color color, Android.Graphics.PorterDuff.Mode mode) => ColorFilter = new Android.Graphics.PorterDuffColorFilter(color, mode);
+        public void SetColorFilter(Android.Graphics.ColorFilter cf) => ColorFilter = cf;
+        public void ClearColorFilter() => ColorFilter = null;
         public bool AdjustViewBounds { get; set; }
         public Android.Content.Res.ColorStateList ImageTintList { get; set; }
         public void SetImageAlpha(int alpha) => Alpha = alpha / 255f;

@@ -13,7 +13,7 @@ namespace CyvoMex
         PendientePago = (int)EnumEstatusPedidos.PendientePago,
         Pagado = (int)EnumEstatusPedidos.Pagada,
         Open2 = (int)EnumEstatusPedidos.Embarcado,
-        PorComprar = (int)EnumEstatusPedidos.ProgramacionProductos,
+        PorComprar = (int)EnumEstatusPedidos.PreciosMayoreo,
         EnPedidoDigital = (int)EnumEstatusPedidos.PedidoEnCapturaCC,
         NumeroGuiaAsignado = (int)EnumEstatusPedidos.GuiaGenerada
     }

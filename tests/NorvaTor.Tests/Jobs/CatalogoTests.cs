@@ -13,16 +13,12 @@ namespace NorvaTor.Tests.Jobs
 
         static string Buscar(string texto) => "type search_src_text " + texto + "\\n\n";
 
-        static string Carpeta() => Path.Combine(Path.GetTempPath(), "norvator-catalogo-" + Guid.NewGuid().ToString("N"));
-
-        static string[] Pantallas(string salida) => salida.Split(new[] { "activity: " }, StringSplitOptions.RemoveEmptyEntries);
-
         static bool Compartido(string carpeta) => File.Exists(Path.Combine(carpeta, "sdcard", "ZalvazoCompartir", "share.jpg"));
 
         [Fact]
         public void LaBusquedaPorTextoListaLosProductosPorCodigoAbreElDetalleYSinCoincidenciasLoDice()
         {
-            var p = Pantallas(Telefono.Ejecutar(Inicio + Buscar("playera") + "dump\nmenu item_lista_view\ndump\nmenu item_grid2_view\ndump\n" +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + Buscar("playera") + "dump\nmenu item_lista_view\ndump\nmenu item_grid2_view\ndump\n" +
                 "back\n" + Buscar("2000101") + "dump\nback\n" + Buscar("zzzz") + "dump"));
             Assert.Contains("fragments: FragmentProductos", p[0]);
             Assert.Contains("gridView2 GridRecyclerView items=2", p[0]);
@@ -41,8 +37,8 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void UnaCategoriaAbreSusSubcategoriasYCarruselYUnProductoSusFotosYSeComparte()
         {
-            var carpeta = Carpeta();
-            var p = Pantallas(Telefono.Ejecutar(Inicio + "item expandable_list_view_main_categories 2\ndump\n" +
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "item expandable_list_view_main_categories 2\ndump\n" +
                 "item ListSubcategorias 0\nmenu item_lista_view\nitem list 1 ivBackground\ndump\ntap btnclose\n" +
                 "item list 1\ndump\ntap toolbarIconButton_Left\ndump", carpeta));
             Assert.Contains("fragments: SubCategoriaFragment", p[0]);
@@ -63,7 +59,7 @@ namespace NorvaTor.Tests.Jobs
         public void ElCatalogoWebAbreElProductoDeLaPaginaYElIPaperLoAgregaALaBolsaSoloConSesion()
         {
             const string Botas = "item list_slidermenu 2\nitem catalog_list 3 image\ntap webview\ndump\n";
-            var p = Pantallas(Telefono.Ejecutar(Inicio + "item list_slidermenu 2\ndump\nitem catalog_list 2 image\ntap webview\ndump\n" + Botas +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "item list_slidermenu 2\ndump\nitem catalog_list 2 image\ntap webview\ndump\n" + Botas +
                 "button positive\n" + ComoAna.Substring(Inicio.Length) + Botas + "item list_slidermenu 4\ndump"));
             Assert.Contains("titulo_catalogo TextView \"TENIS\"", p[0]);
             Assert.Contains("fragments: FragmentDetalleProducto", p[1]);
@@ -77,8 +73,8 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void LasPromocionesMuestranSuTextoYSeComparten()
         {
-            var carpeta = Carpeta();
-            var p = Pantallas(Telefono.Ejecutar(Inicio + "item list_slidermenu 5\ndump\nmenu action_share\ndump", carpeta));
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "item list_slidermenu 5\ndump\nmenu action_share\ndump", carpeta));
             Assert.Contains("fragments: FragmentPromociones", p[0]);
             Assert.Contains("desc_promocional TextView \"10% en tenis\"", p[0]);
             Assert.Contains("intent: Intent { act=android.intent.action.CHOOSER }", p[1]);
@@ -88,7 +84,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void AgregarALaBolsaPideTallaYGuardaTallaCantidadYClienteQueLuegoSeEditan()
         {
-            var p = Pantallas(Telefono.Ejecutar(ComoAna + Buscar("2000101") + "tap agregarABolsaButton\n" +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(ComoAna + Buscar("2000101") + "tap agregarABolsaButton\n" +
                 "item lv_clientes_bolsa 0\ntap btn_aceptar_dialog\ndump\nselect product_seek 2\ntap but_mas\ntap btn_aceptar_dialog\n" +
                 "item list_slidermenu 4\ndump\nitem figuras_recyclerView 0 LinearRecyclerHolder\ntap numberPlusButton\n" +
                 "tap btn_aceptarDetalle\ndump"));
@@ -106,7 +102,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void LaListaDeDeseosPasaUnProductoALaBolsaYBorraOtro()
         {
-            var p = Pantallas(Telefono.Ejecutar(ComoAna + Buscar("2000101") + "tap heartIcon\nback\n" + Buscar("3000101") +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(ComoAna + Buscar("2000101") + "tap heartIcon\nback\n" + Buscar("3000101") +
                 "tap heartIcon\nitem list_slidermenu 3\ndump\nitem recycler_view 0 container\nselect product_seek 1\n" +
                 "item lv_clientes_bolsa 0\ntap btn_aceptar_dialog\ndump\nitem recycler_view 0 check\nmenu action_delete\nbutton positive\n" +
                 "dump\nitem list_slidermenu 4\ndump"));

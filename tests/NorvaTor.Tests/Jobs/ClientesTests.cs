@@ -12,17 +12,13 @@ namespace NorvaTor.Tests.Jobs
         const string MisClientes = "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\n" +
             "type editTextcontrasena Ana12345\ntap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nmenu home\nitem list_slidermenu 6\n";
 
-        static string Carpeta() => Path.Combine(Path.GetTempPath(), "norvator-clientes-" + Guid.NewGuid().ToString("N"));
-
-        static string[] Pantallas(string salida) => salida.Split(new[] { "activity: " }, StringSplitOptions.RemoveEmptyEntries);
-
         static JArray Lista(string carpeta, string nombre) => (JArray)Telefono.Estado(carpeta)[nombre] ?? new JArray();
 
         [Fact]
         public void LaEstrellaAgregaEditaYBorraClientesDeSuLibreta()
         {
-            var carpeta = Carpeta();
-            var p = Pantallas(Telefono.Ejecutar(MisClientes + "dump\nmenu menu_item_agregar\nitem list 1\ntype edtNombre Luisa Fernández\n" +
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(MisClientes + "dump\nmenu menu_item_agregar\nitem list 1\ntype edtNombre Luisa Fernández\n" +
                 "type edtPhone 5512345678\ntap chbEnvioDomicilio\ntype txtCodigoPostalCliente 06000\ntap btnBuscarDireccionPorCPCliente\n" +
                 "type autoCompleteTextColoniaCliente Cen\nselect autoCompleteTextColoniaCliente 0\ntype txtCalle Motolinía\ntype txtNoExterior 15\n" +
                 "tap btn_agregarcontacto_aceptar\ndump\nitem recyclerview_contactos 1\nmenu action_edit_producto\n" +
@@ -48,13 +44,13 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void ElAltaRevisaNombreTelefonoYCorreoConLosMensajesDeLaApp()
         {
-            var carpeta = Carpeta();
+            var carpeta = Telefono.Carpeta();
             var salida = Telefono.Ejecutar(MisClientes + "menu menu_item_agregar\nitem list 1\ntap btn_agregarcontacto_aceptar\ndump\nbutton positive\n" +
                 "type edtNombre Luisa\ntap btn_agregarcontacto_aceptar\ndump\nbutton positive\n" +
                 "type edtPhone 55ABC\ntap btn_agregarcontacto_aceptar\ndump\nbutton positive\n" +
                 "type edtPhone 55-1234-56\ntap btn_agregarcontacto_aceptar\ndump\nbutton positive\n" +
                 "type edtPhone 5512345678\ntype edtEmail luisa@correo\ntap btn_agregarcontacto_aceptar\ndump", carpeta);
-            var p = Pantallas(salida);
+            var p = Telefono.Pantallas(salida);
             Assert.Contains("message=\"Escribe el nombre\"", p[0]);
             Assert.Contains("message=\"Escribe un teléfono o correo\"", p[1]);
             Assert.Contains("message=\"Escribe el teléfono\"", p[2]);
@@ -67,8 +63,8 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void ImportaUnContactoDelTelefonoYLoEncuentraConElBuscador()
         {
-            var carpeta = Carpeta();
-            var p = Pantallas(Telefono.Ejecutar(MisClientes + "menu menu_item_agregar\nitem list 0\ndump\nitem listCsta 1\ndump\n" +
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(MisClientes + "menu menu_item_agregar\nitem list 0\ndump\nitem listCsta 1\ndump\n" +
                 "tap btn_agregarcontacto_aceptar\nmenu home\nitem list_slidermenu 6\nmenu menu_item_search\ntype menu_item_search mar\ndump", carpeta));
             // The phone's address book, by name; a contact with neither phone nor e-mail is left out.
             Assert.Contains("listCsta ListView items=3", p[0]);
@@ -88,7 +84,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void ElDetalleMuestraLaDireccionYLosProductosPorEntregarDelCliente()
         {
-            var p = Pantallas(Telefono.Ejecutar(MisClientes + "item recyclerview_contactos 0\ndump\ntap btnOperaciones\ndump"));
+            var p = Telefono.Pantallas(Telefono.Ejecutar(MisClientes + "item recyclerview_contactos 0\ndump\ntap btnOperaciones\ndump"));
             Assert.Contains("fragments: FragmentUpdateCliente", p[0]);
             Assert.Contains("edt_nombre EditText \"Elena Vargas\" disabled", p[0]);
             Assert.Contains("edtClienteCodigoPostal EditText \"06000\" disabled", p[0]);
@@ -103,8 +99,8 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void ElLibroDeMovimientosSumaCargosYRestaAbonos()
         {
-            var carpeta = Carpeta();
-            var p = Pantallas(Telefono.Ejecutar(MisClientes + "item recyclerview_contactos 1\ntap btnRegistroVentas\nmenu itemEditar\n" +
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(MisClientes + "item recyclerview_contactos 1\ntap btnRegistroVentas\nmenu itemEditar\n" +
                 "tap btnAgregar_view_detalle_registros\ndump\nbutton positive\n" +
                 "type edtMontoPago_view_detalle_registros 250.50\ntap rbtCargoMontoPago_view_detalle_registros\ntap btnAgregar_view_detalle_registros\n" +
                 "menu itemEditar\ntype edtMontoPago_view_detalle_registros 100\ntap rbtAbonoMontoPago_view_detalle_registros\n" +
@@ -122,8 +118,8 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void DeslizarMarcaUnProductoEntregadoYBorraUnMovimientoDelLibro()
         {
-            var carpeta = Carpeta();
-            var p = Pantallas(Telefono.Ejecutar(MisClientes + "item recyclerview_contactos 0\ntap btnOperaciones\nswipe rv_productosAEntregar 0 right\ndump\n" +
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(MisClientes + "item recyclerview_contactos 0\ntap btnOperaciones\nswipe rv_productosAEntregar 0 right\ndump\n" +
                 "back\nback\nitem recyclerview_contactos 1\ntap btnRegistroVentas\nmenu itemEditar\ntype edtMontoPago_view_detalle_registros 250.50\n" +
                 "tap rbtCargoMontoPago_view_detalle_registros\ntap btnAgregar_view_detalle_registros\nback\nitem recyclerview_contactos 1\n" +
                 "tap btnRegistroVentas\ndump\nswipe simpleRecyclerView 0 left\ndump", carpeta));

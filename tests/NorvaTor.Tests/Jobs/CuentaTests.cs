@@ -13,10 +13,6 @@ namespace NorvaTor.Tests.Jobs
         static string Login(string correo, string contrasena) =>
             AlLogin + "tap BtnLoginCorreo\ntype editTextMail " + correo + "\ntype editTextcontrasena " + contrasena + "\ntap BtnLoginCorreoAceptar\n";
 
-        static string Carpeta() => Path.Combine(Path.GetTempPath(), "norvator-cuenta-" + Guid.NewGuid().ToString("N"));
-
-        static string[] Pantallas(string salida) => salida.Split(new[] { "activity: " }, StringSplitOptions.RemoveEmptyEntries);
-
         static JObject Configuracion(string carpeta, string cliente) =>
             (JObject)Telefono.Estado(carpeta)["Configuraciones"].Single(c => (string)c["ClienteId"] == cliente);
 
@@ -25,8 +21,8 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void ConCorreoUnClienteConVariasSucursalesEligeUnaYElMenuMuestraSusEntradas()
         {
-            var carpeta = Carpeta();
-            var p = Pantallas(Telefono.Ejecutar(Login("beto@example.com", "Beto2024") +
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Login("beto@example.com", "Beto2024") +
                 "tap btnMetodoSucursal\ndump\nitem listViewUdns 1\ntap btnActualizarTipo\nmenu home\ndump", carpeta));
             Assert.Contains("tcNumero TextView \"Zapopan\"", p[0]);
             Assert.Contains("fragments: FragmentDatosPersonales", p[1]);
@@ -43,7 +39,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void ConNumeroYFechaDeNacimientoEntraYAlCerrarSesionVuelveAlLogin()
         {
-            var p = Pantallas(Telefono.Ejecutar(AlLogin +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(AlLogin +
                 "tap BtnLoginNumero\ntype EditTextNumeroAfiliacion 0000100001\ntap BtnLoginNumeroAceptar\nbutton positive\n" +
                 "type dobDateMonth 14\ntype dobMonth 05\ntype dobYear 1990\ntap btnFechaNacimientoAceptar\ntap btnCancelarOpcion\n" +
                 "menu home\ndump\nitem list_slidermenu 13\ndump\nbutton positive\nmenu home\ndump"));
@@ -59,8 +55,8 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void EnEstadosUnidosEligePaqueteriaYLuegoLaCambiaAEnvioADomicilio()
         {
-            var carpeta = Carpeta();
-            var p = Pantallas(Telefono.Ejecutar(Login("carla@example.com", "Carla2024") +
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Login("carla@example.com", "Carla2024") +
                 "button positive\nbutton positive\nmenu home\ntap lblPreferenciaEnvio\ndump\ntap btnMetodoOcurre\ntap btnActualizarTipo\ndump\n" +
                 "tap lblPreferenciaEnvio\ntap btnMetodoDomicilio\ntap btnActualizarTipo", carpeta));
             Assert.Contains("btnMetodoDomicilio Button", p[0]);
@@ -75,8 +71,8 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void DatosPersonalesMuestranCodigoDeBarrasYGuardanElTelefonoNuevo()
         {
-            var carpeta = Carpeta();
-            var p = Pantallas(Telefono.Ejecutar(Login("ana@example.com", "Ana12345") +
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Login("ana@example.com", "Ana12345") +
                 "tap btnCancelarOpcion\nmenu home\ntap lblNombre\ndump\nmenu btn_edit\ntype telefono 5599887766\ntap btn_guardar\ndump\n" +
                 "button positive\nmenu home\nitem list_slidermenu 0\nmenu home\ntap lblNombre\ndump", carpeta));
             Assert.Contains("cve_cliente TextView \"100001\"", p[0]);
@@ -91,7 +87,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void LaContrasenaErroneaYLaFechaDeNacimientoErroneaSeRechazan()
         {
-            var p = Pantallas(Telefono.Ejecutar(Login("ana@example.com", "Mala999") + "dump\nbutton positive\n" +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Login("ana@example.com", "Mala999") + "dump\nbutton positive\n" +
                 "tap BtnLoginCorreoRegresar\ntap BtnLoginNumero\ntype EditTextNumeroAfiliacion 0000100001\ntap BtnLoginNumeroAceptar\nbutton positive\n" +
                 "type dobDateMonth 15\ntype dobMonth 05\ntype dobYear 1990\ntap btnFechaNacimientoAceptar\ndump\nbutton positive\nmenu home\ndump"));
             Assert.Contains("message=\"La contraseña es incorrecta\"", p[0]);
@@ -103,7 +99,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void LosCamposVaciosOInvalidosSeRechazanConElMensajeDeLaApp()
         {
-            var p = Pantallas(Telefono.Ejecutar(AlLogin + "tap BtnLoginCorreo\ntap BtnLoginCorreoAceptar\ndump\n" +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(AlLogin + "tap BtnLoginCorreo\ntap BtnLoginCorreoAceptar\ndump\n" +
                 "type editTextMail ana@example.com\ntype editTextcontrasena Ana12345\ntap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\n" +
                 "menu home\ntap lblNombre\nmenu btn_edit\ntype telefono 55123\ntap btn_guardar\ndump"));
             Assert.Contains("error=\"Campo obligatorio\"", p[0]);
@@ -117,7 +113,7 @@ namespace NorvaTor.Tests.Jobs
         {
             var foto = Path.Combine(Path.GetTempPath(), "norvator-foto-" + Guid.NewGuid().ToString("N") + ".png");
             File.WriteAllBytes(foto, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
-            var p = Pantallas(Telefono.Ejecutar("picture " + foto + "\n" + Login("ana@example.com", "Ana12345") +
+            var p = Telefono.Pantallas(Telefono.Ejecutar("picture " + foto + "\n" + Login("ana@example.com", "Ana12345") +
                 "tap btnCancelarOpcion\nmenu home\ntap lblNombre\nmenu btn_edit\ntap icon_camera\ndump\nitem List 1\ntap btn_guardar\nbutton positive\nmenu home\ndump"));
             Assert.Contains("\"Tomar foto\"", p[0]);
             Assert.Contains("icon_camera ImageView image=uri:file://", p[1]);

@@ -14,8 +14,6 @@ namespace NorvaTor.Tests.Jobs
         static string Login(string correo, string clave) =>
             "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail " + correo + "\ntype editTextcontrasena " + clave + "\ntap BtnLoginCorreoAceptar\nwait 3000\n";
 
-        static string[] Pantallas(string salida) => salida.Split(new[] { "activity: " }, StringSplitOptions.RemoveEmptyEntries);
-
         static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAAEklEQVR4nGP4z8CAFWEXHbQSACj/P8Fu7N9hAAAAAElFTkSuQmCC");
 
         // Carla returns the shoes as "No era lo esperado": first without a reason, then without a photo, then with photo and description.
@@ -24,7 +22,7 @@ namespace NorvaTor.Tests.Jobs
             var carpeta = Path.Combine(Path.GetTempPath(), "norvator-ret-" + Guid.NewGuid().ToString("N"));
             var foto = Path.Combine(Path.GetTempPath(), "norvator-ret-" + Guid.NewGuid().ToString("N") + ".png");
             File.WriteAllBytes(foto, Png);
-            var p = Pantallas(Telefono.Ejecutar(Carla + Devolucion + "tap btnGuardar\ndump\ntap btnAceptar\n"
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Carla + Devolucion + "tap btnGuardar\ndump\ntap btnAceptar\n"
                 + "select radioGroup 2\ntap btContinuarAdevolucion\ndump\nbutton positive\n"
                 + "picture " + foto + "\ntap btAgregarImagenADevolucion\nitem List 0\ndump\n"
                 + "type txtDescripcionDevolucion La suela viene despegada\ntap btContinuarAdevolucion\ntap btnGuardar\ntap btnAceptar\ndump\ntap btnAceptar\ndump", carpeta));
@@ -64,7 +62,7 @@ namespace NorvaTor.Tests.Jobs
         public void LaDevolucionPorTallaPagaLaGuiaConTarjetaYSeRegistraConGuia()
         {
             var carpeta = Path.Combine(Path.GetTempPath(), "norvator-ret-" + Guid.NewGuid().ToString("N"));
-            var p = Pantallas(Telefono.Ejecutar(Carla + Devolucion + "select radioGroup 0\ntap btnGuardar\ntap btnAceptar\nwait 1000\ndump\n"
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Carla + Devolucion + "select radioGroup 0\ntap btnGuardar\ntap btnAceptar\nwait 1000\ndump\n"
                 + "type txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\ntype txtAnioVigenciaTarjeta 30\ntype txtCodigoTarjeta 123\n"
                 + "tap btnAceptarConfir\nwait 2000\ndump\ntap btnAceptar\n"
                 + "item list_slidermenu 5\nitem list_slidermenu 5\nselect listView 1\nitem listaConsulta 5\ndump", carpeta));
@@ -88,7 +86,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void ElSeguimientoNombraCadaTarjetaYLosPagadosLlevanAlPedidoPagado()
         {
-            var p = Pantallas(Telefono.Ejecutar(Login("ana@example.com", "Ana12345") + "tap btnCancelarOpcion\nitem list_slidermenu 5\nselect listView 1\nitem listaConsulta 3\ndump"));
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Login("ana@example.com", "Ana12345") + "tap btnCancelarOpcion\nitem list_slidermenu 5\nselect listView 1\nitem listaConsulta 3\ndump"));
             var tarjetas = p[0].Substring(0, p[0].IndexOf("lvProductosPedidos"));
             var nombres = tarjetas.Split('\n').Where(l => l.Contains("lbl_nombre_estatus")).Select(l => l.Trim()).ToArray();
             Assert.Equal(new[] { "Reservados para ti", "En búsqueda", "Pendientes de pago", "Pagado" }.Select(n => "lbl_nombre_estatus TextView \"" + n + "\""), nombres);
@@ -100,7 +98,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void LosPendientesDePagoConOxxoMuestranLaReferenciaYAbrenLaFicha()
         {
-            var p = Pantallas(Telefono.Ejecutar(Login("beto@example.com", "Beto2024") + "tap btnCancelarOpcion\nitem list_slidermenu 5\nselect listView 1\nitem listaConsulta 2\ndump\n"
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Login("beto@example.com", "Beto2024") + "tap btnCancelarOpcion\nitem list_slidermenu 5\nselect listView 1\nitem listaConsulta 2\ndump\n"
                 + "item lvProductosPedidos 0 txtReferenciaPedido\ndump"));
             Assert.Contains("txtReferenciaPedido TextView \"93000000400007\"", p[0]);
             Assert.Contains("txtCostoProductoCatalogo TextView \"$ 559.20  MXN\"", p[0]);

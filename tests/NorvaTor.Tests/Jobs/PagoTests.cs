@@ -19,14 +19,12 @@ namespace NorvaTor.Tests.Jobs
 
         static string Precio(Newtonsoft.Json.Linq.JToken importe) => "$ " + ((decimal)importe).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "  USD";
 
-        static string Carpeta() => Path.Combine(Path.GetTempPath(), "norvator-pago-" + Guid.NewGuid().ToString("N"));
-
         [Fact]
         public void ElPedidoSePagaConTarjetaYQuedaPagado()
         {
-            var carpeta = Carpeta();
+            var carpeta = Telefono.Carpeta();
             var pantalla = Telefono.Ejecutar(HastaLaTarjeta + "type txtCodigoTarjeta 123\ntap btnAceptarConfir\nwait 2000\ndump", carpeta);
-            var partes = pantalla.Split(new[] { "activity:" }, StringSplitOptions.RemoveEmptyEntries);
+            var partes = Telefono.Pantallas(pantalla);
             var estado = Telefono.Estado(carpeta);
             var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "400003");
             Assert.Contains("PagoTarjetaFragment", partes[0]);
@@ -50,7 +48,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void ElBancoRechazaUnCodigoEquivocadoYLaAppMuestraSuMensajeConReintentar()
         {
-            var carpeta = Carpeta();
+            var carpeta = Telefono.Carpeta();
             var pantalla = Telefono.Ejecutar(HastaLaTarjeta + "type txtCodigoTarjeta 999\ntap btnAceptarConfir\nwait 2000\ndump", carpeta);
             var ultima = pantalla.Substring(pantalla.LastIndexOf("activity:"));
             Assert.Contains("FragmentConfirmarPago", ultima);
@@ -66,7 +64,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void EnMexicoSeGeneraLaFichaOxxoConSuReferenciaYElRegaloRechazadoNoEntra()
         {
-            var carpeta = Carpeta();
+            var carpeta = Telefono.Carpeta();
             var pantalla = Telefono.Ejecutar(
                 "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail elena@example.com\ntype editTextcontrasena Elena2024\n" +
                 "tap BtnLoginCorreoAceptar\nwait 1000\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
@@ -74,7 +72,7 @@ namespace NorvaTor.Tests.Jobs
                 "select product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\ntap buttonaccion\nbutton positive\nwait 1000\n" +
                 "tap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\ntap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\n" +
                 "button positive\nwait 1500\ntap btnAceptarTarjeta\nwait 1500\ndump\nitem rvFormasPago 0 linearPedido\nwait 2000\ndump\nbutton positive\nwait 2000\ndump", carpeta);
-            var partes = pantalla.Split(new[] { "activity:" }, StringSplitOptions.RemoveEmptyEntries);
+            var partes = Telefono.Pantallas(pantalla);
             Assert.Contains("tv_FPagos TextView \"OXXO Pay\"", partes[0]);
             Assert.Contains("tv_FPagos TextView \"Pago con tarjeta\"", partes[0]);
             Assert.Contains("en efectivo en una tienda OXXO", partes[1]);

@@ -15,15 +15,13 @@ namespace NorvaTor.Tests.Jobs
             "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\ndump\n" +
             "tap buttonaccion\nbutton positive\nwait 1000\ndump\n";
 
-        static string Carpeta() => Path.Combine(Path.GetTempPath(), "norvator-pedido-" + Guid.NewGuid().ToString("N"));
-
         [Fact]
         public void LaBolsaSeReservaYElPedidoSeConfirmaConSuFolio()
         {
-            var carpeta = Carpeta();
+            var carpeta = Telefono.Carpeta();
             var pantalla = Telefono.Ejecutar(BolsaReservada +
                 "tap btnOrderFooter\nwait 1000\ndump\ntap confirmarpedidobtn\nwait 1000\ndump\ntap btn_aplicar_stell\nwait 1000\nbutton positive\nwait 1500\ndump", carpeta);
-            var partes = pantalla.Split(new[] { "activity:" }, StringSplitOptions.RemoveEmptyEntries);
+            var partes = Telefono.Pantallas(pantalla);
             Assert.Contains("numeroproductos TextView \"1 producto\"", partes[0]);
             Assert.Contains("Numero TextView \"M\"", partes[0]);
             Assert.Contains("Reservados ( 1 )", partes[1]);
@@ -46,9 +44,9 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void VolverConUnPedidoEnCursoPreguntaYLoCancelaEnElServidor()
         {
-            var carpeta = Carpeta();
+            var carpeta = Telefono.Carpeta();
             var pantalla = Telefono.Ejecutar(BolsaReservada + "back\ndump\nbutton positive\nwait 1000\ndump", carpeta);
-            var partes = pantalla.Split(new[] { "activity:" }, StringSplitOptions.RemoveEmptyEntries);
+            var partes = Telefono.Pantallas(pantalla);
             Assert.Contains("message=\"¿Deseas cancelar el pedido?\"", partes[2]);
             Assert.Contains("MainBannersFragment", partes[3]);
             var estado = Telefono.Estado(carpeta);

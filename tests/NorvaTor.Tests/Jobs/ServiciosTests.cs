@@ -12,14 +12,10 @@ namespace NorvaTor.Tests.Jobs
         const string SesionAna = Inicio + "item list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\n" +
             "type editTextcontrasena Ana12345\ntap BtnLoginCorreoAceptar\nwait 2000\ntap btnCancelarOpcion\n";
 
-        static string[] Pantallas(string salida) => salida.Split(new[] { "activity: " }, StringSplitOptions.RemoveEmptyEntries);
-
-        static string Carpeta() => Path.Combine(Path.GetTempPath(), "norvator-svc-" + Guid.NewGuid().ToString("N"));
-
         [Fact]
         public void LaListaDeSucursalesVaPorEstadoYElDetalleTrazaLaRutaDesdeLaUbicacion()
         {
-            var p = Pantallas(Telefono.Ejecutar(Inicio + "location 19.4326 -99.1332\nitem list_slidermenu 6\ntap imgLista\nwait 3000\ndump\n" +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "location 19.4326 -99.1332\nitem list_slidermenu 6\ntap imgLista\nwait 3000\ndump\n" +
                 "item lvSucursales 2\nwait 2500\ndump"));
             Assert.Contains("fragments: FragmentListaSucursales", p[0]);
             var lista = p[0].Substring(p[0].IndexOf("lvSucursales"));
@@ -38,7 +34,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void ElMapaTieneUnaMarcaPorSucursalYSuVentanaAbreElDetalle()
         {
-            var p = Pantallas(Telefono.Ejecutar(Inicio + "location 20.67 -103.35\nitem list_slidermenu 6\ntap imgMapa\nwait 4000\ndump\n" +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "location 20.67 -103.35\nitem list_slidermenu 6\ntap imgMapa\nwait 4000\ndump\n" +
                 "marker Sucursal Guadalajara\ninfowindow\nwait 2500\ndump"));
             var marcas = p[0].Split('\n').Where(l => l.Trim().StartsWith("marker ")).ToList();
             Assert.Equal(4, marcas.Count);
@@ -52,8 +48,8 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void LaBandejaMarcaLeidaYBorraEnElServidor()
         {
-            var carpeta = Carpeta();
-            var p = Pantallas(Telefono.Ejecutar(SesionAna + "item list_slidermenu 0\nwait 1000\nmenu action_goto_notifications\nwait 1500\ndump\n" +
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(SesionAna + "item list_slidermenu 0\nwait 1000\nmenu action_goto_notifications\nwait 1500\ndump\n" +
                 "item recyclerView 0 NEmailNotificacion\nwait 1000\nswipe recyclerView 1 left\nwait 1000\n" +
                 "item list_slidermenu 0\nwait 1000\nmenu action_goto_notifications\nwait 1500\ndump", carpeta));
             Assert.Contains("\"Bienvenida\"", p[0]);
@@ -68,8 +64,8 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void LosRecordatoriosSeCreanEditanYBorranEnElServidor()
         {
-            var carpeta = Carpeta();
-            var p = Pantallas(Telefono.Ejecutar(SesionAna + "item list_slidermenu 14\nwait 1500\nmenu action_add\ntap btnAceptar\ndump\nbutton positive\n" +
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(SesionAna + "item list_slidermenu 14\nwait 1500\nmenu action_add\ntap btnAceptar\ndump\nbutton positive\n" +
                 "type textTitulo Cita\ntype textContenido Recoger pedido\ntap btnAceptar\nwait 1500\nitem list_slidermenu 14\nwait 1500\ndump\n" +
                 "item recyclerViewRecordatorios 0\ntype textTitulo Cita en Coyoacán\ntap btnAceptar\nwait 1500\nitem list_slidermenu 14\nwait 1500\ndump\n" +
                 "swipe recyclerViewRecordatorios 0 left\nwait 1500\ndump", carpeta));
@@ -83,7 +79,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void UnPushConLaAppAbiertaMuestraElAvisoYVerAbreLaPantallaQueNombra()
         {
-            var p = Pantallas(Telefono.Ejecutar(Inicio +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio +
                 "push {\"data\":{\"header\":\"Zalvazo\",\"title\":\"Gracias por tu compra\"}}\ndump\nbutton positive\n" +
                 "push {\"data\":{\"header\":\"Zalvazo\",\"title\":\"Conoce nuestras sucursales\",\"u\":\"{\\\"Pantalla\\\":\\\"3\\\",\\\"Valor\\\":\\\"\\\"}\"}}\ndump\n" +
                 "button positive\nwait 3000\ndump"));
@@ -97,7 +93,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void UnPushConLaAppEnSegundoPlanSeAvisaYAlAbrirloLlevaALaPantalla()
         {
-            var p = Pantallas(Telefono.Ejecutar(Inicio +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio +
                 "home\npush {\"data\":{\"header\":\"Zalvazo\",\"title\":\"Nuevo catálogo\",\"u\":\"{\\\"Pantalla\\\":\\\"1\\\",\\\"Valor\\\":\\\"\\\"}\"}}\ndump\n" +
                 "notification 0\nwait 1500\ndump\nbutton positive\nwait 2000\ndump"));
             Assert.Contains("(background)", p[0]);
@@ -109,7 +105,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void LosEnlacesDelLanzadorAbrenCatalogoBolsaYSeguimiento()
         {
-            var p = Pantallas(Telefono.Ejecutar(Inicio + "open https://zalvazo.example/catalogo\nwait 1500\ndump\n" +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "open https://zalvazo.example/catalogo\nwait 1500\ndump\n" +
                 "open https://zalvazo.example/bolsa\nwait 1500\ndump\nopen https://zalvazo.example/seguimiento\nwait 1500\ndump"));
             Assert.Contains("fragments: FragmentListaCatalogos", p[0]);
             // Without a session the bag and the order tracking ask to log in first.

@@ -11,7 +11,7 @@ namespace NorvaTor.Tests.Jobs
         /// <summary>Runs the commands (one per line) from the launcher on; returns what the device printed.</summary>
         public static string Ejecutar(string ordenes, string carpeta = null)
         {
-            carpeta = carpeta ?? Path.Combine(Path.GetTempPath(), "norvator-device-" + Guid.NewGuid().ToString("N"));
+            carpeta = carpeta ?? Carpeta();
             Directory.CreateDirectory(carpeta);
             var inicio = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Device.exe") + "\"")
             {
@@ -30,6 +30,12 @@ namespace NorvaTor.Tests.Jobs
                 return salida;
             }
         }
+
+        /// <summary>A fresh data folder for a device run whose backend state the test reads.</summary>
+        public static string Carpeta() => Path.Combine(Path.GetTempPath(), "norvator-device-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>The dumps of a run, one screen each.</summary>
+        public static string[] Pantallas(string salida) => salida.Split(new[] { "activity: " }, StringSplitOptions.RemoveEmptyEntries);
 
         /// <summary>What the backend stand-in kept for the run in that data folder (orders, charges, contacts...).</summary>
         public static JObject Estado(string carpeta) => JObject.Parse(File.ReadAllText(Path.Combine(carpeta, "backend", "estado.json")));

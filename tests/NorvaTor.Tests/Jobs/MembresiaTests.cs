@@ -28,7 +28,7 @@ namespace NorvaTor.Tests.Jobs
                     "type edtAfiliacionNombre Elena\ntype edtAfiliacionPrimerApellido Gomez\ntype edtAfiliacionMail ana@example.com\n" +
                     "type edtAfiliacionPassword Elena2024\ntype edtAfiliacionConformarPassword Elena2024\n" +
                     "select spnAfiliacionAnio 10\nselect spnAfiliacionMes 3\nselect spnAfiliacionDia 9\ntap FramentAfiliacionBtnSiguiente\ndump\n" +
-                    "button positive\ntype edtAfiliacionMail elena@example.com\ntap FramentAfiliacionBtnSiguiente\n" +
+                    "button positive\ntype edtAfiliacionMail elena.gomez@example.com\ntap FramentAfiliacionBtnSiguiente\n" +
                     "select spnAfiliacionEstado 1\nselect spnAfiliacionCiudad 1\ntype autoCompleteTextColonia Del\nselect autoCompleteTextColonia 0\n" +
                     "type edtAfiliacionCalle Hidalgo\ntype edtAfiliacionNumero 12\ntype edtAfiliacionTelefono 5512345678\n" +
                     "tap FramentAfiliacionBtnSiguiente\ntap FramentAfiliacionBtnSiguiente\ndump\n" +
@@ -77,7 +77,7 @@ namespace NorvaTor.Tests.Jobs
             Assert.Contains("TxtNumeroEstrella TextView \"Tu número 5", c.Afiliacion[3]);
             Assert.Contains("MainBannersFragment", c.Afiliacion[3]);
             var nueva = c.EstadoAfiliacion["Afiliaciones"].Single();
-            Assert.Equal("elena@example.com", (string)nueva["Email"]);
+            Assert.Equal("elena.gomez@example.com", (string)nueva["Email"]);
             Assert.Equal("1998-04-10", (string)nueva["FechaNacimiento"]);
             Assert.Equal("Del Carmen", (string)nueva["Domicilio"]["Colonia"]);
             Assert.Equal("Hidalgo", (string)nueva["Domicilio"]["Calle"]);

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Threading.Tasks;
 using NorvaTor.Core.Negocio;
-using Polly;
 
 namespace NorvaTor.Core.AccesoServicios
 {
@@ -15,16 +13,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ConsultaPedidosRespuestaDto> ConsultarResumenPedidoMovil(string udn, string claveCliente, bool esEstrella, bool escaleraActiva, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarResumenPedidoMovil(udn, claveCliente, esEstrella, escaleraActiva);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarResumenPedidoMovil(udn, claveCliente, esEstrella, escaleraActiva));
         }
 
         /// <summary>
@@ -33,16 +22,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ConsultaDetallePedidosRespuestaDto> ConsultarDetallePedidoMovil(string udn, string claveCliente, short estatusPedido, bool escaleraActiva, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarDetallePedidoMovil(udn, claveCliente, estatusPedido, escaleraActiva);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarDetallePedidoMovil(udn, claveCliente, estatusPedido, escaleraActiva));
         }
 
         /// <summary>
@@ -57,16 +37,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.ClaveEstatusPedido = claveEstatusPedido;
             dto.Productos = productos;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.RegistrarProrroga(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.RegistrarProrroga(dto));
         }
 
         /// <summary>
@@ -82,16 +53,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.DescripcionEstatus = descripcionEstatus;
             dto.Productos = productos;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.CancelarProductoPedido(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.CancelarProductoPedido(dto));
         }
 
         /// <summary>
@@ -100,16 +62,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<EstadisticaMensualRespuestaDto> ConsultarEstadisticaMensual(string udn, string claveCliente, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarEstadisticaMensual(udn, claveCliente);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarEstadisticaMensual(udn, claveCliente));
         }
 
         /// <summary>
@@ -118,16 +71,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ResumenSaldoRespuestaDto> ConsultarResumenSaldos(string udn, string claveCliente, short diasAtras, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarResumenSaldos(udn, claveCliente, diasAtras);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarResumenSaldos(udn, claveCliente, diasAtras));
         }
 
         /// <summary>
@@ -142,16 +86,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.ClaveCliente = claveCliente;
             dto.Estatus = estatus;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarSaldos(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarSaldos(dto));
         }
 
         /// <summary>
@@ -160,16 +95,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<CargosCancelacionRespuestaDto> ConsultarCargosCancelacion(string udn, string claveCliente, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarCargosCancelacion(udn, claveCliente);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarCargosCancelacion(udn, claveCliente));
         }
 
         /// <summary>
@@ -178,16 +104,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ResumenSaldoRespuestaDto> ConsultarResumenPromociones(string udn, string claveCliente, short diasAtras, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarResumenPromociones(udn, claveCliente, diasAtras);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarResumenPromociones(udn, claveCliente, diasAtras));
         }
 
         /// <summary>
@@ -202,16 +119,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.ClaveCliente = claveCliente;
             dto.Estatus = estatus;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarPromociones(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarPromociones(dto));
         }
 
         /// <summary>
@@ -226,16 +134,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.FechaInicio = fechaInicio;
             dto.FechaFin = fechaFin;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarVentasPorPeriodo(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarVentasPorPeriodo(dto));
         }
     }
 }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Threading.Tasks;
 using NorvaTor.Core.Negocio;
-using Polly;
 
 namespace NorvaTor.Core.AccesoServicios
 {
@@ -15,16 +13,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ConsultarContactosRespuestaDto> ConsultarContactosPorEstrella(string claveEstrella, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarContactosPorEstrella(claveEstrella);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarContactosPorEstrella(claveEstrella));
         }
 
         /// <summary>
@@ -43,16 +32,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.EnvioaDomicilio = envioDomicilio;
             dto.Direccion = direccion;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.RegistrarContacto(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.RegistrarContacto(dto));
         }
 
         /// <summary>
@@ -71,16 +51,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.EnvioaDomicilio = envioDomicilio;
             dto.Direccion = direccion;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ActualizarContacto(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ActualizarContacto(dto));
         }
 
         /// <summary>
@@ -89,16 +60,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<DtoRespuesta> EliminarContacto(long claveContacto, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.EliminarContacto(claveContacto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.EliminarContacto(claveContacto));
         }
 
         /// <summary>
@@ -112,16 +74,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.ClienteId = claveCliente;
             dto.ContactoId = contactoId;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarVentasPorContacto(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarVentasPorContacto(dto));
         }
 
         /// <summary>
@@ -136,16 +89,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.IdContacto = contactoId;
             dto.ProductoContacto = productos;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ActualizarProductoEntregado(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ActualizarProductoEntregado(dto));
         }
 
         /// <summary>
@@ -160,16 +104,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.Importe = importe;
             dto.Observaciones = observaciones;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.RegistrarVentaContacto(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.RegistrarVentaContacto(dto));
         }
 
         /// <summary>
@@ -184,16 +119,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.Importe = importe;
             dto.Observaciones = observaciones;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.EditarVentaContacto(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.EditarVentaContacto(dto));
         }
 
         /// <summary>
@@ -202,16 +128,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<RegistroVentasPorContactoRespuestaDto> ConsultarRegistroVentasPorContacto(int contactoId, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarRegistroVentasPorContacto(contactoId);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarRegistroVentasPorContacto(contactoId));
         }
 
         /// <summary>
@@ -220,16 +137,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<DtoRespuesta> EliminarRegistroVentaContacto(int id, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.EliminarRegistroVentaContacto(id);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.EliminarRegistroVentaContacto(id));
         }
     }
 }

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using NorvaTor.Core.BL.Usuarios.Dto;
 using NorvaTor.Core.Negocio;
 using NorvaTor.Core.Negocio.Enumerados;
 using NorvaTor.Core.Utilerias;
-using Polly;
 using CiudadesPorEstadoRespuestaDto = NorvaTor.Core.BL.Usuarios.Dto.CiudadesPorEstadoRespuestaDto;
 
 namespace NorvaTor.Core.AccesoServicios
@@ -26,16 +24,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.UDN = udn;
             dto.IP = "0.0.0.0";
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.Autenticar(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.Autenticar(dto));
         }
 
         /// <summary>
@@ -51,15 +40,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.IP = "0.0.0.0";
             string datos = Rijndael.Encrypt(JsonConvert.SerializeObject(dto));
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.AutenticarEncrypt(datos);
-                    return res;
-                });
+            var response = await ConReintentos(reintentos, () => servicio.AutenticarEncrypt(datos));
             return string.IsNullOrEmpty(response) ? null : JsonConvert.DeserializeObject<AutenticarClienteRespuestaDto>(Rijndael.Decrypt(response));
         }
 
@@ -69,16 +50,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<UnidadesNegocioRespuestaDto> ObtenerUdnsPorUsuario(string emailOClave, int pais, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ObtenerUdnsPorCliente(emailOClave, pais);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ObtenerUdnsPorCliente(emailOClave, pais));
         }
 
         /// <summary>
@@ -87,15 +59,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ConsultarDatosClienteRespuestaDto> ConsultarDatosClienteEncrypt(string udn, string claveCliente, string ip, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarDatosClienteEncrypt(udn, claveCliente, ip);
-                    return res;
-                });
+            var response = await ConReintentos(reintentos, () => servicio.ConsultarDatosClienteEncrypt(udn, claveCliente, ip));
             return string.IsNullOrEmpty(response) ? null : JsonConvert.DeserializeObject<ConsultarDatosClienteRespuestaDto>(Rijndael.Decrypt(response));
         }
 
@@ -105,16 +69,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ConsultarZonaPreciosRespuestaDto> ConsultarZonaPreciosPorCodigoPostal(string codigoPostal, int pais, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarZonaPreciosPorCodigoPostal(codigoPostal, pais);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarZonaPreciosPorCodigoPostal(codigoPostal, pais));
         }
 
         /// <summary>
@@ -123,16 +78,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ConsultarZonaPreciosRespuestaDto> ConsultarZonaPreciosPorUdn(string udn, string claveCliente, string correo, int pais, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarZonaPreciosPorUdn(udn, claveCliente, correo);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarZonaPreciosPorUdn(udn, claveCliente, correo));
         }
 
         /// <summary>
@@ -141,16 +87,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ConsultarDireccionEnvioClienteRespuestaDto> ConsultarDireccionEnvioCliente(string udn, string claveCliente, string ip, int pais, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarDireccionEnvioCliente(udn, claveCliente, ip);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarDireccionEnvioCliente(udn, claveCliente, ip));
         }
 
         /// <summary>
@@ -178,16 +115,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.ClaveCliente = claveCliente;
             dto.Direcciones = new List<RegistroDireccionDto> { direccion };
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ActualizarAgregarDireccion(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ActualizarAgregarDireccion(dto));
         }
 
         /// <summary>
@@ -203,16 +131,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.Telefonos = telefonos;
             dto.Direccion = direccion;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ActualizarInformacionCF(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ActualizarInformacionCF(dto));
         }
 
         /// <summary>
@@ -227,16 +146,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.Correo = correo;
             dto.Telefonos = telefonos;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ActualizarInformacionEstrella(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ActualizarInformacionEstrella(dto));
         }
 
         /// <summary>
@@ -245,16 +155,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<CondadosPorEstadoRespuestaDto> ConsultarDireccionPorCodigoPostal(string codigoPostal, int pais, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarDireccionPorCodigoPostal(codigoPostal, pais);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarDireccionPorCodigoPostal(codigoPostal, pais));
         }
 
         /// <summary>
@@ -273,16 +174,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.Modelo = modelo;
             dto.Pais = pais;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.RegistrarComentario(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.RegistrarComentario(dto));
         }
 
         /// <summary>
@@ -291,16 +183,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<EstadosPorPaisRespuestaDto> ConsultarEstadosPorPais(int idPais, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarEstadosPorPais(idPais);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarEstadosPorPais(idPais));
         }
 
         /// <summary>
@@ -309,16 +192,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<CiudadesPorEstadoRespuestaDto> ConsultarCiudadesPorEstado(int idEstado, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarCiudadesPorEstado(idEstado);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarCiudadesPorEstado(idEstado));
         }
 
         /// <summary>
@@ -327,16 +201,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ColoniasPorCiudadRespuestaDto> ConsultarColoniasPorCiudad(int idCiudad, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarColoniasPorCiudad(idCiudad);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarColoniasPorCiudad(idCiudad));
         }
 
         /// <summary>
@@ -345,16 +210,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<SucursalesPorEstadoRespuestaDto> ConsultarSucursalesPorEstado(int idPais, int idEstado, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarSucursalesPorEstado(idPais, idEstado);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarSucursalesPorEstado(idPais, idEstado));
         }
 
         /// <summary>
@@ -363,16 +219,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<SucursalesPorCiudadRespuestaDto> ConsultarSucursalesPorCiudad(int idPais, int idCiudad, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarSucursalesPorCiudad(idPais, idCiudad);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarSucursalesPorCiudad(idPais, idCiudad));
         }
 
         /// <summary>
@@ -381,16 +228,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<EstadosPorPaisRespuestaDto> ConsultarEstadosConSucursal(int idPais, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarEstadosConSucursal(idPais);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarEstadosConSucursal(idPais));
         }
 
         /// <summary>
@@ -399,16 +237,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<CiudadesPorEstadoRespuestaDto> ConsultarCiudadesConSucursal(int idEstado, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarCiudadesConSucursal(idEstado);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarCiudadesConSucursal(idEstado));
         }
 
         /// <summary>
@@ -417,16 +246,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<DtoRespuesta> RegistrarConfiguracion(ClienteConfiguracionDto dto, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.RegistrarConfiguracion(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.RegistrarConfiguracion(dto));
         }
 
         /// <summary>
@@ -435,16 +255,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<DtoRespuesta> ActualizarConfiguracion(ClienteConfiguracionDto dto, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ActualizarConfiguracion(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ActualizarConfiguracion(dto));
         }
 
         /// <summary>
@@ -453,16 +264,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ConfiguracionDto> ConsultarConfiguracionPorCliente(string idCliente, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarConfiguracionPorCliente(idCliente);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarConfiguracionPorCliente(idCliente));
         }
 
         /// <summary>
@@ -471,16 +273,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ConfiguracionDto> ConsultarConfiguracionPorParametro(string idCliente, string parametro, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarConfiguracionPorParametro(idCliente, parametro);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarConfiguracionPorParametro(idCliente, parametro));
         }
     }
 }

@@ -8,11 +8,11 @@ namespace NorvaTor.Tests.Jobs
     /// <summary>Returns of paid products (with defect photos or a paid return waybill) and the order-tracking cards that lead to paid orders, waybills and OXXO vouchers.</summary>
     public class DevolucionesTests
     {
-        const string Carla = "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail carla@example.com\ntype editTextcontrasena Carla2024\ntap BtnLoginCorreoAceptar\nwait 3000\n";
+        static readonly string Carla = Login("carla@example.com", "Carla2024");
         const string Devolucion = "item list_slidermenu 5\nselect listView 3\ntap btnDevolucion\nselect spnMeses 1\nitem recyclerDevoluciones 0 checkDevolucion\n";
 
         static string Login(string correo, string clave) =>
-            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail " + correo + "\ntype editTextcontrasena " + clave + "\ntap BtnLoginCorreoAceptar\nwait 3000\n";
+            Telefono.Sesion(correo, clave) + "wait 3000\n";
 
         static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAAEklEQVR4nGP4z8CAFWEXHbQSACj/P8Fu7N9hAAAAAElFTkSuQmCC");
 

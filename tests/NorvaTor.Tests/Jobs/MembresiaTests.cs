@@ -10,8 +10,7 @@ namespace NorvaTor.Tests.Jobs
     /// <summary>Four device runs, each made once (when a test first needs it) and shared by the tests that read its dumps.</summary>
     public class CorridasMembresia
     {
-        const string LoginAna = "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\n" +
-            "type editTextcontrasena Ana12345\ntap BtnLoginCorreoAceptar\ntap btnMetodoSucursal\ntap btnActualizarTipo\n";
+        static readonly string LoginAna = Telefono.Sesion("ana@example.com", "Ana12345") + "tap btnMetodoSucursal\ntap btnActualizarTipo\n";
 
         public readonly string Carpeta = Path.Combine(Path.GetTempPath(), "norvator-membresia-" + Guid.NewGuid().ToString("N"));
         public readonly string CarpetaAna = Path.Combine(Path.GetTempPath(), "norvator-membresia-ana-" + Guid.NewGuid().ToString("N"));

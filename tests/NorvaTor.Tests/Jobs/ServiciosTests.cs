@@ -9,8 +9,7 @@ namespace NorvaTor.Tests.Jobs
     public class ServiciosTests
     {
         const string Inicio = "tap tv_aceptar\n";
-        const string SesionAna = Inicio + "item list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\n" +
-            "type editTextcontrasena Ana12345\ntap BtnLoginCorreoAceptar\nwait 2000\ntap btnCancelarOpcion\n";
+        static readonly string SesionAna = Telefono.Sesion("ana@example.com", "Ana12345") + "wait 2000\ntap btnCancelarOpcion\n";
 
         [Fact]
         public void LaListaDeSucursalesVaPorEstadoYElDetalleTrazaLaRutaDesdeLaUbicacion()

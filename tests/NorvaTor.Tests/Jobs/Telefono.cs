@@ -31,6 +31,10 @@ namespace NorvaTor.Tests.Jobs
             }
         }
 
+        /// <summary>From the launcher (México) to a log-in by e-mail and password.</summary>
+        public static string Sesion(string correo, string clave) =>
+            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail " + correo + "\ntype editTextcontrasena " + clave + "\ntap BtnLoginCorreoAceptar\n";
+
         /// <summary>A fresh data folder for a device run whose backend state the test reads.</summary>
         public static string Carpeta() => Path.Combine(Path.GetTempPath(), "norvator-device-" + Guid.NewGuid().ToString("N"));
 

@@ -1,9 +1,12 @@
 using NorvaTor.Core.AccesoServicios;
 using NorvaTor.Core.Negocio;
 using NorvaTor.Core.Utilerias;
+using Polly;
 using Refit;
 using System;
+using System.Net;
 using System.Net.Http;
+using System.Threading.Tasks;
 namespace NorvaTor.Core
 {
     public class ServicioBase<T>
@@ -32,6 +35,16 @@ namespace NorvaTor.Core
             {
                 servicioInterno = value;
             }
+        }
+
+        /// <summary>
+        /// Llama al servicio y reintenta ante errores de red
+        /// </summary>
+        protected static Task<TRespuesta> ConReintentos<TRespuesta>(int reintentos, Func<Task<TRespuesta>> llamada)
+        {
+            return Policy.Handle<WebException>()
+                .WaitAndRetryAsync(reintentos, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
+                .ExecuteAsync(llamada);
         }
 
         void InicializarServicio()

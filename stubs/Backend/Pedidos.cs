@@ -57,7 +57,7 @@ namespace Backend
         {
             var code = (string)p["Code"];
             Func<JToken, bool> es = a => (string)a["Code"] == code && (int)a["ClaveTalla"] == talla;
-            return (int)p["Existencia"]
+            return ((int?)p["ExistenciaTalla"]?[p["Tallas"].Select(x => (string)x).FirstOrDefault(x => Catalogo.ClaveTalla(x) == talla) ?? ""] ?? (int)p["Existencia"])
                 - D.Lista("Sesiones").SelectMany(x => x["Alternativas"]).Where(a => es(a) && !(bool)a["Busqueda"]).Sum(a => (int)a["Cantidad"])
                 - D.Lista("Pedidos").Where(o => (int)o["Estatus"] != 0 && o["DiasAtras"] == null).SelectMany(o => o["Productos"]).Where(es).Sum(a => (int)a["Cantidad"]);
         }
@@ -128,11 +128,26 @@ namespace Backend
                 r["CantidadSolicitada"] = pedida; r["CantidadReservada"] = reservada; r["CantidadCancelada"] = 0;
                 r["ClaveContacto"] = long.TryParse(contacto, out long cc) ? (JToken)cc : null; r["Resultado"] = estado;
                 r["FechaEntrega"] = DateTime.Today.AddDays(reservada > 0 ? 3 : 10); r["ReservadoForaneo"] = DateTime.Now;
-                r["TallasSugeridas"] = new JArray(p["Tallas"].Select(x => (string)x).Where(x => Catalogo.ClaveTalla(x) != talla && Disponible(p, Catalogo.ClaveTalla(x)) > 0)
-                    .Select(x => O("TallaId", Catalogo.ClaveTalla(x), "TallaDescripcion", x, "UnidadesReservadas", 0)));
+                var faltan = estado == "NegadoBusqueda" ? pedida - reservada : 0;
+                r["TallasSugeridas"] = new JArray(p["Tallas"].Select(x => (string)x).Where(x => Catalogo.ClaveTalla(x) != talla && Disponible(p, Catalogo.ClaveTalla(x)) > 0).Select(x =>
+                {
+                    int t = Catalogo.ClaveTalla(x), n = Math.Min(faltan, Disponible(p, t));
+                    if (n > 0)
+                        ((JArray)sesion["Alternativas"]).Add(Pendiente(Linea(p, t, n, contacto, false), p, talla));
+                    var o = Precio(sesion, p, n, n);
+                    o.Merge(O("TallaId", t, "TallaDescripcion", x, "UnidadesReservadas", n));
+                    return o;
+                }));
                 resultado.Add(r);
             }
             return R("Correcto", O("PorcentajeDescuentoCliente", sesion["Descuento"], "Alternativas", resultado));
+        }
+
+        /// <summary>A unit of another size or a similar model held for a line in search until the customer keeps it or lets it go (CancelarReservado).</summary>
+        static JObject Pendiente(JObject linea, JObject baseP, int baseTalla)
+        {
+            linea["Alternativa"] = baseP["Code"] + "/" + baseTalla;
+            return linea;
         }
 
         static JObject Linea(JObject p, int talla, int cantidad, string contacto, bool busqueda) => O(
@@ -147,23 +162,38 @@ namespace Backend
             var p = D.Producto(Txt(b, "ClaveAlternativa"));
             if (sesion == null || p == null)
                 return Error("Sesión o producto no válido");
-            var similares = D.Productos.Where(x => (string)x["Sub"] == (string)p["Sub"] && x != p && Catalogo.EnPais(x, (int)sesion["Pais"])).ToList();
+            int baseTalla = I(Txt(b, "ClaveTalla")), pedida = Math.Max(1, I(Txt(b, "UnidadesASolicitar")));
+            var clave = p["Code"] + "/" + baseTalla;
+            sesion["Alternativas"].Where(x => (string)x["Alternativa"] == clave && (string)x["Code"] != (string)p["Code"]).ToList().ForEach(x => x.Remove());
+            var tallas = new Dictionary<JObject, string>();
+            foreach (var x in D.Productos.Where(x => (string)x["Sub"] == (string)p["Sub"] && x != p && Catalogo.EnPais(x, (int)sesion["Pais"])))
+            {
+                var libres = x["Tallas"].Select(t => (string)t).Where(t => Disponible(x, Catalogo.ClaveTalla(t)) > 0).ToList();
+                var talla = libres.Contains(Txt(b, "DescripcionTalla")) ? Txt(b, "DescripcionTalla") : libres.FirstOrDefault();
+                if (talla != null)
+                    tallas[x] = talla;
+            }
+            var similares = tallas.Keys.ToList();
             var lucene = new JArray(O("EmpaquetadoProductos", Convert.ToBase64String(Documentos.Comprimir(
                 new JArray(similares.Select(x => Catalogo.ProductoBusqueda(x, (int)sesion["Pais"], (string)sesion["Zona"]))).ToString()))));
             return R("Correcto", O("AlternativasLucene", lucene, "AlternativasSimilares", new JArray(similares.Select(x =>
             {
-                var r = R("Correcto", Precio(sesion, x, 1, 0));
+                int t = Catalogo.ClaveTalla(tallas[x]), n = Math.Min(pedida, Disponible(x, t));
+                ((JArray)sesion["Alternativas"]).Add(Pendiente(Linea(x, t, n, Txt(b, "ClaveContacto") ?? "0", false), p, baseTalla));
+                var r = R("Correcto", Precio(sesion, x, n, n));
                 r["ClaveProducto"] = "prod_" + x["Code"]; r["Code"] = x["Code"]; r["Resultado"] = "MensajeSimilar";
+                r["ClaveTalla"] = t; r["DescripcionTalla"] = tallas[x]; r["CantidadSolicitada"] = n; r["CantidadReservada"] = n;
                 return r;
             }))));
         }
 
-        static int Quitar(JObject sesion, JToken a, bool busqueda)
+        static int Quitar(JObject sesion, JToken a, bool busqueda, bool? pendiente = null, bool soloConservar = false)
         {
             var code = ((string)D.Producto(Txt(a, "ClaveProducto") ?? Txt(a, "Producto"))?["Code"]);
             var talla = I(Txt(a, "ClaveTalla"));
-            var lineas = sesion["Alternativas"].Where(x => (string)x["Code"] == code && (int)x["ClaveTalla"] == talla && (bool)x["Busqueda"] == busqueda).ToList();
-            lineas.ForEach(x => x.Remove());
+            var lineas = sesion["Alternativas"].Where(x => (string)x["Code"] == code && (int)x["ClaveTalla"] == talla && (bool)x["Busqueda"] == busqueda
+                && (pendiente == null || (x["Alternativa"] != null) == pendiente)).ToList();
+            lineas.ForEach(x => { if (soloConservar) ((JObject)x).Remove("Alternativa"); else x.Remove(); });
             return lineas.Count;
         }
 
@@ -173,9 +203,20 @@ namespace Backend
             var sesion = Sesion(Lng(b, "ClaveSesionPedido"));
             if (sesion == null)
                 return Error("La sesión de pedido no existe");
-            int n;
-            n = (Val(b, "Alternativas") ?? new JArray()).Sum(a => Quitar(sesion, a, false)) + (Val(b, "AlternativasBusqueda") ?? new JArray()).Sum(a => Quitar(sesion, a, true));
-            return n == 0 ? Error("No había productos que cancelar") : R("Correcto", new { Alternativas = new object[0] });
+            // Each line says whether it is let go (Cancelar); other sizes and similar models (TipoReservado 2/3) are the held units.
+            foreach (var a in Val(b, "Alternativas") ?? new JArray())
+                Quitar(sesion, a, false, !new[] { null, "1", "ProductoReservado" }.Contains(Txt(a, "TipoReservado")), (bool?)Val(a, "Cancelar") == false);
+            foreach (var a in Val(b, "AlternativasBusqueda") ?? new JArray())
+                Quitar(sesion, a, true);
+            return R("Correcto", O("PorcentajeDescuentoCliente", sesion["Descuento"], "Alternativas", new JArray(sesion["Alternativas"]
+                .Where(x => x["Alternativa"] == null && (bool?)x["Regalo"] != true).Select(x =>
+            {
+                var r = R("Correcto", Precio(sesion, D.Producto((string)x["Code"]), (int)x["Cantidad"], (bool)x["Busqueda"] ? 0 : (int)x["Cantidad"]));
+                r.Merge(x); r["Resultado"] = (bool)x["Busqueda"] ? "NegadoBusqueda" : "OK";
+                r["CantidadSolicitada"] = x["Cantidad"]; r["CantidadReservada"] = (bool)x["Busqueda"] ? 0 : (int)x["Cantidad"];
+                r["ClaveContacto"] = long.TryParse((string)x["ClaveContacto"], out long cc) ? (JToken)cc : null;
+                return r;
+            }))));
         }
 
         /// <summary>Gift promotions of the session's country whose minimum the reserved amount reaches: each gift in stock is reserved at its gift price.</summary>
@@ -185,22 +226,26 @@ namespace Backend
             if (sesion == null)
                 return Error("La sesión de pedido no existe o expiró");
             sesion["Alternativas"].Where(x => (bool?)x["Regalo"] == true).ToList().ForEach(x => x.Remove());
-            var monto = sesion["Alternativas"].Where(x => !(bool)x["Busqueda"]).Sum(x => (decimal)Precio(sesion, D.Producto((string)x["Code"]), 0, (int)x["Cantidad"])["Importe"]);
+            // A promotion with Codes counts only those products; it gives one unit per MontoMinimo reached, up to Maximo (1 when absent).
+            Func<JToken, decimal> monto = pr => sesion["Alternativas"].Where(x => !(bool)x["Busqueda"] && (bool?)x["Regalo"] != true && (pr["Codes"] == null || ((string)pr["Codes"]).Split(',').Contains((string)x["Code"])))
+                .Sum(x => (decimal)Precio(sesion, D.Producto((string)x["Code"]), 0, (int)x["Cantidad"])["Importe"]);
             var promociones = new JArray();
-            foreach (var pr in (D.General["PromocionesRegalo"] ?? new JArray()).Where(x => (int)x["Pais"] == (int)sesion["Pais"] && monto >= (decimal)x["MontoMinimo"]))
+            foreach (var pr in (D.General["PromocionesRegalo"] ?? new JArray()).Where(x => (int)x["Pais"] == (int)sesion["Pais"] && monto(x) >= (decimal)x["MontoMinimo"]).ToList())
             {
+                var unidades = Math.Min((int?)pr["Maximo"] ?? 1, (int)(monto(pr) / (decimal)pr["MontoMinimo"]));
                 var regalos = new JArray();
                 foreach (var g in pr["Regalos"])
                 {
                     var p = D.Producto((string)g["Code"]);
                     var talla = Catalogo.ClaveTalla((string)p["Tallas"][0]);
-                    if (Disponible(p, talla) <= 0)
+                    var n = Math.Min(unidades, Disponible(p, talla));
+                    if (n <= 0)
                         continue;
-                    var linea = Linea(p, talla, 1, "0", false);
+                    var linea = Linea(p, talla, n, "0", false);
                     linea["Regalo"] = true; linea["PrecioRegalo"] = g["Precio"];
                     ((JArray)sesion["Alternativas"]).Add(linea);
                     regalos.Add(O("ClaveProducto", p["Code"], "Code", p["Code"], "ClaveTalla", talla, "DescripcionTalla", p["Tallas"][0],
-                        "CantidadSolicitada", 1, "RrePCantidad", 1, "Precio", g["Precio"], "UnicoPrecio", true));
+                        "CantidadSolicitada", n, "RrePCantidad", n, "Precio", g["Precio"], "UnicoPrecio", true));
                 }
                 if (regalos.Count > 0)
                     promociones.Add(O("ClavePromocion", pr["Clave"], "Regalos", regalos));
@@ -239,8 +284,14 @@ namespace Backend
             if (sesion == null)
                 return Error("La sesión de pedido no existe o expiró");
             var pedidas = (Val(b, "Alternativas") ?? new JArray()).ToList();
+            // A declined gift gives back the units it names (CantidadReservada; all when absent).
             foreach (var g in (Val(b, "AlternativasRegaloCancelar") ?? new JArray()).Where(g => (bool?)Val(g, "Cancelar") != false))
-                sesion["Alternativas"].Where(x => (bool?)x["Regalo"] == true && (string)x["Code"] == (string)D.Producto(Txt(g, "Producto"))?["Code"]).ToList().ForEach(x => x.Remove());
+                sesion["Alternativas"].Where(x => (bool?)x["Regalo"] == true && (string)x["Code"] == (string)D.Producto(Txt(g, "Producto"))?["Code"]).ToList().ForEach(x =>
+                {
+                    x["Cantidad"] = (int)x["Cantidad"] - (I(Txt(g, "CantidadReservada")) > 0 ? I(Txt(g, "CantidadReservada")) : (int)x["Cantidad"]);
+                    if ((int)x["Cantidad"] <= 0)
+                        x.Remove();
+                });
             var folios = new JArray();
             foreach (var busqueda in new[] { false, true })
             {
@@ -255,13 +306,13 @@ namespace Backend
                     var l = (JObject)x.DeepClone();
                     l.Merge(Precio(sesion, p, (int)x["Cantidad"], (int)x["Cantidad"]));
                     if ((bool?)x["Regalo"] == true)
-                        l.Merge(O("PrecioVenta", x["PrecioRegalo"], "PrecioEspecial", x["PrecioRegalo"], "Importe", x["PrecioRegalo"], "TotalDescuentoCliente", 0m, "Tax", 0m));
+                        l.Merge(O("PrecioVenta", x["PrecioRegalo"], "PrecioEspecial", x["PrecioRegalo"], "Importe", (decimal)x["PrecioRegalo"] * (int)x["Cantidad"], "TotalDescuentoCliente", 0m, "Tax", 0m));
                     return l;
                 }));
                 D.Lista("Pedidos").Add(O("Folio", folio, "Sesion", sesion["Clave"], "ClaveCliente", sesion["ClaveCliente"],
                     "Udn", sesion["Udn"], "Estatus", busqueda ? 1 : 9, "FechaPedido", DateTime.Now, "Productos", productos));
                 lineas.ForEach(x => x.Remove());
-                folios.Add(O("Folio", folio, "DescripcionEstatus", busqueda ? "En búsqueda" : "Pendiente de pago",
+                folios.Add(O("Folio", folio, "DescripcionEstatus", busqueda ? "EN BUSQUEDA" : "RESERVADA",
                     "FechaCompromiso", DateTime.Today.AddDays(3), "FechaCancelacion", DateTime.Today.AddDays(2),
                     "UnidadesReservadas", productos.Sum(x => (int)x["Cantidad"])));
             }
@@ -279,7 +330,21 @@ namespace Backend
             var lineas = pedidos.SelectMany(o => o["Productos"]).ToList();
             decimal subtotal = lineas.Sum(x => (decimal)x["PrecioVenta"] * (int)x["Cantidad"]), descuento = lineas.Sum(x => (decimal)x["Ahorro"] + (decimal)x["TotalDescuentoCliente"]);
             decimal tax = lineas.Sum(x => (decimal)x["Tax"]), flete = Dec(Val(b, "Paqueteria"), "Costo");
-            var total = subtotal - descuento + tax + flete;
+            int pais = (int?)Sesion((long?)pedidos[0]["Sesion"] ?? 0)?["Pais"] ?? 1;
+            var promos = new JArray();
+            foreach (var l in lineas)
+                foreach (var pr in D.General["Promociones"].Where(x => (int)x["Pais"] == pais && x["Porcentaje"] != null && ((string)x["Codes"]).Split(',').Contains((string)l["Code"])
+                    && ((bool)x["EsGeneral"] || x["Udns"].Any(u => (string)u == (string)pedidos[0]["Udn"]))))
+                {
+                    decimal pct = (decimal)pr["Porcentaje"], menos = Math.Round((decimal)l["Importe"] * pct / 100, 2);
+                    tax -= Math.Round((decimal)l["Tax"] * pct / 100, 2);
+                    promos.Add(O("Code", l["Code"], "Unidades", l["Cantidad"], "ListaDetallePromociones", new JArray(O("NombrePromocion", pais == 2 ? pr["En"] : pr["Es"],
+                        "PorcentajeDescuento", pct + "%", "ImporteDescuento", menos, "OrdenAplicacion", 1))));
+                }
+            var promocion = promos.Sum(x => (decimal)x["ListaDetallePromociones"][0]["ImporteDescuento"]);
+            var total = subtotal - descuento - promocion + tax + flete;
+            var cupones = new JArray(D.General["Cupones"].Where(x => (int)x["Pais"] == pais && total - flete >= (decimal)x["MontoMinimo"]).Select(x => O("TipoCupon", x["TipoCupon"],
+                "CantidadOtorgar", x["CantidadOtorgar"], "DiasVigencia", x["DiasVigencia"], "Descripcion", pais == 2 ? x["En"] : x["Es"])));
             var folioPago = D.NuevoFolio();
             var orden = O("FolioPago", folioPago, "Folios", new JArray(pedidos.Select(o => o["Folio"])),
                 "ClaveCliente", pedidos[0]["ClaveCliente"], "Udn", pedidos[0]["Udn"], "TotalPorPagar", total,
@@ -289,7 +354,7 @@ namespace Backend
                 "CostoFlete", flete, "Tax", tax, "TotalOrden", total, "TotalBase", subtotal,
                 "Unidades", lineas.Sum(x => (int)x["Cantidad"]), "Paqueteria", Val(b, "Paqueteria"),
                 "NombreCliente", Txt(b, "NombreCompletoCliente") ?? Txt(b, "NombreCliente"),
-                "AplicoCargoTarjeta", "None", "ListaPromocionesCupones", new JArray(), "DesglosePromociones", new JArray(),
+                "AplicoCargoTarjeta", "None", "ListaPromocionesCupones", cupones, "DesglosePromociones", promos, "TotalImporteDescuentoPromocion", promocion,
                 "SaldosReservados", new JArray(), "PromocionesActivas", D.Parametro("PromocionesActivas") == "true");
             D.Agregar("OrdenesCompra", orden);
             return R("Correcto", O("OrdenCompra", orden));
@@ -322,6 +387,8 @@ namespace Backend
                 o["Autorizacion"] = autorizacion;
                 o["Paqueteria"] = Val(b, "Paqueteria");
                 o["Guia"] = "GU" + o["Folio"];
+                o["Envio"] = Val(b, "OrdenCompra") is JObject oc ? O("TipoEnvioId", oc["TipoEnvioId"], "SucursalEnvio", oc["SucursalEnvio"], "SucursalEnvioId", oc["SucursalEnvioId"], "Direccion", oc["DireccionEnvioDetalle"]) : null;
+                o["Cupones"] = Val(Val(b, "OrdenCompra"), "ListaPromocionesCupones");
             }
             var orden = D.Lista("OrdenesCompra").FirstOrDefault(x => x["Folios"].Any(f => (string)f == (string)pedidos[0]["Folio"]));
             if (orden != null) orden["EstatusOrden"] = "Pagada";
@@ -338,16 +405,18 @@ namespace Backend
             return R("Correcto", new { Paqueterias = D.General["Paqueterias"].Select(p => new { Clave = (byte)p[0], Nombre = (string)p[1], Costo = importe >= 1500 ? 0m : (decimal)p[2], DiasEntrega = (string)p[3] }) });
         }
 
+        /// <summary>The carriers' offices in the state of the postcode, nearest postcode first.</summary>
         static object SucursalesOcurre(Solicitud s)
         {
             var b = Cuerpo(s);
             var cp = Txt(b, "CodigoPostal");
-            var estado = D.General["Estados"].FirstOrDefault(e => e["Ciudades"].Any(c => c["Colonias"].Any(k => (string)k[2] == cp)));
-            var lista = D.General["Sucursales"].Where(x => estado == null ? (int)D.General["Estados"].First(e => (int)e["Id"] == (int)x["Estado"])["Pais"] == I(Txt(b, "PaisId")) : (int)x["Estado"] == (int)estado["Id"])
-                .Select(Catalogo.SucursalDocumento).ToList();
+            var estado = D.General["Estados"].FirstOrDefault(e => (int)e["Pais"] == I(Txt(b, "PaisId")) && e["Ciudades"].Any(c => c["Colonias"].Any(k => (string)k[2] == cp)));
+            if (estado == null)
+                return Error("Código postal no encontrado");
+            var lista = D.General["OficinasOcurre"].Where(x => (int)x[3] == (int)estado["Id"]).OrderBy(x => Math.Abs(I((string)x[5]) - I(cp))).ToList();
             if (lista.Count == 0)
                 return Error("No hay sucursales ocurre para ese código postal");
-            return R("Correcto", new { Sucursales = lista.Select(x => new { Nombre = (string)x["NombreSucursal"], Calle = (string)x["Direccion"], Ciudad = (string)x["Ciudad"], Estado = (string)x["Estado"], Pais = (int)x["Pais"] == 2 ? "USA" : "México", CodigoPostal = (string)x["CodigoPostal"] }) });
+            return R("Correcto", new { Sucursales = lista.Select(x => new { Nombre = (string)x[1], Calle = (string)x[2], Ciudad = (string)estado["Ciudades"].First(c => (int)c["Id"] == (int)x[4])["Nombre"], Estado = (string)estado["Nombre"], Pais = (int)estado["Pais"] == 2 ? "USA" : "México", CodigoPostal = (string)x[5] }) });
         }
 
         static object PromocionesFormasPago(Solicitud s)
@@ -371,7 +440,7 @@ namespace Backend
         static string Digitos(string t) => new string((t ?? "").Where(char.IsDigit).ToArray());
 
         /// <summary>Charges a known card with the right expiry, security code and funds; records every attempt; answers in each gateway's shape.</summary>
-        static object Cargo(Solicitud s, string pasarela)
+        internal static object Cargo(Solicitud s, string pasarela)
         {
             var b = Cuerpo(s);
             Func<string, string> C = k => Cifrado.Claro(Txt(b, k));
@@ -504,10 +573,13 @@ namespace Backend
             var disponible = CreditoDisponible(cliente);
             if (monto <= 0 || monto > disponible)
                 return Error("Crédito disponible insuficiente: " + disponible);
+            var codigo = I(Txt(b, "CodigoAutorizacion"));
+            if (D.Lista("Creditos").Any(x => (int)x["CodigoAutorizacion"] == codigo))
+                return Error("El código de autorización ya fue usado");
             var detalle = new JArray(Plan(monto, pagos));
             registro = O("NumeroAfiliacion", cliente, "CreditoSolicitado", monto, "NumeroPagos", pagos,
                 "ImportePorPago", detalle[0]["ImportePago"], "FechaPrimerPago", detalle.First["FechaDePago"], "FechaUltimoPago", detalle.Last["FechaDePago"],
-                "CodigoAutorizacion", azar.Next(100000, 999999), "IdCredito", D.NuevoFolio(), "FechaSolicitud", DateTime.Now,
+                "CodigoAutorizacion", codigo > 0 ? codigo : azar.Next(100000, 999999), "IdCredito", D.NuevoFolio(), "FechaSolicitud", DateTime.Now,
                 "CreditoDisponible", disponible - monto, "Periodicidad", "Quincenal", "DetallePagos", detalle, "Aprobado", true);
             D.Lista("Creditos").Add(registro);
             return R("Correcto", registro);

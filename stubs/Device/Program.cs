@@ -148,6 +148,9 @@ namespace Device
                 case "picture":
                     Android.Provider.MediaStore.DevicePicture = partes.Length > 1 ? Path.GetFullPath(linea.Substring(8)) : null;
                     break;
+                case "web":
+                    ((Android.Webkit.WebView)Vista(Arg(1))).SubmitForm(Arg(2));
+                    break;
                 case "location":
                     Android.Locations.LocationManager.SetDeviceLocation(double.Parse(Arg(1), System.Globalization.CultureInfo.InvariantCulture), double.Parse(Arg(2), System.Globalization.CultureInfo.InvariantCulture));
                     break;

@@ -1,10 +1,8 @@
 using System;
-using System.Net;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using NorvaTor.Core.Negocio;
 using NorvaTor.Core.Negocio.Enumerados;
-using Polly;
 
 namespace NorvaTor.Core.AccesoServicios
 {
@@ -30,16 +28,7 @@ namespace NorvaTor.Core.AccesoServicios
             Dto dto = new Dto();
             dto.dto = JsonConvert.SerializeObject(token);
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ObtenerToken(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ObtenerToken(dto));
         }
 
         /// <summary>
@@ -53,16 +42,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.Plataforma = plataforma;
             dto.Version = version;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ValidarVersion(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ValidarVersion(dto));
         }
     }
 }

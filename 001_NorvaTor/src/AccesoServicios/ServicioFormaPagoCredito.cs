@@ -1,8 +1,6 @@
 using System;
-using System.Net;
 using System.Threading.Tasks;
 using NorvaTor.Core.Negocio;
-using Polly;
 
 namespace NorvaTor.Core.AccesoServicios
 {
@@ -13,9 +11,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// </summary>
         public async Task<OpcionesPagoCreditoRespuestaDto> OpcionesPago(OpcionesPagoCreditoDto dto, int reintentos = 1)
         {
-            return await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
-                .ExecuteAsync(async () => await servicio.OpcionesPago(dto));
+            return await ConReintentos(reintentos, () => servicio.OpcionesPago(dto));
         }
 
         /// <summary>
@@ -23,9 +19,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// </summary>
         public async Task<RegistroCreditoRespuestaDto> RegistrarPago(RegistroCreditoDto dto, int reintentos = 1)
         {
-            return await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
-                .ExecuteAsync(async () => await servicio.RegistrarPago(dto));
+            return await ConReintentos(reintentos, () => servicio.RegistrarPago(dto));
         }
 
         /// <summary>
@@ -33,9 +27,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// </summary>
         public async Task<RegistroCreditoRespuestaDto> ConsultarOpcionPago(string codigoAutorizacion, int reintentos = 1)
         {
-            return await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)))
-                .ExecuteAsync(async () => await servicio.ConsultarOpcionPago(codigoAutorizacion));
+            return await ConReintentos(reintentos, () => servicio.ConsultarOpcionPago(codigoAutorizacion));
         }
     }
 }

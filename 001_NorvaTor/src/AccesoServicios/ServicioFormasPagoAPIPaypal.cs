@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using NorvaTor.Core.Negocio;
-using Polly;
 
 namespace NorvaTor.Core.AccesoServicios
 {
@@ -16,16 +14,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<DtoTokenPayPal> ObtenerTokenAPIPayPal(int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ObtenerTokenAPIPayPal(new FormUrlEncodedContent(new Dictionary<string, string> { { "grant_type", "client_credentials" } }));
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ObtenerTokenAPIPayPal(new FormUrlEncodedContent(new Dictionary<string, string> { { "grant_type", "client_credentials" } })));
         }
 
         /// <summary>
@@ -34,16 +23,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<DtoTransactionsPaypal> ObtenerTransaccionAPIPaypal(string idPayment, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ObtenerTransaccionAPIPaypal(idPayment);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ObtenerTransaccionAPIPaypal(idPayment));
         }
     }
 }

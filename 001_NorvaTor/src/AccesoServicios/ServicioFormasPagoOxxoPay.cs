@@ -1,8 +1,6 @@
 using System;
-using System.Net;
 using System.Threading.Tasks;
 using NorvaTor.Core.Negocio;
-using Polly;
 
 namespace NorvaTor.Core.AccesoServicios
 {
@@ -14,16 +12,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<CrearOrdenOxxoPayRespuestaDto> CrearOrdenOxxoPay(CrearOrdenOxxoPayDto dto, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.CrearOrdenOxxoPay(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.CrearOrdenOxxoPay(dto));
         }
 
         /// <summary>
@@ -32,16 +21,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<CrearOrdenOxxoPayRespuestaDto> ObtenerFichaOxxoPay(string referencia, bool fichaEnHtml, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ObtenerFichaOxxoPay(referencia, fichaEnHtml);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ObtenerFichaOxxoPay(referencia, fichaEnHtml));
         }
     }
 }

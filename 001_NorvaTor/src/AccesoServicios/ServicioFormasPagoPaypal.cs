@@ -1,8 +1,6 @@
 using System;
-using System.Net;
 using System.Threading.Tasks;
 using NorvaTor.Core.Negocio;
-using Polly;
 
 namespace NorvaTor.Core.AccesoServicios
 {
@@ -19,16 +17,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.AccesToken = accesToken;
             dto.UrlEntornoPaypal = urlEntornoPaypal;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ObtenerTransaccionServicioPaypal(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ObtenerTransaccionServicioPaypal(dto));
         }
 
         /// <summary>
@@ -42,16 +31,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.ClientID = clientID;
             dto.SecretID = secretID;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ObtenerTokenPayPal(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ObtenerTokenPayPal(dto));
         }
 
         /// <summary>
@@ -60,16 +40,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<DtoRespuesta> RegistrarPagoPayPal(RegistroPagoPaypalDto dto, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.RegistroPagoPayPal(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.RegistroPagoPayPal(dto));
         }
 
         /// <summary>
@@ -78,16 +49,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<DtoRespuesta> ObtenerTokenPayPalBrainTree(RegistroPagoPaypalDto dto, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ObtenerTokenPayPalBrainTree(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ObtenerTokenPayPalBrainTree(dto));
         }
     }
 }

@@ -1,10 +1,8 @@
 using System;
-using System.Net;
 using System.Threading.Tasks;
 using NorvaTor.Core.Negocio;
 using NorvaTor.Core.Negocio.Enumerados;
 using NorvaTor.Core.Utilerias;
-using Polly;
 
 namespace NorvaTor.Core.AccesoServicios
 {
@@ -34,16 +32,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.ClaveCliente = Rijndael.Encrypt(claveCliente);
             dto.TotalCargo = Rijndael.Encrypt(totalCargo);
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.PagoPayPal(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.PagoPayPal(dto));
         }
 
         /// <summary>
@@ -68,16 +57,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.UnidadDeNegocio = Rijndael.Encrypt(udn);
             dto.ClaveCliente = Rijndael.Encrypt(claveCliente);
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.PagoBanorte(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.PagoBanorte(dto));
         }
 
         /// <summary>
@@ -93,16 +73,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.UnidadDeNegocio = Rijndael.Encrypt(udn);
             dto.Usuario = Rijndael.Encrypt(usuario);
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.VerificacionBanorte(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.VerificacionBanorte(dto));
         }
     }
 }

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Threading.Tasks;
 using NorvaTor.Core.BL.Cambios.Dto;
 using NorvaTor.Core.BL.ConsultaPedidos.Dto;
 using NorvaTor.Core.BL.Pedidos.Dto;
 using NorvaTor.Core.Negocio;
 using NorvaTor.Core.Negocio.Enumerados;
-using Polly;
 
 namespace NorvaTor.Core.AccesoServicios
 {
@@ -24,16 +22,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.UdnCliente = udn;
             dto.PaisCliente = paisCliente;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.InicializarPedido(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.InicializarPedido(dto));
         }
 
         /// <summary>
@@ -47,16 +36,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.EscaleraDescuentosActiva = AdministradorPedidos.Instance.EscaleraDescuentosActiva;
             dto.Alternativas = alternativas;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ReservarAlternativaMovil(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ReservarAlternativaMovil(dto));
         }
 
         /// <summary>
@@ -65,16 +45,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<RegistrarReservadoMovilRespuestaDto> CancelarAlternativasMovil(CancelarReservadoMovilDto dto, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.CancelarAlternativasMovil(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.CancelarAlternativasMovil(dto));
         }
 
         /// <summary>
@@ -87,16 +58,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.ClaveSesionPedido = claveSesionPedido;
             dto.Alternativa = alternativa;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.CancelarEnBusqueda(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.CancelarEnBusqueda(dto));
         }
 
         /// <summary>
@@ -108,16 +70,7 @@ namespace NorvaTor.Core.AccesoServicios
             CancelarPedidoDto dto = new CancelarPedidoDto();
             dto.ClaveSesionPedido = claveSesionPedido;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.CancelarPedido(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.CancelarPedido(dto));
         }
 
         /// <summary>
@@ -126,16 +79,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ObtenerPromocionRegalosRespuestaDto> ObtenerPromocionRegalos(long claveSesionPedido, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ObtenerPromocionRegalos(claveSesionPedido);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ObtenerPromocionRegalos(claveSesionPedido));
         }
 
         /// <summary>
@@ -156,16 +100,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.AlternativasPorPagar = alternativasPorPagar;
             dto.EscaleraDescuentosActiva = escaleraDescuentosActiva;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.GenerarOrdenCompra(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.GenerarOrdenCompra(dto));
         }
 
         /// <summary>
@@ -192,16 +127,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.DireccionFacturacion = direccionFacturacion;
             dto.AlternativasPorPagar = alternativasPorPagar;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConfirmarPedidoPagado(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConfirmarPedidoPagado(dto));
         }
 
         /// <summary>
@@ -210,16 +136,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ConfirmarPedidoRespuestaDto> ConfirmarPedidoMovil(ConfirmarPedidoMovilDto dto, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConfirmarPedidoMovil(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConfirmarPedidoMovil(dto));
         }
 
         /// <summary>
@@ -228,16 +145,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ConfirmarPedidoRespuestaDto> MantenerActivaSesionPedido(long claveSesionPedido, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.MantenerActivaSesionPedido(claveSesionPedido);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.MantenerActivaSesionPedido(claveSesionPedido));
         }
 
         /// <summary>
@@ -254,16 +162,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.Unidades = unidades;
             dto.ZipCodeEnvio = zipCodeEnvio;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarPaqueteriasMex(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarPaqueteriasMex(dto));
         }
 
         /// <summary>
@@ -281,16 +180,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.Folios = folios;
             dto.AlternativasPorPagar = alternativasPorPagar;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarPaqueteriasUSA(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarPaqueteriasUSA(dto));
         }
 
         /// <summary>
@@ -299,16 +189,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ConsultarNuevoFolioPagoRespuestaDto> ConsultarNuevoFolioPago(string udn, string claveCliente, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarNuevoFolioPago(udn, claveCliente);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarNuevoFolioPago(udn, claveCliente));
         }
 
         /// <summary>
@@ -338,16 +219,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.AutorizacionPaypal = autorizacionPaypal;
             dto.EscaleraDescuentosActiva = escaleraDescuentosActiva;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConfirmarPedidoPagadoMovil(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConfirmarPedidoPagadoMovil(dto));
         }
 
         /// <summary>
@@ -356,16 +228,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ConsultarDireccionEnvioClienteRespuestaDto> ConsultarDireccionEnvioCliente(string udn, string claveCliente, string ip, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarDireccionEnvioCliente(udn, claveCliente, ip);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarDireccionEnvioCliente(udn, claveCliente, ip));
         }
 
         /// <summary>
@@ -383,16 +246,7 @@ namespace NorvaTor.Core.AccesoServicios
             dto.UnidadesASolicitar = unidadesASolicitar;
             dto.EscaleraActiva = AdministradorPedidos.Instance.EscaleraDescuentosActiva;
 
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ReservarAlternativaSimilarMovil(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ReservarAlternativaSimilarMovil(dto));
         }
 
         /// <summary>
@@ -401,16 +255,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ConsultarSucursalesOcurreRespuestaDto> ConsultarSucursalesOcurre(ConsultarSucursalesOcurreSolicitudDto dto, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarSucursalesOcurre(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarSucursalesOcurre(dto));
         }
 
         /// <summary>
@@ -419,16 +264,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<ConsultarMotivosCambioRespuestaDto> ConsultarMotivosCambio(int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.ConsultarMotivosCambio();
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.ConsultarMotivosCambio());
         }
 
         /// <summary>
@@ -437,16 +273,7 @@ namespace NorvaTor.Core.AccesoServicios
         /// <returns></returns>
         public async Task<RegistrarDevolucionRespuestaDto> RegistrarDevolucion(RegistrarDevolucionSolicitudDto dto, int reintentos = 1)
         {
-            var response = await Policy.Handle<WebException>()
-                .WaitAndRetryAsync(reintentos, retryAttempt =>
-                {
-                    return TimeSpan.FromSeconds(Math.Pow(2, retryAttempt));
-                }).ExecuteAsync(async () =>
-                {
-                    var res = await servicio.RegistrarDevolucion(dto);
-                    return res;
-                });
-            return response;
+            return await ConReintentos(reintentos, () => servicio.RegistrarDevolucion(dto));
         }
     }
 }

@@ -223,6 +223,31 @@ namespace Android.Webkit
             LoadUrl(url);
         }
 
+        /// <summary>Sends the page's form as a person would: its named fields filled from "name=value&amp;..." (hidden ones keep their value), to its action.</summary>
+        public void SubmitForm(string fields)
+        {
+            var form = Regex.Match(PageContent ?? "", @"<form\b([^>]*)>(.*?)</form>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            if (!form.Success)
+                throw new InvalidOperationException("the page has no form");
+            string Attr(string tag, string name)
+            {
+                var a = Regex.Match(tag, @"\b" + name + @"\s*=\s*""([^""]*)""", RegexOptions.IgnoreCase);
+                return a.Success ? WebUtility.HtmlDecode(a.Groups[1].Value) : null;
+            }
+            var given = fields.Split('&').Select(p => p.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
+            var inputs = Regex.Matches(form.Groups[2].Value, @"<(?:input|select|textarea)\b[^>]*>", RegexOptions.IgnoreCase).Cast<Match>()
+                .Select(i => i.Value).Where(i => Attr(i, "name") != null).ToList();
+            foreach (var k in given.Keys)
+                if (!inputs.Any(i => Attr(i, "name") == k && Attr(i, "type") != "hidden"))
+                    throw new InvalidOperationException("the form has no field " + k);
+            var body = string.Join("&", inputs.Select(i => WebUtility.UrlEncode(Attr(i, "name")) + "=" + WebUtility.UrlEncode(given.TryGetValue(Attr(i, "name"), out var v) ? v : Attr(i, "value") ?? "")));
+            var action = new System.Uri(new System.Uri(Url), Attr(form.Groups[1].Value, "action") ?? Url).ToString();
+            if (string.Equals(Attr(form.Groups[1].Value, "method"), "post", StringComparison.OrdinalIgnoreCase))
+                Start(action, HttpMethod.Post, Encoding.UTF8.GetBytes(body), null);
+            else
+                LoadUrl(action + (action.Contains("?") ? "&" : "?") + body);
+        }
+
         /// <summary>Calls a method of a JavaScript interface as the page's script would; returns its result as text.</summary>
         public string CallJavascriptInterface(string interfaceName, string method, params string[] args)
         {

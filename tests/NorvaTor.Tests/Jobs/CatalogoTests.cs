@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace NorvaTor.Tests.Jobs
@@ -113,6 +114,24 @@ namespace NorvaTor.Tests.Jobs
             Assert.Contains("recycler_view RecyclerView items=0", p[2]);
             Assert.Contains("Modelo TextView \"200-0101\"", p[3]);
             Assert.Contains("Numero TextView \"24\"", p[3]);
+        }
+
+        [Fact]
+        public void ConLaListaDeDeseosLlenaElCorazonAvisaDelMaximoYNoAgrega()
+        {
+            // The phone already keeps 49 products in its wish list (the app's Couchbase document); the limit (parameter) is 50.
+            var carpeta = Telefono.Carpeta();
+            var db = Directory.CreateDirectory(Path.Combine(carpeta, "couchbase", "am-db.cblite2")).FullName;
+            File.WriteAllText(Path.Combine(db, "ListaDeDeseos.json"), "{\"_id\":\"ListaDeDeseos\",\"_rev\":\"1-a\",\"Id\":\"ListaDeDeseos\",\"Type\":\"ListaDeDeseos\",\"Products\":[" +
+                string.Join(",", Enumerable.Range(9000001, 49).Select(i => "{\"idProducto\":\"" + i + "\"}")) + "]}");
+            var p = Telefono.Pantallas(Telefono.Ejecutar(ComoAna + Buscar("2000101") + "tap heartIcon\nwait 500\ndump\nback\n" + Buscar("3000101") +
+                "tap heartIcon\ndump", carpeta));
+            Assert.Contains("heartIcon ImageView image=drawable/if_ic_wish_list_added_partes_sup_inf", p[0]);
+            Assert.Contains("dialog: AlertDialog \"Lista de deseos\" message=\"Alcanzaste el máximo de 50 productos en tu lista\"", p[1]);
+            Assert.Contains("heartIcon ImageView image=drawable/if_ic_wish_list_partes_sup_inf", p[1]);
+            var lista = File.ReadAllText(Path.Combine(db, "ListaDeDeseos.json"));
+            Assert.Contains("\"2000101\"", lista);
+            Assert.DoesNotContain("\"3000101\"", lista);
         }
     }
 }

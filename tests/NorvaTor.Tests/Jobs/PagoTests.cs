@@ -17,6 +17,16 @@ namespace NorvaTor.Tests.Jobs
             "button positive\nwait 1500\ndump\ntap btnAceptarTarjeta\nwait 1500\ndump\nitem rvFormasPago 0 linearPedido\nwait 1500\n" +
             "type txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\ntype txtAnioVigenciaTarjeta 30\ntap ckVisa\n";
 
+        // Elena (México, home delivery) orders a T-shirt, picks "Pago con tarjeta" and fills the bank's web form.
+        const string HastaLaFormaDelBanco =
+            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail elena@example.com\ntype editTextcontrasena Elena2024\n" +
+            "tap BtnLoginCorreoAceptar\nwait 1000\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
+            "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\ntap agregarABolsaButton\nitem lv_clientes_bolsa 0\n" +
+            "select product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\ntap buttonaccion\nbutton positive\nwait 1000\n" +
+            "tap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\ntap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\n" +
+            "button positive\nwait 1500\ntap btnAceptarTarjeta\nwait 1500\nitem rvFormasPago 1 linearPedido\nwait 2000\ndump\n" +
+            "web wvMetodosPago numero=4111111111111111&mes=12&anio=30&titular=Elena Diaz&cvv=";
+
         static string Precio(Newtonsoft.Json.Linq.JToken importe) => "$ " + ((decimal)importe).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "  USD";
 
         [Fact]
@@ -59,6 +69,40 @@ namespace NorvaTor.Tests.Jobs
             Assert.False((bool)cargo["Aprobado"]);
             Assert.Equal("Código de seguridad incorrecto", (string)cargo["Motivo"]);
             Assert.Null((string)estado["Pedidos"].Single(o => (string)o["ClaveCliente"] == "400003" && (int)o["Estatus"] == 9)["Autorizacion"]);
+        }
+
+        [Fact]
+        public void EnMexicoLaFormaDelBancoCobraLaTarjetaYElSeguimientoMuestraElPedidoPagado()
+        {
+            var carpeta = Telefono.Carpeta();
+            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaLaFormaDelBanco + "123\nwait 3000\ndump\ntap aceptar\nwait 1000\n" +
+                "item list_slidermenu 5\nselect listView 1\nwait 2000\nitem listaConsulta 4\nwait 1500\ndump", carpeta));
+            var estado = Telefono.Estado(carpeta);
+            var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "600005");
+            var cargo = estado["Cargos"].Single();
+            var pedido = estado["Pedidos"].Single(o => (string)o["ClaveCliente"] == "600005");
+            Assert.Contains("wvMetodosPago WebView url=http://pagos.example/tarjeta/", partes[0]);
+            Assert.True((bool)cargo["Aprobado"]);
+            Assert.Equal((decimal)orden["TotalPorPagar"], (decimal)cargo["Importe"]);
+            Assert.Equal(10, (int)pedido["Estatus"]);
+            Assert.Equal((string)cargo["CodigoAutorizacion"], (string)pedido["Autorizacion"]);
+            Assert.Contains("DialogConfirmarPedido", partes[1]);
+            Assert.Contains("foliopedido TextView \"Folio " + pedido["Folio"] + "\"", partes[1]);
+            Assert.Matches("lbl_nombre_estatus TextView \"Pagado\"\\s+lbl_productos_cantidad TextView \"1 piezas\"", partes[2]);
+            Assert.Contains("FragmentConsultasDetallePedidos", partes[2]);
+            Assert.Contains(" " + pedido["Folio"] + "\"", partes[2]);
+        }
+
+        [Fact]
+        public void LaFormaDelBancoRechazaUnCodigoEquivocadoYLaAppMuestraElMotivo()
+        {
+            var carpeta = Telefono.Carpeta();
+            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaLaFormaDelBanco + "999\nwait 3000\ndump", carpeta));
+            Assert.Contains("FragmentConfirmarPago", partes[1]);
+            Assert.Contains("error_text TextView \"Código de seguridad incorrecto\"", partes[1]);
+            var estado = Telefono.Estado(carpeta);
+            Assert.Equal("Código de seguridad incorrecto", (string)estado["Cargos"].Single(x => (bool)x["Aprobado"] == false)["Motivo"]);
+            Assert.Null((string)estado["Pedidos"].Single(o => (string)o["ClaveCliente"] == "600005" && (int)o["Estatus"] == 9)["Autorizacion"]);
         }
 
         [Fact]

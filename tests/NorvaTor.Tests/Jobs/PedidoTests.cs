@@ -53,5 +53,103 @@ namespace NorvaTor.Tests.Jobs
             Assert.Empty(estado["Sesiones"]);
             Assert.DoesNotContain(estado["Pedidos"], o => (string)o["ClaveCliente"] == "100001" && (int)o["Estatus"] == 9);
         }
+
+        // Ana adds one item for herself and two for her contact Elena; the bag shows the customers, Ana is left out.
+        const string BolsaPorCliente =
+            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
+            "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
+            "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\n" +
+            "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\n" +
+            "tap agregarABolsaButton\nitem lv_clientes_bolsa 1\nselect product_seek 3\ntap btn_aceptar_dialog\nwait 500\n" +
+            "tap agregarABolsaButton\nitem lv_clientes_bolsa 1\nselect product_seek 1\ntap btn_aceptar_dialog\nwait 500\n" +
+            "item list_slidermenu 4\nwait 1000\ndump\nitem lvVistaLista 0 checkRowContacto\ntap btn_agregarcliente\nwait 1000\n";
+
+        [Fact]
+        public void EnLaBolsaSeCambiaLaCantidadYSeBorraUnProductoYSeReservaLoQueQueda()
+        {
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(BolsaPorCliente +
+                "item figuras_recyclerView 1 LinearRecyclerHolder\ntap numberPlusButton\ntap numberPlusButton\ntap btn_aceptarDetalle\nwait 1000\ndump\n" +
+                "item figuras_recyclerView 1 checkRow\nmenu action_delete_products\nbutton positive\nwait 500\nitem figuras_recyclerView 0 checkRow\ndump\n" +
+                "tap buttonaccion\nbutton positive\nwait 1000\ndump", carpeta));
+            var precio = System.Text.RegularExpressions.Regex.Match(p[0], "totalContacto TextView \"\\$ ([0-9.]+)  MXN").Groups[1].Value;
+            var triple = (3 * decimal.Parse(precio, System.Globalization.CultureInfo.InvariantCulture)).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
+            Assert.Contains("countContacto TextView \"2 productos\"", p[0]);
+            Assert.DoesNotContain("Contacto TextView \"Ana López\"", p[1]);
+            Assert.Contains("cantidad TextView \"x3\"", p[1]);
+            Assert.Contains("precioTotale TextView \"$ " + triple + "  MXN\"", p[1]);
+            Assert.Contains("figuras_recyclerView RecyclerView items=1", p[2]);
+            Assert.Contains("numeroproductos TextView \"4 productos\"", p[2]);
+            Assert.Contains("Numero TextView \"G\"", p[2]);
+            Assert.Contains("Reservados ( 1 )", p[3]);
+            Assert.Contains("lbln_precio_line TextView \"$ " + triple + "  MXN\"", p[3]);
+            var linea = Telefono.Estado(carpeta)["Sesiones"].Single(x => (string)x["ClaveCliente"] == "100001")["Alternativas"].Single();
+            Assert.Equal(3, (int)linea["Cantidad"]);
+            Assert.Equal("G", (string)linea["DescripcionTalla"]);
+            Assert.Equal("300101", (string)linea["ClaveContacto"]);
+        }
+
+        // A member just signed up (born 1998-04-10, never asked her birth date) puts a T-shirt in the bag and reserves it.
+        const string AfiliadaReserva =
+            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginAfiliar\ntap FramentAfiliacionBtnSiguiente\n" +
+            "type edtAfiliacionNombre Elena\ntype edtAfiliacionPrimerApellido Gomez\ntype edtAfiliacionMail elena.gomez@example.com\n" +
+            "type edtAfiliacionPassword Elena2024\ntype edtAfiliacionConformarPassword Elena2024\n" +
+            "select spnAfiliacionAnio 10\nselect spnAfiliacionMes 3\nselect spnAfiliacionDia 9\ntap FramentAfiliacionBtnSiguiente\n" +
+            "select spnAfiliacionEstado 1\nselect spnAfiliacionCiudad 1\ntype autoCompleteTextColonia Del\nselect autoCompleteTextColonia 0\n" +
+            "type edtAfiliacionCalle Hidalgo\ntype edtAfiliacionNumero 12\ntype edtAfiliacionTelefono 5512345678\n" +
+            "tap FramentAfiliacionBtnSiguiente\ntap FramentAfiliacionBtnSiguiente\ntap checkBoxTerminos\ntap FramentAfiliacionBtnSiguiente\n" +
+            "tap BtnNavegarApp\nbutton negative\nbutton positive\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
+            "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\ntap agregarABolsaButton\n" +
+            "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\n" +
+            "tap buttonaccion\nwait 500\n";
+
+        // The app asks the birth date before reserving: empty is refused, a wrong one ends the session.
+        [Fact]
+        public void LaBolsaPideLaFechaDeNacimientoYUnaFechaErroneaCierraLaSesion()
+        {
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(AfiliadaReserva + "dump\ntap btnFechaNacimientoAceptar\ndump\nbutton positive\n" +
+                "type dobDateMonth 1\ntype dobMonth 2\ntype dobYear 1990\ntap btnFechaNacimientoAceptar\nwait 500\ndump\nbutton positive\nwait 1000\ndump", carpeta));
+            Assert.Contains("dobDateMonth EditText", p[0]);
+            Assert.Contains("message=\"Escribe tu fecha de nacimiento\"", p[1]);
+            Assert.Contains("AlertDialog \"Seguridad\" message=\"Has superado el número de intentos\"", p[2]);
+            Assert.Contains("MainBannersFragment", p[3]);
+            Assert.Null(Telefono.Estado(carpeta)["Sesiones"]);
+        }
+
+        [Fact]
+        public void ConSuFechaDeNacimientoLaBolsaSeReserva()
+        {
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(AfiliadaReserva +
+                "type dobDateMonth 10\ntype dobMonth 4\ntype dobYear 1998\ntap btnFechaNacimientoAceptar\nwait 500\nbutton positive\nwait 1000\ndump", carpeta));
+            Assert.Contains("Reservados ( 1 )", p[0]);
+            Assert.Single(Telefono.Estado(carpeta)["Sesiones"].Single()["Alternativas"]);
+        }
+
+        // Jeans reach three gift promotions: the single gift is declined, the second of two alternatives chosen, one of two units taken.
+        [Fact]
+        public void LosRegalosConAlternativasYVariasPiezasQuedanEnElPedidoComoSeEligieron()
+        {
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(
+                "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
+                "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
+                "item expandable_list_view_main_categories 2\nwait 4000\nitem gridView2 0\nwait 1000\n" +
+                "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 1\ntap btn_aceptar_dialog\nwait 500\n" +
+                "item list_slidermenu 4\nwait 500\ntap buttonaccion\nbutton positive\nwait 1000\ntap btnOrderFooter\nwait 1000\n" +
+                "tap confirmarpedidobtn\nwait 1000\ntap btn_noaplicar_stell\nwait 1000\ndump\ntap rbTwoAlternativa\ntap btn_aplicar_stell_dosalter\n" +
+                "wait 1000\ndump\ntap menos\ntap button_aceptar\nwait 1000\nbutton positive\nwait 1500\ndump", carpeta));
+            Assert.Contains("ProductoStellar_DosAlternativas", p[0]);
+            Assert.Contains("tvtextoStell TextView \"Elige una alternativa por $ 5.00  MXN\"", p[0]);
+            Assert.Contains("ProductoStellar_Individual_Varios", p[1]);
+            Assert.Contains("Cantidad TextView \"2\"", p[1]);
+            var pedido = Telefono.Estado(carpeta)["Pedidos"].Single(o => (string)o["ClaveCliente"] == "100001" && (int)o["Estatus"] == 9);
+            var productos = pedido["Productos"].ToDictionary(x => (string)x["Code"], x => (int)x["Cantidad"]);
+            Assert.Equal(new[] { "1000102", "1000201", "3000101" }, productos.Keys.OrderBy(x => x));
+            Assert.Equal(1, productos["3000101"]);
+            Assert.Equal(10m, (decimal)pedido["Productos"].Single(x => (string)x["Code"] == "3000101")["Importe"]);
+            Assert.Contains("cantidadarticulos TextView \"3\"", p[2]);
+        }
     }
 }

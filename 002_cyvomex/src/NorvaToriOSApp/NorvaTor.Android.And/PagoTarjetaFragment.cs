@@ -880,6 +880,7 @@ namespace CyvoMex
                 if (paqueteria != null)
                 {
                     ((Activity ?? ZalvazoApp.ActividadActual) as CatalogoActivity).SetProgressVisibility(ViewStates.Visible);
+                    administradorPedidos.PagoActual.PaqueteriaSeleccionada = paqueteria;
                     generarOrdenCompra().ContinueWith(x =>
                     {
                         administradorPedidos.PagoActual.PaqueteriaSeleccionada = paqueteria;

@@ -339,6 +339,8 @@ namespace CyvoMex
                             if (listaContactos != null)
                             {
                                 _adapter.Productos = bolsaCompras.ListaProductos.Where(x => listaContactos.Any(y => y.ClaveContacto == x.ClaveContacto && y.Checked == true)).ToList();
+                                bolsaCompras.ListaContactos?.ForEach(c => listaContactos.Where(y => y.ClaveContacto == c.ClaveContacto).ToList().ForEach(y => { y.Cantidad = c.Cantidad; y.Total = c.Total; }));
+                                bolsaCompras.ListaContactos = listaContactos;
                             }
                             else
                             {

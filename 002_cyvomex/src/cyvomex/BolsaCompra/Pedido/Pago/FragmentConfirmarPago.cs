@@ -315,7 +315,7 @@ namespace CyvoMex
                             pagoCorrecto = false;
                         }
                         break;
-                    case FormaPagoOrden.Credito:
+                    case FormaPagoOrden.Credito: case FormaPagoOrden.CreditoVolanaCliente:
 
                         fechaPago = AdministradorPedidos.Instance.PagoActual?.RespuestaConfirmarPedidoMovil?.Fecha;
                         if (respuestaCredito != null && administradorPedidos.PagoActual.RespuestaConfirmarPedidoMovil != null)

@@ -1,0 +1,81 @@
+using System.Globalization;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace NorvaTor.Tests.Jobs
+{
+    public class EntregaTests
+    {
+        // Carla (USA, home delivery, pays now) reserves a T-shirt and reaches the order summary; the app's country is given first.
+        static string AlResumen(string pais) =>
+            pais + "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail carla@example.com\ntype editTextcontrasena Carla2024\n" +
+            "tap BtnLoginCorreoAceptar\nwait 1000\nbutton positive\nbutton positive\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
+            "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\ntap agregarABolsaButton\nitem lv_clientes_bolsa 0\n" +
+            "select product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\ntap buttonaccion\nbutton positive\nwait 1000\n" +
+            "tap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\nbutton positive\nwait 1000\nbutton positive\nwait 1500\nbutton positive\nwait 1500\n";
+
+        static string Precio(JToken importe) => "$ " + ((decimal)importe).ToString("0.00", CultureInfo.InvariantCulture) + "  USD";
+
+        [Fact]
+        public void LaEntregaEnOficinaDeLaPaqueteriaSeEligePorCodigoPostalYQuedaEnElPedidoPagado()
+        {
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(AlResumen("select select_pais_spinner 1\n") +
+                "select spnUdns 1\nwait 2000\ndump\ntype popup_ocurreCP 06000\ntap popup_buscarDir\nwait 1000\ndump\nbutton positive\n" +
+                "type popup_ocurreCP 90057\ntap popup_buscarDir\nwait 1000\ndump\nitem popup_recycler_ocurre 0 item_sucursal_recicler\nwait 2000\ndump\n" +
+                "tap btnAceptarTarjeta\nwait 1500\nitem rvFormasPago 0 linearPedido\nwait 1500\ntype txtNumeroTarjeta 4111111111111111\n" +
+                "type txtMesVigenciaTarjeta 12\ntype txtAnioVigenciaTarjeta 30\ntap ckVisa\ntype txtCodigoTarjeta 123\ntap btnAceptarConfir\nwait 2000\ndump", carpeta));
+            Assert.Contains("DialogoSeleccionSucursalOcurre", p[1]);
+            Assert.True(p[1].IndexOf("\"DHL Service Point Downtown\"") < p[1].IndexOf("\"Estafeta Ocurre Westlake\""));
+            Assert.Contains("message=\"Código postal no encontrado\"", p[2]);
+            Assert.True(p[3].IndexOf("\"Estafeta Ocurre Westlake\"") < p[3].IndexOf("\"DHL Service Point Downtown\""));
+            Assert.DoesNotContain("DialogoSeleccionSucursalOcurre", p[4]);
+            Assert.Contains("tvNombreSucursal TextView \"Estafeta Ocurre Westlake\"", p[4]);
+            Assert.Contains("tvDireccion TextView \"Wilshire Blvd 1800   90057 Los Angeles California\"", p[4]);
+            var pedido = Telefono.Estado(carpeta)["Pedidos"].Single(o => (string)o["ClaveCliente"] == "400003" && (int)o["Estatus"] == 10 && o["Envio"]?.Type == JTokenType.Object);
+            Assert.Equal(3, (int)pedido["Envio"]["TipoEnvioId"]);
+            Assert.Equal("Estafeta Ocurre Westlake", (string)pedido["Envio"]["SucursalEnvio"]);
+            Assert.Equal("90057", (string)pedido["Envio"]["Direccion"]["CodigoPostal"]);
+            Assert.Contains("foliopedido TextView \"Folio " + pedido["Folio"] + "\"", p[5]);
+        }
+
+        [Fact]
+        public void CambiarDePaqueteriaCambiaElFleteYElTotalDeLaOrden()
+        {
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(AlResumen("") + "tap btnPaqueteria\nwait 500\ndump\nitem rvPaqueterias 1 linearPaqueterias\nwait 2000\ndump", carpeta));
+            Assert.Contains("tvPaqueterias TextView \"DHL\"", p[0]);
+            var orden = Telefono.Estado(carpeta)["OrdenesCompra"].Last(x => (string)x["ClaveCliente"] == "400003");
+            Assert.Equal("DHL", (string)orden["Paqueteria"]["Nombre"]);
+            Assert.Equal(149m, (decimal)orden["CostoFlete"]);
+            Assert.Contains("tvPaqueteriaActual TextView \"DHL\"", p[1]);
+            Assert.Contains("tvEnvioPago TextView \"$ 149.00  USD\"", p[1]);
+            Assert.Contains("tvTotalPagar TextView \"" + Precio(orden["TotalPorPagar"]) + "\"", p[1]);
+        }
+
+        [Fact]
+        public void ClickAndCollectEnviaElPedidoReservadoALaTiendaEnLinea()
+        {
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(
+                "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
+                "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
+                "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\ntap agregarABolsaButton\n" +
+                "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\n" +
+                "tap buttonaccion\nbutton positive\nwait 1000\ntap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\n" +
+                "tap btn_aplicar_stell\nwait 1000\nbutton positive\nwait 1500\ndump\ntap imgPasoChekInSelf\nwait 3000\ndump", carpeta));
+            Assert.Contains("imgPasoChekInSelf Button \"Recoge en tienda\"", p[0]);
+            Assert.Contains("FragmentClickCollect", p[1]);
+            Assert.Contains("webView WebView url=http://tienda.example/clickcollect", p[1]);
+            var estado = Telefono.Estado(carpeta);
+            var pedido = estado["Pedidos"].Single(o => (string)o["ClaveCliente"] == "100001" && (int)o["Estatus"] == 9);
+            var envio = estado["ClickCollect"].Single();
+            Assert.Equal("100001", (string)envio["NumeroCliente"]);
+            Assert.Equal("0101", (string)envio["ClaveSucursal"]);
+            Assert.Equal((string)pedido["Folio"], (string)envio["PedidoConfirmado"].Single()["FolioPedido"]);
+            Assert.Equal(pedido["Productos"].Sum(l => (int)l["Cantidad"]), (int)envio["CantidadTotalProductos"]);
+            Assert.Equal(pedido["Productos"].Sum(l => (decimal)l["Importe"]), (decimal)envio["PagoTotal"]);
+        }
+    }
+}

@@ -1,0 +1,86 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace NorvaTor.Tests.Jobs
+{
+    public class PromocionesPagoTests
+    {
+        // Carla (USA) buys the grey backpack, which the backend's "Back to school" promotion discounts, opens the promotion, then pays by card.
+        static readonly Lazy<(string[] Partes, JObject Estado)> Compra = new Lazy<(string[], JObject)>(() =>
+        {
+            var carpeta = Telefono.Carpeta();
+            var salida = Telefono.Ejecutar(
+                "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail carla@example.com\ntype editTextcontrasena Carla2024\n" +
+                "tap BtnLoginCorreoAceptar\nwait 1000\nbutton positive\nbutton positive\nitem list_slidermenu 0\ntype search_src_text 3000102\\n\nwait 1000\n" +
+                "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 1\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\n" +
+                "tap buttonaccion\nbutton positive\nwait 1000\ntap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\nbutton positive\nwait 1000\n" +
+                "button positive\nwait 1500\nbutton positive\nwait 1500\ndump\ntap lblPromocionAplicada\nwait 500\ndump\nback\ntap btnAceptarTarjeta\nwait 1500\n" +
+                "item rvFormasPago 0 linearPedido\nwait 1500\ndump\ntype txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\n" +
+                "type txtAnioVigenciaTarjeta 30\ntap ckVisa\ntype txtCodigoTarjeta 123\ntap btnAceptarConfir\nwait 2000\ndump", carpeta);
+            return (Telefono.Pantallas(salida), Telefono.Estado(carpeta));
+        });
+
+        static string Precio(JToken importe) => "$ " + ((decimal)importe).ToString("0.00", CultureInfo.InvariantCulture) + "  USD";
+
+        [Fact]
+        public void EnEstadosUnidosLaTarjetaNoOfreceBancoNiMensualidadesYSeCobraDeContado()
+        {
+            var (partes, estado) = Compra.Value;
+            var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "400003" && (string)x["EstatusOrden"] == "Pagada");
+            Assert.Contains("fragments: MainBannersFragment, PagoTarjetaFragment, ConfirmacionTarjetaFragment", partes[2]);
+            Assert.Contains("lblPagoPor TextView \"" + Precio(orden["TotalPorPagar"]) + "\"", partes[2]);
+            foreach (var id in new[] { "btnOpcionesBancos", "btnOpcionesMensualidades", "lblopcionBanco", "lblopcionMensualidades", "comision " })
+                Assert.DoesNotContain(id, partes[2]);
+            var cargo = estado["Cargos"].Single();
+            Assert.True((bool)cargo["Aprobado"]);
+            Assert.Null((string)cargo["Mensualidades"]);
+            Assert.Equal((decimal)orden["TotalPorPagar"], (decimal)cargo["Importe"]);
+        }
+
+        [Fact]
+        public void LaPromocionDelBackendSeDesglosaBajaElTotalYElPedidoPagadoGuardaSusCupones()
+        {
+            var (partes, estado) = Compra.Value;
+            var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "400003" && (string)x["EstatusOrden"] == "Pagada");
+            Assert.Equal(6.00m, (decimal)orden["TotalImporteDescuentoPromocion"]);
+            Assert.Equal(30m - 6m + (decimal)orden["Tax"] + 99m, (decimal)orden["TotalPorPagar"]);
+            Assert.Contains("lblPromocionAplicada TextView \"$ 6.00  USD\"", partes[0]);
+            Assert.Contains("tvTotalPagar TextView \"" + Precio(orden["TotalPorPagar"]) + "\"", partes[0]);
+            var dialogo = partes[1].Substring(partes[1].IndexOf("dialog: Dialog"));
+            Assert.Contains("tv_tituloCrearCategoria TextView \"$ 6.00  USD\"", dialogo);
+            Assert.Contains("txtCodigoPromocion TextView \"3000102\"", dialogo);
+            Assert.Contains("txtCantidadPromocion TextView \"x1\"", dialogo);
+            Assert.Contains("txtPromocion TextView \"Back to school\"", dialogo);
+            Assert.Contains("txtPorcentaje TextView \"20%\"", dialogo);
+            Assert.Equal((decimal)orden["TotalPorPagar"], (decimal)estado["Cargos"].Single()["Importe"]);
+            var pedido = estado["Pedidos"].Single(o => (long)o["Folio"] == (long)orden["Folios"].Single());
+            Assert.Equal("$5 off your next order", (string)pedido["Cupones"].Single()["Descripcion"]);
+            Assert.Contains("DialogConfirmarPedido", partes[3]);
+        }
+        [Fact]
+        public void ElReciboDelPagoConCreditoListaLosCuponesQueElBackendOtorgoAlPedido()
+        {
+            var carpeta = Telefono.Carpeta();
+            var p = Telefono.Pantallas(Telefono.Ejecutar(
+                "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
+                "tap BtnLoginCorreoAceptar\ntap btnMetodoDomicilio\ntap btnActualizarTipo\nwait 1000\nbutton positive\nitem list_slidermenu 0\n" +
+                "item expandable_list_view_main_categories 0\nitem expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\n" +
+                "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\n" +
+                "tap buttonaccion\nbutton positive\nwait 1000\ntap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\ntap btn_noaplicar_stell\n" +
+                "wait 1000\nbutton positive\nwait 1500\ntap btnAceptarTarjeta\nwait 1500\nitem rvFormasPago 2 linearPedido\nwait 1000\n" +
+                "type tiCodigoVolana 123456\ntap btDialogoVolana\nwait 2000\nitem lstPeriodoCredito 1 cbDiasSeleccionados\ntap btnConfirmarCredito\n" +
+                "wait 500\nbutton positive\nwait 3000\ndump", carpeta));
+            var estado = Telefono.Estado(carpeta);
+            var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "100001");
+            var cupon = orden["ListaPromocionesCupones"].Single();
+            Assert.Contains("FragmentConfirmarPago", p[0]);
+            Assert.Contains("rcv_promociones RecyclerView items=1", p[0]);
+            Assert.Contains("txtDescCupon TextView \"" + cupon["Descripcion"] + "\"", p[0]);
+            Assert.Contains("txtCantidadCupon TextView \"" + cupon["CantidadOtorgar"] + "\"", p[0]);
+            Assert.Equal((string)cupon["Descripcion"], (string)estado["Pedidos"].Single(o => (long)o["Folio"] == (long)orden["Folios"].Single())["Cupones"].Single()["Descripcion"]);
+        }
+    }
+}

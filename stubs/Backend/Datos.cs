@@ -29,7 +29,7 @@ namespace Backend
                 Estado = JObject.Parse(File.ReadAllText(previo));
                 folio = (long?)Estado["Folio"] ?? folio;
                 foreach (var cambio in Estado["CambiosCliente"]?.Children<JProperty>() ?? Enumerable.Empty<JProperty>())
-                    TodosLosClientes.FirstOrDefault(c => (string)c["Id"] == cambio.Name)?.Merge(cambio.Value);
+                    TodosLosClientes.FirstOrDefault(c => (string)c["Id"] == cambio.Name)?.Merge(cambio.Value, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
             }
             else if (File.Exists(Path.Combine(carpeta, "pedidos.json")))
             {

@@ -107,7 +107,7 @@ namespace Backend
                 }
                 string estado;
                 int reservada = 0;
-                var previa = sesion["Alternativas"].FirstOrDefault(x => (string)x["Code"] == (string)p["Code"] && (int)x["ClaveTalla"] == talla && (string)x["ClaveContacto"] == contacto);
+                var previa = sesion["Alternativas"].FirstOrDefault(x => (string)x["Code"] == (string)p["Code"] && (int)x["ClaveTalla"] == talla && (string)x["ClaveContacto"] == contacto && x["Alternativa"] == null);
                 if (previa != null && (bool?)Val(a, "VerificarYaExiste") != false)
                     estado = "YaExiste";
                 else if (pedida > limite)

@@ -7,21 +7,19 @@ namespace NorvaTor.Tests.Jobs
     public class CreditoTests
     {
         // From the log-in to the credit (Volana) code dialog: a T-shirt is reserved, the order confirmed and paid now.
-        static string HastaElCredito(string sesion, string avisos) =>
+        static string HastaElCredito(string sesion) =>
             "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\n" + sesion + "item list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
             "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\ntap agregarABolsaButton\nitem lv_clientes_bolsa 0\n" +
             "select product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\ntap buttonaccion\nbutton positive\nwait 1000\n" +
-            "tap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\ntap btn_noaplicar_stell\nwait 1000\n" + avisos +
+            "tap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\ntap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\nbutton positive\nwait 1500\n" +
             "tap btnAceptarTarjeta\nwait 1500\ndump\nitem rvFormasPago 2 linearPedido\nwait 1000\n";
-
-        static string[] Pantallas(string salida) => Telefono.Pantallas(salida).Where(x => !x.StartsWith("!")).ToArray();
 
         [Fact]
         public void AnaPagaSuPedidoConCreditoEnCuatroPagosYVeSuRecibo()
         {
             var carpeta = Telefono.Carpeta();
-            var p = Pantallas(Telefono.Ejecutar(HastaElCredito(
-                "type editTextMail ana@example.com\ntype editTextcontrasena Ana12345\ntap BtnLoginCorreoAceptar\ntap btnMetodoDomicilio\ntap btnActualizarTipo\nwait 1000\nbutton positive\n", "button positive\nwait 1500\n") +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(HastaElCredito(
+                "type editTextMail ana@example.com\ntype editTextcontrasena Ana12345\ntap BtnLoginCorreoAceptar\ntap btnMetodoDomicilio\ntap btnActualizarTipo\nwait 1000\n") +
                 "type tiCodigoVolana 123456\ntap btDialogoVolana\nwait 2000\nitem lstPeriodoCredito 1 cbDiasSeleccionados\ndump\ntap btnConfirmarCredito\nwait 500\n" +
                 "button positive\nwait 3000\ndump", carpeta));
             var estado = Telefono.Estado(carpeta);
@@ -41,6 +39,9 @@ namespace NorvaTor.Tests.Jobs
             Assert.Contains("id_transaccion TextView \"123456\"", p[2]);
             Assert.Contains("folio TextView \"" + credito["IdCredito"] + "\"", p[2]);
             Assert.Contains("lblPeriodo TextView \"4\"", p[2]);
+            var cupon = orden["ListaPromocionesCupones"].Single();
+            Assert.Contains("txtDescCupon TextView \"" + cupon["Descripcion"] + "\"", p[2]);
+            Assert.Equal((string)cupon["Descripcion"], (string)pedido["Cupones"].Single()["Descripcion"]);
             Assert.Contains("lblMontoPeriodo TextView \"" + ((decimal)credito["ImportePorPago"]).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "\"", p[2]);
         }
 
@@ -48,8 +49,8 @@ namespace NorvaTor.Tests.Jobs
         public void UnMontoMayorQueElCreditoDisponibleSeRechazaConElMensajeDelServicio()
         {
             var carpeta = Telefono.Carpeta();
-            var p = Pantallas(Telefono.Ejecutar(HastaElCredito(
-                "type editTextMail elena@example.com\ntype editTextcontrasena Elena2024\ntap BtnLoginCorreoAceptar\nwait 1000\n", "button positive\nwait 1500\nbutton positive\nwait 1500\n") +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(HastaElCredito(
+                "type editTextMail elena@example.com\ntype editTextcontrasena Elena2024\ntap BtnLoginCorreoAceptar\nwait 1000\n") +
                 "type tiCodigoVolana 777\ntap btDialogoVolana\nwait 2000\ndump", carpeta));
             Assert.Contains("dialog: AlertDialog \"Volana\" message=\"Crédito disponible insuficiente: 100\"", p[1]);
             Assert.DoesNotContain("FragmentPagoCredito", p[1]);

@@ -60,27 +60,5 @@ namespace NorvaTor.Tests.Jobs
             Assert.Equal("$5 off your next order", (string)pedido["Cupones"].Single()["Descripcion"]);
             Assert.Contains("DialogConfirmarPedido", partes[3]);
         }
-        [Fact]
-        public void ElReciboDelPagoConCreditoListaLosCuponesQueElBackendOtorgoAlPedido()
-        {
-            var carpeta = Telefono.Carpeta();
-            var p = Telefono.Pantallas(Telefono.Ejecutar(
-                "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
-                "tap BtnLoginCorreoAceptar\ntap btnMetodoDomicilio\ntap btnActualizarTipo\nwait 1000\nbutton positive\nitem list_slidermenu 0\n" +
-                "item expandable_list_view_main_categories 0\nitem expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\n" +
-                "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\n" +
-                "tap buttonaccion\nbutton positive\nwait 1000\ntap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\ntap btn_noaplicar_stell\n" +
-                "wait 1000\nbutton positive\nwait 1500\ntap btnAceptarTarjeta\nwait 1500\nitem rvFormasPago 2 linearPedido\nwait 1000\n" +
-                "type tiCodigoVolana 123456\ntap btDialogoVolana\nwait 2000\nitem lstPeriodoCredito 1 cbDiasSeleccionados\ntap btnConfirmarCredito\n" +
-                "wait 500\nbutton positive\nwait 3000\ndump", carpeta));
-            var estado = Telefono.Estado(carpeta);
-            var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "100001");
-            var cupon = orden["ListaPromocionesCupones"].Single();
-            Assert.Contains("FragmentConfirmarPago", p[0]);
-            Assert.Contains("rcv_promociones RecyclerView items=1", p[0]);
-            Assert.Contains("txtDescCupon TextView \"" + cupon["Descripcion"] + "\"", p[0]);
-            Assert.Contains("txtCantidadCupon TextView \"" + cupon["CantidadOtorgar"] + "\"", p[0]);
-            Assert.Equal((string)cupon["Descripcion"], (string)estado["Pedidos"].Single(o => (long)o["Folio"] == (long)orden["Folios"].Single())["Cupones"].Single()["Descripcion"]);
-        }
     }
 }

@@ -8,10 +8,7 @@ namespace NorvaTor.Tests.Jobs
     {
         // From the log-in to the credit (Volana) code dialog: a T-shirt is reserved, the order confirmed and paid now.
         static string HastaElCredito(string sesion) =>
-            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\n" + sesion + "item list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
-            "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\ntap agregarABolsaButton\nitem lv_clientes_bolsa 0\n" +
-            "select product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\ntap buttonaccion\nbutton positive\nwait 1000\n" +
-            "tap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\ntap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\nbutton positive\nwait 1500\n" +
+            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\n" + sesion + Telefono.PlayeraConfirmada + "tap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\nbutton positive\nwait 1500\n" +
             "tap btnAceptarTarjeta\nwait 1500\ndump\nitem rvFormasPago 2 linearPedido\nwait 1000\n";
 
         [Fact]

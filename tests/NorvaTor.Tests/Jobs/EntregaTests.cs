@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -10,12 +9,7 @@ namespace NorvaTor.Tests.Jobs
         // Carla (USA, home delivery, pays now) reserves a T-shirt and reaches the order summary; the app's country is given first.
         static string AlResumen(string pais) =>
             pais + "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail carla@example.com\ntype editTextcontrasena Carla2024\n" +
-            "tap BtnLoginCorreoAceptar\nwait 1000\nbutton positive\nbutton positive\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
-            "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\ntap agregarABolsaButton\nitem lv_clientes_bolsa 0\n" +
-            "select product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\ntap buttonaccion\nbutton positive\nwait 1000\n" +
-            "tap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\nbutton positive\nwait 1000\nbutton positive\nwait 1500\nbutton positive\nwait 1500\n";
-
-        static string Precio(JToken importe) => "$ " + ((decimal)importe).ToString("0.00", CultureInfo.InvariantCulture) + "  USD";
+            "tap BtnLoginCorreoAceptar\nwait 1000\nbutton positive\nbutton positive\n" + Telefono.PlayeraConfirmada + "button positive\nwait 1000\nbutton positive\nwait 1500\nbutton positive\nwait 1500\n";
 
         [Fact]
         public void LaEntregaEnOficinaDeLaPaqueteriaSeEligePorCodigoPostalYQuedaEnElPedidoPagado()
@@ -51,7 +45,7 @@ namespace NorvaTor.Tests.Jobs
             Assert.Equal(149m, (decimal)orden["CostoFlete"]);
             Assert.Contains("tvPaqueteriaActual TextView \"DHL\"", p[1]);
             Assert.Contains("tvEnvioPago TextView \"$ 149.00  USD\"", p[1]);
-            Assert.Contains("tvTotalPagar TextView \"" + Precio(orden["TotalPorPagar"]) + "\"", p[1]);
+            Assert.Contains("tvTotalPagar TextView \"" + Telefono.Dolares(orden["TotalPorPagar"]) + "\"", p[1]);
         }
 
         [Fact]
@@ -60,10 +54,7 @@ namespace NorvaTor.Tests.Jobs
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(
                 "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
-                "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
-                "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\ntap agregarABolsaButton\n" +
-                "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\n" +
-                "tap buttonaccion\nbutton positive\nwait 1000\ntap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\n" +
+                "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\n" + Telefono.PlayeraConfirmada +
                 "tap btn_aplicar_stell\nwait 1000\nbutton positive\nwait 1500\ndump\ntap imgPasoChekInSelf\nwait 3000\ndump", carpeta));
             Assert.Contains("imgPasoChekInSelf Button \"Recoge en tienda\"", p[0]);
             Assert.Contains("FragmentClickCollect", p[1]);

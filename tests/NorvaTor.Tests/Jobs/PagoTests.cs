@@ -10,24 +10,16 @@ namespace NorvaTor.Tests.Jobs
         // Carla (USA, call-center branch: home delivery, pays now) orders a T-shirt and opens the card form.
         const string HastaLaTarjeta =
             "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail carla@example.com\ntype editTextcontrasena Carla2024\n" +
-            "tap BtnLoginCorreoAceptar\nwait 1000\nbutton positive\nbutton positive\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
-            "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\ntap agregarABolsaButton\nitem lv_clientes_bolsa 0\n" +
-            "select product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\ntap buttonaccion\nbutton positive\nwait 1000\n" +
-            "tap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\nbutton positive\nwait 1000\nbutton positive\nwait 1500\n" +
+            "tap BtnLoginCorreoAceptar\nwait 1000\nbutton positive\nbutton positive\n" + Telefono.PlayeraConfirmada + "button positive\nwait 1000\nbutton positive\nwait 1500\n" +
             "button positive\nwait 1500\ndump\ntap btnAceptarTarjeta\nwait 1500\ndump\nitem rvFormasPago 0 linearPedido\nwait 1500\n" +
             "type txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\ntype txtAnioVigenciaTarjeta 30\ntap ckVisa\n";
 
         // Elena (México, home delivery) orders a T-shirt, picks "Pago con tarjeta" and fills the bank's web form.
         const string HastaLaFormaDelBanco =
             "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail elena@example.com\ntype editTextcontrasena Elena2024\n" +
-            "tap BtnLoginCorreoAceptar\nwait 1000\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
-            "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\ntap agregarABolsaButton\nitem lv_clientes_bolsa 0\n" +
-            "select product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\ntap buttonaccion\nbutton positive\nwait 1000\n" +
-            "tap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\ntap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\n" +
+            "tap BtnLoginCorreoAceptar\nwait 1000\n" + Telefono.PlayeraConfirmada + "tap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\n" +
             "button positive\nwait 1500\ntap btnAceptarTarjeta\nwait 1500\nitem rvFormasPago 1 linearPedido\nwait 2000\ndump\n" +
             "web wvMetodosPago numero=4111111111111111&mes=12&anio=30&titular=Elena Diaz&cvv=";
-
-        static string Precio(Newtonsoft.Json.Linq.JToken importe) => "$ " + ((decimal)importe).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "  USD";
 
         [Fact]
         public void ElPedidoSePagaConTarjetaYQuedaPagado()
@@ -39,10 +31,10 @@ namespace NorvaTor.Tests.Jobs
             var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "400003");
             Assert.Contains("PagoTarjetaFragment", partes[0]);
             Assert.Contains("tvPaqueteriaActual TextView \"Estafeta\"", partes[0]);
-            Assert.Contains("tvEnvioPago TextView \"" + Precio(orden["CostoFlete"]), partes[0]);
+            Assert.Contains("tvEnvioPago TextView \"" + Telefono.Dolares(orden["CostoFlete"]), partes[0]);
             Assert.True((decimal)orden["Tax"] > 0);
-            Assert.Contains("tvImpuesto TextView \"" + Precio(orden["Tax"]), partes[0]);
-            Assert.Contains("tvTotalPagar TextView \"" + Precio(orden["TotalPorPagar"]), partes[0]);
+            Assert.Contains("tvImpuesto TextView \"" + Telefono.Dolares(orden["Tax"]), partes[0]);
+            Assert.Contains("tvTotalPagar TextView \"" + Telefono.Dolares(orden["TotalPorPagar"]), partes[0]);
             Assert.Contains("tv_FPagos TextView \"Pago con tarjeta\"", partes[1]);
             Assert.Contains("tv_FPagos TextView \"PayPal\"", partes[1]);
             Assert.Contains("DialogConfirmarPedido", partes[2]);
@@ -111,10 +103,7 @@ namespace NorvaTor.Tests.Jobs
             var carpeta = Telefono.Carpeta();
             var pantalla = Telefono.Ejecutar(
                 "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail elena@example.com\ntype editTextcontrasena Elena2024\n" +
-                "tap BtnLoginCorreoAceptar\nwait 1000\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
-                "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\ntap agregarABolsaButton\nitem lv_clientes_bolsa 0\n" +
-                "select product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\ntap buttonaccion\nbutton positive\nwait 1000\n" +
-                "tap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\ntap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\n" +
+                "tap BtnLoginCorreoAceptar\nwait 1000\n" + Telefono.PlayeraConfirmada + "tap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\n" +
                 "button positive\nwait 1500\ntap btnAceptarTarjeta\nwait 1500\ndump\nitem rvFormasPago 0 linearPedido\nwait 2000\ndump\nbutton positive\nwait 2000\ndump", carpeta);
             var partes = Telefono.Pantallas(pantalla);
             Assert.Contains("tv_FPagos TextView \"OXXO Pay\"", partes[0]);

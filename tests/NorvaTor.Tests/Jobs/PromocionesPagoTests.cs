@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -23,15 +22,13 @@ namespace NorvaTor.Tests.Jobs
             return (Telefono.Pantallas(salida), Telefono.Estado(carpeta));
         });
 
-        static string Precio(JToken importe) => "$ " + ((decimal)importe).ToString("0.00", CultureInfo.InvariantCulture) + "  USD";
-
         [Fact]
         public void EnEstadosUnidosLaTarjetaNoOfreceBancoNiMensualidadesYSeCobraDeContado()
         {
             var (partes, estado) = Compra.Value;
             var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "400003" && (string)x["EstatusOrden"] == "Pagada");
             Assert.Contains("fragments: MainBannersFragment, PagoTarjetaFragment, ConfirmacionTarjetaFragment", partes[2]);
-            Assert.Contains("lblPagoPor TextView \"" + Precio(orden["TotalPorPagar"]) + "\"", partes[2]);
+            Assert.Contains("lblPagoPor TextView \"" + Telefono.Dolares(orden["TotalPorPagar"]) + "\"", partes[2]);
             foreach (var id in new[] { "btnOpcionesBancos", "btnOpcionesMensualidades", "lblopcionBanco", "lblopcionMensualidades", "comision " })
                 Assert.DoesNotContain(id, partes[2]);
             var cargo = estado["Cargos"].Single();
@@ -48,7 +45,7 @@ namespace NorvaTor.Tests.Jobs
             Assert.Equal(6.00m, (decimal)orden["TotalImporteDescuentoPromocion"]);
             Assert.Equal(30m - 6m + (decimal)orden["Tax"] + 99m, (decimal)orden["TotalPorPagar"]);
             Assert.Contains("lblPromocionAplicada TextView \"$ 6.00  USD\"", partes[0]);
-            Assert.Contains("tvTotalPagar TextView \"" + Precio(orden["TotalPorPagar"]) + "\"", partes[0]);
+            Assert.Contains("tvTotalPagar TextView \"" + Telefono.Dolares(orden["TotalPorPagar"]) + "\"", partes[0]);
             var dialogo = partes[1].Substring(partes[1].IndexOf("dialog: Dialog"));
             Assert.Contains("tv_tituloCrearCategoria TextView \"$ 6.00  USD\"", dialogo);
             Assert.Contains("txtCodigoPromocion TextView \"3000102\"", dialogo);

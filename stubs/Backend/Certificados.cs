@@ -10,26 +10,17 @@ namespace Backend
 {
     static class Certificados
     {
+        /// <summary>A certificate with its private key. Mono's TLS (btls) refuses about one RSA key in a hundred (the certificate then
+        /// has no private key and every handshake fails): another key is made.</summary>
         public static X509Certificate2 CrearAutofirmado(string sujeto)
         {
-            var rsa = new RSACryptoServiceProvider(2048);
-            var der = Der(rsa, sujeto);
-            try
+            while (true)
             {
-                var c = new X509Certificate2(der).CopyWithPrivateKey(rsa);
+                var rsa = new RSACryptoServiceProvider(2048);
+                var c = new X509Certificate2(Der(rsa, sujeto)).CopyWithPrivateKey(rsa);
                 if (c.HasPrivateKey)
                     return c;
             }
-            catch (Exception) { }
-            // Mono: the key is attached through a PKCS#12 made with its own Mono.Security.
-            var asm = System.Reflection.Assembly.Load("Mono.Security, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
-            var tipo = asm.GetType("Mono.Security.X509.PKCS12");
-            var p12 = Activator.CreateInstance(tipo);
-            tipo.GetProperty("Password").SetValue(p12, "backend");
-            var cert = Activator.CreateInstance(asm.GetType("Mono.Security.X509.X509Certificate"), der);
-            tipo.GetMethod("AddCertificate", new[] { cert.GetType() }).Invoke(p12, new[] { cert });
-            tipo.GetMethod("AddPkcs8ShroudedKeyBag", new[] { typeof(AsymmetricAlgorithm) }).Invoke(p12, new object[] { rsa });
-            return new X509Certificate2((byte[])tipo.GetMethod("GetBytes", Type.EmptyTypes).Invoke(p12, null), "backend");
         }
 
         /// <summary>DNS names the certificate covers: the https hosts the app calls.</summary>

@@ -40,6 +40,10 @@ namespace Backend
         static TcpListener escucha;
         static X509Certificate2 certificado;
         static volatile bool activo;
+        static int enCurso;
+
+        /// <summary>Requests read and not yet answered: the phone waits for them before it counts as idle.</summary>
+        public static bool Atendiendo => Volatile.Read(ref enCurso) > 0;
 
         public static int Puerto { get; private set; }
         public static string Proxy => "http://127.0.0.1:" + Puerto + "/";
@@ -127,38 +131,43 @@ namespace Backend
                     Conversar(ssl, partes[1].Split(':')[0]);
                     return;
                 }
-                sol.Cuerpo = LeerCuerpo(flujo, sol);
-                var destino = partes[1];
-                if (destino.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || destino.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+                Interlocked.Increment(ref enCurso);
+                try
                 {
-                    var uri = new Uri(destino);
-                    sol.Host = uri.Host;
-                    destino = uri.PathAndQuery;
-                }
-                else
-                    sol.Host = hostTls ?? (sol.E("Host") ?? "localhost").Split(':')[0];
-                int q = destino.IndexOf('?');
-                sol.Ruta = Uri.UnescapeDataString(q < 0 ? destino : destino.Substring(0, q));
-                if (q >= 0)
-                    foreach (var par in destino.Substring(q + 1).Split('&').Where(x => x.Length > 0))
+                    sol.Cuerpo = LeerCuerpo(flujo, sol);
+                    var destino = partes[1];
+                    if (destino.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || destino.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
                     {
-                        int e = par.IndexOf('=');
-                        sol.Query[Uri.UnescapeDataString(e < 0 ? par : par.Substring(0, e))] = e < 0 ? "" : Uri.UnescapeDataString(par.Substring(e + 1).Replace('+', ' '));
+                        var uri = new Uri(destino);
+                        sol.Host = uri.Host;
+                        destino = uri.PathAndQuery;
                     }
-                lock (Bitacora)
-                    Bitacora.Add(sol.Metodo + " " + (sol.Tls ? "https://" : "http://") + sol.Host + destino);
-                Respuesta r;
-                try { r = Rutas.Atender(sol); }
-                catch (Exception ex)
-                {
-                    Console.WriteLine("Backend error " + sol.Ruta + ": " + ex);
-                    r = new Respuesta(500, "{\"EstatusProceso\":\"Invalido\",\"MensajeProceso\":\"" + ex.Message.Replace("\"", "'") + "\"}");
+                    else
+                        sol.Host = hostTls ?? (sol.E("Host") ?? "localhost").Split(':')[0];
+                    int q = destino.IndexOf('?');
+                    sol.Ruta = Uri.UnescapeDataString(q < 0 ? destino : destino.Substring(0, q));
+                    if (q >= 0)
+                        foreach (var par in destino.Substring(q + 1).Split('&').Where(x => x.Length > 0))
+                        {
+                            int e = par.IndexOf('=');
+                            sol.Query[Uri.UnescapeDataString(e < 0 ? par : par.Substring(0, e))] = e < 0 ? "" : Uri.UnescapeDataString(par.Substring(e + 1).Replace('+', ' '));
+                        }
+                    lock (Bitacora)
+                        Bitacora.Add(sol.Metodo + " " + (sol.Tls ? "https://" : "http://") + sol.Host + destino);
+                    Respuesta r;
+                    try { r = Rutas.Atender(sol); }
+                    catch (Exception ex)
+                    {
+                        Console.WriteLine("Backend error " + sol.Ruta + ": " + ex);
+                        r = new Respuesta(500, "{\"EstatusProceso\":\"Invalido\",\"MensajeProceso\":\"" + ex.Message.Replace("\"", "'") + "\"}");
+                    }
+                    var cab = "HTTP/1.1 " + r.Estatus + " " + ((HttpStatusCode)r.Estatus) + "\r\nContent-Type: " + r.Tipo + "\r\nContent-Length: " + r.Datos.Length + "\r\nConnection: keep-alive\r\n\r\n";
+                    Escribir(flujo, cab);
+                    if (sol.Metodo != "HEAD")
+                        flujo.Write(r.Datos, 0, r.Datos.Length);
+                    flujo.Flush();
                 }
-                var cab = "HTTP/1.1 " + r.Estatus + " " + ((HttpStatusCode)r.Estatus) + "\r\nContent-Type: " + r.Tipo + "\r\nContent-Length: " + r.Datos.Length + "\r\nConnection: keep-alive\r\n\r\n";
-                Escribir(flujo, cab);
-                if (sol.Metodo != "HEAD")
-                    flujo.Write(r.Datos, 0, r.Datos.Length);
-                flujo.Flush();
+                finally { Interlocked.Decrement(ref enCurso); }
                 if (string.Equals(sol.E("Connection") ?? sol.E("Proxy-Connection"), "close", StringComparison.OrdinalIgnoreCase))
                     return;
             }

@@ -50,6 +50,7 @@ namespace Device
             Environment.SetEnvironmentVariable("http_proxy", proxy);
             Environment.SetEnvironmentVariable("https_proxy", proxy);
             WebRequest.DefaultWebProxy = new WebProxy(proxy);
+            DeviceState.RequestsBusy = () => Backend.Servidor.Atendiendo;
 
             DeviceState.StartApplication();
             DeviceState.LaunchMain();

@@ -131,6 +131,8 @@ namespace Android.App
         /// <summary>A "still working in the background" check the device may set (e.g. backend requests in flight).
         /// When null: thread-pool workers busy beyond those busy when the app was last idle.</summary>
         public static Func<bool> BackgroundBusy { get; set; }
+        /// <summary>Requests the app waits on that the device can see being answered (the backend stand-in): busy, like a due message.</summary>
+        public static Func<bool> RequestsBusy { get; set; }
         /// <summary>How long background work alone (no UI message) keeps the app from being idle.</summary>
         public static int BackgroundGraceMs { get; set; } = 1000;
         static int workerBaseline;
@@ -157,7 +159,7 @@ namespace Android.App
             {
                 if (looper.RunOne()) { quietSince = System.Environment.TickCount; continue; }
                 long next = looper.NextDelay();
-                bool busy = Volatile.Read(ref looper.PendingOperations) > 0 || (next >= 0 && next <= Math.Max(quietMs, delayedMs));
+                bool busy = Volatile.Read(ref looper.PendingOperations) > 0 || (next >= 0 && next <= Math.Max(quietMs, delayedMs)) || RequestsBusy?.Invoke() == true;
                 int workers = BusyWorkers();
                 if (workers < workerBaseline) workerBaseline = workers;
                 bool background = BackgroundBusy != null ? BackgroundBusy() : workers > workerBaseline;

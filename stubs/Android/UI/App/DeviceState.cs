@@ -128,12 +128,10 @@ namespace Android.App
             }
         }
 
-        /// <summary>A "still working in the background" check the device may set (e.g. backend requests in flight).
-        /// When null: thread-pool workers busy beyond those busy when the app was last idle.</summary>
-        public static Func<bool> BackgroundBusy { get; set; }
         /// <summary>Requests the app waits on that the device can see being answered (the backend stand-in): busy, like a due message.</summary>
         public static Func<bool> RequestsBusy { get; set; }
-        /// <summary>How long background work alone (no UI message) keeps the app from being idle.</summary>
+        /// <summary>How long background work alone (thread-pool workers busy beyond those busy when the app was last idle, no UI message)
+        /// keeps the app from being idle.</summary>
         public static int BackgroundGraceMs { get; set; } = 1000;
         static int workerBaseline;
 
@@ -147,8 +145,8 @@ namespace Android.App
         /// <summary>Sets the phone's language (values-xx resources follow it), e.g. "es" or "en".</summary>
         public static void SetLocale(string language) => Android.Content.Res.Resources.System.Configuration.Locale = new Java.Util.Locale(language);
 
-        /// <summary>Runs the main loop until the app is idle: no message due within delayedMs, no running async-void handler, no background
-        /// work (BackgroundBusy), and quietMs without activity. Returns false if still busy after timeoutMs. Must be called on the UI thread.</summary>
+        /// <summary>Runs the main loop until the app is idle: no message due within delayedMs, no running async-void handler, no request
+        /// being answered (RequestsBusy), no background work, and quietMs without activity. Returns false if still busy after timeoutMs. Must be called on the UI thread.</summary>
         public static bool RunUntilIdle(int timeoutMs = 30000, int quietMs = 100, int delayedMs = 800)
         {
             var looper = Looper.MainLooper;
@@ -162,7 +160,7 @@ namespace Android.App
                 bool busy = Volatile.Read(ref looper.PendingOperations) > 0 || (next >= 0 && next <= Math.Max(quietMs, delayedMs)) || RequestsBusy?.Invoke() == true;
                 int workers = BusyWorkers();
                 if (workers < workerBaseline) workerBaseline = workers;
-                bool background = BackgroundBusy != null ? BackgroundBusy() : workers > workerBaseline;
+                bool background = workers > workerBaseline;
                 if (background && System.Environment.TickCount - quietSince < BackgroundGraceMs) { looper.Wait(10); continue; }
                 if (!busy && System.Environment.TickCount - quietSince >= quietMs) { workerBaseline = BusyWorkers(); return true; }
                 if (busy) quietSince = System.Environment.TickCount;

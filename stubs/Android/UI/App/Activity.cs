@@ -93,11 +93,15 @@ namespace Android.App
 
         public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e)
         {
-            if (keyCode == Keycode.Back) { OnBackPressed(); return true; }
+            if (keyCode == Keycode.Back) { e.StartTracking(); return true; }
             return false;
         }
 
-        public virtual bool OnKeyUp(Keycode keyCode, KeyEvent e) => false;
+        public virtual bool OnKeyUp(Keycode keyCode, KeyEvent e)
+        {
+            if (keyCode == Keycode.Back && e.IsTracking) { OnBackPressed(); return true; }
+            return false;
+        }
 
         public virtual void OnBackPressed() => Finish();
 

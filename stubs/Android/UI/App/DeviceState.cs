@@ -306,7 +306,10 @@ namespace Android.App
             }
             var a = CurrentActivity;
             if (a == null) return;
-            if (!a.OnKeyDown(Keycode.Back, new KeyEvent(KeyEventActions.Down, Keycode.Back))) a.OnBackPressed();
+            // As on Android: the base OnKeyDown tracks the key going down, and OnKeyUp then calls OnBackPressed.
+            var abajo = new KeyEvent(KeyEventActions.Down, Keycode.Back);
+            a.OnKeyDown(Keycode.Back, abajo);
+            a.OnKeyUp(Keycode.Back, new KeyEvent(KeyEventActions.Up, Keycode.Back) { IsTracking = abajo.IsTracking });
         });
 
         /// <summary>Opens a posted notification as a tap on it does.</summary>

@@ -106,6 +106,9 @@ namespace Android.Views
         public KeyEventActions Action { get; }
         public Keycode KeyCode { get; }
         public int RepeatCount => 0;
+        /// <summary>Set on a key down by StartTracking; the system carries it to the key up.</summary>
+        public bool IsTracking { get; internal set; }
+        public void StartTracking() => IsTracking = true;
     }
 
     public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, Outside = 4, PointerDown = 5, PointerUp = 6, Mask = 255 }

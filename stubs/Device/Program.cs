@@ -93,7 +93,10 @@ namespace Device
                     DeviceState.Click(Vista(Arg(1)));
                     break;
                 case "type":
-                    DeviceState.Type(Vista(Arg(1)), partes.Length > 2 ? partes[2] : "");
+                    var campo = Vista(Arg(1));
+                    if (!campo.Enabled)
+                        throw new InvalidOperationException("la vista está desactivada");
+                    DeviceState.Type(campo, partes.Length > 2 ? partes[2] : "");
                     break;
                 case "select":
                     DeviceState.SelectItem(Vista(Arg(1)), int.Parse(Arg(2)));
@@ -182,7 +185,10 @@ namespace Device
                 return;
             }
             var fila = ((ViewGroup)lista).GetChildAt(n) ?? throw new InvalidOperationException("no hay elemento " + n);
-            DeviceState.Click(p.Length > 1 ? fila.FindViewById(Id(p[1])) ?? throw new InvalidOperationException("no hay vista " + p[1]) : fila);
+            var vista = p.Length > 1 ? fila.FindViewById(Id(p[1])) : fila;
+            if (vista == null || !vista.IsShown)
+                throw new InvalidOperationException("no hay vista " + resto);
+            DeviceState.Click(vista);
         }
 
         static void Abrir(string uri)

@@ -181,13 +181,13 @@ namespace Android.App
             }
         }
 
-        /// <summary>Finds a view by id in the top window (dialog first), then in the activity.</summary>
-        public static View FindView(int id) => Mostrada(TopWindow, id) ?? Mostrada(RootView, id) ?? TopWindow?.FindViewById(id) ?? RootView?.FindViewById(id);
+        /// <summary>Finds a shown view by id in the top window (dialog first), then in the activity.</summary>
+        public static View FindView(int id) => Mostrada(TopWindow, id) ?? Mostrada(RootView, id);
 
-        /// <summary>Of several views with one id (list rows), the first that is itself shown: a person taps the one on screen.</summary>
+        /// <summary>Of several views with one id (list rows), the first that is shown (it and its parents visible): a person touches only what is on screen.</summary>
         static View Mostrada(View v, int id)
         {
-            if (v == null || v.Visibility != ViewStates.Visible && v.Id == id)
+            if (v == null || v.Visibility != ViewStates.Visible)
                 return null;
             if (v.Id == id)
                 return v;

@@ -179,16 +179,14 @@ namespace Device
         {
             var p = resto.Split(' ');
             var n = int.Parse(p[0]);
-            if (lista is AdapterView av && p.Length == 1)
-            {
-                DeviceState.SelectItem(av, n);
-                return;
-            }
-            var fila = ((ViewGroup)lista).GetChildAt(n) ?? throw new InvalidOperationException("no hay elemento " + n);
-            var vista = p.Length > 1 ? fila.FindViewById(Id(p[1])) : fila;
+            var fila = ((ViewGroup)lista).GetChildAt(n);
+            var vista = p.Length > 1 ? fila?.FindViewById(Id(p[1])) : fila;
             if (vista == null || !vista.IsShown)
-                throw new InvalidOperationException("no hay vista " + resto);
-            DeviceState.Click(vista);
+                throw new InvalidOperationException("no hay elemento " + resto);
+            if (lista is AdapterView av && p.Length == 1)
+                DeviceState.SelectItem(av, n);
+            else
+                DeviceState.Click(vista);
         }
 
         static void Abrir(string uri)

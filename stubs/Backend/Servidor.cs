@@ -44,6 +44,8 @@ namespace Backend
 
         /// <summary>Requests read and not yet answered: the phone waits for them before it counts as idle.</summary>
         public static bool Atendiendo => Volatile.Read(ref enCurso) > 0;
+        /// <summary>False while the phone has no network: no request gets through (its connection is closed unanswered).</summary>
+        public static volatile bool Conectado = true;
 
         public static int Puerto { get; private set; }
         public static string Proxy => "http://127.0.0.1:" + Puerto + "/";
@@ -92,7 +94,10 @@ namespace Backend
                 TcpClient cliente;
                 try { cliente = escucha.AcceptTcpClient(); }
                 catch { if (!activo) return; continue; }
-                Task.Run(() => Atender(cliente));
+                if (!Conectado)
+                    cliente.Close();
+                else
+                    Task.Run(() => Atender(cliente));
             }
         }
 
@@ -110,7 +115,7 @@ namespace Backend
             while (activo)
             {
                 var linea = LeerLinea(flujo);
-                if (string.IsNullOrEmpty(linea))
+                if (string.IsNullOrEmpty(linea) || !Conectado)
                     return;
                 var partes = linea.Split(' ');
                 if (partes.Length < 3)

@@ -16,6 +16,7 @@ namespace Device
     public static class Program
     {
         static TextWriter salida;
+        static string archivoRed;
 
         public static int Main(string[] args)
         {
@@ -50,6 +51,8 @@ namespace Device
             Environment.SetEnvironmentVariable("http_proxy", proxy);
             Environment.SetEnvironmentVariable("https_proxy", proxy);
             WebRequest.DefaultWebProxy = new WebProxy(proxy);
+            archivoRed = Path.Combine(datos, "network");
+            Red();
             DeviceState.RequestsBusy = () => Backend.Servidor.Atendiendo;
 
             DeviceState.StartApplication();
@@ -155,12 +158,26 @@ namespace Device
                 case "web":
                     ((Android.Webkit.WebView)Vista(Arg(1))).SubmitForm(Arg(2));
                     break;
+                case "network":
+                    if (Arg(1) != "on" && Arg(1) != "off")
+                        throw new ArgumentException("network on|off");
+                    File.WriteAllText(archivoRed, Arg(1));
+                    Red();
+                    break;
                 case "location":
                     Android.Locations.LocationManager.SetDeviceLocation(double.Parse(Arg(1), System.Globalization.CultureInfo.InvariantCulture), double.Parse(Arg(2), System.Globalization.CultureInfo.InvariantCulture));
                     break;
                 default:
                     throw new ArgumentException("orden desconocida");
             }
+        }
+
+        /// <summary>The phone's network (the file network in its data folder, kept as a phone keeps it): off, it reports none and no request gets through.</summary>
+        static void Red()
+        {
+            var encendida = !File.Exists(archivoRed) || File.ReadAllText(archivoRed).Trim() != "off";
+            Android.Net.ConnectivityManager.DeviceNetwork = encendida;
+            Backend.Servidor.Conectado = encendida;
         }
 
         static int Id(string nombre)

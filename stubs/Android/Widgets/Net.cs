@@ -1,4 +1,4 @@
-// Stand-in for Android.Net (Uri, ConnectivityManager, NetworkInfo) and Android.Net.Wifi: the device is online on Wi-Fi.
+// Stand-in for Android.Net (Uri, ConnectivityManager, NetworkInfo) and Android.Net.Wifi: the device is online on Wi-Fi while its network is on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -179,15 +179,18 @@ namespace Android.Net
         public State GetState() => state0;
     }
 
-    /// <summary>The device's networks: Wi-Fi connected (the backend is reached through it), mobile data off.</summary>
+    /// <summary>The device's networks: Wi-Fi connected while the device's network is on (the backend is reached through it), mobile data off.</summary>
     public class ConnectivityManager : Java.Lang.Object
     {
         public static ConnectivityManager Instance { get; } = new ConnectivityManager();
 
-        public NetworkInfo ActiveNetworkInfo => new NetworkInfo(ConnectivityType.Wifi, NetworkInfo.State.Connected);
+        /// <summary>Whether the phone has a network, as the device sets it ("network on|off").</summary>
+        public static bool DeviceNetwork { get; set; } = true;
+
+        public NetworkInfo ActiveNetworkInfo => DeviceNetwork ? new NetworkInfo(ConnectivityType.Wifi, NetworkInfo.State.Connected) : null;
 
         public NetworkInfo GetNetworkInfo(ConnectivityType networkType) =>
-            new NetworkInfo(networkType, networkType == ConnectivityType.Wifi ? NetworkInfo.State.Connected : NetworkInfo.State.Disconnected);
+            new NetworkInfo(networkType, DeviceNetwork && networkType == ConnectivityType.Wifi ? NetworkInfo.State.Connected : NetworkInfo.State.Disconnected);
     }
 }
 

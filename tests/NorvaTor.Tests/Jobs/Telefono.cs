@@ -45,7 +45,7 @@ namespace NorvaTor.Tests.Jobs
         public static string Dolares(JToken importe) => "$ " + ((decimal)importe).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "  USD";
 
         /// <summary>A fresh data folder for a device run whose backend state the test reads.</summary>
-        public static string Carpeta() => Path.Combine(Path.GetTempPath(), "norvator-device-" + Guid.NewGuid().ToString("N"));
+        public static string Carpeta() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "norvator-device-" + Guid.NewGuid().ToString("N"))).FullName;
 
         /// <summary>The dumps of a run, one screen each.</summary>
         public static string[] Pantallas(string salida) => salida.Split(new[] { "activity: " }, StringSplitOptions.RemoveEmptyEntries);

@@ -64,6 +64,7 @@ namespace NorvaTor.Tests.Jobs
         public void ImportaUnContactoDelTelefonoYLoEncuentraConElBuscador()
         {
             var carpeta = Telefono.Carpeta();
+            File.WriteAllText(Path.Combine(carpeta, "contacts"), "Marta Gómez;55 1111 2222;marta@correo.mx\nJorge Ramírez;+52 (55) 3333-4444\nSofía Torres;;sofia@correo.mx\nPedro\n");
             var p = Telefono.Pantallas(Telefono.Ejecutar(MisClientes + "menu menu_item_agregar\nitem list 0\ndump\nitem listCsta 1\ndump\n" +
                 "tap btn_agregarcontacto_aceptar\nmenu home\nitem list_slidermenu 6\nmenu menu_item_search\ntype menu_item_search mar\ndump", carpeta));
             // The phone's address book, by name; a contact with neither phone nor e-mail is left out.

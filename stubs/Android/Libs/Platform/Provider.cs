@@ -1,4 +1,4 @@
-// Stand-in for Android.Provider (MediaStore, ContactsContract, Settings, DocumentsContract); the device sets DeviceContacts and DevicePicture.
+// Stand-in for Android.Provider (MediaStore, ContactsContract, Settings, DocumentsContract); the device sets DevicePicture, its data folder holds the contacts.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -84,24 +84,6 @@ namespace Android.Provider
     {
         internal const string Autoridad = "com.android.contacts";
 
-        /// <summary>The phone's address book, as the device sets it.</summary>
-        public static List<DeviceContact> DeviceContacts { get; } = new List<DeviceContact>();
-
-        public class DeviceContact
-        {
-            public DeviceContact(string displayName, string phone, string email)
-            {
-                DisplayName = displayName;
-                Phone = phone;
-                Email = email;
-            }
-
-            public string DisplayName { get; }
-            public string Phone { get; }
-            public string Email { get; }
-            public string PhotoUri { get; set; }
-        }
-
         public static class Contacts
         {
             public static Android.Net.Uri ContentUri => Android.Net.Uri.Parse("content://com.android.contacts/contacts");
@@ -140,22 +122,13 @@ namespace Android.Provider
             }
         }
 
-        /// <summary>The contacts provider over DeviceContacts: contacts (ids from 1), their phones and emails (value in data1).</summary>
+        /// <summary>The contacts provider over the phone's address book, the file contacts in the device's data folder (a contact a line:
+        /// name;phone;email, either may be empty): contacts (ids from 1), their phones and emails (value in data1).</summary>
         internal static ICursor Consultar(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
         {
-            DeviceContact[] contactos;
-            lock (DeviceContacts)
-            {
-                if (DeviceContacts.Count == 0)
-                {
-                    // A phone's address book is seldom empty: a few everyday entries.
-                    DeviceContacts.Add(new DeviceContact("Marta Gómez", "55 1111 2222", "marta@correo.mx"));
-                    DeviceContacts.Add(new DeviceContact("Jorge Ramírez", "+52 (55) 3333-4444", null));
-                    DeviceContacts.Add(new DeviceContact("Sofía Torres", null, "sofia@correo.mx"));
-                    DeviceContacts.Add(new DeviceContact("Pedro", null, null));
-                }
-                contactos = DeviceContacts.ToArray();
-            }
+            var archivo = Path.Combine(Android.Content.Context.DataFolder, "contacts");
+            var contactos = (File.Exists(archivo) ? File.ReadAllLines(archivo) : new string[0]).Where(l => l.Trim().Length > 0)
+                .Select(l => l.Split(';')).Select(c => new { DisplayName = c[0].Trim(), Phone = c.ElementAtOrDefault(1)?.Trim(), Email = c.ElementAtOrDefault(2)?.Trim() }).ToArray();
             var ruta = uri.ToString();
             var filas = new List<object[]>();
             string[] columnas;
@@ -177,7 +150,7 @@ namespace Android.Provider
                 columnas = new[] { "_id", "display_name", "has_phone_number", "photo_uri" };
                 for (int i = 0; i < contactos.Length; i++)
                 {
-                    filas.Add(new object[] { (i + 1).ToString(), contactos[i].DisplayName, string.IsNullOrEmpty(contactos[i].Phone) ? "0" : "1", contactos[i].PhotoUri });
+                    filas.Add(new object[] { (i + 1).ToString(), contactos[i].DisplayName, string.IsNullOrEmpty(contactos[i].Phone) ? "0" : "1", null });
                 }
             }
             if (!string.IsNullOrEmpty(sortOrder) && Array.IndexOf(columnas, sortOrder.Split(' ')[0]) is int c && c >= 0)

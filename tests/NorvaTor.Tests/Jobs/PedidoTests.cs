@@ -42,13 +42,15 @@ namespace NorvaTor.Tests.Jobs
         }
 
         [Fact]
-        public void VolverConUnPedidoEnCursoPreguntaYLoCancelaEnElServidor()
+        public void VolverConUnPedidoEnCursoPreguntaConNoLoConservaYConSiLoCancelaEnElServidor()
         {
             var carpeta = Telefono.Carpeta();
-            var pantalla = Telefono.Ejecutar(BolsaReservada + "back\ndump\nbutton positive\nwait 1000\ndump", carpeta);
+            var pantalla = Telefono.Ejecutar(BolsaReservada + "back\ndump\nbutton negative\nback\ndump\nbutton positive\nwait 1000\ndump", carpeta);
             var partes = Telefono.Pantallas(pantalla);
             Assert.Contains("message=\"¿Deseas cancelar el pedido?\"", partes[2]);
-            Assert.Contains("MainBannersFragment", partes[3]);
+            Assert.Contains("Reservados ( 1 )", partes[3]);
+            Assert.Contains("message=\"¿Deseas cancelar el pedido?\"", partes[3]);
+            Assert.Contains("MainBannersFragment", partes[4]);
             var estado = Telefono.Estado(carpeta);
             Assert.Empty(estado["Sesiones"]);
             Assert.DoesNotContain(estado["Pedidos"], o => (string)o["ClaveCliente"] == "100001" && (int)o["Estatus"] == 9);

@@ -8,29 +8,29 @@ namespace NorvaTor.Tests.Jobs
     {
         // From the log-in to the credit (Volana) code dialog: a T-shirt is reserved, the order confirmed and paid now.
         static string HastaElCredito(string sesion) =>
-            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\n" + sesion + Telefono.PlayeraConfirmada + "tap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\nbutton positive\nwait 1500\n" +
+            "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\n" + sesion + Telefono.PlayeraConfirmada + "tap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\nbutton positive\nwait 1500\n" +
             "tap btnAceptarTarjeta\nwait 1500\ndump\nitem rvFormasPago 2 linearPedido\nwait 1000\n";
 
         [Fact]
-        public void AnaPagaSuPedidoConCreditoEnCuatroPagosYVeSuRecibo()
+        public void FernandaPagaSuPedidoConCreditoEnCuatroPagosYVeSuRecibo()
         {
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(HastaElCredito(
-                "type editTextMail ana@example.com\ntype editTextcontrasena Ana12345\ntap BtnLoginCorreoAceptar\ntap btnMetodoDomicilio\ntap btnActualizarTipo\nwait 1000\n") +
+                "type editTextMail fernanda@example.com\ntype editTextcontrasena Fer2024\ntap BtnLoginCorreoAceptar\nwait 1000\n") +
                 "type tiCodigoVolana 123456\ntap btDialogoVolana\nwait 2000\nitem lstPeriodoCredito 1 cbDiasSeleccionados\ndump\ntap btnConfirmarCredito\nwait 500\n" +
                 "button positive\nwait 3000\ndump", carpeta));
             var estado = Telefono.Estado(carpeta);
-            var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "100001");
+            var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "700006");
             var credito = estado["Creditos"].Single();
             Assert.Contains("tv_FPagos TextView \"Volana\"", p[0]);
             Assert.Contains("tvCreditoDisponible TextView \"$ 5,000.00  MXN\"", p[1]);
             Assert.Contains("lstPeriodoCredito RecyclerView items=3", p[1]);
             Assert.Contains("tv_periodo_credito TextView \"4\"", p[1]);
-            Assert.Equal("100001", (string)credito["NumeroAfiliacion"]);
+            Assert.Equal("700006", (string)credito["NumeroAfiliacion"]);
             Assert.Equal(4, (int)credito["NumeroPagos"]);
             Assert.Equal((decimal)orden["TotalPorPagar"], (decimal)credito["CreditoSolicitado"]);
             Assert.Equal(5000m - (decimal)orden["TotalPorPagar"], (decimal)credito["CreditoDisponible"]);
-            var pedido = estado["Pedidos"].Single(o => (string)o["ClaveCliente"] == "100001" && (string)o["Autorizacion"] == "123456");
+            var pedido = estado["Pedidos"].Single(o => (string)o["ClaveCliente"] == "700006" && (string)o["Autorizacion"] == "123456");
             Assert.Equal(10, (int)pedido["Estatus"]);
             Assert.Contains("FragmentConfirmarPago", p[2]);
             Assert.Contains("id_transaccion TextView \"123456\"", p[2]);

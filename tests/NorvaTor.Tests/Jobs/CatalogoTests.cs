@@ -10,7 +10,7 @@ namespace NorvaTor.Tests.Jobs
         const string Inicio = "tap tv_aceptar\n";
 
         const string ComoAna = Inicio + "menu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\n" +
-            "type editTextcontrasena Ana12345\ntap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nitem list_slidermenu 0\n";
+            "type editTextcontrasena Ana12345\ntap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nmenu home\nitem list_slidermenu 0\n";
 
         static string Buscar(string texto) => "type search_src_text " + texto + "\\n\n";
 
@@ -59,9 +59,9 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void ElCatalogoWebAbreElProductoDeLaPaginaYElIPaperLoAgregaALaBolsaSoloConSesion()
         {
-            const string Botas = "item list_slidermenu 2\nitem catalog_list 3 image\ntap webview\ndump\n";
-            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "item list_slidermenu 2\ndump\nitem catalog_list 2 image\ntap webview\ndump\n" + Botas +
-                "button positive\n" + ComoAna.Substring(Inicio.Length) + Botas + "item list_slidermenu 4\ndump"));
+            const string Botas = "item catalog_list 3 image\ntap webview\ndump\n";
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "menu home\nitem list_slidermenu 2\ndump\nitem catalog_list 2 image\ntap webview\ndump\nback\nmenu home\n" + Botas +
+                "button positive\nmenu home\n" + ComoAna.Substring(Inicio.Length) + "menu home\nitem list_slidermenu 2\n" + Botas + "menu home\nmenu home\nitem list_slidermenu 4\ndump"));
             Assert.Contains("titulo_catalogo TextView \"TENIS\"", p[0]);
             Assert.Contains("fragments: FragmentDetalleProducto", p[1]);
             Assert.Contains("DetalleColor TextView \"200-0101\"", p[1]);
@@ -75,7 +75,7 @@ namespace NorvaTor.Tests.Jobs
         public void LasPromocionesMuestranSuTextoYSeComparten()
         {
             var carpeta = Telefono.Carpeta();
-            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "item list_slidermenu 5\ndump\nmenu action_share\ndump", carpeta));
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "menu home\nitem list_slidermenu 5\ndump\nmenu action_share\ndump", carpeta));
             Assert.Contains("fragments: FragmentPromociones", p[0]);
             Assert.Contains("desc_promocional TextView \"10% en tenis\"", p[0]);
             Assert.Contains("intent: Intent { act=android.intent.action.CHOOSER }", p[1]);
@@ -87,7 +87,7 @@ namespace NorvaTor.Tests.Jobs
         {
             var p = Telefono.Pantallas(Telefono.Ejecutar(ComoAna + Buscar("2000101") + "tap agregarABolsaButton\n" +
                 "item lv_clientes_bolsa 0\ntap btn_aceptar_dialog\ndump\nselect product_seek 2\ntap but_mas\ntap btn_aceptar_dialog\n" +
-                "item list_slidermenu 4\ndump\nitem figuras_recyclerView 0 LinearRecyclerHolder\ntap numberPlusButton\n" +
+                "menu app_bar_cart\ndump\nitem figuras_recyclerView 0 LinearRecyclerHolder\ntap numberPlusButton\n" +
                 "tap btn_aceptarDetalle\ndump"));
             Assert.Contains("toast: Selecciona una talla", p[0]);
             Assert.Contains("fragments: FragmentDetalleProducto, DialogAgregarBolsa", p[0]);
@@ -104,9 +104,9 @@ namespace NorvaTor.Tests.Jobs
         public void LaListaDeDeseosPasaUnProductoALaBolsaYBorraOtro()
         {
             var p = Telefono.Pantallas(Telefono.Ejecutar(ComoAna + Buscar("2000101") + "tap heartIcon\nback\n" + Buscar("3000101") +
-                "tap heartIcon\nitem list_slidermenu 3\ndump\nitem recycler_view 0 container\nselect product_seek 1\n" +
+                "tap heartIcon\nback\nmenu home\nitem list_slidermenu 3\ndump\nitem recycler_view 0 container\nselect product_seek 1\n" +
                 "item lv_clientes_bolsa 0\ntap btn_aceptar_dialog\ndump\nitem recycler_view 0 check\nmenu action_delete\nbutton positive\n" +
-                "dump\nitem list_slidermenu 4\ndump"));
+                "dump\nmenu home\nitem list_slidermenu 4\ndump"));
             Assert.Contains("recycler_view RecyclerView items=2", p[0]);
             Assert.Contains("txtModelo TextView \"300-0101\"", p[0]);
             Assert.Contains("recycler_view RecyclerView items=1", p[1]);

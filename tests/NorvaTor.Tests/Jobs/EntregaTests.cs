@@ -8,7 +8,7 @@ namespace NorvaTor.Tests.Jobs
     {
         // Carla (USA, home delivery, pays now) reserves a T-shirt and reaches the order summary; the app's country is given first.
         static string AlResumen(string pais) =>
-            pais + "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail carla@example.com\ntype editTextcontrasena Carla2024\n" +
+            pais + "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail carla@example.com\ntype editTextcontrasena Carla2024\n" +
             "tap BtnLoginCorreoAceptar\nwait 1000\nbutton positive\nbutton positive\n" + Telefono.PlayeraConfirmada + "button positive\nwait 1000\nbutton positive\nwait 1500\nbutton positive\nwait 1500\n";
 
         [Fact]
@@ -53,7 +53,7 @@ namespace NorvaTor.Tests.Jobs
         {
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(
-                "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
+                "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
                 "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\n" + Telefono.PlayeraConfirmada +
                 "tap btn_aplicar_stell\nwait 1000\nbutton positive\nwait 1500\ndump\ntap imgPasoChekInSelf\nwait 3000\ndump", carpeta));
             Assert.Contains("imgPasoChekInSelf Button \"Recoge en tienda\"", p[0]);

@@ -23,7 +23,7 @@ namespace NorvaTor.Tests.Jobs
             afiliacion = new Lazy<string[]>(() =>
             {
                 var dumps = Dumps(Telefono.Ejecutar(
-                    "tap tv_aceptar\ntype searchView1 tenis\nitem gridView2 0\nitem list_slidermenu 8\ntap BtnLoginAfiliar\ntap FramentAfiliacionBtnSiguiente\ndump\n" +
+                    "tap tv_aceptar\ntype searchView1 tenis\nitem gridView2 0\nback\nmenu home\nmenu home\nitem list_slidermenu 8\ntap BtnLoginAfiliar\ntap FramentAfiliacionBtnSiguiente\ndump\n" +
                     "type edtAfiliacionNombre Elena\ntype edtAfiliacionPrimerApellido Gomez\ntype edtAfiliacionMail ana@example.com\n" +
                     "type edtAfiliacionPassword Elena2024\ntype edtAfiliacionConformarPassword Elena2024\n" +
                     "select spnAfiliacionAnio 10\nselect spnAfiliacionMes 3\nselect spnAfiliacionDia 9\ntap FramentAfiliacionBtnSiguiente\ndump\n" +
@@ -39,20 +39,20 @@ namespace NorvaTor.Tests.Jobs
             segundaEntrada = new Lazy<string[]>(() =>
             {
                 var previa = afiliacion.Value;
-                return Dumps(Telefono.Ejecutar("dump\ntap cancelar\nitem list_slidermenu 10\nitem listView 1\nwait 2000\ndump\nitem listView 2\ndump\n" +
-                    "item list_slidermenu 5\nitem listView 0\nmenu btn_delete_acc\ntap btnEliminarCuenta\nbutton positive\ndump", Carpeta));
+                return Dumps(Telefono.Ejecutar("dump\ntap cancelar\nmenu home\nitem list_slidermenu 10\nitem listView 1\nwait 2000\ndump\nmenu home\nitem listView 2\ndump\n" +
+                    "menu home\nitem list_slidermenu 5\nitem listView 0\nmenu btn_delete_acc\ntap btnEliminarCuenta\nbutton positive\ndump", Carpeta));
             });
             // A star customer: card, benefits, discount map, Premia, language (refused in México), written feedback, account deletion (refused).
             ana = new Lazy<string[]>(() => Dumps(Telefono.Ejecutar(LoginAna +
-                "item list_slidermenu 10\nitem listView 2\ndump\nitem listView 0\ndump\nitem listView 1\ntap btnMapa\nlocation 19.40 -99.15\ndump\n" +
-                "item list_slidermenu 9\ndump\nitem list_slidermenu 12\ntap imgb_block\ndump\nbutton positive\n" +
+                "menu home\nitem list_slidermenu 10\nitem listView 2\ndump\nmenu home\nitem listView 0\ndump\nmenu home\nitem listView 1\ntap btnMapa\nlocation 19.40 -99.15\ndump\n" +
+                "menu home\nmenu home\nitem list_slidermenu 9\ndump\nmenu home\nitem list_slidermenu 12\ntap imgb_block\ndump\nbutton positive\n" +
                 "tap btnvoz\ntype txtMensajeVoz Quiero mas tallas de tenis\ntap btnaceptar\ndump\nbutton positive\n" +
                 "tap btnvoz\npress btngrabar 2000\ntap btnaceptar\nbutton positive\n" +
-                "item list_slidermenu 5\nitem listView 0\nmenu btn_delete_acc\ntap btnEliminarCuenta\nbutton positive\ndump", CarpetaAna)));
+                "menu home\nitem list_slidermenu 5\nitem listView 0\nmenu btn_delete_acc\ntap btnEliminarCuenta\nbutton positive\ndump", CarpetaAna)));
             // USA: the help page, then the language changed to English.
             usa = new Lazy<string[]>(() => Dumps(Telefono.Ejecutar(
-                "select select_pais_spinner 1\ntap tv_aceptar\nitem list_slidermenu 7\ndump\ntap txtayuda\ndump\nback\n" +
-                "tap imgb_block\nselect layout_picker 1\ntap buttonAceptarIdioma\nitem list_slidermenu 7\ndump")));
+                "select select_pais_spinner 1\ntap tv_aceptar\nmenu home\nitem list_slidermenu 7\ndump\ntap txtayuda\ndump\nback\n" +
+                "tap imgb_block\nselect layout_picker 1\ntap buttonAceptarIdioma\nmenu home\nitem list_slidermenu 7\ndump")));
         }
 
         public string[] Afiliacion => afiliacion.Value;

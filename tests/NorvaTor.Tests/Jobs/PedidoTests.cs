@@ -9,10 +9,10 @@ namespace NorvaTor.Tests.Jobs
     {
         // Ana (star customer, branch delivery) logs in, puts a T-shirt size M in the bag and reserves it.
         const string BolsaReservada =
-            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
-            "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
+            "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
+            "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nmenu home\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
             "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\ntap agregarABolsaButton\n" +
-            "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\ndump\n" +
+            "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\nmenu app_bar_cart\nwait 500\ndump\n" +
             "tap buttonaccion\nbutton positive\nwait 1000\ndump\n";
 
         [Fact]
@@ -58,13 +58,13 @@ namespace NorvaTor.Tests.Jobs
 
         // Ana adds one item for herself and two for her contact Elena; the bag shows the customers, Ana is left out.
         const string BolsaPorCliente =
-            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
-            "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
+            "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
+            "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nmenu home\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
             "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\n" +
             "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\n" +
             "tap agregarABolsaButton\nitem lv_clientes_bolsa 1\nselect product_seek 3\ntap btn_aceptar_dialog\nwait 500\n" +
             "tap agregarABolsaButton\nitem lv_clientes_bolsa 1\nselect product_seek 1\ntap btn_aceptar_dialog\nwait 500\n" +
-            "item list_slidermenu 4\nwait 1000\ndump\nitem lvVistaLista 0 checkRowContacto\ntap btn_agregarcliente\nwait 1000\n";
+            "menu app_bar_cart\nwait 1000\ndump\nitem lvVistaLista 0 checkRowContacto\ntap btn_agregarcliente\nwait 1000\n";
 
         [Fact]
         public void EnLaBolsaSeCambiaLaCantidadYSeBorraUnProductoYSeReservaLoQueQueda()
@@ -93,16 +93,16 @@ namespace NorvaTor.Tests.Jobs
 
         // A member just signed up (born 1998-04-10, never asked her birth date) puts a T-shirt in the bag and reserves it.
         const string AfiliadaReserva =
-            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginAfiliar\ntap FramentAfiliacionBtnSiguiente\n" +
+            "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginAfiliar\ntap FramentAfiliacionBtnSiguiente\n" +
             "type edtAfiliacionNombre Elena\ntype edtAfiliacionPrimerApellido Gomez\ntype edtAfiliacionMail elena.gomez@example.com\n" +
             "type edtAfiliacionPassword Elena2024\ntype edtAfiliacionConformarPassword Elena2024\n" +
             "select spnAfiliacionAnio 10\nselect spnAfiliacionMes 3\nselect spnAfiliacionDia 9\ntap FramentAfiliacionBtnSiguiente\n" +
             "select spnAfiliacionEstado 1\nselect spnAfiliacionCiudad 1\ntype autoCompleteTextColonia Del\nselect autoCompleteTextColonia 0\n" +
             "type edtAfiliacionCalle Hidalgo\ntype edtAfiliacionNumero 12\ntype edtAfiliacionTelefono 5512345678\n" +
             "tap FramentAfiliacionBtnSiguiente\ntap FramentAfiliacionBtnSiguiente\ntap checkBoxTerminos\ntap FramentAfiliacionBtnSiguiente\n" +
-            "tap BtnNavegarApp\nbutton negative\nbutton positive\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
+            "tap BtnNavegarApp\nbutton negative\nbutton positive\nmenu home\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
             "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\ntap agregarABolsaButton\n" +
-            "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\n" +
+            "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\nmenu app_bar_cart\nwait 500\n" +
             "tap buttonaccion\nwait 500\n";
 
         // The app asks the birth date before reserving: empty is refused, a wrong one ends the session.
@@ -135,11 +135,11 @@ namespace NorvaTor.Tests.Jobs
         {
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(
-                "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
-                "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
+                "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
+                "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nmenu home\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
                 "item expandable_list_view_main_categories 2\nwait 4000\nitem gridView2 0\nwait 1000\n" +
                 "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 1\ntap btn_aceptar_dialog\nwait 500\n" +
-                "item list_slidermenu 4\nwait 500\ntap buttonaccion\nbutton positive\nwait 1000\ntap btnOrderFooter\nwait 1000\n" +
+                "menu app_bar_cart\nwait 500\ntap buttonaccion\nbutton positive\nwait 1000\ntap btnOrderFooter\nwait 1000\n" +
                 "tap confirmarpedidobtn\nwait 1000\ntap btn_noaplicar_stell\nwait 1000\ndump\ntap rbTwoAlternativa\ntap btn_aplicar_stell_dosalter\n" +
                 "wait 1000\ndump\ntap menos\ntap button_aceptar\nwait 1000\nbutton positive\nwait 1500\ndump", carpeta));
             Assert.Contains("ProductoStellar_DosAlternativas", p[0]);

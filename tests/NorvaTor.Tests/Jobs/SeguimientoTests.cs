@@ -13,18 +13,18 @@ namespace NorvaTor.Tests.Jobs
 
         // One run through the three enquiries of the drawer's "Consultas" that only read: charges, balances (with the available ones), purchases by month.
         static readonly Lazy<string[]> consultas = new Lazy<string[]>(() =>
-            Telefono.Ejecutar(Ana + "item list_slidermenu 5\nselect listView 2\ndump\nselect listView 4\ntap linearDisponibles\ndump\nselect listView 3\ntap btnDetalles\ndump")
+            Telefono.Ejecutar(Ana + "menu home\nitem list_slidermenu 5\nselect listView 2\ndump\nmenu home\nselect listView 4\ntap linearDisponibles\ndump\nmenu home\nmenu home\nselect listView 3\ntap btnDetalles\ndump")
                 .Split(new[] { "activity: " }, StringSplitOptions.RemoveEmptyEntries));
 
         static readonly Lazy<string[]> verificador = new Lazy<string[]>(() =>
-            Telefono.Ejecutar(Ana + "item list_slidermenu 8\ntype Codigo 1000101\\n\ndump\ntype Codigo 9999\\n\ndump")
+            Telefono.Ejecutar(Ana + "menu home\nitem list_slidermenu 8\ntype Codigo 1000101\\n\ndump\ntype Codigo 9999\\n\ndump")
                 .Split(new[] { "activity: " }, StringSplitOptions.RemoveEmptyEntries));
 
         [Fact]
         public void ElSeguimientoMuestraLosReservadosYPermiteProrrogarUnoYCancelarOtro()
         {
             var carpeta = Path.Combine(Path.GetTempPath(), "norvator-trk-" + Guid.NewGuid().ToString("N"));
-            var pantalla = Telefono.Ejecutar(Ana + "item list_slidermenu 5\nselect listView 1\ndump\nitem listaConsulta 0\n"
+            var pantalla = Telefono.Ejecutar(Ana + "menu home\nitem list_slidermenu 5\nselect listView 1\ndump\nitem listaConsulta 0\n"
                 + "item lvProductosPedidos 1 itemProducto_Check\ntap btnProrrogaPedidos\nbutton positive\n"
                 + "item lvProductosPedidos 3 itemProducto_Check\ntap btnCancelarPedidos\nbutton positive\ndump", carpeta);
             var tarjetas = pantalla.Substring(0, pantalla.IndexOf("activity:", 1));
@@ -93,7 +93,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void LaDevolucionListaLoPagadoYPideConfirmarConElMotivo()
         {
-            var pantalla = Telefono.Ejecutar(Carla + "item list_slidermenu 5\nselect listView 3\ntap btnDevolucion\nselect spnMeses 1\n"
+            var pantalla = Telefono.Ejecutar(Carla + "menu home\nitem list_slidermenu 5\nselect listView 3\ntap btnDevolucion\nselect spnMeses 1\n"
                 + "select radioGroup 0\nitem recyclerDevoluciones 0 checkDevolucion\ntap btnGuardar\ndump");
             Assert.Contains("fragments: FragmentDevoluciones, DialogoConfirmarDevolucion", pantalla);
             Assert.Contains("lblSKU TextView \"Tenis deportivo negro\"", pantalla);

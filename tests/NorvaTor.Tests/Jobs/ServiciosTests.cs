@@ -14,7 +14,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void LaListaDeSucursalesVaPorEstadoYElDetalleTrazaLaRutaDesdeLaUbicacion()
         {
-            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "location 19.4326 -99.1332\nitem list_slidermenu 6\ntap imgLista\nwait 3000\ndump\n" +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "location 19.4326 -99.1332\nmenu home\nitem list_slidermenu 6\ntap imgLista\nwait 3000\ndump\n" +
                 "item lvSucursales 2\nwait 2500\ndump"));
             Assert.Contains("fragments: FragmentListaSucursales", p[0]);
             var lista = p[0].Substring(p[0].IndexOf("lvSucursales"));
@@ -33,7 +33,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void ElMapaTieneUnaMarcaPorSucursalYSuVentanaAbreElDetalle()
         {
-            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "location 20.67 -103.35\nitem list_slidermenu 6\ntap imgMapa\nwait 4000\ndump\n" +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "location 20.67 -103.35\nmenu home\nitem list_slidermenu 6\ntap imgMapa\nwait 4000\ndump\n" +
                 "marker Sucursal Guadalajara\ninfowindow\nwait 2500\ndump"));
             var marcas = p[0].Split('\n').Where(l => l.Trim().StartsWith("marker ")).ToList();
             Assert.Equal(4, marcas.Count);
@@ -48,9 +48,9 @@ namespace NorvaTor.Tests.Jobs
         public void LaBandejaMarcaLeidaYBorraEnElServidor()
         {
             var carpeta = Telefono.Carpeta();
-            var p = Telefono.Pantallas(Telefono.Ejecutar(SesionAna + "item list_slidermenu 0\nwait 1000\nmenu action_goto_notifications\nwait 1500\ndump\n" +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(SesionAna + "menu home\nitem list_slidermenu 0\nwait 1000\nmenu action_goto_notifications\nwait 1500\ndump\n" +
                 "item recyclerView 0 NEmailNotificacion\nwait 1000\nswipe recyclerView 1 left\nwait 1000\n" +
-                "item list_slidermenu 0\nwait 1000\nmenu action_goto_notifications\nwait 1500\ndump", carpeta));
+                "menu home\nitem list_slidermenu 0\nwait 1000\nmenu action_goto_notifications\nwait 1500\ndump", carpeta));
             Assert.Contains("\"Bienvenida\"", p[0]);
             Assert.Contains("\"Nueva temporada\"", p[0]);
             Assert.Contains("\"Bienvenida\"", p[1]);
@@ -64,9 +64,9 @@ namespace NorvaTor.Tests.Jobs
         public void LosRecordatoriosSeCreanEditanYBorranEnElServidor()
         {
             var carpeta = Telefono.Carpeta();
-            var p = Telefono.Pantallas(Telefono.Ejecutar(SesionAna + "item list_slidermenu 14\nwait 1500\nmenu action_add\ntap btnAceptar\ndump\nbutton positive\n" +
-                "type textTitulo Cita\ntype textContenido Recoger pedido\ntap btnAceptar\nwait 1500\nitem list_slidermenu 14\nwait 1500\ndump\n" +
-                "item recyclerViewRecordatorios 0\ntype textTitulo Cita en Coyoacán\ntap btnAceptar\nwait 1500\nitem list_slidermenu 14\nwait 1500\ndump\n" +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(SesionAna + "menu home\nitem list_slidermenu 14\nwait 1500\nmenu action_add\ntap btnAceptar\ndump\nbutton positive\n" +
+                "type textTitulo Cita\ntype textContenido Recoger pedido\ntap btnAceptar\nwait 1500\nmenu home\nitem list_slidermenu 14\nwait 1500\ndump\n" +
+                "item recyclerViewRecordatorios 0\ntype textTitulo Cita en Coyoacán\ntap btnAceptar\nwait 1500\nmenu home\nitem list_slidermenu 14\nwait 1500\ndump\n" +
                 "swipe recyclerViewRecordatorios 0 left\nwait 1500\ndump", carpeta));
             Assert.Contains("dialog: AlertDialog \"Recordatorio\" message=\"Completa todos los campos\"", p[0]);
             Assert.Contains("TipoEvento TextView \"Cita\"", p[1]);

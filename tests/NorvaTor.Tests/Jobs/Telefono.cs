@@ -33,12 +33,12 @@ namespace NorvaTor.Tests.Jobs
 
         /// <summary>From the launcher (México) to a log-in by e-mail and password.</summary>
         public static string Sesion(string correo, string clave) =>
-            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail " + correo + "\ntype editTextcontrasena " + clave + "\ntap BtnLoginCorreoAceptar\n";
+            "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail " + correo + "\ntype editTextcontrasena " + clave + "\ntap BtnLoginCorreoAceptar\n";
 
-        /// <summary>From the drawer: the first T-shirt into the bag for the customer, reserved, and the order confirmed.</summary>
+        /// <summary>From a screen with the drawer: the first T-shirt into the bag for the customer (the bag opened from the product), reserved, and the order confirmed.</summary>
         public const string PlayeraConfirmada =
-            "item list_slidermenu 0\nitem expandable_list_view_main_categories 0\nitem expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\n" +
-            "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\n" +
+            "menu home\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\nitem expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\n" +
+            "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\nmenu app_bar_cart\nwait 500\n" +
             "tap buttonaccion\nbutton positive\nwait 1000\ntap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\n";
 
         /// <summary>An amount as the app shows it in the USA.</summary>

@@ -345,6 +345,8 @@ namespace Backend
             var total = subtotal - descuento - promocion + tax + flete;
             var cupones = new JArray(D.General["Cupones"].Where(x => (int)x["Pais"] == pais && total - flete >= (decimal)x["MontoMinimo"]).Select(x => O("TipoCupon", x["TipoCupon"],
                 "CantidadOtorgar", x["CantidadOtorgar"], "DiasVigencia", x["DiasVigencia"], "Descripcion", pais == 2 ? x["En"] : x["Es"])));
+            // One purchase order per set of folios: a new call replaces the pending one.
+            D.Lista("OrdenesCompra").Where(x => (string)x["EstatusOrden"] == "PagoPendiente" && x["Folios"].Any(f => pedidos.Any(o => (string)o["Folio"] == (string)f))).ToList().ForEach(x => x.Remove());
             var folioPago = D.NuevoFolio();
             var orden = O("FolioPago", folioPago, "Folios", new JArray(pedidos.Select(o => o["Folio"])),
                 "ClaveCliente", pedidos[0]["ClaveCliente"], "Udn", pedidos[0]["Udn"], "TotalPorPagar", total,
@@ -371,17 +373,18 @@ namespace Backend
             var forma = Txt(b, "FormaPago") ?? "TarjetaBancaria";
             var autorizacion = Txt(b, "CodigoAutorizacion") ?? Txt(b, "AutorizacionPaypal");
             var folioPago = Txt(b, "FolioPago");
-            if (forma == "PagoOxxo" || forma == "4")
+            var oxxo = forma == "PagoOxxo" || forma == "4";
+            if (oxxo)
                 autorizacion = autorizacion ?? Txt(Val(b, "OrdenCompra"), "Referencia");
             bool pagado;
-            pagado = forma == "PagoOxxo" || forma == "4"
+            pagado = oxxo
                 ? D.Lista("Oxxo").Any(x => (string)x["Referencia"] == autorizacion || (!string.IsNullOrEmpty(folioPago) && (string)x["FolioPago"] == folioPago))
                 : D.Lista("Cargos").Concat(D.Lista("PagosPayPal")).Concat(D.Lista("Creditos")).Any(x => !string.IsNullOrEmpty(autorizacion) && (string)x["CodigoAutorizacion"] == autorizacion && (bool?)x["Aprobado"] != false);
             if (!pagado)
                 return R("Correcto", new { EstatusCargoTarjeta = 2, FolioOrden = 0L }, "No existe un cargo aprobado con esa autorización");
             foreach (var o in pedidos)
             {
-                o["Estatus"] = forma == "PagoOxxo" || forma == "4" ? 9 : 10;
+                o["Estatus"] = oxxo ? 9 : 10;
                 o["FolioPago"] = folioPago;
                 o["FormaPago"] = forma;
                 o["Autorizacion"] = autorizacion;
@@ -391,7 +394,7 @@ namespace Backend
                 o["Cupones"] = Val(Val(b, "OrdenCompra"), "ListaPromocionesCupones");
             }
             var orden = D.Lista("OrdenesCompra").FirstOrDefault(x => x["Folios"].Any(f => (string)f == (string)pedidos[0]["Folio"]));
-            if (orden != null) orden["EstatusOrden"] = "Pagada";
+            if (orden != null && !oxxo) orden["EstatusOrden"] = "Pagada";
             return R("Correcto", new { EstatusCargoTarjeta = 1, FolioOrden = (long)pedidos[0]["Folio"], Fecha = DateTime.Now.ToString("dd/MM/yyyy HH:mm"), FechaLimitePago = DateTime.Today.AddDays(2).ToString("dd/MM/yyyy"), ReferenciaPago = autorizacion });
         }
 

@@ -89,8 +89,8 @@ namespace Backend
             var fecha = (DateTime)x.o["FechaPedido"];
             var contacto = x.l["ClaveContacto"]?.Type == JTokenType.String ? D.Lista("Contactos").FirstOrDefault(c => (string)c["ClaveContacto"] == (string)x.l["ClaveContacto"]) : null;
             return O("ClaveProducto", x.l["ClaveProducto"], "Code", x.l["Code"], "Modelo", Int((string)p?["Modelo"]),
-                "ClaveTalla", x.l["ClaveTalla"], "DescripcionTalla", x.l["DescripcionTalla"], "Precio", x.l["PrecioVenta"],
-                "PrecioConDescuentoCliente", x.l["PrecioEspecial"], "DescuentoCliente", x.l["TotalDescuentoCliente"], "FechaPedido", fecha,
+                "ClaveTalla", x.l["ClaveTalla"], "DescripcionTalla", x.l["DescripcionTalla"], "Precio", (decimal)x.l["PrecioVenta"] * (int)x.l["Cantidad"],
+                "PrecioConDescuentoCliente", x.l["Importe"], "DescuentoCliente", x.l["TotalDescuentoCliente"], "FechaPedido", fecha,
                 "FechaCancelacion", (int)x.o["Estatus"] == 0 ? (DateTime?)x.o["FechaCancelacion"] ?? fecha : PorPagar(x.o) ? (DateTime?)x.l["Prorroga"] ?? fecha.Date.AddDays(2) : null, "FechaCompromiso", fecha.AddDays(3),
                 "Cantidad", x.l["Cantidad"], "NumeroPedido", (int)x.o["Estatus"] == 9 && (string)x.o["Autorizacion"] is string referencia ? referencia : x.o["Folio"].ToString(), "PermiteProrroga", PorPagar(x.o) && x.l["Prorroga"] == null,
                 "Prorroga", x.l["Prorroga"] != null, "SeCancela", PorPagar(x.o), "ProximoCancelar", false,
@@ -103,8 +103,9 @@ namespace Backend
         static object Resumen(Solicitud s)
         {
             var lineas = Lineas(s.Q("claveCliente"), s.Q("udn")).ToList();
+            var cliente = D.Cliente(s.Q("claveCliente"), s.Q("udn")).cliente;
             var grupos = lineas.Where(x => (int)x.o["Estatus"] != 0).GroupBy(x => (int)x.o["Estatus"]).OrderBy(g => g.Key);
-            return R("Correcto", O("Mensaje", lineas.Count == 0 ? "No tienes pedidos" : "", "TipoEntrega", "Domicilio",
+            return R("Correcto", O("Mensaje", lineas.Count == 0 ? "No tienes pedidos" : "", "TipoEntrega", cliente == null ? null : Pedidos.Entrega(cliente),
                 "ResumenPedidos", new JArray(grupos.Select(g => O("ClaveEstatusPedido", g.Key,
                     "CantidadTotalProductos", g.Sum(x => (int)x.l["Cantidad"]), "ImporteTotalProductos", g.Sum(x => (decimal)x.l["Importe"]),
                     "DetallePedidos", new JArray(g.Select(Detalle))))),

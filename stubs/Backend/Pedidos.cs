@@ -73,8 +73,11 @@ namespace Backend
                 "Zona", udn["Zona"], "Descuento", I((string)c["Descuento"]), "Pais", c["Domicilio"]["ClavePais"],
                 "Alternativas", new JArray());
             D.Agregar("Sesiones", sesion);
-            return R("Correcto", new { ClaveSesionPedido = (long)sesion["Clave"], TipoEntrega = c["DireccionEnvio"] != null || (bool)c["Estrella"] ? "Domicilio" : "Sucursal" });
+            return R("Correcto", new { ClaveSesionPedido = (long)sesion["Clave"], TipoEntrega = Entrega(c) });
         }
+
+        /// <summary>The customer's delivery method: home when a delivery address is kept or the customer is a star, else the branch.</summary>
+        public static string Entrega(JObject c) => c["DireccionEnvio"] != null || (bool)c["Estrella"] ? "Domicilio" : "Sucursal";
 
         static int I(string t) => int.TryParse(t, out int n) ? n : 0;
 

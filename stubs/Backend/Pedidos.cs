@@ -141,6 +141,7 @@ namespace Backend
                     o.Merge(O("TallaId", t, "TallaDescripcion", x, "UnidadesReservadas", n));
                     return o;
                 }));
+                r["Similares"] = faltan > 0 ? string.Join(",", Similares(p, (int)sesion["Pais"], null).Keys.Select(x => x["Code"])) : null;
                 resultado.Add(r);
             }
             return R("Correcto", O("PorcentajeDescuentoCliente", sesion["Descuento"], "Alternativas", resultado));
@@ -158,6 +159,20 @@ namespace Backend
             "DescripcionTalla", p["Tallas"].Select(x => (string)x).FirstOrDefault(x => Catalogo.ClaveTalla(x) == talla),
             "Cantidad", cantidad, "ClaveContacto", contacto, "Busqueda", busqueda);
 
+        /// <summary>The other products of the subcategory sold in the country that have a size in stock, each with its size (the one asked for when free).</summary>
+        static Dictionary<JObject, string> Similares(JObject p, int pais, string talla)
+        {
+            var tallas = new Dictionary<JObject, string>();
+            foreach (var x in D.Productos.Where(x => (string)x["Sub"] == (string)p["Sub"] && x != p && Catalogo.EnPais(x, pais)))
+            {
+                var libres = x["Tallas"].Select(t => (string)t).Where(t => Disponible(x, Catalogo.ClaveTalla(t)) > 0).ToList();
+                var libre = libres.Contains(talla) ? talla : libres.FirstOrDefault();
+                if (libre != null)
+                    tallas[x] = libre;
+            }
+            return tallas;
+        }
+
         static object ReservarSimilar(Solicitud s)
         {
             var b = Cuerpo(s);
@@ -168,14 +183,7 @@ namespace Backend
             int baseTalla = I(Txt(b, "ClaveTalla")), pedida = Math.Max(1, I(Txt(b, "UnidadesASolicitar")));
             var clave = p["Code"] + "/" + baseTalla;
             sesion["Alternativas"].Where(x => (string)x["Alternativa"] == clave && (string)x["Code"] != (string)p["Code"]).ToList().ForEach(x => x.Remove());
-            var tallas = new Dictionary<JObject, string>();
-            foreach (var x in D.Productos.Where(x => (string)x["Sub"] == (string)p["Sub"] && x != p && Catalogo.EnPais(x, (int)sesion["Pais"])))
-            {
-                var libres = x["Tallas"].Select(t => (string)t).Where(t => Disponible(x, Catalogo.ClaveTalla(t)) > 0).ToList();
-                var talla = libres.Contains(Txt(b, "DescripcionTalla")) ? Txt(b, "DescripcionTalla") : libres.FirstOrDefault();
-                if (talla != null)
-                    tallas[x] = talla;
-            }
+            var tallas = Similares(p, (int)sesion["Pais"], Txt(b, "DescripcionTalla"));
             var similares = tallas.Keys.ToList();
             var lucene = new JArray(O("EmpaquetadoProductos", Convert.ToBase64String(Documentos.Comprimir(
                 new JArray(similares.Select(x => Catalogo.ProductoBusqueda(x, (int)sesion["Pais"], (string)sesion["Zona"]))).ToString()))));

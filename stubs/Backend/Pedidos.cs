@@ -588,12 +588,15 @@ namespace Backend
             if (monto <= 0 || monto > disponible)
                 return Error("Crédito disponible insuficiente: " + disponible);
             var codigo = I(Txt(b, "CodigoAutorizacion"));
+            // The code the credit service gave the customer, kept with the credit line.
+            if (codigo != I((string)D.Clientes["Creditos"].First(x => (string)x["ClaveCliente"] == cliente)["Codigo"]))
+                return Error("El código de autorización no es el que se te dio");
             if (D.Lista("Creditos").Any(x => (int)x["CodigoAutorizacion"] == codigo))
                 return Error("El código de autorización ya fue usado");
             var detalle = new JArray(Plan(monto, pagos));
             registro = O("NumeroAfiliacion", cliente, "CreditoSolicitado", monto, "NumeroPagos", pagos,
                 "ImportePorPago", detalle[0]["ImportePago"], "FechaPrimerPago", detalle.First["FechaDePago"], "FechaUltimoPago", detalle.Last["FechaDePago"],
-                "CodigoAutorizacion", codigo > 0 ? codigo : azar.Next(100000, 999999), "IdCredito", D.NuevoFolio(), "FechaSolicitud", DateTime.Now,
+                "CodigoAutorizacion", codigo, "IdCredito", D.NuevoFolio(), "FechaSolicitud", DateTime.Now,
                 "CreditoDisponible", disponible - monto, "Periodicidad", "Quincenal", "DetallePagos", detalle, "Aprobado", true);
             D.Lista("Creditos").Add(registro);
             return R("Correcto", registro);

@@ -46,8 +46,6 @@ namespace Backend
             t["/Cambios/Consultas/MotivosCambio"] = s => R(DePedidos(s), new { Motivos = D.General["MotivosCambio"].Select(m => new { Id = (int)m[0], Nombre = (string)m[1] }) });
             t["/Cambios/Devoluciones/Registro"] = Devolucion;
             t["/Cambios/Consultas/Devoluciones"] = Devoluciones;
-            t["/Cambios/Consultas/CodigoTransferencia"] = CodigoTransferencia;
-            t["/Cambios/Actualizacion/CodigoTransferencia"] = s => { var b = Cuerpo(s); Quitar("CodigosTransferencia", "ClaveCliente", Txt(b, "ClaveCliente"), "Valido"); return Registrar("CodigosTransferencia", b, "Valido"); };
             t["/Clientes/Afiliacion/Registro"] = s => Afiliar(s, true);
             t["/Clientes/Afiliacion/ValidarPreAfiliacion"] = s => Afiliar(s, false);
             t["/Clientes/Afiliacion/Baja"] = BajaAfiliacion;
@@ -59,11 +57,11 @@ namespace Backend
         /// <summary>IServicioPedidos (checked for Correcto) sends the Header* markers; IServicioCambios (checked for Valido) does not.</summary>
         static string DePedidos(Solicitud s) => s.E("HeaderPlataforma") != null ? "Correcto" : "Valido";
 
-        static object Registrar(string lista, JObject registro, string estatus = "Correcto")
+        static object Registrar(string lista, JObject registro)
         {
             registro["Fecha"] = DateTime.Now;
             D.Agregar(lista, registro);
-            return R(estatus);
+            return R("Correcto");
         }
 
         static object Quitar(string lista, string campo, string valor, string estatus)
@@ -208,13 +206,12 @@ namespace Backend
             var b = Cuerpo(s);
             DateTime.TryParse(Txt(b, "FechaInicio"), out var ini);
             if (!DateTime.TryParse(Txt(b, "FechaFin"), out var fin)) fin = DateTime.MaxValue; else fin = fin.AddDays(1);
-            var devueltos = D.Lista("Devoluciones").SelectMany(d => d["Productos"]).ToList();
             return R("Correcto", new
             {
                 Ventas = Lineas(Txt(b, "ClienteId"), Txt(b, "UDN")).Where(x => (int)x.o["Estatus"] == 10 && (DateTime)x.o["FechaPedido"] >= ini && (DateTime)x.o["FechaPedido"] < fin).Select(x =>
                 {
                     var p = D.Producto((string)x.l["Code"]);
-                    var dev = devueltos.Where(d => Txt(d, "FolioVenta") == x.o["Folio"].ToString() && D.Producto(Txt(d, "ProductoId"))?["Code"]?.ToString() == (string)x.l["Code"]).Sum(d => Int(Txt(d, "Cantidad")));
+                    var dev = Devueltos(x.o["Folio"].ToString(), (string)x.l["Code"]);
                     return new
                     {
                         FolioVenta = (int)x.o["Folio"], FolioPago = (int?)x.o["FolioPago"], FechaVenta = (DateTime)x.o["FechaPedido"], FechaPago = (DateTime?)x.o["FechaPedido"], IdContacto = Int((string)x.l["ClaveContacto"]),
@@ -351,6 +348,10 @@ namespace Backend
 
         // ---- returns -------------------------------------------------------------------------------------------
 
+        /// <summary>Units of a product of a sale already returned.</summary>
+        static int Devueltos(string folio, string code) => D.Lista("Devoluciones").SelectMany(d => d["Productos"])
+            .Where(d => Txt(d, "FolioVenta") == folio && D.Producto(Txt(d, "ProductoId") ?? Txt(d, "CodeId"))?["Code"]?.ToString() == code).Sum(d => Math.Max(1, Int(Txt(d, "Cantidad"), 1)));
+
         static object Devolucion(Solicitud s)
         {
             var b = Cuerpo(s);
@@ -364,7 +365,12 @@ namespace Backend
                 var venta = vendidos.FirstOrDefault(x => x.o["Folio"].ToString() == Txt(p, "FolioVenta") && (string)x.l["Code"] == (D.Producto(Txt(p, "ProductoId") ?? Txt(p, "CodeId"))?["Code"]?.ToString()));
                 if (venta.l == null)
                     return Error("El producto " + Txt(p, "ProductoId") + " no pertenece a una venta pagada del folio " + Txt(p, "FolioVenta"));
-                importe += (decimal)venta.l["PrecioEspecial"] * Math.Max(1, Int(Txt(p, "Cantidad"), 1));
+                var cantidad = Math.Max(1, Int(Txt(p, "Cantidad"), 1));
+                if (Devueltos(Txt(p, "FolioVenta"), (string)venta.l["Code"]) + cantidad > (int)venta.l["Cantidad"])
+                    return Error("El producto " + Txt(p, "ProductoId") + " del folio " + Txt(p, "FolioVenta") + " ya fue devuelto");
+                p["ImporteUnitario"] = venta.l["PrecioEspecial"];
+                p["EstatusDevolucion"] = "EnProceso";
+                importe += (decimal)venta.l["PrecioEspecial"] * cantidad;
             }
             var id = (int)(D.NuevoFolio() % 1000000);
             var guia = (bool?)Val(b, "ProcesarConGuia") == true ? "DV" + id : null;
@@ -384,23 +390,11 @@ namespace Backend
                     DetalleDevolucion = d["Productos"].Select(p => new
                     {
                         ClaveProducto = Txt(p, "ProductoId"), ClaveTalla = Int(Txt(p, "TallaId")), Code = Txt(p, "CodeId"), Comentario = Txt(p["Defecto"], "Descripcion"),
-                        Defecto = 0, EstatusDevolucion = "EnProceso", FormaPago = 1, DescripcionFormaPago = "Tarjeta", ImporteUnitario = 0m, MotivoDevolucion = Int(Txt(p, "MotivoCambioId")),
+                        Defecto = 0, EstatusDevolucion = Txt(p, "EstatusDevolucion"), FormaPago = d["DatosTarjeta"] is JObject ? 1 : 0, DescripcionFormaPago = Txt(Val(d["DatosTarjeta"], "DatosTarjetaBancaria"), "TipoTarjeta"),
+                        ImporteUnitario = (decimal)p["ImporteUnitario"], MotivoDevolucion = Int(Txt(p, "MotivoCambioId")),
                         Unidades = Int(Txt(p, "Cantidad"), 1), FolioPedido = Int(Txt(p, "FolioVenta")), MetodoReembolso = "Monedero"
                     })
                 })
-            });
-        }
-
-        static object CodigoTransferencia(Solicitud s)
-        {
-            var c = D.Lista("CodigosTransferencia").FirstOrDefault(x => (string)x["ClaveCliente"] == s.Q("claveCliente"));
-            return R("Valido", new
-            {
-                CodigoTransferencia = new
-                {
-                    Registrado = c != null, AdmiteEdicion = true, EstatusCodigo = c != null ? 1 : 0, DescripcionEstatusCodigo = c != null ? "Registrado" : "Sin registrar",
-                    TipoTransferencia = Int((string)c?["TipoTransferencia"]), Codigo = (string)c?["Codigo"], UDN = s.Q("udn"), ClaveCliente = s.Q("claveCliente")
-                }
             });
         }
 

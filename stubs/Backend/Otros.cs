@@ -418,12 +418,12 @@ namespace Backend
             var pais = Int(Txt(b, "PaisId"), 1);
             var cliente = O("Id", id, "Email", correo, "Password", Cifrado.Claro(Txt(b, "Contrasena")),
                 "Nombre", Txt(b, "Nombre"), "ApellidoPaterno", Txt(b, "ApellidoPaterno"), "ApellidoMaterno", Txt(b, "ApellidoMaterno"),
-                "FechaNacimiento", DateTime.TryParse(Txt(b, "FechaNacimiento"), out var f) ? f.ToString("yyyy-MM-dd") : "2000-01-01", "Sexo", "Femenino",
+                "FechaNacimiento", DateTime.TryParse(Txt(b, "FechaNacimiento"), out var f) ? f.ToString("yyyy-MM-dd") : "2000-01-01",
                 "Telefono", Txt(b, "Telefono"), "TipoCliente", "Prospecto", "Estrella", false, "Escalera", false, "Descuento", "0",
                 "Domicilio", O("ClavePais", pais, "ClaveEstado", colonia?.e["Id"], "Estado", colonia?.e["Nombre"],
                     "ClaveCiudad", colonia?.c["Id"], "Ciudad", colonia?.c["Nombre"], "ClaveColonia", colonia?.k[0], "Colonia", colonia?.k[1],
                     "CodigoPostal", colonia?.k[2], "Calle", Txt(b, "Calle"), "Numero", Txt(b, "Numero")),
-                "Udns", new JArray(O("UDN", pais == 2 ? "0375" : "0101", "NombreUDN", sucursal["NombreSucursal"], "ClaveCliente", id.ToString(),
+                "Udns", new JArray(O("UDN", Txt(b, "SucursalId"), "NombreUDN", sucursal["NombreSucursal"], "ClaveCliente", id.ToString(),
                     "Zona", Catalogo.ZonaPais(pais), "Lat", decimal.Parse((string)sucursal["Lat"], System.Globalization.CultureInfo.InvariantCulture),
                     "Lng", decimal.Parse((string)sucursal["Lng"], System.Globalization.CultureInfo.InvariantCulture))));
             D.Agregar("Afiliaciones", cliente);

@@ -81,6 +81,7 @@ namespace NorvaTor.Tests.Jobs
             Assert.Equal("Del Carmen", (string)nueva["Domicilio"]["Colonia"]);
             Assert.Equal("Hidalgo", (string)nueva["Domicilio"]["Calle"]);
             Assert.Equal("Sucursal Coyoacán", (string)nueva["Udns"][0]["NombreUDN"]);
+            Assert.Equal("0002", (string)nueva["Udns"][0]["UDN"]);
             var configuracion = c.EstadoAfiliacion["Configuraciones"].Single(x => (string)x["ClienteId"] == (string)nueva["Id"]);
             Assert.Equal("0", (string)configuracion["Parametros"].Single(p => (string)p["Nombre"] == "Notificaciones")["Valor"]);
         }

@@ -453,10 +453,11 @@ namespace Backend
         static object Premia(string clave)
         {
             var ganado = (double)Pagados(clave, null).Where(o => ((DateTime)o["FechaPedido"]).ToString("yyyy-MM") == DateTime.Today.ToString("yyyy-MM")).SelectMany(o => o["Productos"]).Sum(l => (decimal)l["Importe"]);
-            const double meta = 10000;
+            var meta = (double)D.General["MetaPremia"];
+            // The request names no language: the month goes in the app's first language (the only one it allows in México, and its language until the customer picks another).
             return new
             {
-                earned = ganado, goal = meta, missing = Math.Max(0, meta - ganado), month = DateTime.Today.ToString("MMMM", new System.Globalization.CultureInfo("es-MX")),
+                earned = ganado, goal = meta, missing = Math.Max(0, meta - ganado), month = DateTime.Today.ToString("MMMM", new System.Globalization.CultureInfo((string)D.General["Idiomas"][0]["Culture"])),
                 percent = Math.Min(100, Math.Round(ganado * 100 / meta, 2)), progress = Math.Min(1, ganado / meta), update_date = DateTime.Now.ToString("dd/MM/yyyy HH:mm")
             };
         }
@@ -470,12 +471,11 @@ namespace Backend
                 case "ObtenerProgreso":
                     return Premia(clave);
                 case "ConsultarBeneficios":
-                    return new[] { new { mBeActivo = true, mBeTitulo = "Envío gratis", mBeSutitulo = "En compras mayores a $1,500", mBeDescripcion = "Tus pedidos llegan sin costo de envío.", mBeImagen = "http://imagenes.example/envio.png", mBeTelefono = "5555550000" },
-                                   new { mBeActivo = true, mBeTitulo = "Club de descuentos", mBeSutitulo = "Red de comercios", mBeDescripcion = "Descuentos en comercios afiliados.", mBeImagen = "http://imagenes.example/club.png", mBeTelefono = "5555550001" } };
+                    return D.General["Membresia"]["Beneficios"];
                 case "mostrarTerminodCondiciones":
-                    return "Términos y condiciones de la membresía: vigencia de un año a partir de la compra.";
+                    return (string)D.General["Membresia"]["Terminos"];
                 case "cargarConfig":
-                    return new { Latitud = "19.4326", Longitud = "-99.1332", campania = "1", telefonoRedDescuentos = "5555550001", webViewUrl = "http://tienda.example/membresia/red?campania=1" };
+                    return D.General["Membresia"]["Configuracion"];
                 case "showRegistro":
                     {
                         var b = Cuerpo(s);
@@ -485,14 +485,17 @@ namespace Backend
                     }
                 default:
                     {
-                        var (c, udn) = D.Cliente(clave);
-                        var pagado = Pagados(clave, null).SelectMany(o => o["Productos"]).Sum(l => (decimal)l["Importe"]);
-                        var activo = c != null && ((bool)c["Estrella"] || pagado > 0);
+                        // The customer's membership (bought DiasAtras days ago) is in force VigenciaMeses from the purchase.
+                        var (c, _) = D.Cliente(clave);
+                        var m = c?["Membresia"];
+                        var compra = DateTime.Today.AddDays(-((int?)m?["DiasAtras"] ?? 0));
+                        var vigencia = compra.AddMonths((int)D.General["Membresia"]["VigenciaMeses"]);
+                        var activo = m != null && vigencia > DateTime.Today;
                         return new
                         {
-                            Activo = activo, Nombre = c == null ? null : c["Nombre"] + " " + c["ApellidoPaterno"], ccliclave = activo ? clave : null, campania = 1, centroCosto = (string)udn?["UDN"],
-                            UdnAdquirioMembresia = (string)udn?["NombreUDN"], clubDescuentos = activo, MontoTotal = pagado.ToString("0.00"), mvtaFolio = activo ? "M" + clave : null,
-                            fechaCompra = DateTime.Today.AddMonths(-1).ToString("dd/MM/yyyy"), HoraCompra = "12:00", fechaVigencia = DateTime.Today.AddMonths(11).ToString("dd/MM/yyyy hh:mm:ss tt", new System.Globalization.CultureInfo("es-ES"))
+                            Activo = activo, Nombre = c == null ? null : c["Nombre"] + " " + c["ApellidoPaterno"], ccliclave = activo ? clave : null, campania = (int?)m?["Campania"] ?? 0, centroCosto = (string)m?["Udn"],
+                            UdnAdquirioMembresia = (string)c?["Udns"].FirstOrDefault(u => (string)u["UDN"] == (string)m?["Udn"])?["NombreUDN"], clubDescuentos = activo, MontoTotal = (string)m?["Monto"], mvtaFolio = (string)m?["Folio"],
+                            fechaCompra = m == null ? null : compra.ToString("dd/MM/yyyy"), HoraCompra = (string)m?["Hora"], fechaVigencia = m == null ? null : vigencia.ToString("dd/MM/yyyy hh:mm:ss tt", new System.Globalization.CultureInfo("es-ES"))
                         };
                     }
             }

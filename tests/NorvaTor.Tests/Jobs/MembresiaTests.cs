@@ -138,7 +138,8 @@ namespace NorvaTor.Tests.Jobs
             Assert.Contains("MiMembresia", tarjeta);
             Assert.Contains("txtNumero TextView \"100001\"", tarjeta);
             Assert.Contains("txtNombOficial TextView \"Ana López García\"", tarjeta);
-            Assert.Contains("txtFecha TextView \"" + DateTime.Today.AddMonths(11).ToString("dd/MMMM/yyyy", new System.Globalization.CultureInfo("es-ES")) + "\"", tarjeta);
+            // Ana's membership (clientes.json) was bought 30 days ago and lasts 12 months (general.json).
+            Assert.Contains("txtFecha TextView \"" + DateTime.Today.AddDays(-30).AddMonths(12).ToString("dd/MMMM/yyyy", new System.Globalization.CultureInfo("es-ES")) + "\"", tarjeta);
             Assert.Contains("Términos y condiciones de la membresía", tarjeta);
             Assert.Contains("textView1 TextView \"Envío gratis\"", c.Ana[1]);
             Assert.Contains("textView1 TextView \"Club de descuentos\"", c.Ana[1]);

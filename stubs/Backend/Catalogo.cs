@@ -46,6 +46,7 @@ namespace Backend
                 }
                 var nodo = Nodo(d["Id"] + "_" + pais + ":departamento", "productos", (string)d["Es"], (string)d["En"], 0, 1, "productos" + d["Id"], subs);
                 nodo["DetalleCarrusel"] = O("CarruselId", "Carrusel_" + d["Id"] + "_" + pais);
+                nodo["Imagen"] = d["Imagen"];
                 return nodo;
             }).Where(n => n["Items"].Any()));
             var consultas = new JArray(Nodo("datos_pers", "consultas", "Datos personales", "Personal data", 1, 1, "consultasdatos_pers"),

@@ -99,7 +99,7 @@ namespace Backend
                             "ClavesUDN", p["Udns"], "ClaveCatalogo", null,
                             "Titulo", Catalogo.Idiomas("Titulo", (string)p["Es"], (string)p["En"], "IdiomaId"),
                             "Descripcion", Catalogo.Idiomas("Descripcion", (string)p["DescEs"], (string)p["DescEn"], "IdiomaId"),
-                            "NombreImagen", new JArray(O("IdiomaId", 1, "Imagen", "promo" + p["IdPromocion"] + ".jpg")))))); 
+                            "NombreImagen", Catalogo.Idiomas("Imagen", (string)p["ImagenEs"], (string)p["ImagenEn"], "IdiomaId"))))); 
                     else if (nombre.StartsWith("menu_lateral_"))
                         doc = Catalogo.Menu(pais);
                     else if (nombre.StartsWith("Carrusel_") || nombre.StartsWith("Cate_"))

@@ -37,6 +37,17 @@ namespace NorvaTor.Tests.Jobs
         }
 
         [Fact]
+        public void UnConsumidorNoVeLasEntradasDeEstrellaYSuAyudaEsLaDelConsumidor()
+        {
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Login("fernanda@example.com", "Fer2024") +
+                "wait 3000\ntap btnCancelarOpcion\nmenu home\ndump\nitem list_slidermenu 10\ntap txtayuda\ndump"));
+            Assert.Contains("\"Cerrar sesión\"", p[0]);
+            Assert.DoesNotContain("\"Mis clientes\"", p[0]);
+            Assert.DoesNotContain("\"Premia\"", p[0]);
+            Assert.Contains("webview WebView url=http://tienda.example/ayuda/cf", p[1]);
+        }
+
+        [Fact]
         public void ConNumeroYFechaDeNacimientoEntraYAlCerrarSesionVuelveAlLogin()
         {
             var p = Telefono.Pantallas(Telefono.Ejecutar(AlLogin +

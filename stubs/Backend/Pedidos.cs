@@ -73,8 +73,11 @@ namespace Backend
                 "Zona", udn["Zona"], "Descuento", I((string)c["Descuento"]), "Pais", c["Domicilio"]["ClavePais"],
                 "Alternativas", new JArray());
             D.Agregar("Sesiones", sesion);
-            return R("Correcto", new { ClaveSesionPedido = (long)sesion["Clave"], TipoEntrega = c["DireccionEnvio"] != null || (bool)c["Estrella"] ? "Domicilio" : "Sucursal" });
+            return R("Correcto", new { ClaveSesionPedido = (long)sesion["Clave"], TipoEntrega = Entrega(c) });
         }
+
+        /// <summary>The customer's delivery method: home when a delivery address is kept or the customer is a star, else the branch.</summary>
+        public static string Entrega(JObject c) => c["DireccionEnvio"] != null || (bool)c["Estrella"] ? "Domicilio" : "Sucursal";
 
         static int I(string t) => int.TryParse(t, out int n) ? n : 0;
 
@@ -138,6 +141,7 @@ namespace Backend
                     o.Merge(O("TallaId", t, "TallaDescripcion", x, "UnidadesReservadas", n));
                     return o;
                 }));
+                r["Similares"] = faltan > 0 ? string.Join(",", Similares(p, (int)sesion["Pais"], null).Keys.Select(x => x["Code"])) : null;
                 resultado.Add(r);
             }
             return R("Correcto", O("PorcentajeDescuentoCliente", sesion["Descuento"], "Alternativas", resultado));
@@ -155,6 +159,20 @@ namespace Backend
             "DescripcionTalla", p["Tallas"].Select(x => (string)x).FirstOrDefault(x => Catalogo.ClaveTalla(x) == talla),
             "Cantidad", cantidad, "ClaveContacto", contacto, "Busqueda", busqueda);
 
+        /// <summary>The other products of the subcategory sold in the country that have a size in stock, each with its size (the one asked for when free).</summary>
+        static Dictionary<JObject, string> Similares(JObject p, int pais, string talla)
+        {
+            var tallas = new Dictionary<JObject, string>();
+            foreach (var x in D.Productos.Where(x => (string)x["Sub"] == (string)p["Sub"] && x != p && Catalogo.EnPais(x, pais)))
+            {
+                var libres = x["Tallas"].Select(t => (string)t).Where(t => Disponible(x, Catalogo.ClaveTalla(t)) > 0).ToList();
+                var libre = libres.Contains(talla) ? talla : libres.FirstOrDefault();
+                if (libre != null)
+                    tallas[x] = libre;
+            }
+            return tallas;
+        }
+
         static object ReservarSimilar(Solicitud s)
         {
             var b = Cuerpo(s);
@@ -165,14 +183,7 @@ namespace Backend
             int baseTalla = I(Txt(b, "ClaveTalla")), pedida = Math.Max(1, I(Txt(b, "UnidadesASolicitar")));
             var clave = p["Code"] + "/" + baseTalla;
             sesion["Alternativas"].Where(x => (string)x["Alternativa"] == clave && (string)x["Code"] != (string)p["Code"]).ToList().ForEach(x => x.Remove());
-            var tallas = new Dictionary<JObject, string>();
-            foreach (var x in D.Productos.Where(x => (string)x["Sub"] == (string)p["Sub"] && x != p && Catalogo.EnPais(x, (int)sesion["Pais"])))
-            {
-                var libres = x["Tallas"].Select(t => (string)t).Where(t => Disponible(x, Catalogo.ClaveTalla(t)) > 0).ToList();
-                var talla = libres.Contains(Txt(b, "DescripcionTalla")) ? Txt(b, "DescripcionTalla") : libres.FirstOrDefault();
-                if (talla != null)
-                    tallas[x] = talla;
-            }
+            var tallas = Similares(p, (int)sesion["Pais"], Txt(b, "DescripcionTalla"));
             var similares = tallas.Keys.ToList();
             var lucene = new JArray(O("EmpaquetadoProductos", Convert.ToBase64String(Documentos.Comprimir(
                 new JArray(similares.Select(x => Catalogo.ProductoBusqueda(x, (int)sesion["Pais"], (string)sesion["Zona"]))).ToString()))));
@@ -345,6 +356,8 @@ namespace Backend
             var total = subtotal - descuento - promocion + tax + flete;
             var cupones = new JArray(D.General["Cupones"].Where(x => (int)x["Pais"] == pais && total - flete >= (decimal)x["MontoMinimo"]).Select(x => O("TipoCupon", x["TipoCupon"],
                 "CantidadOtorgar", x["CantidadOtorgar"], "DiasVigencia", x["DiasVigencia"], "Descripcion", pais == 2 ? x["En"] : x["Es"])));
+            // One purchase order per set of folios: a new call replaces the pending one.
+            D.Lista("OrdenesCompra").Where(x => (string)x["EstatusOrden"] == "PagoPendiente" && x["Folios"].Any(f => pedidos.Any(o => (string)o["Folio"] == (string)f))).ToList().ForEach(x => x.Remove());
             var folioPago = D.NuevoFolio();
             var orden = O("FolioPago", folioPago, "Folios", new JArray(pedidos.Select(o => o["Folio"])),
                 "ClaveCliente", pedidos[0]["ClaveCliente"], "Udn", pedidos[0]["Udn"], "TotalPorPagar", total,
@@ -371,17 +384,18 @@ namespace Backend
             var forma = Txt(b, "FormaPago") ?? "TarjetaBancaria";
             var autorizacion = Txt(b, "CodigoAutorizacion") ?? Txt(b, "AutorizacionPaypal");
             var folioPago = Txt(b, "FolioPago");
-            if (forma == "PagoOxxo" || forma == "4")
+            var oxxo = forma == "PagoOxxo" || forma == "4";
+            if (oxxo)
                 autorizacion = autorizacion ?? Txt(Val(b, "OrdenCompra"), "Referencia");
             bool pagado;
-            pagado = forma == "PagoOxxo" || forma == "4"
+            pagado = oxxo
                 ? D.Lista("Oxxo").Any(x => (string)x["Referencia"] == autorizacion || (!string.IsNullOrEmpty(folioPago) && (string)x["FolioPago"] == folioPago))
                 : D.Lista("Cargos").Concat(D.Lista("PagosPayPal")).Concat(D.Lista("Creditos")).Any(x => !string.IsNullOrEmpty(autorizacion) && (string)x["CodigoAutorizacion"] == autorizacion && (bool?)x["Aprobado"] != false);
             if (!pagado)
                 return R("Correcto", new { EstatusCargoTarjeta = 2, FolioOrden = 0L }, "No existe un cargo aprobado con esa autorización");
             foreach (var o in pedidos)
             {
-                o["Estatus"] = forma == "PagoOxxo" || forma == "4" ? 9 : 10;
+                o["Estatus"] = oxxo ? 9 : 10;
                 o["FolioPago"] = folioPago;
                 o["FormaPago"] = forma;
                 o["Autorizacion"] = autorizacion;
@@ -391,7 +405,7 @@ namespace Backend
                 o["Cupones"] = Val(Val(b, "OrdenCompra"), "ListaPromocionesCupones");
             }
             var orden = D.Lista("OrdenesCompra").FirstOrDefault(x => x["Folios"].Any(f => (string)f == (string)pedidos[0]["Folio"]));
-            if (orden != null) orden["EstatusOrden"] = "Pagada";
+            if (orden != null && !oxxo) orden["EstatusOrden"] = "Pagada";
             return R("Correcto", new { EstatusCargoTarjeta = 1, FolioOrden = (long)pedidos[0]["Folio"], Fecha = DateTime.Now.ToString("dd/MM/yyyy HH:mm"), FechaLimitePago = DateTime.Today.AddDays(2).ToString("dd/MM/yyyy"), ReferenciaPago = autorizacion });
         }
 
@@ -574,12 +588,15 @@ namespace Backend
             if (monto <= 0 || monto > disponible)
                 return Error("Crédito disponible insuficiente: " + disponible);
             var codigo = I(Txt(b, "CodigoAutorizacion"));
+            // The code the credit service gave the customer, kept with the credit line.
+            if (codigo != I((string)D.Clientes["Creditos"].First(x => (string)x["ClaveCliente"] == cliente)["Codigo"]))
+                return Error("El código de autorización no es el que se te dio");
             if (D.Lista("Creditos").Any(x => (int)x["CodigoAutorizacion"] == codigo))
                 return Error("El código de autorización ya fue usado");
             var detalle = new JArray(Plan(monto, pagos));
             registro = O("NumeroAfiliacion", cliente, "CreditoSolicitado", monto, "NumeroPagos", pagos,
                 "ImportePorPago", detalle[0]["ImportePago"], "FechaPrimerPago", detalle.First["FechaDePago"], "FechaUltimoPago", detalle.Last["FechaDePago"],
-                "CodigoAutorizacion", codigo > 0 ? codigo : azar.Next(100000, 999999), "IdCredito", D.NuevoFolio(), "FechaSolicitud", DateTime.Now,
+                "CodigoAutorizacion", codigo, "IdCredito", D.NuevoFolio(), "FechaSolicitud", DateTime.Now,
                 "CreditoDisponible", disponible - monto, "Periodicidad", "Quincenal", "DetallePagos", detalle, "Aprobado", true);
             D.Lista("Creditos").Add(registro);
             return R("Correcto", registro);

@@ -81,6 +81,7 @@ namespace NorvaTor.Tests.Jobs
             Assert.Equal("Del Carmen", (string)nueva["Domicilio"]["Colonia"]);
             Assert.Equal("Hidalgo", (string)nueva["Domicilio"]["Calle"]);
             Assert.Equal("Sucursal Coyoacán", (string)nueva["Udns"][0]["NombreUDN"]);
+            Assert.Equal("0002", (string)nueva["Udns"][0]["UDN"]);
             var configuracion = c.EstadoAfiliacion["Configuraciones"].Single(x => (string)x["ClienteId"] == (string)nueva["Id"]);
             Assert.Equal("0", (string)configuracion["Parametros"].Single(p => (string)p["Nombre"] == "Notificaciones")["Valor"]);
         }
@@ -137,7 +138,8 @@ namespace NorvaTor.Tests.Jobs
             Assert.Contains("MiMembresia", tarjeta);
             Assert.Contains("txtNumero TextView \"100001\"", tarjeta);
             Assert.Contains("txtNombOficial TextView \"Ana López García\"", tarjeta);
-            Assert.Contains("txtFecha TextView \"" + DateTime.Today.AddMonths(11).ToString("dd/MMMM/yyyy", new System.Globalization.CultureInfo("es-ES")) + "\"", tarjeta);
+            // Ana's membership (clientes.json) was bought 30 days ago and lasts 12 months (general.json).
+            Assert.Contains("txtFecha TextView \"" + DateTime.Today.AddDays(-30).AddMonths(12).ToString("dd/MMMM/yyyy", new System.Globalization.CultureInfo("es-ES")) + "\"", tarjeta);
             Assert.Contains("Términos y condiciones de la membresía", tarjeta);
             Assert.Contains("textView1 TextView \"Envío gratis\"", c.Ana[1]);
             Assert.Contains("textView1 TextView \"Club de descuentos\"", c.Ana[1]);

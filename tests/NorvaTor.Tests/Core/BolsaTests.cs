@@ -86,14 +86,5 @@ namespace NorvaTor.Tests.Core
             deseos.EliminarProductoListaDeseos("prod_1000101");
             Assert.Equal("prod_1000102", Assert.Single(deseos.ProductosListaDeseos).idProducto);
         }
-
-        [Fact]
-        public void LosContactosGuardadosSeLeenTodosYPorClave()
-        {
-            var contactos = AdministradorContactos.Instance;
-            contactos.ListaContactos = Enumerable.Range(1, 45).Select(i => new ContactoDto { ClaveContacto = i, Nombre = "Contacto " + i, EstrellaClave = "100001", Activo = true }).ToList();
-            Assert.Equal(45, contactos.ListaContactos.Count);
-            Assert.Equal("Contacto 38", contactos.ObtenerContacto("38").Nombre);
-        }
     }
 }

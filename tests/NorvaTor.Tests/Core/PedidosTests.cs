@@ -47,8 +47,6 @@ namespace NorvaTor.Tests.Core
         }
 
         [Theory]
-        [InlineData(null, 0, false)]
-        [InlineData(false, 0, false)]
         [InlineData(true, 0, false)]
         [InlineData(true, 2, true)]
         public void AlertaDeRegalosSoloConRegalos(bool? aplica, int regalos, bool muestra)

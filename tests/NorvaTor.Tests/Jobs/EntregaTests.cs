@@ -9,7 +9,7 @@ namespace NorvaTor.Tests.Jobs
         // Carla (USA, home delivery, pays now) reserves a T-shirt and reaches the order summary; the app's country is given first.
         static string AlResumen(string pais) =>
             pais + "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail carla@example.com\ntype editTextcontrasena Carla2024\n" +
-            "tap BtnLoginCorreoAceptar\nwait 1000\nbutton positive\nbutton positive\n" + Telefono.PlayeraConfirmada + "button positive\nwait 1000\nbutton positive\nwait 1500\nbutton positive\nwait 1500\n";
+            "tap BtnLoginCorreoAceptar\nwait 1000\nbutton positive\nbutton positive\n" + Telefono.PlayeraConfirmada + "button positive\nwait 1500\nbutton positive\nwait 1500\n";
 
         [Fact]
         public void LaEntregaEnOficinaDeLaPaqueteriaSeEligePorCodigoPostalYQuedaEnElPedidoPagado()

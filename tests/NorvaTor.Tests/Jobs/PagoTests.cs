@@ -10,7 +10,7 @@ namespace NorvaTor.Tests.Jobs
         // Carla (USA, call-center branch: home delivery, pays now) orders a T-shirt and opens the card form.
         const string HastaLaTarjeta =
             "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail carla@example.com\ntype editTextcontrasena Carla2024\n" +
-            "tap BtnLoginCorreoAceptar\nwait 1000\nbutton positive\nbutton positive\n" + Telefono.PlayeraConfirmada + "button positive\nwait 1000\nbutton positive\nwait 1500\n" +
+            "tap BtnLoginCorreoAceptar\nwait 1000\nbutton positive\nbutton positive\n" + Telefono.PlayeraConfirmada + "button positive\nwait 1500\n" +
             "button positive\nwait 1500\ndump\ntap btnAceptarTarjeta\nwait 1500\ndump\nitem rvFormasPago 0 linearPedido\nwait 1500\n" +
             "type txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\ntype txtAnioVigenciaTarjeta 30\ntap ckVisa\n";
 

@@ -281,7 +281,7 @@ namespace NorvaTor.Core.Datos
 				try
 				{
 					MatchAllDocsQuery matchQ = new MatchAllDocsQuery();
-					var listaContactos = ObtenerDatos<ContactoDto>(matchQ, "IndiceNorvaTorContactos", int.MaxValue);
+					var listaContactos = ObtenerDatos<ContactoDto>(matchQ, "IndiceNorvaTorContactos", 30);
 					if (listaContactos != null)
 					{
 						return listaContactos;

@@ -271,7 +271,7 @@ namespace NorvaTor.Core.Negocio
             OXXOPAY = OxxoPay,
             VOLANA = Volana,
             MERCADOPAGO = MercadoPago,
-            Banorte = 6,
+            Banorte = TarjetaCredito,
             Credito = 7,
             PagarDespues = 8,
             MercadoPago = 5

@@ -346,7 +346,7 @@ namespace NorvaTor.Core.Negocio
                 Console.WriteLine("Error en AdministradorPedidos -> ValidarMostrarAlertaPremiosProgramaStellar: " + ex.Message);
             }
 
-            return false;
+            return true;
         }
 
         public void CrearPedidoActualDeSeguimiento()
@@ -1641,7 +1641,7 @@ namespace NorvaTor.Core.Negocio
                         ClaveContacto = alternativa.ClaveContacto.GetValueOrDefault(),
                         ClaveProducto = alternativa.ClaveProducto,
                         ClaveTalla = alternativa.ClaveTalla,
-                        Estatus = alternativa.Resultado == Enumerados.ResultadoReservadoAlternativa.MensajeSimilar ? Enumerados.ResultadoReservadoAlternativa.NegadoBusqueda : alternativa.Resultado
+                        Estatus = alternativa.Resultado
                     });
                 }
 

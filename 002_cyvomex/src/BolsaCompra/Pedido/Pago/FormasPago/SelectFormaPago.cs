@@ -115,7 +115,7 @@ namespace CyvoMex
                                 FragmentTransaction fragmentOxxoPay = (this.Activity ?? ZalvazoApp.ActividadActual).SupportFragmentManager.BeginTransaction();
                                 fragmentOxxoPay.SetCustomAnimations(Resource.Animation.slide_in_right, Resource.Animation.slide_out_left, Resource.Animation.slide_in_left, Resource.Animation.slide_out_right);
                                 fragmentOxxoPay.AddToBackStack(null);
-                                FragmentPagoTarjetaWeb fragmentOxxoPayContenedor = new FragmentPagoTarjetaWeb(Enumerados.TipoPago.Banorte, rutaPagoTarjeta);
+                                FragmentPagoTarjetaWeb fragmentOxxoPayContenedor = new FragmentPagoTarjetaWeb(Enumerados.TipoPago.TARJETA, rutaPagoTarjeta);
                                 fragmentOxxoPay.Replace(Resource.Id.fragment_container, fragmentOxxoPayContenedor, FragmentPagoTarjetaWeb.TAG);
                                 fragmentOxxoPay.Commit();
                             }

@@ -112,7 +112,7 @@ namespace AndroidX.Fragment.App
         protected override void OnResume() { base.OnResume(); }
         protected override void OnPostResume() { base.OnPostResume(); SupportFragmentManager.MoveTo(AndroidX.Fragment.App.FragmentManager.Resumed); }
         protected override void OnPause() { SupportFragmentManager.MoveTo(AndroidX.Fragment.App.FragmentManager.Started); base.OnPause(); }
-        protected override void OnStop() { SupportFragmentManager.MoveTo(AndroidX.Fragment.App.FragmentManager.Created); base.OnStop(); }
+        protected override void OnStop() { SupportFragmentManager.MoveTo(AndroidX.Fragment.App.FragmentManager.ActivityCreated); base.OnStop(); }
         protected override void OnDestroy() { SupportFragmentManager.MoveTo(AndroidX.Fragment.App.FragmentManager.None); base.OnDestroy(); }
 
         public override void OnBackPressed()

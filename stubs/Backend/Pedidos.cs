@@ -42,6 +42,7 @@ namespace Backend
             t["/Movil/PayPal/InformacionTransacion"] = s => TransaccionPayPal((string)Cuerpo(s)["IdPayment"]);
             t["/v1/payments/payment/*"] = s => TransaccionPayPal(s.Q("_1"));
             t["/FormasPago/PayPal/RealizarTransaccion"] = PagoPayPal;
+            t["/v1/payment_methods/paypal_accounts"] = AprobarPayPal;
             t["/FormasPago/PayPal/ObtenerToken"] = s => R("Correcto", null, Guid.NewGuid().ToString("N"));
             t["/FormasPago/Credito/OpcionesPago"] = OpcionesCredito;
             t["/FormasPago/Credito/Registrar"] = RegistrarCredito;
@@ -523,15 +524,29 @@ namespace Backend
             });
         }
 
+        /// <summary>The checkout's approval (Braintree's client API): a PayPal account of the data gets a one-use nonce for the charge.</summary>
+        static object AprobarPayPal(Solicitud s)
+        {
+            var cuenta = D.Clientes["PayPal"].FirstOrDefault(x => string.Equals((string)x["Cuenta"], Txt(Cuerpo(s), "Cuenta"), StringComparison.OrdinalIgnoreCase));
+            if (string.IsNullOrEmpty(s.E("Authorization")) || cuenta == null)
+                return Error("Cuenta PayPal no reconocida");
+            var nonce = Guid.NewGuid().ToString();
+            D.Agregar("NoncesPayPal", O("Nonce", nonce, "Cuenta", cuenta["Cuenta"]));
+            return R("Correcto", O("Nonce", nonce));
+        }
+
+        /// <summary>Charges the account that approved the nonce (used once) with its funds.</summary>
         static object PagoPayPal(Solicitud s)
         {
             var b = Cuerpo(s);
             var nonce = Txt(b, "PaymentMethodNonce") ?? "";
             var importe = Dec(b, "Amount");
-            var cuenta = D.Clientes["PayPal"].FirstOrDefault(x => nonce.IndexOf((string)x["Cuenta"], StringComparison.OrdinalIgnoreCase) >= 0 || nonce == "fake-valid-nonce");
-            string motivo = nonce == "" ? "Falta el nonce de PayPal" : cuenta == null ? "Cuenta PayPal no reconocida" : importe <= 0 ? "Importe inválido" : (decimal)cuenta["Fondos"] - D.Lista("PagosPayPal").Where(x => (string)x["Cuenta"] == (string)cuenta["Cuenta"]).Sum(x => (decimal)x["Importe"]) < importe ? "Fondos insuficientes en PayPal" : null;
+            var aprobado = D.Lista("NoncesPayPal").FirstOrDefault(x => (string)x["Nonce"] == nonce);
+            var cuenta = D.Clientes["PayPal"].FirstOrDefault(x => (string)x["Cuenta"] == (string)aprobado?["Cuenta"]);
+            string motivo = nonce == "" ? "Falta el nonce de PayPal" : cuenta == null ? "Nonce de PayPal no aprobado" : importe <= 0 ? "Importe inválido" : (decimal)cuenta["Fondos"] - D.Lista("PagosPayPal").Where(x => (string)x["Cuenta"] == (string)cuenta["Cuenta"]).Sum(x => (decimal)x["Importe"]) < importe ? "Fondos insuficientes en PayPal" : null;
             if (motivo != null)
                 return Error(motivo);
+            aprobado.Remove();
             var id = "PAY-" + Guid.NewGuid().ToString("N").Substring(0, 20).ToUpper();
             var pago = O("Id", id, "CodigoAutorizacion", id,
                 "Importe", importe, "Cuenta", cuenta["Cuenta"], "Aprobado", true, "Fecha", DateTime.Now.ToString("s"));

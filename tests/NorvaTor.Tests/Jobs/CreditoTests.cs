@@ -8,8 +8,8 @@ namespace NorvaTor.Tests.Jobs
     {
         // From the log-in to the credit (Volana) code dialog: a T-shirt is reserved, the order confirmed and paid now.
         static string HastaElCredito(string sesion) =>
-            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\n" + sesion + Telefono.PlayeraConfirmada + "tap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\nbutton positive\nwait 1500\n" +
-            "tap btnAceptarTarjeta\nwait 1500\ndump\nitem rvFormasPago 2 linearPedido\nwait 1000\n";
+            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\n" + sesion + Telefono.PlayeraConfirmada + Telefono.FormasDePago +
+            "dump\nitem rvFormasPago 2 linearPedido\nwait 1000\n";
 
         [Fact]
         public void AnaPagaSuPedidoConCreditoEnCuatroPagosYVeSuRecibo()
@@ -43,14 +43,15 @@ namespace NorvaTor.Tests.Jobs
         }
 
         [Fact]
-        public void UnMontoMayorQueElCreditoDisponibleSeRechazaConElMensajeDelServicio()
+        public void UnCodigoVacioPideOtroYUnMontoMayorQueElCreditoDisponibleSeRechazaConElMensajeDelServicio()
         {
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(HastaElCredito(
                 "type editTextMail elena@example.com\ntype editTextcontrasena Elena2024\ntap BtnLoginCorreoAceptar\nwait 1000\n") +
-                "type tiCodigoVolana 777\ntap btDialogoVolana\nwait 2000\ndump", carpeta));
-            Assert.Contains("dialog: AlertDialog \"Volana\" message=\"Crédito disponible insuficiente: 100\"", p[1]);
-            Assert.DoesNotContain("FragmentPagoCredito", p[1]);
+                "tap btDialogoVolana\ndump\ntype tiCodigoVolana 777\ntap btDialogoVolana\nwait 2000\ndump", carpeta));
+            Assert.Contains("tiCodigoVolana EditText error=\"Valor incorrecto\"", p[1]);
+            Assert.Contains("dialog: AlertDialog \"Volana\" message=\"Crédito disponible insuficiente: 100\"", p[2]);
+            Assert.DoesNotContain("FragmentPagoCredito", p[2]);
             var estado = Telefono.Estado(carpeta);
             Assert.Empty(estado["Creditos"]);
             Assert.Equal(9, (int)estado["Pedidos"].Single(o => (string)o["ClaveCliente"] == "600005")["Estatus"]);

@@ -15,11 +15,14 @@ namespace NorvaTor.Tests.Jobs
             "type txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\ntype txtAnioVigenciaTarjeta 30\ntap ckVisa\n";
 
         // Elena (México, home delivery) orders a T-shirt, picks "Pago con tarjeta" and fills the bank's web form.
+        const string FormaDelBanco = "web wvMetodosPago numero=4111111111111111&mes=12&anio=30&titular=Elena Diaz&cvv=";
         const string HastaLaFormaDelBanco =
             "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail elena@example.com\ntype editTextcontrasena Elena2024\n" +
-            "tap BtnLoginCorreoAceptar\nwait 1000\n" + Telefono.PlayeraConfirmada + "tap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\n" +
-            "button positive\nwait 1500\ntap btnAceptarTarjeta\nwait 1500\nitem rvFormasPago 1 linearPedido\nwait 2000\ndump\n" +
-            "web wvMetodosPago numero=4111111111111111&mes=12&anio=30&titular=Elena Diaz&cvv=";
+            "tap BtnLoginCorreoAceptar\nwait 1000\n" + Telefono.PlayeraConfirmada + Telefono.FormasDePago + "item rvFormasPago 1 linearPedido\nwait 2000\ndump\n" + FormaDelBanco;
+
+        // Ana (México) orders a T-shirt and opens PayPal's checkout from the payment forms.
+        static readonly string HastaPayPal = Telefono.Sesion("ana@example.com", "Ana12345") + "tap btnMetodoDomicilio\ntap btnActualizarTipo\nwait 1000\n" +
+            Telefono.PlayeraConfirmada + Telefono.FormasDePago + "item rvFormasPago 3 linearPedido\nwait 1000\ndump\n";
 
         [Fact]
         public void ElPedidoSePagaConTarjetaYQuedaPagado()
@@ -64,10 +67,10 @@ namespace NorvaTor.Tests.Jobs
         }
 
         [Fact]
-        public void EnMexicoLaFormaDelBancoCobraLaTarjetaYElSeguimientoMuestraElPedidoPagado()
+        public void EnMexicoLaFormaDelBancoCobraATresMesesYElReciboYElSeguimientoMuestranElPedidoPagado()
         {
             var carpeta = Telefono.Carpeta();
-            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaLaFormaDelBanco + "123\nwait 3000\ndump\ntap aceptar\nwait 1000\n" +
+            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaLaFormaDelBanco + "123&meses=3\nwait 3000\ndump\ntap aceptar\nwait 1000\ndump\n" +
                 "item list_slidermenu 5\nselect listView 1\nwait 2000\nitem listaConsulta 4\nwait 1500\ndump", carpeta));
             var estado = Telefono.Estado(carpeta);
             var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "600005");
@@ -75,26 +78,69 @@ namespace NorvaTor.Tests.Jobs
             var pedido = estado["Pedidos"].Single(o => (string)o["ClaveCliente"] == "600005");
             Assert.Contains("wvMetodosPago WebView url=http://pagos.example/tarjeta/", partes[0]);
             Assert.True((bool)cargo["Aprobado"]);
-            Assert.Equal((decimal)orden["TotalPorPagar"], (decimal)cargo["Importe"]);
+            // Banorte's 3 months (BancosMensualidades) carry a 4.5 % commission.
+            Assert.Equal("3", (string)cargo["Mensualidades"]);
+            Assert.Equal(Math.Round((decimal)orden["TotalPorPagar"] * 1.045m, 2), (decimal)cargo["Importe"]);
             Assert.Equal(10, (int)pedido["Estatus"]);
             Assert.Equal((string)cargo["CodigoAutorizacion"], (string)pedido["Autorizacion"]);
             Assert.Contains("DialogConfirmarPedido", partes[1]);
             Assert.Contains("foliopedido TextView \"Folio " + pedido["Folio"] + "\"", partes[1]);
-            Assert.Matches("lbl_nombre_estatus TextView \"Pagado\"\\s+lbl_productos_cantidad TextView \"1 piezas\"", partes[2]);
-            Assert.Contains("FragmentConsultasDetallePedidos", partes[2]);
-            Assert.Contains(" " + pedido["Folio"] + "\"", partes[2]);
+            Assert.Contains("FragmentConfirmarPago", partes[2]);
+            Assert.Contains("id_transaccion TextView \"" + cargo["CodigoAutorizacion"] + "\"", partes[2]);
+            Assert.Contains("folio TextView \"" + pedido["Folio"] + "\"", partes[2]);
+            Assert.Matches("fecha TextView \"\\w{3} \\d{2}, \\d{4}\"", partes[2]);
+            Assert.Contains("total TextView \"" + Telefono.Pesos((decimal)cargo["Importe"]) + "\"", partes[2]);
+            Assert.Matches("lbl_nombre_estatus TextView \"Pagado\"\\s+lbl_productos_cantidad TextView \"1 piezas\"", partes[3]);
+            Assert.Contains("FragmentConsultasDetallePedidos", partes[3]);
+            Assert.Contains(" " + pedido["Folio"] + "\"", partes[3]);
         }
 
         [Fact]
-        public void LaFormaDelBancoRechazaUnCodigoEquivocadoYLaAppMuestraElMotivo()
+        public void LaFormaDelBancoRechazaUnCodigoEquivocadoConSuMotivoYReintentarCobraLaTarjeta()
         {
             var carpeta = Telefono.Carpeta();
-            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaLaFormaDelBanco + "999\nwait 3000\ndump", carpeta));
+            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaLaFormaDelBanco + "999\nwait 3000\ndump\ntap reintentar\nwait 1000\n" + FormaDelBanco + "123\nwait 3000\ndump", carpeta));
             Assert.Contains("FragmentConfirmarPago", partes[1]);
             Assert.Contains("error_text TextView \"Código de seguridad incorrecto\"", partes[1]);
             var estado = Telefono.Estado(carpeta);
             Assert.Equal("Código de seguridad incorrecto", (string)estado["Cargos"].Single(x => (bool)x["Aprobado"] == false)["Motivo"]);
-            Assert.Null((string)estado["Pedidos"].Single(o => (string)o["ClaveCliente"] == "600005" && (int)o["Estatus"] == 9)["Autorizacion"]);
+            var cargo = estado["Cargos"].Single(x => (bool)x["Aprobado"]);
+            Assert.Equal((decimal)estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "600005")["TotalPorPagar"], (decimal)cargo["Importe"]);
+            var pedido = estado["Pedidos"].Single(o => (string)o["ClaveCliente"] == "600005");
+            Assert.Equal(10, (int)pedido["Estatus"]);
+            Assert.Equal((string)cargo["CodigoAutorizacion"], (string)pedido["Autorizacion"]);
+            Assert.Contains("foliopedido TextView \"Folio " + pedido["Folio"] + "\"", partes[2]);
+        }
+
+        [Fact]
+        public void AnaApruebaElPagoConSuCuentaPayPalYElReciboMuestraFolioYTotal()
+        {
+            var carpeta = Telefono.Carpeta();
+            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaPayPal + "type paypal_cuenta ana@example.com\ntap paypal_aprobar\nwait 3000\ndump", carpeta));
+            var estado = Telefono.Estado(carpeta);
+            var pago = estado["PagosPayPal"].Single();
+            var pedido = estado["Pedidos"].Single(o => (string)o["Autorizacion"] == (string)pago["Id"]);
+            var orden = estado["OrdenesCompra"].Last(x => x["Folios"].Any(f => (long)f == (long)pedido["Folio"]));
+            Assert.StartsWith("DropInActivity", partes[0]);
+            Assert.Equal("ana@example.com", (string)pago["Cuenta"]);
+            Assert.Equal((decimal)orden["TotalPorPagar"], (decimal)pago["Importe"]);
+            Assert.Equal(10, (int)pedido["Estatus"]);
+            Assert.Contains("FragmentConfirmarPago", partes[1]);
+            Assert.Contains("folio TextView \"" + pedido["Folio"] + "\"", partes[1]);
+            Assert.Contains("total TextView \"" + Telefono.Pesos((decimal)pago["Importe"]) + "\"", partes[1]);
+        }
+
+        [Fact]
+        public void CancelarElPagoPayPalDejaElPedidoSinPagarConElMensajeDeLaApp()
+        {
+            var carpeta = Telefono.Carpeta();
+            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaPayPal + "tap paypal_cancelar\nwait 1000\ndump", carpeta));
+            Assert.Contains("dialog: AlertDialog \"Procesando pago...\" message=\"La opción de pago fue rechazada\"", partes[1]);
+            Assert.DoesNotContain("Cargando...", partes[1]);
+            var estado = Telefono.Estado(carpeta);
+            Assert.Null(estado["PagosPayPal"]);
+            var folio = (long)estado["OrdenesCompra"].Last(x => (string)x["ClaveCliente"] == "100001")["Folios"].Single();
+            Assert.Equal(9, (int)estado["Pedidos"].Single(o => (long)o["Folio"] == folio)["Estatus"]);
         }
 
         [Fact]
@@ -103,10 +149,10 @@ namespace NorvaTor.Tests.Jobs
             var carpeta = Telefono.Carpeta();
             var pantalla = Telefono.Ejecutar(
                 "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail elena@example.com\ntype editTextcontrasena Elena2024\n" +
-                "tap BtnLoginCorreoAceptar\nwait 1000\n" + Telefono.PlayeraConfirmada + "tap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\n" +
-                "button positive\nwait 1500\ntap btnAceptarTarjeta\nwait 1500\ndump\nitem rvFormasPago 0 linearPedido\nwait 2000\ndump\nbutton positive\nwait 2000\ndump", carpeta);
+                "tap BtnLoginCorreoAceptar\nwait 1000\n" + Telefono.PlayeraConfirmada + Telefono.FormasDePago + "dump\nitem rvFormasPago 0 linearPedido\nwait 2000\ndump\nbutton positive\nwait 2000\ndump", carpeta);
             var partes = Telefono.Pantallas(pantalla);
             Assert.Contains("tv_FPagos TextView \"OXXO Pay\"", partes[0]);
+            Assert.Contains("tv_monto_Formapago TextView \"Pago máximo " + Telefono.Pesos(10000) + "\"", partes[0]);
             Assert.Contains("tv_FPagos TextView \"Pago con tarjeta\"", partes[0]);
             Assert.Contains("en efectivo en una tienda OXXO", partes[1]);
             Assert.Contains("FragmentOxxoPay", partes[2]);

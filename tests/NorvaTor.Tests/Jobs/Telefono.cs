@@ -41,8 +41,15 @@ namespace NorvaTor.Tests.Jobs
             "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\n" +
             "tap buttonaccion\nbutton positive\nwait 1000\ntap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\n";
 
+        /// <summary>After PlayeraConfirmada in México: the gift declined, the order paid now: the payment forms are shown.</summary>
+        public const string FormasDePago =
+            "tap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\nbutton positive\nwait 1500\ntap btnAceptarTarjeta\nwait 1500\n";
+
         /// <summary>An amount as the app shows it in the USA.</summary>
         public static string Dolares(JToken importe) => "$ " + ((decimal)importe).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "  USD";
+
+        /// <summary>An amount as the app shows it in México.</summary>
+        public static string Pesos(decimal importe) => "$ " + importe.ToString("#,0.00", System.Globalization.CultureInfo.InvariantCulture) + "  MXN";
 
         /// <summary>A fresh data folder for a device run whose backend state the test reads.</summary>
         public static string Carpeta() => Path.Combine(Path.GetTempPath(), "norvator-device-" + Guid.NewGuid().ToString("N"));

@@ -35,6 +35,9 @@ using AndroidX.Core.Content;
 using NorvaTor.Core.BL.FormasPago.Credito;
 using Android.Content.PM;
 using Plugin.Permissions;
+using CyvoMex.BolsaCompra.Pedido.Pago.Paypal;
+using Com.Braintreepayments.Api.Dropin;
+using Com.Braintreepayments.Api.Models;
 
 namespace CyvoMex
 {
@@ -141,6 +144,16 @@ namespace CyvoMex
                         var moneda = AdministradorComun.Instance.PaisActualNumerico == 1 ? "MXN" : "USD";
                         var merchantId = Rijndael.Decrypt(AdministradorComun.Instance.PaisActualNumerico == 1 ? AdministradorComun.Instance.ObtenerValorDeParametros("PayPalMerchantAccountIdMX") : AdministradorComun.Instance.ObtenerValorDeParametros("PayPalMerchantAccountIdUSA"));
                         var idAutorizacion = Rijndael.Decrypt(AdministradorComun.Instance.PaisActualNumerico == 1 ? AdministradorComun.Instance.ObtenerValorDeParametros("PayPalIdAuthorizationMX") : AdministradorComun.Instance.ObtenerValorDeParametros("PayPalIdAuthorizationUSA"));
+                        ZalvazoApp.actionPayPaResult = async (codigo, resultado, datos) =>
+                        {
+                            var nonce = resultado == Android.App.Result.Ok ? ((DropInResult)datos.GetParcelableExtra(DropInResult.ExtraDropInResult)).PaymentMethodNonce.Nonce : null;
+                            var respuesta = nonce == null ? null : await AdministradorFormasPagoPaypal.Instance.RegistroPagoPayPal(new RegistroPagoPaypalDto { PaymentMethodNonce = nonce, Amount = monto.Value, MerchantAccountId = merchantId });
+                            if (respuesta != null)
+                                await AndroidPayService.GuardarPago(respuesta);
+                            else
+                                OnError(new Java.Lang.Exception(resultado.ToString()));
+                        };
+                        ZalvazoApp.ActividadActual.StartActivityForResult(new DropInRequest().TokenizationKey(idAutorizacion).PaypalRequest(new PayPalRequest(monto.ToString()).CurrencyCode(moneda)).GetIntent(ZalvazoApp.ActividadActual), 3);
                         Dismiss();
                         break;
                     case Enumerados.TipoPago.OXXOPAY:
@@ -277,7 +290,7 @@ namespace CyvoMex
                                 fragmentVolanaPago.Commit();
                             } else
                             {
-                                textViewCodigo.SetError(((Context)this.Activity).GetString(Resource.String.valor_incorrecto),null);
+                                textViewCodigo.SetError(((Context)(this.Activity ?? ZalvazoApp.ActividadActual)).GetString(Resource.String.valor_incorrecto),null);
                                 textViewCodigo.RequestFocus();
                             }
                         };

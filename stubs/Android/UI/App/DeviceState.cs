@@ -130,40 +130,35 @@ namespace Android.App
 
         /// <summary>Requests the app waits on that the device can see being answered (the backend stand-in): busy, like a due message.</summary>
         public static Func<bool> RequestsBusy { get; set; }
-        /// <summary>How long background work alone (thread-pool workers busy beyond those busy when the app was last idle, no UI message)
-        /// keeps the app from being idle.</summary>
-        public static int BackgroundGraceMs { get; set; } = 1000;
-        static int workerBaseline;
-
-        static int BusyWorkers()
-        {
-            ThreadPool.GetMaxThreads(out var max, out _);
-            ThreadPool.GetAvailableThreads(out var free, out _);
-            return max - free;
-        }
-
         /// <summary>Sets the phone's language (values-xx resources follow it), e.g. "es" or "en".</summary>
         public static void SetLocale(string language) => Android.Content.Res.Resources.System.Configuration.Locale = new Java.Util.Locale(language);
 
         /// <summary>Runs the main loop until the app is idle: no message due within delayedMs, no running async-void handler, no request
-        /// being answered (RequestsBusy), no background work, and quietMs without activity. Returns false if still busy after timeoutMs. Must be called on the UI thread.</summary>
+        /// being answered (RequestsBusy), no work it started running on the thread pool, for quietMs, and then the thread pool has started
+        /// all work queued until then. Returns false if still busy after timeoutMs. Must be called on the UI thread.</summary>
         public static bool RunUntilIdle(int timeoutMs = 30000, int quietMs = 100, int delayedMs = 800)
         {
             var looper = Looper.MainLooper;
             if (!looper.IsCurrentThread) throw new InvalidOperationException("RunUntilIdle must run on the UI thread");
             var end = System.Environment.TickCount + timeoutMs;
             var quietSince = System.Environment.TickCount;
+            ManualResetEventSlim reached = null;
             while (System.Environment.TickCount - end < 0)
             {
-                if (looper.RunOne()) { quietSince = System.Environment.TickCount; continue; }
+                if (looper.RunOne()) { quietSince = System.Environment.TickCount; reached = null; continue; }
                 long next = looper.NextDelay();
-                bool busy = Volatile.Read(ref looper.PendingOperations) > 0 || (next >= 0 && next <= Math.Max(quietMs, delayedMs)) || RequestsBusy?.Invoke() == true;
-                int workers = BusyWorkers();
-                if (workers < workerBaseline) workerBaseline = workers;
-                bool background = workers > workerBaseline;
-                if (background && System.Environment.TickCount - quietSince < BackgroundGraceMs) { looper.Wait(10); continue; }
-                if (!busy && System.Environment.TickCount - quietSince >= quietMs) { workerBaseline = BusyWorkers(); return true; }
-                if (busy) quietSince = System.Environment.TickCount;
+                bool busy = Volatile.Read(ref looper.PendingOperations) > 0 || (next >= 0 && next <= Math.Max(quietMs, delayedMs)) || RequestsBusy?.Invoke() == true || Volatile.Read(ref Looper.Background) > 0;
+                if (busy) { quietSince = System.Environment.TickCount; reached = null; }
+                else if (System.Environment.TickCount - quietSince >= quietMs)
+                {
+                    // The pool's queue is first in, first out: once a mark queued now runs, nothing queued before it waits for a thread.
+                    if (reached == null)
+                    {
+                        var mark = reached = new ManualResetEventSlim();
+                        ThreadPool.UnsafeQueueUserWorkItem(_ => { mark.Set(); looper.Wake(); }, null);
+                    }
+                    else if (reached.IsSet) return true;
+                }
                 looper.Wait(Math.Min(quietMs, 20));
             }
             return false;

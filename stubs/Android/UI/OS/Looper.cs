@@ -24,6 +24,16 @@ namespace Android.OS
         long seq;
         internal int PendingOperations;
         internal long LastActivity = System.Environment.TickCount;
+        /// <summary>Thread-pool threads running work the UI thread started (tasks, continuations, awaits, work items and what those start
+        /// in turn): such work carries the UI thread's execution context, and so this mark. A thread of its own is left out: one started
+        /// from the app may be the runtime's timer thread, which lives on.</summary>
+        internal static int Background;
+        static readonly AsyncLocal<Looper> origin = new AsyncLocal<Looper>(c =>
+        {
+            if (c.ThreadContextChanged && Thread.CurrentThread.IsThreadPoolThread && (c.CurrentValue != null) != running)
+                Interlocked.Add(ref Background, (running = c.CurrentValue != null) ? 1 : -1);
+        });
+        [ThreadStatic] static bool running;
 
         Looper() { Thread = Thread.CurrentThread; }
 
@@ -57,6 +67,7 @@ namespace Android.OS
                 Prepare();
                 main = current;
                 main.Context = new UiSynchronizationContext(main);
+                origin.Value = main;
                 SynchronizationContext.SetSynchronizationContext(main.Context);
             }
         }

@@ -11,12 +11,12 @@ namespace NorvaTor.Tests.Jobs
         // Ana reserves a handbag and the black ankle boots size 23; the backend data has no stock of that size (only of sizes 24 and 25, and
         // of the brown boots of the same subcategory), so the boots go to search and the order screen lists them with their alternatives.
         static readonly string EnBusqueda = Telefono.Sesion("ana@example.com", "Ana12345") + "tap btnCancelarOpcion\nitem list_slidermenu 0\n" +
-            Agregar("3000101") + "back\nback\n" + Agregar("2000202") + "wait 500\nitem list_slidermenu 4\nwait 500\ntap buttonaccion\nbutton positive\n" +
-            "wait 1500\ntap btnOrderFooter\nwait 1000\n";
+            Agregar("3000101") + "back\nback\n" + Agregar("2000202") + "item list_slidermenu 4\ntap buttonaccion\nbutton positive\n" +
+            "tap btnOrderFooter\n";
 
-        const string Confirmar = "tap btnSearch\nwait 1500\ndump\ntap confirmarpedidobtn\nwait 1500\ntap btn_aplicar_stell\nwait 1000\nbutton positive\nwait 2000\ndump\n";
+        const string Confirmar = "tap btnSearch\ndump\ntap confirmarpedidobtn\ntap btn_aplicar_stell\nbutton positive\ndump\n";
 
-        static string Escoger(string boton) => "tap PrecioTotal\nwait 2500\ntap " + boton + "\ntap reservar\nwait 500\ndump\nbutton positive\nwait 1000\ndump\n" + Confirmar;
+        static string Escoger(string boton) => "tap PrecioTotal\ntap " + boton + "\ntap reservar\ndump\nbutton positive\ndump\n" + Confirmar;
 
         /// <summary>The products of Ana's new orders (code/size), reserved (status 9) and in search (status 1); no unit is left held in the session.</summary>
         static (string[] reservado, string[] busqueda) Pedidos(string carpeta)

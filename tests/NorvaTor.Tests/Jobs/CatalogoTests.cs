@@ -124,7 +124,7 @@ namespace NorvaTor.Tests.Jobs
             var db = Directory.CreateDirectory(Path.Combine(carpeta, "couchbase", "am-db.cblite2")).FullName;
             File.WriteAllText(Path.Combine(db, "ListaDeDeseos.json"), "{\"_id\":\"ListaDeDeseos\",\"_rev\":\"1-a\",\"Id\":\"ListaDeDeseos\",\"Type\":\"ListaDeDeseos\",\"Products\":[" +
                 string.Join(",", Enumerable.Range(9000001, 49).Select(i => "{\"idProducto\":\"" + i + "\"}")) + "]}");
-            var p = Telefono.Pantallas(Telefono.Ejecutar(ComoAna + Buscar("2000101") + "tap heartIcon\nwait 500\ndump\nback\n" + Buscar("3000101") +
+            var p = Telefono.Pantallas(Telefono.Ejecutar(ComoAna + Buscar("2000101") + "tap heartIcon\ndump\nback\n" + Buscar("3000101") +
                 "tap heartIcon\ndump", carpeta));
             Assert.Contains("heartIcon ImageView image=drawable/if_ic_wish_list_added_partes_sup_inf", p[0]);
             Assert.Contains("dialog: AlertDialog \"Lista de deseos\" message=\"Alcanzaste el máximo de 50 productos en tu lista\"", p[1]);

@@ -8,17 +8,17 @@ namespace NorvaTor.Tests.Jobs
     {
         // From the log-in to the credit (Volana) code dialog: a T-shirt is reserved, the order confirmed and paid now.
         static string HastaElCredito(string sesion) =>
-            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\n" + sesion + Telefono.PlayeraConfirmada + "tap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\nbutton positive\nwait 1500\n" +
-            "tap btnAceptarTarjeta\nwait 1500\ndump\nitem rvFormasPago 2 linearPedido\nwait 1000\n";
+            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\n" + sesion + Telefono.PlayeraConfirmada + "tap btn_noaplicar_stell\nbutton positive\nbutton positive\n" +
+            "tap btnAceptarTarjeta\ndump\nitem rvFormasPago 2 linearPedido\n";
 
         [Fact]
         public void AnaPagaSuPedidoConCreditoEnCuatroPagosYVeSuRecibo()
         {
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(HastaElCredito(
-                "type editTextMail ana@example.com\ntype editTextcontrasena Ana12345\ntap BtnLoginCorreoAceptar\ntap btnMetodoDomicilio\ntap btnActualizarTipo\nwait 1000\n") +
-                "type tiCodigoVolana 123456\ntap btDialogoVolana\nwait 2000\nitem lstPeriodoCredito 1 cbDiasSeleccionados\ndump\ntap btnConfirmarCredito\nwait 500\n" +
-                "button positive\nwait 3000\ndump", carpeta));
+                "type editTextMail ana@example.com\ntype editTextcontrasena Ana12345\ntap BtnLoginCorreoAceptar\ntap btnMetodoDomicilio\ntap btnActualizarTipo\n") +
+                "type tiCodigoVolana 123456\ntap btDialogoVolana\nitem lstPeriodoCredito 1 cbDiasSeleccionados\ndump\ntap btnConfirmarCredito\n" +
+                "button positive\ndump", carpeta));
             var estado = Telefono.Estado(carpeta);
             var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "100001");
             var credito = estado["Creditos"].Single();
@@ -47,8 +47,8 @@ namespace NorvaTor.Tests.Jobs
         {
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(HastaElCredito(
-                "type editTextMail elena@example.com\ntype editTextcontrasena Elena2024\ntap BtnLoginCorreoAceptar\nwait 1000\n") +
-                "type tiCodigoVolana 777\ntap btDialogoVolana\nwait 2000\ndump", carpeta));
+                "type editTextMail elena@example.com\ntype editTextcontrasena Elena2024\ntap BtnLoginCorreoAceptar\n") +
+                "type tiCodigoVolana 777\ntap btDialogoVolana\ndump", carpeta));
             Assert.Contains("dialog: AlertDialog \"Volana\" message=\"Crédito disponible insuficiente: 100\"", p[1]);
             Assert.DoesNotContain("FragmentPagoCredito", p[1]);
             var estado = Telefono.Estado(carpeta);

@@ -8,11 +8,8 @@ namespace NorvaTor.Tests.Jobs
     /// <summary>Returns of paid products (with defect photos or a paid return waybill) and the order-tracking cards that lead to paid orders, waybills and OXXO vouchers.</summary>
     public class DevolucionesTests
     {
-        static readonly string Carla = Login("carla@example.com", "Carla2024");
+        static readonly string Carla = Telefono.Sesion("carla@example.com", "Carla2024");
         const string Devolucion = "item list_slidermenu 5\nselect listView 3\ntap btnDevolucion\nselect spnMeses 1\nitem recyclerDevoluciones 0 checkDevolucion\n";
-
-        static string Login(string correo, string clave) =>
-            Telefono.Sesion(correo, clave) + "wait 3000\n";
 
         static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAAEklEQVR4nGP4z8CAFWEXHbQSACj/P8Fu7N9hAAAAAElFTkSuQmCC");
 
@@ -62,9 +59,9 @@ namespace NorvaTor.Tests.Jobs
         public void LaDevolucionPorTallaPagaLaGuiaConTarjetaYSeRegistraConGuia()
         {
             var carpeta = Path.Combine(Path.GetTempPath(), "norvator-ret-" + Guid.NewGuid().ToString("N"));
-            var p = Telefono.Pantallas(Telefono.Ejecutar(Carla + Devolucion + "select radioGroup 0\ntap btnGuardar\ntap btnAceptar\nwait 1000\ndump\n"
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Carla + Devolucion + "select radioGroup 0\ntap btnGuardar\ntap btnAceptar\ndump\n"
                 + "type txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\ntype txtAnioVigenciaTarjeta 30\ntype txtCodigoTarjeta 123\n"
-                + "tap btnAceptarConfir\nwait 2000\ndump\ntap btnAceptar\n"
+                + "tap btnAceptarConfir\ndump\ntap btnAceptar\n"
                 + "item list_slidermenu 5\nitem list_slidermenu 5\nselect listView 1\nitem listaConsulta 5\ndump", carpeta));
             Assert.Contains("lblPagoPor TextView \"$ 17.99  USD\"", p[0]);
             Assert.Contains("txtDescripcion TextView \"¿Confirmas la devolución?\"", p[1]);
@@ -86,7 +83,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void ElSeguimientoNombraCadaTarjetaYLosPagadosLlevanAlPedidoPagado()
         {
-            var p = Telefono.Pantallas(Telefono.Ejecutar(Login("ana@example.com", "Ana12345") + "tap btnCancelarOpcion\nitem list_slidermenu 5\nselect listView 1\nitem listaConsulta 3\ndump"));
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Telefono.Sesion("ana@example.com", "Ana12345") + "tap btnCancelarOpcion\nitem list_slidermenu 5\nselect listView 1\nitem listaConsulta 3\ndump"));
             var tarjetas = p[0].Substring(0, p[0].IndexOf("lvProductosPedidos"));
             var nombres = tarjetas.Split('\n').Where(l => l.Contains("lbl_nombre_estatus")).Select(l => l.Trim()).ToArray();
             Assert.Equal(new[] { "Reservados para ti", "En búsqueda", "Pendientes de pago", "Pagado" }.Select(n => "lbl_nombre_estatus TextView \"" + n + "\""), nombres);
@@ -98,7 +95,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void LosPendientesDePagoConOxxoMuestranLaReferenciaYAbrenLaFicha()
         {
-            var p = Telefono.Pantallas(Telefono.Ejecutar(Login("beto@example.com", "Beto2024") + "tap btnCancelarOpcion\nitem list_slidermenu 5\nselect listView 1\nitem listaConsulta 2\ndump\n"
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Telefono.Sesion("beto@example.com", "Beto2024") + "tap btnCancelarOpcion\nitem list_slidermenu 5\nselect listView 1\nitem listaConsulta 2\ndump\n"
                 + "item lvProductosPedidos 0 txtReferenciaPedido\ndump"));
             Assert.Contains("txtReferenciaPedido TextView \"93000000400007\"", p[0]);
             Assert.Contains("txtCostoProductoCatalogo TextView \"$ 559.20  MXN\"", p[0]);

@@ -9,17 +9,17 @@ namespace NorvaTor.Tests.Jobs
         // Carla (USA, home delivery, pays now) reserves a T-shirt and reaches the order summary; the app's country is given first.
         static string AlResumen(string pais) =>
             pais + "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail carla@example.com\ntype editTextcontrasena Carla2024\n" +
-            "tap BtnLoginCorreoAceptar\nwait 1000\nbutton positive\nbutton positive\n" + Telefono.PlayeraConfirmada + "button positive\nwait 1000\nbutton positive\nwait 1500\nbutton positive\nwait 1500\n";
+            "tap BtnLoginCorreoAceptar\nbutton positive\nbutton positive\n" + Telefono.PlayeraConfirmada + "button positive\nbutton positive\nbutton positive\n";
 
         [Fact]
         public void LaEntregaEnOficinaDeLaPaqueteriaSeEligePorCodigoPostalYQuedaEnElPedidoPagado()
         {
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(AlResumen("select select_pais_spinner 1\n") +
-                "select spnUdns 1\nwait 2000\ndump\ntype popup_ocurreCP 06000\ntap popup_buscarDir\nwait 1000\ndump\nbutton positive\n" +
-                "type popup_ocurreCP 90057\ntap popup_buscarDir\nwait 1000\ndump\nitem popup_recycler_ocurre 0 item_sucursal_recicler\nwait 2000\ndump\n" +
-                "tap btnAceptarTarjeta\nwait 1500\nitem rvFormasPago 0 linearPedido\nwait 1500\ntype txtNumeroTarjeta 4111111111111111\n" +
-                "type txtMesVigenciaTarjeta 12\ntype txtAnioVigenciaTarjeta 30\ntap ckVisa\ntype txtCodigoTarjeta 123\ntap btnAceptarConfir\nwait 2000\ndump", carpeta));
+                "select spnUdns 1\ndump\ntype popup_ocurreCP 06000\ntap popup_buscarDir\ndump\nbutton positive\n" +
+                "type popup_ocurreCP 90057\ntap popup_buscarDir\ndump\nitem popup_recycler_ocurre 0 item_sucursal_recicler\ndump\n" +
+                "tap btnAceptarTarjeta\nitem rvFormasPago 0 linearPedido\ntype txtNumeroTarjeta 4111111111111111\n" +
+                "type txtMesVigenciaTarjeta 12\ntype txtAnioVigenciaTarjeta 30\ntap ckVisa\ntype txtCodigoTarjeta 123\ntap btnAceptarConfir\ndump", carpeta));
             Assert.Contains("DialogoSeleccionSucursalOcurre", p[1]);
             Assert.True(p[1].IndexOf("\"DHL Service Point Downtown\"") < p[1].IndexOf("\"Estafeta Ocurre Westlake\""));
             Assert.Contains("message=\"Código postal no encontrado\"", p[2]);
@@ -38,7 +38,7 @@ namespace NorvaTor.Tests.Jobs
         public void CambiarDePaqueteriaCambiaElFleteYElTotalDeLaOrden()
         {
             var carpeta = Telefono.Carpeta();
-            var p = Telefono.Pantallas(Telefono.Ejecutar(AlResumen("") + "tap btnPaqueteria\nwait 500\ndump\nitem rvPaqueterias 1 linearPaqueterias\nwait 2000\ndump", carpeta));
+            var p = Telefono.Pantallas(Telefono.Ejecutar(AlResumen("") + "tap btnPaqueteria\ndump\nitem rvPaqueterias 1 linearPaqueterias\ndump", carpeta));
             Assert.Contains("tvPaqueterias TextView \"DHL\"", p[0]);
             var orden = Telefono.Estado(carpeta)["OrdenesCompra"].Last(x => (string)x["ClaveCliente"] == "400003");
             Assert.Equal("DHL", (string)orden["Paqueteria"]["Nombre"]);
@@ -55,7 +55,7 @@ namespace NorvaTor.Tests.Jobs
             var p = Telefono.Pantallas(Telefono.Ejecutar(
                 "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
                 "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\n" + Telefono.PlayeraConfirmada +
-                "tap btn_aplicar_stell\nwait 1000\nbutton positive\nwait 1500\ndump\ntap imgPasoChekInSelf\nwait 3000\ndump", carpeta));
+                "tap btn_aplicar_stell\nbutton positive\ndump\ntap imgPasoChekInSelf\ndump", carpeta));
             Assert.Contains("imgPasoChekInSelf Button \"Recoge en tienda\"", p[0]);
             Assert.Contains("FragmentClickCollect", p[1]);
             Assert.Contains("webView WebView url=http://tienda.example/clickcollect", p[1]);

@@ -39,7 +39,7 @@ namespace NorvaTor.Tests.Jobs
             segundaEntrada = new Lazy<string[]>(() =>
             {
                 var previa = afiliacion.Value;
-                return Dumps(Telefono.Ejecutar("dump\ntap cancelar\nitem list_slidermenu 10\nitem listView 1\nwait 2000\ndump\nitem listView 2\ndump\n" +
+                return Dumps(Telefono.Ejecutar("dump\ntap cancelar\nitem list_slidermenu 10\nitem listView 1\ndump\nitem listView 2\ndump\n" +
                     "item list_slidermenu 5\nitem listView 0\nmenu btn_delete_acc\ntap btnEliminarCuenta\nbutton positive\ndump", Carpeta));
             });
             // A star customer: card, benefits, discount map, Premia, language (refused in México), written feedback, account deletion (refused).

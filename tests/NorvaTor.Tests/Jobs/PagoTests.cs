@@ -10,22 +10,22 @@ namespace NorvaTor.Tests.Jobs
         // Carla (USA, call-center branch: home delivery, pays now) orders a T-shirt and opens the card form.
         const string HastaLaTarjeta =
             "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail carla@example.com\ntype editTextcontrasena Carla2024\n" +
-            "tap BtnLoginCorreoAceptar\nwait 1000\nbutton positive\nbutton positive\n" + Telefono.PlayeraConfirmada + "button positive\nwait 1000\nbutton positive\nwait 1500\n" +
-            "button positive\nwait 1500\ndump\ntap btnAceptarTarjeta\nwait 1500\ndump\nitem rvFormasPago 0 linearPedido\nwait 1500\n" +
+            "tap BtnLoginCorreoAceptar\nbutton positive\nbutton positive\n" + Telefono.PlayeraConfirmada + "button positive\nbutton positive\n" +
+            "button positive\ndump\ntap btnAceptarTarjeta\ndump\nitem rvFormasPago 0 linearPedido\n" +
             "type txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\ntype txtAnioVigenciaTarjeta 30\ntap ckVisa\n";
 
         // Elena (México, home delivery) orders a T-shirt, picks "Pago con tarjeta" and fills the bank's web form.
         const string HastaLaFormaDelBanco =
             "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail elena@example.com\ntype editTextcontrasena Elena2024\n" +
-            "tap BtnLoginCorreoAceptar\nwait 1000\n" + Telefono.PlayeraConfirmada + "tap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\n" +
-            "button positive\nwait 1500\ntap btnAceptarTarjeta\nwait 1500\nitem rvFormasPago 1 linearPedido\nwait 2000\ndump\n" +
+            "tap BtnLoginCorreoAceptar\n" + Telefono.PlayeraConfirmada + "tap btn_noaplicar_stell\nbutton positive\n" +
+            "button positive\ntap btnAceptarTarjeta\nitem rvFormasPago 1 linearPedido\ndump\n" +
             "web wvMetodosPago numero=4111111111111111&mes=12&anio=30&titular=Elena Diaz&cvv=";
 
         [Fact]
         public void ElPedidoSePagaConTarjetaYQuedaPagado()
         {
             var carpeta = Telefono.Carpeta();
-            var pantalla = Telefono.Ejecutar(HastaLaTarjeta + "type txtCodigoTarjeta 123\ntap btnAceptarConfir\nwait 2000\ndump", carpeta);
+            var pantalla = Telefono.Ejecutar(HastaLaTarjeta + "type txtCodigoTarjeta 123\ntap btnAceptarConfir\ndump", carpeta);
             var partes = Telefono.Pantallas(pantalla);
             var estado = Telefono.Estado(carpeta);
             var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "400003");
@@ -51,7 +51,7 @@ namespace NorvaTor.Tests.Jobs
         public void ElBancoRechazaUnCodigoEquivocadoYLaAppMuestraSuMensajeConReintentar()
         {
             var carpeta = Telefono.Carpeta();
-            var pantalla = Telefono.Ejecutar(HastaLaTarjeta + "type txtCodigoTarjeta 999\ntap btnAceptarConfir\nwait 2000\ndump", carpeta);
+            var pantalla = Telefono.Ejecutar(HastaLaTarjeta + "type txtCodigoTarjeta 999\ntap btnAceptarConfir\ndump", carpeta);
             var ultima = pantalla.Substring(pantalla.LastIndexOf("activity:"));
             Assert.Contains("FragmentConfirmarPago", ultima);
             Assert.Contains("error_text TextView \"Código de seguridad incorrecto\"", ultima);
@@ -67,8 +67,8 @@ namespace NorvaTor.Tests.Jobs
         public void EnMexicoLaFormaDelBancoCobraLaTarjetaYElSeguimientoMuestraElPedidoPagado()
         {
             var carpeta = Telefono.Carpeta();
-            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaLaFormaDelBanco + "123\nwait 3000\ndump\ntap aceptar\nwait 1000\n" +
-                "item list_slidermenu 5\nselect listView 1\nwait 2000\nitem listaConsulta 4\nwait 1500\ndump", carpeta));
+            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaLaFormaDelBanco + "123\ndump\ntap aceptar\n" +
+                "item list_slidermenu 5\nselect listView 1\nitem listaConsulta 4\ndump", carpeta));
             var estado = Telefono.Estado(carpeta);
             var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "600005");
             var cargo = estado["Cargos"].Single();
@@ -89,7 +89,7 @@ namespace NorvaTor.Tests.Jobs
         public void LaFormaDelBancoRechazaUnCodigoEquivocadoYLaAppMuestraElMotivo()
         {
             var carpeta = Telefono.Carpeta();
-            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaLaFormaDelBanco + "999\nwait 3000\ndump", carpeta));
+            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaLaFormaDelBanco + "999\ndump", carpeta));
             Assert.Contains("FragmentConfirmarPago", partes[1]);
             Assert.Contains("error_text TextView \"Código de seguridad incorrecto\"", partes[1]);
             var estado = Telefono.Estado(carpeta);
@@ -103,8 +103,8 @@ namespace NorvaTor.Tests.Jobs
             var carpeta = Telefono.Carpeta();
             var pantalla = Telefono.Ejecutar(
                 "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail elena@example.com\ntype editTextcontrasena Elena2024\n" +
-                "tap BtnLoginCorreoAceptar\nwait 1000\n" + Telefono.PlayeraConfirmada + "tap btn_noaplicar_stell\nwait 1000\nbutton positive\nwait 1500\n" +
-                "button positive\nwait 1500\ntap btnAceptarTarjeta\nwait 1500\ndump\nitem rvFormasPago 0 linearPedido\nwait 2000\ndump\nbutton positive\nwait 2000\ndump", carpeta);
+                "tap BtnLoginCorreoAceptar\n" + Telefono.PlayeraConfirmada + "tap btn_noaplicar_stell\nbutton positive\n" +
+                "button positive\ntap btnAceptarTarjeta\ndump\nitem rvFormasPago 0 linearPedido\ndump\nbutton positive\ndump", carpeta);
             var partes = Telefono.Pantallas(pantalla);
             Assert.Contains("tv_FPagos TextView \"OXXO Pay\"", partes[0]);
             Assert.Contains("tv_FPagos TextView \"Pago con tarjeta\"", partes[0]);

@@ -11,8 +11,8 @@ namespace NorvaTor.Tests.Jobs
         const string BolsaReservada =
             "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
             "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
-            "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\ntap agregarABolsaButton\n" +
-            "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\ndump\n" +
+            "item expandable_list_view_main_categories 1\nwait 500\nitem gridView2 0\ntap agregarABolsaButton\n" +
+            "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nitem list_slidermenu 4\ndump\n" +
             "tap buttonaccion\nbutton positive\nwait 1000\ndump\n";
 
         [Fact]
@@ -20,7 +20,7 @@ namespace NorvaTor.Tests.Jobs
         {
             var carpeta = Telefono.Carpeta();
             var pantalla = Telefono.Ejecutar(BolsaReservada +
-                "tap btnOrderFooter\nwait 1000\ndump\ntap confirmarpedidobtn\nwait 1000\ndump\ntap btn_aplicar_stell\nwait 1000\nbutton positive\nwait 1500\ndump", carpeta);
+                "tap btnOrderFooter\ndump\ntap confirmarpedidobtn\ndump\ntap btn_aplicar_stell\nbutton positive\ndump", carpeta);
             var partes = Telefono.Pantallas(pantalla);
             Assert.Contains("numeroproductos TextView \"1 producto\"", partes[0]);
             Assert.Contains("Numero TextView \"M\"", partes[0]);
@@ -45,7 +45,7 @@ namespace NorvaTor.Tests.Jobs
         public void VolverConUnPedidoEnCursoPreguntaYLoCancelaEnElServidor()
         {
             var carpeta = Telefono.Carpeta();
-            var pantalla = Telefono.Ejecutar(BolsaReservada + "back\ndump\nbutton positive\nwait 1000\ndump", carpeta);
+            var pantalla = Telefono.Ejecutar(BolsaReservada + "back\ndump\nbutton positive\ndump", carpeta);
             var partes = Telefono.Pantallas(pantalla);
             Assert.Contains("message=\"¿Deseas cancelar el pedido?\"", partes[2]);
             Assert.Contains("MainBannersFragment", partes[3]);
@@ -58,20 +58,20 @@ namespace NorvaTor.Tests.Jobs
         const string BolsaPorCliente =
             "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
             "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
-            "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\n" +
-            "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\n" +
-            "tap agregarABolsaButton\nitem lv_clientes_bolsa 1\nselect product_seek 3\ntap btn_aceptar_dialog\nwait 500\n" +
-            "tap agregarABolsaButton\nitem lv_clientes_bolsa 1\nselect product_seek 1\ntap btn_aceptar_dialog\nwait 500\n" +
-            "item list_slidermenu 4\nwait 1000\ndump\nitem lvVistaLista 0 checkRowContacto\ntap btn_agregarcliente\nwait 1000\n";
+            "item expandable_list_view_main_categories 1\nwait 500\nitem gridView2 0\n" +
+            "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\n" +
+            "tap agregarABolsaButton\nitem lv_clientes_bolsa 1\nselect product_seek 3\ntap btn_aceptar_dialog\n" +
+            "tap agregarABolsaButton\nitem lv_clientes_bolsa 1\nselect product_seek 1\ntap btn_aceptar_dialog\n" +
+            "item list_slidermenu 4\ndump\nitem lvVistaLista 0 checkRowContacto\ntap btn_agregarcliente\n";
 
         [Fact]
         public void EnLaBolsaSeCambiaLaCantidadYSeBorraUnProductoYSeReservaLoQueQueda()
         {
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(BolsaPorCliente +
-                "item figuras_recyclerView 1 LinearRecyclerHolder\ntap numberPlusButton\ntap numberPlusButton\ntap btn_aceptarDetalle\nwait 1000\ndump\n" +
-                "item figuras_recyclerView 1 checkRow\nmenu action_delete_products\nbutton positive\nwait 500\nitem figuras_recyclerView 0 checkRow\ndump\n" +
-                "tap buttonaccion\nbutton positive\nwait 1000\ndump", carpeta));
+                "item figuras_recyclerView 1 LinearRecyclerHolder\ntap numberPlusButton\ntap numberPlusButton\ntap btn_aceptarDetalle\ndump\n" +
+                "item figuras_recyclerView 1 checkRow\nmenu action_delete_products\nbutton positive\nitem figuras_recyclerView 0 checkRow\ndump\n" +
+                "tap buttonaccion\nbutton positive\ndump", carpeta));
             var precio = System.Text.RegularExpressions.Regex.Match(p[0], "totalContacto TextView \"\\$ ([0-9.]+)  MXN").Groups[1].Value;
             var triple = (3 * decimal.Parse(precio, System.Globalization.CultureInfo.InvariantCulture)).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
             Assert.Contains("countContacto TextView \"2 productos\"", p[0]);
@@ -99,9 +99,9 @@ namespace NorvaTor.Tests.Jobs
             "type edtAfiliacionCalle Hidalgo\ntype edtAfiliacionNumero 12\ntype edtAfiliacionTelefono 5512345678\n" +
             "tap FramentAfiliacionBtnSiguiente\ntap FramentAfiliacionBtnSiguiente\ntap checkBoxTerminos\ntap FramentAfiliacionBtnSiguiente\n" +
             "tap BtnNavegarApp\nbutton negative\nbutton positive\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
-            "item expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\ntap agregarABolsaButton\n" +
-            "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\n" +
-            "tap buttonaccion\nwait 500\n";
+            "item expandable_list_view_main_categories 1\nwait 500\nitem gridView2 0\ntap agregarABolsaButton\n" +
+            "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nitem list_slidermenu 4\n" +
+            "tap buttonaccion\n";
 
         // The app asks the birth date before reserving: empty is refused, a wrong one ends the session.
         [Fact]
@@ -109,7 +109,7 @@ namespace NorvaTor.Tests.Jobs
         {
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(AfiliadaReserva + "dump\ntap btnFechaNacimientoAceptar\ndump\nbutton positive\n" +
-                "type dobDateMonth 1\ntype dobMonth 2\ntype dobYear 1990\ntap btnFechaNacimientoAceptar\nwait 500\ndump\nbutton positive\nwait 1000\ndump", carpeta));
+                "type dobDateMonth 1\ntype dobMonth 2\ntype dobYear 1990\ntap btnFechaNacimientoAceptar\ndump\nbutton positive\ndump", carpeta));
             Assert.Contains("dobDateMonth EditText", p[0]);
             Assert.Contains("message=\"Escribe tu fecha de nacimiento\"", p[1]);
             Assert.Contains("AlertDialog \"Seguridad\" message=\"Has superado el número de intentos\"", p[2]);
@@ -122,7 +122,7 @@ namespace NorvaTor.Tests.Jobs
         {
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(AfiliadaReserva +
-                "type dobDateMonth 10\ntype dobMonth 4\ntype dobYear 1998\ntap btnFechaNacimientoAceptar\nwait 500\nbutton positive\nwait 1000\ndump", carpeta));
+                "type dobDateMonth 10\ntype dobMonth 4\ntype dobYear 1998\ntap btnFechaNacimientoAceptar\nbutton positive\ndump", carpeta));
             Assert.Contains("Reservados ( 1 )", p[0]);
             Assert.Single(Telefono.Estado(carpeta)["Sesiones"].Single()["Alternativas"]);
         }
@@ -135,11 +135,11 @@ namespace NorvaTor.Tests.Jobs
             var p = Telefono.Pantallas(Telefono.Ejecutar(
                 "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
                 "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
-                "item expandable_list_view_main_categories 2\nwait 4000\nitem gridView2 0\nwait 1000\n" +
-                "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 1\ntap btn_aceptar_dialog\nwait 500\n" +
-                "item list_slidermenu 4\nwait 500\ntap buttonaccion\nbutton positive\nwait 1000\ntap btnOrderFooter\nwait 1000\n" +
-                "tap confirmarpedidobtn\nwait 1000\ntap btn_noaplicar_stell\nwait 1000\ndump\ntap rbTwoAlternativa\ntap btn_aplicar_stell_dosalter\n" +
-                "wait 1000\ndump\ntap menos\ntap button_aceptar\nwait 1000\nbutton positive\nwait 1500\ndump", carpeta));
+                "item expandable_list_view_main_categories 2\nwait 500\nitem gridView2 0\n" +
+                "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 1\ntap btn_aceptar_dialog\n" +
+                "item list_slidermenu 4\ntap buttonaccion\nbutton positive\ntap btnOrderFooter\n" +
+                "tap confirmarpedidobtn\ntap btn_noaplicar_stell\ndump\ntap rbTwoAlternativa\ntap btn_aplicar_stell_dosalter\n" +
+                "dump\ntap menos\ntap button_aceptar\nbutton positive\ndump", carpeta));
             Assert.Contains("ProductoStellar_DosAlternativas", p[0]);
             Assert.Contains("tvtextoStell TextView \"Elige una alternativa por $ 5.00  MXN\"", p[0]);
             Assert.Contains("ProductoStellar_Individual_Varios", p[1]);

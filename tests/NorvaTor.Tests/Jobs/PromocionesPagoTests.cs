@@ -13,12 +13,12 @@ namespace NorvaTor.Tests.Jobs
             var carpeta = Telefono.Carpeta();
             var salida = Telefono.Ejecutar(
                 "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail carla@example.com\ntype editTextcontrasena Carla2024\n" +
-                "tap BtnLoginCorreoAceptar\nwait 1000\nbutton positive\nbutton positive\nitem list_slidermenu 0\ntype search_src_text 3000102\\n\nwait 1000\n" +
-                "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 1\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\n" +
-                "tap buttonaccion\nbutton positive\nwait 1000\ntap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\nbutton positive\nwait 1000\n" +
-                "button positive\nwait 1500\nbutton positive\nwait 1500\ndump\ntap lblPromocionAplicada\nwait 500\ndump\nback\ntap btnAceptarTarjeta\nwait 1500\n" +
-                "item rvFormasPago 0 linearPedido\nwait 1500\ndump\ntype txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\n" +
-                "type txtAnioVigenciaTarjeta 30\ntap ckVisa\ntype txtCodigoTarjeta 123\ntap btnAceptarConfir\nwait 2000\ndump", carpeta);
+                "tap BtnLoginCorreoAceptar\nbutton positive\nbutton positive\nitem list_slidermenu 0\ntype search_src_text 3000102\\n\n" +
+                "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 1\ntap btn_aceptar_dialog\nitem list_slidermenu 4\n" +
+                "tap buttonaccion\nbutton positive\ntap btnOrderFooter\ntap confirmarpedidobtn\nbutton positive\n" +
+                "button positive\nbutton positive\ndump\ntap lblPromocionAplicada\ndump\nback\ntap btnAceptarTarjeta\n" +
+                "item rvFormasPago 0 linearPedido\ndump\ntype txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\n" +
+                "type txtAnioVigenciaTarjeta 30\ntap ckVisa\ntype txtCodigoTarjeta 123\ntap btnAceptarConfir\ndump", carpeta);
             return (Telefono.Pantallas(salida), Telefono.Estado(carpeta));
         });
 

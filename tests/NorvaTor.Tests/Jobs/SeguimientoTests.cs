@@ -8,8 +8,8 @@ namespace NorvaTor.Tests.Jobs
     /// <summary>The customer's enquiries: order tracking, cancellation charges, balances, monthly purchases, returns and the price checker.</summary>
     public class SeguimientoTests
     {
-        static readonly string Ana = Telefono.Sesion("ana@example.com", "Ana12345") + "wait 3000\ntap btnCancelarOpcion\n";
-        static readonly string Carla = Telefono.Sesion("carla@example.com", "Carla2024") + "wait 3000\n";
+        static readonly string Ana = Telefono.Sesion("ana@example.com", "Ana12345") + "tap btnCancelarOpcion\n";
+        static readonly string Carla = Telefono.Sesion("carla@example.com", "Carla2024");
 
         // One run through the three enquiries of the drawer's "Consultas" that only read: charges, balances (with the available ones), purchases by month.
         static readonly Lazy<string[]> consultas = new Lazy<string[]>(() =>

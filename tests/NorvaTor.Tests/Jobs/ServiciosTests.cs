@@ -9,13 +9,13 @@ namespace NorvaTor.Tests.Jobs
     public class ServiciosTests
     {
         const string Inicio = "tap tv_aceptar\n";
-        static readonly string SesionAna = Telefono.Sesion("ana@example.com", "Ana12345") + "wait 2000\ntap btnCancelarOpcion\n";
+        static readonly string SesionAna = Telefono.Sesion("ana@example.com", "Ana12345") + "tap btnCancelarOpcion\n";
 
         [Fact]
         public void LaListaDeSucursalesVaPorEstadoYElDetalleTrazaLaRutaDesdeLaUbicacion()
         {
-            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "location 19.4326 -99.1332\nitem list_slidermenu 6\ntap imgLista\nwait 3000\ndump\n" +
-                "item lvSucursales 2\nwait 2500\ndump"));
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "location 19.4326 -99.1332\nitem list_slidermenu 6\ntap imgLista\ndump\n" +
+                "item lvSucursales 2\ndump"));
             Assert.Contains("fragments: FragmentListaSucursales", p[0]);
             var lista = p[0].Substring(p[0].IndexOf("lvSucursales"));
             Assert.True(lista.IndexOf("\"Ciudad de México\"") < lista.IndexOf("\"Sucursal Centro\"")
@@ -33,8 +33,8 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void ElMapaTieneUnaMarcaPorSucursalYSuVentanaAbreElDetalle()
         {
-            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "location 20.67 -103.35\nitem list_slidermenu 6\ntap imgMapa\nwait 4000\ndump\n" +
-                "marker Sucursal Guadalajara\ninfowindow\nwait 2500\ndump"));
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "location 20.67 -103.35\nitem list_slidermenu 6\ntap imgMapa\ndump\n" +
+                "marker Sucursal Guadalajara\ninfowindow\ndump"));
             var marcas = p[0].Split('\n').Where(l => l.Trim().StartsWith("marker ")).ToList();
             Assert.Equal(4, marcas.Count);
             Assert.Contains(marcas, l => l.Contains("Sucursal Zapopan | Av. Vallarta 5000  @ 20.676,-103.43"));
@@ -48,9 +48,9 @@ namespace NorvaTor.Tests.Jobs
         public void LaBandejaMarcaLeidaYBorraEnElServidor()
         {
             var carpeta = Telefono.Carpeta();
-            var p = Telefono.Pantallas(Telefono.Ejecutar(SesionAna + "item list_slidermenu 0\nwait 1000\nmenu action_goto_notifications\nwait 1500\ndump\n" +
-                "item recyclerView 0 NEmailNotificacion\nwait 1000\nswipe recyclerView 1 left\nwait 1000\n" +
-                "item list_slidermenu 0\nwait 1000\nmenu action_goto_notifications\nwait 1500\ndump", carpeta));
+            var p = Telefono.Pantallas(Telefono.Ejecutar(SesionAna + "item list_slidermenu 0\nmenu action_goto_notifications\ndump\n" +
+                "item recyclerView 0 NEmailNotificacion\nswipe recyclerView 1 left\n" +
+                "item list_slidermenu 0\nmenu action_goto_notifications\ndump", carpeta));
             Assert.Contains("\"Bienvenida\"", p[0]);
             Assert.Contains("\"Nueva temporada\"", p[0]);
             Assert.Contains("\"Bienvenida\"", p[1]);
@@ -64,10 +64,10 @@ namespace NorvaTor.Tests.Jobs
         public void LosRecordatoriosSeCreanEditanYBorranEnElServidor()
         {
             var carpeta = Telefono.Carpeta();
-            var p = Telefono.Pantallas(Telefono.Ejecutar(SesionAna + "item list_slidermenu 14\nwait 1500\nmenu action_add\ntap btnAceptar\ndump\nbutton positive\n" +
-                "type textTitulo Cita\ntype textContenido Recoger pedido\ntap btnAceptar\nwait 1500\nitem list_slidermenu 14\nwait 1500\ndump\n" +
-                "item recyclerViewRecordatorios 0\ntype textTitulo Cita en Coyoacán\ntap btnAceptar\nwait 1500\nitem list_slidermenu 14\nwait 1500\ndump\n" +
-                "swipe recyclerViewRecordatorios 0 left\nwait 1500\ndump", carpeta));
+            var p = Telefono.Pantallas(Telefono.Ejecutar(SesionAna + "item list_slidermenu 14\nmenu action_add\ntap btnAceptar\ndump\nbutton positive\n" +
+                "type textTitulo Cita\ntype textContenido Recoger pedido\ntap btnAceptar\nitem list_slidermenu 14\ndump\n" +
+                "item recyclerViewRecordatorios 0\ntype textTitulo Cita en Coyoacán\ntap btnAceptar\nitem list_slidermenu 14\ndump\n" +
+                "swipe recyclerViewRecordatorios 0 left\ndump", carpeta));
             Assert.Contains("dialog: AlertDialog \"Recordatorio\" message=\"Completa todos los campos\"", p[0]);
             Assert.Contains("TipoEvento TextView \"Cita\"", p[1]);
             Assert.Contains("TipoEvento TextView \"Cita en Coyoacán\"", p[2]);
@@ -81,7 +81,7 @@ namespace NorvaTor.Tests.Jobs
             var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio +
                 "push {\"data\":{\"header\":\"Zalvazo\",\"title\":\"Gracias por tu compra\"}}\ndump\nbutton positive\n" +
                 "push {\"data\":{\"header\":\"Zalvazo\",\"title\":\"Conoce nuestras sucursales\",\"u\":\"{\\\"Pantalla\\\":\\\"3\\\",\\\"Valor\\\":\\\"\\\"}\"}}\ndump\n" +
-                "button positive\nwait 3000\ndump"));
+                "button positive\ndump"));
             Assert.Contains("dialog: AlertDialog \"Zalvazo\" message=\"Gracias por tu compra\"", p[0]);
             Assert.Contains("dialog: AlertDialog \"Notificación\" message=\"Conoce nuestras sucursales\"", p[1]);
             Assert.Contains("\"Ver\"", p[1]);
@@ -94,7 +94,7 @@ namespace NorvaTor.Tests.Jobs
         {
             var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio +
                 "home\npush {\"data\":{\"header\":\"Zalvazo\",\"title\":\"Nuevo catálogo\",\"u\":\"{\\\"Pantalla\\\":\\\"1\\\",\\\"Valor\\\":\\\"\\\"}\"}}\ndump\n" +
-                "notification 0\nwait 1500\ndump\nbutton positive\nwait 2000\ndump"));
+                "notification 0\ndump\nbutton positive\ndump"));
             Assert.Contains("(background)", p[0]);
             Assert.Contains("notification: Zalvazo: Nuevo catálogo", p[0]);
             Assert.Contains("dialog: AlertDialog \"Notificación\" message=\"Nuevo catálogo\"", p[1]);
@@ -104,8 +104,8 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void LosEnlacesDelLanzadorAbrenCatalogoBolsaYSeguimiento()
         {
-            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "open https://zalvazo.example/catalogo\nwait 1500\ndump\n" +
-                "open https://zalvazo.example/bolsa\nwait 1500\ndump\nopen https://zalvazo.example/seguimiento\nwait 1500\ndump"));
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "open https://zalvazo.example/catalogo\ndump\n" +
+                "open https://zalvazo.example/bolsa\ndump\nopen https://zalvazo.example/seguimiento\ndump"));
             Assert.Contains("fragments: FragmentListaCatalogos", p[0]);
             // Without a session the bag and the order tracking ask to log in first.
             Assert.Contains("fragments: FragmentLogin", p[1]);

@@ -37,9 +37,9 @@ namespace NorvaTor.Tests.Jobs
 
         /// <summary>From the drawer: the first T-shirt into the bag for the customer, reserved, and the order confirmed.</summary>
         public const string PlayeraConfirmada =
-            "item list_slidermenu 0\nitem expandable_list_view_main_categories 0\nitem expandable_list_view_main_categories 1\nwait 4000\nitem gridView2 0\nwait 1000\n" +
-            "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 500\nitem list_slidermenu 4\nwait 500\n" +
-            "tap buttonaccion\nbutton positive\nwait 1000\ntap btnOrderFooter\nwait 1000\ntap confirmarpedidobtn\nwait 1000\n";
+            "item list_slidermenu 0\nitem expandable_list_view_main_categories 0\nitem expandable_list_view_main_categories 1\nwait 500\nitem gridView2 0\n" +
+            "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nitem list_slidermenu 4\n" +
+            "tap buttonaccion\nbutton positive\ntap btnOrderFooter\ntap confirmarpedidobtn\n";
 
         /// <summary>An amount as the app shows it in the USA.</summary>
         public static string Dolares(JToken importe) => "$ " + ((decimal)importe).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "  USD";

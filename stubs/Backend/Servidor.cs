@@ -42,8 +42,11 @@ namespace Backend
         static volatile bool activo;
         static int enCurso;
 
-        /// <summary>Requests read and not yet answered: the phone waits for them before it counts as idle.</summary>
-        public static bool Atendiendo => Volatile.Read(ref enCurso) > 0;
+        /// <summary>Requests read and not yet answered, or bytes between the app and the servers that their receiver has not read yet (a
+        /// connection to accept, a request, an answer; Linux lists them in /proc/net/tcp): the phone waits for them before it counts as idle.</summary>
+        public static bool Atendiendo => Volatile.Read(ref enCurso) > 0 || File.Exists("/proc/net/tcp") && File.ReadLines("/proc/net/tcp").Skip(1)
+            .Select(l => l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+            .Any(c => (c[1] == "0100007F:" + Puerto.ToString("X4") || c[2] == "0100007F:" + Puerto.ToString("X4")) && !c[4].EndsWith(":00000000"));
 
         public static int Puerto { get; private set; }
         public static string Proxy => "http://127.0.0.1:" + Puerto + "/";

@@ -134,22 +134,24 @@ namespace Android.App
         public static void SetLocale(string language) => Android.Content.Res.Resources.System.Configuration.Locale = new Java.Util.Locale(language);
 
         /// <summary>Runs the main loop until the app is idle: no message due within delayedMs, no running async-void handler, no request
-        /// being answered (RequestsBusy), no work it started running on the thread pool, for quietMs, and then the thread pool has started
-        /// all work queued until then. Returns false if still busy after timeoutMs. Must be called on the UI thread.</summary>
+        /// being answered (RequestsBusy), no work it started running on the thread pool, for quietMs (on the clock and in polls 20 ms apart:
+        /// a pause of the whole process, as a garbage collection, is no quiet time), and then the thread pool has started all work queued
+        /// until then. Returns false if still busy after timeoutMs. Must be called on the UI thread.</summary>
         public static bool RunUntilIdle(int timeoutMs = 30000, int quietMs = 100, int delayedMs = 800)
         {
             var looper = Looper.MainLooper;
             if (!looper.IsCurrentThread) throw new InvalidOperationException("RunUntilIdle must run on the UI thread");
             var end = System.Environment.TickCount + timeoutMs;
             var quietSince = System.Environment.TickCount;
+            int quietPolls = 0;
             ManualResetEventSlim reached = null;
             while (System.Environment.TickCount - end < 0)
             {
-                if (looper.RunOne()) { quietSince = System.Environment.TickCount; reached = null; continue; }
+                if (looper.RunOne()) { quietSince = System.Environment.TickCount; quietPolls = 0; reached = null; continue; }
                 long next = looper.NextDelay();
                 bool busy = Volatile.Read(ref looper.PendingOperations) > 0 || (next >= 0 && next <= Math.Max(quietMs, delayedMs)) || RequestsBusy?.Invoke() == true || Volatile.Read(ref Looper.Background) > 0;
-                if (busy) { quietSince = System.Environment.TickCount; reached = null; }
-                else if (System.Environment.TickCount - quietSince >= quietMs)
+                if (busy) { quietSince = System.Environment.TickCount; quietPolls = 0; reached = null; }
+                else if (++quietPolls * 20 >= quietMs && System.Environment.TickCount - quietSince >= quietMs)
                 {
                     // The pool's queue is first in, first out: once a mark queued now runs, nothing queued before it waits for a thread.
                     if (reached == null)
@@ -159,7 +161,7 @@ namespace Android.App
                     }
                     else if (reached.IsSet) return true;
                 }
-                looper.Wait(Math.Min(quietMs, 20));
+                looper.Wait(20);
             }
             return false;
         }

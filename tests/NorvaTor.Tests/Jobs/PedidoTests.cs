@@ -128,14 +128,14 @@ namespace NorvaTor.Tests.Jobs
         }
 
         // Jeans reach three gift promotions: the single gift is declined, the second of two alternatives chosen, one of two units taken.
+        // They are looked up by code: their category lists its products in whichever order the app's delayed publications of them run.
         [Fact]
         public void LosRegalosConAlternativasYVariasPiezasQuedanEnElPedidoComoSeEligieron()
         {
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(
                 "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
-                "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
-                "item expandable_list_view_main_categories 2\nwait 500\nitem gridView2 0\n" +
+                "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nitem list_slidermenu 0\ntype search_src_text 1000201\\n\n" +
                 "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 1\ntap btn_aceptar_dialog\n" +
                 "item list_slidermenu 4\ntap buttonaccion\nbutton positive\ntap btnOrderFooter\n" +
                 "tap confirmarpedidobtn\ntap btn_noaplicar_stell\ndump\ntap rbTwoAlternativa\ntap btn_aplicar_stell_dosalter\n" +

@@ -46,8 +46,6 @@ namespace Backend
             t["/Cambios/Consultas/MotivosCambio"] = s => R(DePedidos(s), new { Motivos = D.General["MotivosCambio"].Select(m => new { Id = (int)m[0], Nombre = (string)m[1] }) });
             t["/Cambios/Devoluciones/Registro"] = Devolucion;
             t["/Cambios/Consultas/Devoluciones"] = Devoluciones;
-            t["/Cambios/Consultas/CodigoTransferencia"] = CodigoTransferencia;
-            t["/Cambios/Actualizacion/CodigoTransferencia"] = s => { var b = Cuerpo(s); Quitar("CodigosTransferencia", "ClaveCliente", Txt(b, "ClaveCliente"), "Valido"); return Registrar("CodigosTransferencia", b, "Valido"); };
             t["/Clientes/Afiliacion/Registro"] = s => Afiliar(s, true);
             t["/Clientes/Afiliacion/ValidarPreAfiliacion"] = s => Afiliar(s, false);
             t["/Clientes/Afiliacion/Baja"] = BajaAfiliacion;
@@ -59,11 +57,11 @@ namespace Backend
         /// <summary>IServicioPedidos (checked for Correcto) sends the Header* markers; IServicioCambios (checked for Valido) does not.</summary>
         static string DePedidos(Solicitud s) => s.E("HeaderPlataforma") != null ? "Correcto" : "Valido";
 
-        static object Registrar(string lista, JObject registro, string estatus = "Correcto")
+        static object Registrar(string lista, JObject registro)
         {
             registro["Fecha"] = DateTime.Now;
             D.Agregar(lista, registro);
-            return R(estatus);
+            return R("Correcto");
         }
 
         static object Quitar(string lista, string campo, string valor, string estatus)
@@ -89,8 +87,8 @@ namespace Backend
             var fecha = (DateTime)x.o["FechaPedido"];
             var contacto = x.l["ClaveContacto"]?.Type == JTokenType.String ? D.Lista("Contactos").FirstOrDefault(c => (string)c["ClaveContacto"] == (string)x.l["ClaveContacto"]) : null;
             return O("ClaveProducto", x.l["ClaveProducto"], "Code", x.l["Code"], "Modelo", Int((string)p?["Modelo"]),
-                "ClaveTalla", x.l["ClaveTalla"], "DescripcionTalla", x.l["DescripcionTalla"], "Precio", x.l["PrecioVenta"],
-                "PrecioConDescuentoCliente", x.l["PrecioEspecial"], "DescuentoCliente", x.l["TotalDescuentoCliente"], "FechaPedido", fecha,
+                "ClaveTalla", x.l["ClaveTalla"], "DescripcionTalla", x.l["DescripcionTalla"], "Precio", (decimal)x.l["PrecioVenta"] * (int)x.l["Cantidad"],
+                "PrecioConDescuentoCliente", x.l["Importe"], "DescuentoCliente", x.l["TotalDescuentoCliente"], "FechaPedido", fecha,
                 "FechaCancelacion", (int)x.o["Estatus"] == 0 ? (DateTime?)x.o["FechaCancelacion"] ?? fecha : PorPagar(x.o) ? (DateTime?)x.l["Prorroga"] ?? fecha.Date.AddDays(2) : null, "FechaCompromiso", fecha.AddDays(3),
                 "Cantidad", x.l["Cantidad"], "NumeroPedido", (int)x.o["Estatus"] == 9 && (string)x.o["Autorizacion"] is string referencia ? referencia : x.o["Folio"].ToString(), "PermiteProrroga", PorPagar(x.o) && x.l["Prorroga"] == null,
                 "Prorroga", x.l["Prorroga"] != null, "SeCancela", PorPagar(x.o), "ProximoCancelar", false,
@@ -103,8 +101,9 @@ namespace Backend
         static object Resumen(Solicitud s)
         {
             var lineas = Lineas(s.Q("claveCliente"), s.Q("udn")).ToList();
+            var cliente = D.Cliente(s.Q("claveCliente"), s.Q("udn")).cliente;
             var grupos = lineas.Where(x => (int)x.o["Estatus"] != 0).GroupBy(x => (int)x.o["Estatus"]).OrderBy(g => g.Key);
-            return R("Correcto", O("Mensaje", lineas.Count == 0 ? "No tienes pedidos" : "", "TipoEntrega", "Domicilio",
+            return R("Correcto", O("Mensaje", lineas.Count == 0 ? "No tienes pedidos" : "", "TipoEntrega", cliente == null ? null : Pedidos.Entrega(cliente),
                 "ResumenPedidos", new JArray(grupos.Select(g => O("ClaveEstatusPedido", g.Key,
                     "CantidadTotalProductos", g.Sum(x => (int)x.l["Cantidad"]), "ImporteTotalProductos", g.Sum(x => (decimal)x.l["Importe"]),
                     "DetallePedidos", new JArray(g.Select(Detalle))))),
@@ -207,13 +206,12 @@ namespace Backend
             var b = Cuerpo(s);
             DateTime.TryParse(Txt(b, "FechaInicio"), out var ini);
             if (!DateTime.TryParse(Txt(b, "FechaFin"), out var fin)) fin = DateTime.MaxValue; else fin = fin.AddDays(1);
-            var devueltos = D.Lista("Devoluciones").SelectMany(d => d["Productos"]).ToList();
             return R("Correcto", new
             {
                 Ventas = Lineas(Txt(b, "ClienteId"), Txt(b, "UDN")).Where(x => (int)x.o["Estatus"] == 10 && (DateTime)x.o["FechaPedido"] >= ini && (DateTime)x.o["FechaPedido"] < fin).Select(x =>
                 {
                     var p = D.Producto((string)x.l["Code"]);
-                    var dev = devueltos.Where(d => Txt(d, "FolioVenta") == x.o["Folio"].ToString() && D.Producto(Txt(d, "ProductoId"))?["Code"]?.ToString() == (string)x.l["Code"]).Sum(d => Int(Txt(d, "Cantidad")));
+                    var dev = Devueltos(x.o["Folio"].ToString(), (string)x.l["Code"]);
                     return new
                     {
                         FolioVenta = (int)x.o["Folio"], FolioPago = (int?)x.o["FolioPago"], FechaVenta = (DateTime)x.o["FechaPedido"], FechaPago = (DateTime?)x.o["FechaPedido"], IdContacto = Int((string)x.l["ClaveContacto"]),
@@ -350,6 +348,10 @@ namespace Backend
 
         // ---- returns -------------------------------------------------------------------------------------------
 
+        /// <summary>Units of a product of a sale already returned.</summary>
+        static int Devueltos(string folio, string code) => D.Lista("Devoluciones").SelectMany(d => d["Productos"])
+            .Where(d => Txt(d, "FolioVenta") == folio && D.Producto(Txt(d, "ProductoId") ?? Txt(d, "CodeId"))?["Code"]?.ToString() == code).Sum(d => Math.Max(1, Int(Txt(d, "Cantidad"), 1)));
+
         static object Devolucion(Solicitud s)
         {
             var b = Cuerpo(s);
@@ -363,7 +365,12 @@ namespace Backend
                 var venta = vendidos.FirstOrDefault(x => x.o["Folio"].ToString() == Txt(p, "FolioVenta") && (string)x.l["Code"] == (D.Producto(Txt(p, "ProductoId") ?? Txt(p, "CodeId"))?["Code"]?.ToString()));
                 if (venta.l == null)
                     return Error("El producto " + Txt(p, "ProductoId") + " no pertenece a una venta pagada del folio " + Txt(p, "FolioVenta"));
-                importe += (decimal)venta.l["PrecioEspecial"] * Math.Max(1, Int(Txt(p, "Cantidad"), 1));
+                var cantidad = Math.Max(1, Int(Txt(p, "Cantidad"), 1));
+                if (Devueltos(Txt(p, "FolioVenta"), (string)venta.l["Code"]) + cantidad > (int)venta.l["Cantidad"])
+                    return Error("El producto " + Txt(p, "ProductoId") + " del folio " + Txt(p, "FolioVenta") + " ya fue devuelto");
+                p["ImporteUnitario"] = venta.l["PrecioEspecial"];
+                p["EstatusDevolucion"] = "EnProceso";
+                importe += (decimal)venta.l["PrecioEspecial"] * cantidad;
             }
             var id = (int)(D.NuevoFolio() % 1000000);
             var guia = (bool?)Val(b, "ProcesarConGuia") == true ? "DV" + id : null;
@@ -383,23 +390,11 @@ namespace Backend
                     DetalleDevolucion = d["Productos"].Select(p => new
                     {
                         ClaveProducto = Txt(p, "ProductoId"), ClaveTalla = Int(Txt(p, "TallaId")), Code = Txt(p, "CodeId"), Comentario = Txt(p["Defecto"], "Descripcion"),
-                        Defecto = 0, EstatusDevolucion = "EnProceso", FormaPago = 1, DescripcionFormaPago = "Tarjeta", ImporteUnitario = 0m, MotivoDevolucion = Int(Txt(p, "MotivoCambioId")),
+                        Defecto = 0, EstatusDevolucion = Txt(p, "EstatusDevolucion"), FormaPago = d["DatosTarjeta"] is JObject ? 1 : 0, DescripcionFormaPago = Txt(Val(d["DatosTarjeta"], "DatosTarjetaBancaria"), "TipoTarjeta"),
+                        ImporteUnitario = (decimal)p["ImporteUnitario"], MotivoDevolucion = Int(Txt(p, "MotivoCambioId")),
                         Unidades = Int(Txt(p, "Cantidad"), 1), FolioPedido = Int(Txt(p, "FolioVenta")), MetodoReembolso = "Monedero"
                     })
                 })
-            });
-        }
-
-        static object CodigoTransferencia(Solicitud s)
-        {
-            var c = D.Lista("CodigosTransferencia").FirstOrDefault(x => (string)x["ClaveCliente"] == s.Q("claveCliente"));
-            return R("Valido", new
-            {
-                CodigoTransferencia = new
-                {
-                    Registrado = c != null, AdmiteEdicion = true, EstatusCodigo = c != null ? 1 : 0, DescripcionEstatusCodigo = c != null ? "Registrado" : "Sin registrar",
-                    TipoTransferencia = Int((string)c?["TipoTransferencia"]), Codigo = (string)c?["Codigo"], UDN = s.Q("udn"), ClaveCliente = s.Q("claveCliente")
-                }
             });
         }
 
@@ -423,12 +418,12 @@ namespace Backend
             var pais = Int(Txt(b, "PaisId"), 1);
             var cliente = O("Id", id, "Email", correo, "Password", Cifrado.Claro(Txt(b, "Contrasena")),
                 "Nombre", Txt(b, "Nombre"), "ApellidoPaterno", Txt(b, "ApellidoPaterno"), "ApellidoMaterno", Txt(b, "ApellidoMaterno"),
-                "FechaNacimiento", DateTime.TryParse(Txt(b, "FechaNacimiento"), out var f) ? f.ToString("yyyy-MM-dd") : "2000-01-01", "Sexo", "Femenino",
+                "FechaNacimiento", DateTime.TryParse(Txt(b, "FechaNacimiento"), out var f) ? f.ToString("yyyy-MM-dd") : "2000-01-01",
                 "Telefono", Txt(b, "Telefono"), "TipoCliente", "Prospecto", "Estrella", false, "Escalera", false, "Descuento", "0",
                 "Domicilio", O("ClavePais", pais, "ClaveEstado", colonia?.e["Id"], "Estado", colonia?.e["Nombre"],
                     "ClaveCiudad", colonia?.c["Id"], "Ciudad", colonia?.c["Nombre"], "ClaveColonia", colonia?.k[0], "Colonia", colonia?.k[1],
                     "CodigoPostal", colonia?.k[2], "Calle", Txt(b, "Calle"), "Numero", Txt(b, "Numero")),
-                "Udns", new JArray(O("UDN", pais == 2 ? "0375" : "0101", "NombreUDN", sucursal["NombreSucursal"], "ClaveCliente", id.ToString(),
+                "Udns", new JArray(O("UDN", Txt(b, "SucursalId"), "NombreUDN", sucursal["NombreSucursal"], "ClaveCliente", id.ToString(),
                     "Zona", Catalogo.ZonaPais(pais), "Lat", decimal.Parse((string)sucursal["Lat"], System.Globalization.CultureInfo.InvariantCulture),
                     "Lng", decimal.Parse((string)sucursal["Lng"], System.Globalization.CultureInfo.InvariantCulture))));
             D.Agregar("Afiliaciones", cliente);
@@ -458,10 +453,11 @@ namespace Backend
         static object Premia(string clave)
         {
             var ganado = (double)Pagados(clave, null).Where(o => ((DateTime)o["FechaPedido"]).ToString("yyyy-MM") == DateTime.Today.ToString("yyyy-MM")).SelectMany(o => o["Productos"]).Sum(l => (decimal)l["Importe"]);
-            const double meta = 10000;
+            var meta = (double)D.General["MetaPremia"];
+            // The request names no language: the month goes in the app's first language (the only one it allows in México, and its language until the customer picks another).
             return new
             {
-                earned = ganado, goal = meta, missing = Math.Max(0, meta - ganado), month = DateTime.Today.ToString("MMMM", new System.Globalization.CultureInfo("es-MX")),
+                earned = ganado, goal = meta, missing = Math.Max(0, meta - ganado), month = DateTime.Today.ToString("MMMM", new System.Globalization.CultureInfo((string)D.General["Idiomas"][0]["Culture"])),
                 percent = Math.Min(100, Math.Round(ganado * 100 / meta, 2)), progress = Math.Min(1, ganado / meta), update_date = DateTime.Now.ToString("dd/MM/yyyy HH:mm")
             };
         }
@@ -475,12 +471,11 @@ namespace Backend
                 case "ObtenerProgreso":
                     return Premia(clave);
                 case "ConsultarBeneficios":
-                    return new[] { new { mBeActivo = true, mBeTitulo = "Envío gratis", mBeSutitulo = "En compras mayores a $1,500", mBeDescripcion = "Tus pedidos llegan sin costo de envío.", mBeImagen = "http://imagenes.example/envio.png", mBeTelefono = "5555550000" },
-                                   new { mBeActivo = true, mBeTitulo = "Club de descuentos", mBeSutitulo = "Red de comercios", mBeDescripcion = "Descuentos en comercios afiliados.", mBeImagen = "http://imagenes.example/club.png", mBeTelefono = "5555550001" } };
+                    return D.General["Membresia"]["Beneficios"];
                 case "mostrarTerminodCondiciones":
-                    return "Términos y condiciones de la membresía: vigencia de un año a partir de la compra.";
+                    return (string)D.General["Membresia"]["Terminos"];
                 case "cargarConfig":
-                    return new { Latitud = "19.4326", Longitud = "-99.1332", campania = "1", telefonoRedDescuentos = "5555550001", webViewUrl = "http://tienda.example/membresia/red?campania=1" };
+                    return D.General["Membresia"]["Configuracion"];
                 case "showRegistro":
                     {
                         var b = Cuerpo(s);
@@ -490,14 +485,17 @@ namespace Backend
                     }
                 default:
                     {
-                        var (c, udn) = D.Cliente(clave);
-                        var pagado = Pagados(clave, null).SelectMany(o => o["Productos"]).Sum(l => (decimal)l["Importe"]);
-                        var activo = c != null && ((bool)c["Estrella"] || pagado > 0);
+                        // The customer's membership (bought DiasAtras days ago) is in force VigenciaMeses from the purchase.
+                        var (c, _) = D.Cliente(clave);
+                        var m = c?["Membresia"];
+                        var compra = DateTime.Today.AddDays(-((int?)m?["DiasAtras"] ?? 0));
+                        var vigencia = compra.AddMonths((int)D.General["Membresia"]["VigenciaMeses"]);
+                        var activo = m != null && vigencia > DateTime.Today;
                         return new
                         {
-                            Activo = activo, Nombre = c == null ? null : c["Nombre"] + " " + c["ApellidoPaterno"], ccliclave = activo ? clave : null, campania = 1, centroCosto = (string)udn?["UDN"],
-                            UdnAdquirioMembresia = (string)udn?["NombreUDN"], clubDescuentos = activo, MontoTotal = pagado.ToString("0.00"), mvtaFolio = activo ? "M" + clave : null,
-                            fechaCompra = DateTime.Today.AddMonths(-1).ToString("dd/MM/yyyy"), HoraCompra = "12:00", fechaVigencia = DateTime.Today.AddMonths(11).ToString("dd/MM/yyyy hh:mm:ss tt", new System.Globalization.CultureInfo("es-ES"))
+                            Activo = activo, Nombre = c == null ? null : c["Nombre"] + " " + c["ApellidoPaterno"], ccliclave = activo ? clave : null, campania = (int?)m?["Campania"] ?? 0, centroCosto = (string)m?["Udn"],
+                            UdnAdquirioMembresia = (string)c?["Udns"].FirstOrDefault(u => (string)u["UDN"] == (string)m?["Udn"])?["NombreUDN"], clubDescuentos = activo, MontoTotal = (string)m?["Monto"], mvtaFolio = (string)m?["Folio"],
+                            fechaCompra = m == null ? null : compra.ToString("dd/MM/yyyy"), HoraCompra = (string)m?["Hora"], fechaVigencia = m == null ? null : vigencia.ToString("dd/MM/yyyy hh:mm:ss tt", new System.Globalization.CultureInfo("es-ES"))
                         };
                     }
             }

@@ -9,16 +9,16 @@ namespace NorvaTor.Tests.Jobs
         // From the log-in to the credit (Volana) code dialog: a T-shirt is reserved, the order confirmed and paid now.
         static string HastaElCredito(string sesion) =>
             "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\n" + sesion + Telefono.PlayeraConfirmada + Telefono.FormasDePago +
-            "dump\nitem rvFormasPago 2 linearPedido\nwait 1000\n";
+            "dump\nitem rvFormasPago 2 linearPedido\n";
 
         [Fact]
         public void GabrielaPagaSuPedidoConCreditoEnCuatroPagosYVeSuRecibo()
         {
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(HastaElCredito(
-                "type editTextMail gabriela@example.com\ntype editTextcontrasena Gaby2024\ntap BtnLoginCorreoAceptar\nwait 1000\n") +
-                "type tiCodigoVolana 123456\ntap btDialogoVolana\nwait 2000\nitem lstPeriodoCredito 1 cbDiasSeleccionados\ndump\ntap btnConfirmarCredito\nwait 500\n" +
-                "button positive\nwait 3000\ndump", carpeta));
+                "type editTextMail ana@example.com\ntype editTextcontrasena Ana12345\ntap BtnLoginCorreoAceptar\ntap btnMetodoDomicilio\ntap btnActualizarTipo\n") +
+                "type tiCodigoVolana 123456\ntap btDialogoVolana\nitem lstPeriodoCredito 1 cbDiasSeleccionados\ndump\ntap btnConfirmarCredito\n" +
+                "button positive\ndump", carpeta));
             var estado = Telefono.Estado(carpeta);
             var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "700007");
             var credito = estado["Creditos"].Single();
@@ -47,8 +47,8 @@ namespace NorvaTor.Tests.Jobs
         {
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(HastaElCredito(
-                "type editTextMail elena@example.com\ntype editTextcontrasena Elena2024\ntap BtnLoginCorreoAceptar\nwait 1000\n") +
-                "tap btDialogoVolana\ndump\ntype tiCodigoVolana 777\ntap btDialogoVolana\nwait 2000\ndump", carpeta));
+                "type editTextMail elena@example.com\ntype editTextcontrasena Elena2024\ntap BtnLoginCorreoAceptar\n") +
+                "tap btDialogoVolana\ndump\ntype tiCodigoVolana 777\ntap btDialogoVolana\ndump", carpeta));
             Assert.Contains("tiCodigoVolana EditText error=\"Valor incorrecto\"", p[1]);
             Assert.Contains("dialog: AlertDialog \"Volana\" message=\"Crédito disponible insuficiente: 100\"", p[2]);
             Assert.DoesNotContain("FragmentPagoCredito", p[2]);

@@ -10,25 +10,25 @@ namespace NorvaTor.Tests.Jobs
         // Carla (USA, call-center branch: home delivery, pays now) orders a T-shirt and opens the card form.
         const string HastaLaTarjeta =
             "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail carla@example.com\ntype editTextcontrasena Carla2024\n" +
-            "tap BtnLoginCorreoAceptar\nwait 1000\nbutton positive\nbutton positive\n" + Telefono.PlayeraConfirmada + "button positive\nwait 1500\n" +
-            "button positive\nwait 1500\ndump\ntap btnAceptarTarjeta\nwait 1500\ndump\nitem rvFormasPago 0 linearPedido\nwait 1500\n" +
+            "tap BtnLoginCorreoAceptar\nbutton positive\nbutton positive\n" + Telefono.PlayeraConfirmada + "button positive\n" +
+            "button positive\ndump\ntap btnAceptarTarjeta\ndump\nitem rvFormasPago 0 linearPedido\n" +
             "type txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\ntype txtAnioVigenciaTarjeta 30\ntap ckVisa\n";
 
         // Elena (México, home delivery) orders a T-shirt, picks "Pago con tarjeta" and fills the bank's web form.
         const string FormaDelBanco = "web wvMetodosPago numero=4111111111111111&mes=12&anio=30&titular=Elena Diaz&cvv=";
         const string HastaLaFormaDelBanco =
             "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail elena@example.com\ntype editTextcontrasena Elena2024\n" +
-            "tap BtnLoginCorreoAceptar\nwait 1000\n" + Telefono.PlayeraConfirmada + Telefono.FormasDePago + "item rvFormasPago 1 linearPedido\nwait 2000\ndump\n" + FormaDelBanco;
+            "tap BtnLoginCorreoAceptar\n" + Telefono.PlayeraConfirmada + Telefono.FormasDePago + "item rvFormasPago 1 linearPedido\ndump\n" + FormaDelBanco;
 
         // Gabriela (México, home delivery) orders a T-shirt and opens PayPal's checkout from the payment forms.
-        static readonly string HastaPayPal = Telefono.Sesion("gabriela@example.com", "Gaby2024") + "wait 1000\n" +
-            Telefono.PlayeraConfirmada + Telefono.FormasDePago + "item rvFormasPago 3 linearPedido\nwait 1000\ndump\n";
+        static readonly string HastaPayPal = Telefono.Sesion("gabriela@example.com", "Gaby2024") +
+            Telefono.PlayeraConfirmada + Telefono.FormasDePago + "item rvFormasPago 3 linearPedido\ndump\n";
 
         [Fact]
         public void ElPedidoSePagaConTarjetaYQuedaPagado()
         {
             var carpeta = Telefono.Carpeta();
-            var pantalla = Telefono.Ejecutar(HastaLaTarjeta + "type txtCodigoTarjeta 123\ntap btnAceptarConfir\nwait 2000\ndump", carpeta);
+            var pantalla = Telefono.Ejecutar(HastaLaTarjeta + "type txtCodigoTarjeta 123\ntap btnAceptarConfir\ndump", carpeta);
             var partes = Telefono.Pantallas(pantalla);
             var estado = Telefono.Estado(carpeta);
             var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "400003");
@@ -54,7 +54,7 @@ namespace NorvaTor.Tests.Jobs
         public void ElBancoRechazaUnCodigoEquivocadoYLaAppMuestraSuMensajeConReintentar()
         {
             var carpeta = Telefono.Carpeta();
-            var pantalla = Telefono.Ejecutar(HastaLaTarjeta + "type txtCodigoTarjeta 999\ntap btnAceptarConfir\nwait 2000\ndump", carpeta);
+            var pantalla = Telefono.Ejecutar(HastaLaTarjeta + "type txtCodigoTarjeta 999\ntap btnAceptarConfir\ndump", carpeta);
             var ultima = pantalla.Substring(pantalla.LastIndexOf("activity:"));
             Assert.Contains("FragmentConfirmarPago", ultima);
             Assert.Contains("error_text TextView \"Código de seguridad incorrecto\"", ultima);
@@ -70,8 +70,8 @@ namespace NorvaTor.Tests.Jobs
         public void EnMexicoLaFormaDelBancoCobraATresMesesYElReciboYElSeguimientoMuestranElPedidoPagado()
         {
             var carpeta = Telefono.Carpeta();
-            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaLaFormaDelBanco + "123&meses=3\nwait 3000\ndump\ntap aceptar\nwait 1000\ndump\n" +
-                "menu home\nbutton positive\nmenu home\nitem list_slidermenu 5\nselect listView 1\nwait 2000\nitem listaConsulta 4\nwait 1500\ndump", carpeta));
+            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaLaFormaDelBanco + "123&meses=3\ndump\ntap aceptar\ndump\n" +
+                "menu home\nbutton positive\nmenu home\nitem list_slidermenu 5\nselect listView 1\nitem listaConsulta 4\ndump", carpeta));
             var estado = Telefono.Estado(carpeta);
             var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "600005");
             var cargo = estado["Cargos"].Single();
@@ -99,7 +99,7 @@ namespace NorvaTor.Tests.Jobs
         public void LaFormaDelBancoRechazaUnCodigoEquivocadoConSuMotivoYReintentarCobraLaTarjeta()
         {
             var carpeta = Telefono.Carpeta();
-            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaLaFormaDelBanco + "999\nwait 3000\ndump\ntap reintentar\nwait 1000\n" + FormaDelBanco + "123\nwait 3000\ndump", carpeta));
+            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaLaFormaDelBanco + "999\ndump\ntap reintentar\n" + FormaDelBanco + "123\ndump", carpeta));
             Assert.Contains("FragmentConfirmarPago", partes[1]);
             Assert.Contains("error_text TextView \"Código de seguridad incorrecto\"", partes[1]);
             var estado = Telefono.Estado(carpeta);
@@ -116,7 +116,7 @@ namespace NorvaTor.Tests.Jobs
         public void GabrielaApruebaElPagoConSuCuentaPayPalYElReciboMuestraFolioYTotal()
         {
             var carpeta = Telefono.Carpeta();
-            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaPayPal + "type paypal_cuenta gabriela@example.com\ntap paypal_aprobar\nwait 3000\ndump", carpeta));
+            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaPayPal + "type paypal_cuenta gabriela@example.com\ntap paypal_aprobar\ndump", carpeta));
             var estado = Telefono.Estado(carpeta);
             var pago = estado["PagosPayPal"].Single();
             var pedido = estado["Pedidos"].Single(o => (string)o["Autorizacion"] == (string)pago["Id"]);
@@ -134,7 +134,7 @@ namespace NorvaTor.Tests.Jobs
         public void CancelarElPagoPayPalDejaElPedidoSinPagarConElMensajeDeLaApp()
         {
             var carpeta = Telefono.Carpeta();
-            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaPayPal + "tap paypal_cancelar\nwait 1000\ndump", carpeta));
+            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaPayPal + "tap paypal_cancelar\ndump", carpeta));
             Assert.Contains("dialog: AlertDialog \"Procesando pago...\" message=\"La opción de pago fue rechazada\"", partes[1]);
             Assert.DoesNotContain("Cargando...", partes[1]);
             var estado = Telefono.Estado(carpeta);
@@ -149,7 +149,7 @@ namespace NorvaTor.Tests.Jobs
             var carpeta = Telefono.Carpeta();
             var pantalla = Telefono.Ejecutar(
                 "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail elena@example.com\ntype editTextcontrasena Elena2024\n" +
-                "tap BtnLoginCorreoAceptar\nwait 1000\n" + Telefono.PlayeraConfirmada + Telefono.FormasDePago + "dump\nitem rvFormasPago 0 linearPedido\nwait 2000\ndump\nbutton positive\nwait 2000\ndump", carpeta);
+                "tap BtnLoginCorreoAceptar\n" + Telefono.PlayeraConfirmada + Telefono.FormasDePago + "dump\nitem rvFormasPago 0 linearPedido\ndump\nbutton positive\ndump", carpeta);
             var partes = Telefono.Pantallas(pantalla);
             Assert.Contains("tv_FPagos TextView \"OXXO Pay\"", partes[0]);
             Assert.Contains("tv_monto_Formapago TextView \"Pago máximo " + Telefono.Pesos(10000) + "\"", partes[0]);

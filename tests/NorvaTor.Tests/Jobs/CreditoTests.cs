@@ -16,7 +16,7 @@ namespace NorvaTor.Tests.Jobs
         {
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(HastaElCredito(
-                "type editTextMail ana@example.com\ntype editTextcontrasena Ana12345\ntap BtnLoginCorreoAceptar\ntap btnMetodoDomicilio\ntap btnActualizarTipo\n") +
+                "type editTextMail gabriela@example.com\ntype editTextcontrasena Gaby2024\ntap BtnLoginCorreoAceptar\n") +
                 "type tiCodigoVolana 123456\ntap btDialogoVolana\nitem lstPeriodoCredito 1 cbDiasSeleccionados\ndump\ntap btnConfirmarCredito\n" +
                 "button positive\ndump", carpeta));
             var estado = Telefono.Estado(carpeta);

@@ -47,6 +47,8 @@ namespace Backend
         public static bool Atendiendo => Volatile.Read(ref enCurso) > 0 || File.Exists("/proc/net/tcp") && File.ReadLines("/proc/net/tcp").Skip(1)
             .Select(l => l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
             .Any(c => (c[1] == "0100007F:" + Puerto.ToString("X4") || c[2] == "0100007F:" + Puerto.ToString("X4")) && !c[4].EndsWith(":00000000"));
+        /// <summary>False while the phone has no network: no request gets through (its connection is closed unanswered).</summary>
+        public static volatile bool Conectado = true;
 
         public static int Puerto { get; private set; }
         public static string Proxy => "http://127.0.0.1:" + Puerto + "/";
@@ -95,7 +97,10 @@ namespace Backend
                 TcpClient cliente;
                 try { cliente = escucha.AcceptTcpClient(); }
                 catch { if (!activo) return; continue; }
-                Task.Run(() => Atender(cliente));
+                if (!Conectado)
+                    cliente.Close();
+                else
+                    Task.Run(() => Atender(cliente));
             }
         }
 
@@ -113,7 +118,7 @@ namespace Backend
             while (activo)
             {
                 var linea = LeerLinea(flujo);
-                if (string.IsNullOrEmpty(linea))
+                if (string.IsNullOrEmpty(linea) || !Conectado)
                     return;
                 var partes = linea.Split(' ');
                 if (partes.Length < 3)

@@ -16,6 +16,7 @@ namespace Device
     public static class Program
     {
         static TextWriter salida;
+        static string archivoRed;
 
         public static int Main(string[] args)
         {
@@ -50,6 +51,8 @@ namespace Device
             Environment.SetEnvironmentVariable("http_proxy", proxy);
             Environment.SetEnvironmentVariable("https_proxy", proxy);
             WebRequest.DefaultWebProxy = new WebProxy(proxy);
+            archivoRed = Path.Combine(datos, "network");
+            Red();
             DeviceState.RequestsBusy = () => Backend.Servidor.Atendiendo;
 
             DeviceState.StartApplication();
@@ -93,7 +96,10 @@ namespace Device
                     DeviceState.Click(Vista(Arg(1)));
                     break;
                 case "type":
-                    DeviceState.Type(Vista(Arg(1)), partes.Length > 2 ? partes[2] : "");
+                    var campo = Vista(Arg(1));
+                    if (!campo.Enabled)
+                        throw new InvalidOperationException("la vista está desactivada");
+                    DeviceState.Type(campo, partes.Length > 2 ? partes[2] : "");
                     break;
                 case "select":
                     DeviceState.SelectItem(Vista(Arg(1)), int.Parse(Arg(2)));
@@ -152,12 +158,26 @@ namespace Device
                 case "web":
                     ((Android.Webkit.WebView)Vista(Arg(1))).SubmitForm(Arg(2));
                     break;
+                case "network":
+                    if (Arg(1) != "on" && Arg(1) != "off")
+                        throw new ArgumentException("network on|off");
+                    File.WriteAllText(archivoRed, Arg(1));
+                    Red();
+                    break;
                 case "location":
                     Android.Locations.LocationManager.SetDeviceLocation(double.Parse(Arg(1), System.Globalization.CultureInfo.InvariantCulture), double.Parse(Arg(2), System.Globalization.CultureInfo.InvariantCulture));
                     break;
                 default:
                     throw new ArgumentException("orden desconocida");
             }
+        }
+
+        /// <summary>The phone's network (the file network in its data folder, kept as a phone keeps it): off, it reports none and no request gets through.</summary>
+        static void Red()
+        {
+            var encendida = !File.Exists(archivoRed) || File.ReadAllText(archivoRed).Trim() != "off";
+            Android.Net.ConnectivityManager.DeviceNetwork = encendida;
+            Backend.Servidor.Conectado = encendida;
         }
 
         static int Id(string nombre)
@@ -176,13 +196,14 @@ namespace Device
         {
             var p = resto.Split(' ');
             var n = int.Parse(p[0]);
+            var fila = ((ViewGroup)lista).GetChildAt(n);
+            var vista = p.Length > 1 ? fila?.FindViewById(Id(p[1])) : fila;
+            if (vista == null || !vista.IsShown)
+                throw new InvalidOperationException("no hay elemento " + resto);
             if (lista is AdapterView av && p.Length == 1)
-            {
                 DeviceState.SelectItem(av, n);
-                return;
-            }
-            var fila = ((ViewGroup)lista).GetChildAt(n) ?? throw new InvalidOperationException("no hay elemento " + n);
-            DeviceState.Click(p.Length > 1 ? fila.FindViewById(Id(p[1])) ?? throw new InvalidOperationException("no hay vista " + p[1]) : fila);
+            else
+                DeviceState.Click(vista);
         }
 
         static void Abrir(string uri)

@@ -9,7 +9,7 @@ namespace NorvaTor.Tests.Jobs
     {
         // Carla (USA, call-center branch: home delivery, pays now) orders a T-shirt and opens the card form.
         const string HastaLaTarjeta =
-            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail carla@example.com\ntype editTextcontrasena Carla2024\n" +
+            "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail carla@example.com\ntype editTextcontrasena Carla2024\n" +
             "tap BtnLoginCorreoAceptar\nbutton positive\nbutton positive\n" + Telefono.PlayeraConfirmada + "button positive\n" +
             "button positive\ndump\ntap btnAceptarTarjeta\ndump\nitem rvFormasPago 0 linearPedido\n" +
             "type txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\ntype txtAnioVigenciaTarjeta 30\ntap ckVisa\n";
@@ -17,11 +17,11 @@ namespace NorvaTor.Tests.Jobs
         // Elena (México, home delivery) orders a T-shirt, picks "Pago con tarjeta" and fills the bank's web form.
         const string FormaDelBanco = "web wvMetodosPago numero=4111111111111111&mes=12&anio=30&titular=Elena Diaz&cvv=";
         const string HastaLaFormaDelBanco =
-            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail elena@example.com\ntype editTextcontrasena Elena2024\n" +
+            "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail elena@example.com\ntype editTextcontrasena Elena2024\n" +
             "tap BtnLoginCorreoAceptar\n" + Telefono.PlayeraConfirmada + Telefono.FormasDePago + "item rvFormasPago 1 linearPedido\ndump\n" + FormaDelBanco;
 
-        // Ana (México) orders a T-shirt and opens PayPal's checkout from the payment forms.
-        static readonly string HastaPayPal = Telefono.Sesion("ana@example.com", "Ana12345") + "tap btnMetodoDomicilio\ntap btnActualizarTipo\n" +
+        // Gabriela (México, home delivery) orders a T-shirt and opens PayPal's checkout from the payment forms.
+        static readonly string HastaPayPal = Telefono.Sesion("gabriela@example.com", "Gaby2024") +
             Telefono.PlayeraConfirmada + Telefono.FormasDePago + "item rvFormasPago 3 linearPedido\ndump\n";
 
         [Fact]
@@ -71,7 +71,7 @@ namespace NorvaTor.Tests.Jobs
         {
             var carpeta = Telefono.Carpeta();
             var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaLaFormaDelBanco + "123&meses=3\ndump\ntap aceptar\ndump\n" +
-                "item list_slidermenu 5\nselect listView 1\nitem listaConsulta 4\ndump", carpeta));
+                "menu home\nbutton positive\nmenu home\nitem list_slidermenu 5\nselect listView 1\nitem listaConsulta 4\ndump", carpeta));
             var estado = Telefono.Estado(carpeta);
             var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "600005");
             var cargo = estado["Cargos"].Single();
@@ -113,16 +113,16 @@ namespace NorvaTor.Tests.Jobs
         }
 
         [Fact]
-        public void AnaApruebaElPagoConSuCuentaPayPalYElReciboMuestraFolioYTotal()
+        public void GabrielaApruebaElPagoConSuCuentaPayPalYElReciboMuestraFolioYTotal()
         {
             var carpeta = Telefono.Carpeta();
-            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaPayPal + "type paypal_cuenta ana@example.com\ntap paypal_aprobar\ndump", carpeta));
+            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaPayPal + "type paypal_cuenta gabriela@example.com\ntap paypal_aprobar\ndump", carpeta));
             var estado = Telefono.Estado(carpeta);
             var pago = estado["PagosPayPal"].Single();
             var pedido = estado["Pedidos"].Single(o => (string)o["Autorizacion"] == (string)pago["Id"]);
             var orden = estado["OrdenesCompra"].Last(x => x["Folios"].Any(f => (long)f == (long)pedido["Folio"]));
             Assert.StartsWith("DropInActivity", partes[0]);
-            Assert.Equal("ana@example.com", (string)pago["Cuenta"]);
+            Assert.Equal("gabriela@example.com", (string)pago["Cuenta"]);
             Assert.Equal((decimal)orden["TotalPorPagar"], (decimal)pago["Importe"]);
             Assert.Equal(10, (int)pedido["Estatus"]);
             Assert.Contains("FragmentConfirmarPago", partes[1]);
@@ -139,7 +139,7 @@ namespace NorvaTor.Tests.Jobs
             Assert.DoesNotContain("Cargando...", partes[1]);
             var estado = Telefono.Estado(carpeta);
             Assert.Null(estado["PagosPayPal"]);
-            var folio = (long)estado["OrdenesCompra"].Last(x => (string)x["ClaveCliente"] == "100001")["Folios"].Single();
+            var folio = (long)estado["OrdenesCompra"].Last(x => (string)x["ClaveCliente"] == "700007")["Folios"].Single();
             Assert.Equal(9, (int)estado["Pedidos"].Single(o => (long)o["Folio"] == folio)["Estatus"]);
         }
 
@@ -148,7 +148,7 @@ namespace NorvaTor.Tests.Jobs
         {
             var carpeta = Telefono.Carpeta();
             var pantalla = Telefono.Ejecutar(
-                "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail elena@example.com\ntype editTextcontrasena Elena2024\n" +
+                "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail elena@example.com\ntype editTextcontrasena Elena2024\n" +
                 "tap BtnLoginCorreoAceptar\n" + Telefono.PlayeraConfirmada + Telefono.FormasDePago + "dump\nitem rvFormasPago 0 linearPedido\ndump\nbutton positive\ndump", carpeta);
             var partes = Telefono.Pantallas(pantalla);
             Assert.Contains("tv_FPagos TextView \"OXXO Pay\"", partes[0]);

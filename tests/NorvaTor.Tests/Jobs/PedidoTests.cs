@@ -9,10 +9,10 @@ namespace NorvaTor.Tests.Jobs
     {
         // Ana (star customer, branch delivery) logs in, puts a T-shirt size M in the bag and reserves it.
         const string BolsaReservada =
-            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
-            "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
+            "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
+            "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nmenu home\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
             "item expandable_list_view_main_categories 1\nwait 500\nitem gridView2 0\ntap agregarABolsaButton\n" +
-            "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nitem list_slidermenu 4\ndump\n" +
+            "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nmenu app_bar_cart\ndump\n" +
             "tap buttonaccion\nbutton positive\nwait 1000\ndump\n";
 
         [Fact]
@@ -42,13 +42,15 @@ namespace NorvaTor.Tests.Jobs
         }
 
         [Fact]
-        public void VolverConUnPedidoEnCursoPreguntaYLoCancelaEnElServidor()
+        public void VolverConUnPedidoEnCursoPreguntaConNoLoConservaYConSiLoCancelaEnElServidor()
         {
             var carpeta = Telefono.Carpeta();
-            var pantalla = Telefono.Ejecutar(BolsaReservada + "back\ndump\nbutton positive\ndump", carpeta);
+            var pantalla = Telefono.Ejecutar(BolsaReservada + "back\ndump\nbutton negative\nback\ndump\nbutton positive\ndump", carpeta);
             var partes = Telefono.Pantallas(pantalla);
             Assert.Contains("message=\"¿Deseas cancelar el pedido?\"", partes[2]);
-            Assert.Contains("MainBannersFragment", partes[3]);
+            Assert.Contains("Reservados ( 1 )", partes[3]);
+            Assert.Contains("message=\"¿Deseas cancelar el pedido?\"", partes[3]);
+            Assert.Contains("MainBannersFragment", partes[4]);
             var estado = Telefono.Estado(carpeta);
             Assert.Empty(estado["Sesiones"]);
             Assert.DoesNotContain(estado["Pedidos"], o => (string)o["ClaveCliente"] == "100001" && (int)o["Estatus"] == 9);
@@ -56,13 +58,13 @@ namespace NorvaTor.Tests.Jobs
 
         // Ana adds one item for herself and two for her contact Elena; the bag shows the customers, Ana is left out.
         const string BolsaPorCliente =
-            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
-            "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
+            "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
+            "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nmenu home\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
             "item expandable_list_view_main_categories 1\nwait 500\nitem gridView2 0\n" +
             "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\n" +
             "tap agregarABolsaButton\nitem lv_clientes_bolsa 1\nselect product_seek 3\ntap btn_aceptar_dialog\n" +
             "tap agregarABolsaButton\nitem lv_clientes_bolsa 1\nselect product_seek 1\ntap btn_aceptar_dialog\n" +
-            "item list_slidermenu 4\ndump\nitem lvVistaLista 0 checkRowContacto\ntap btn_agregarcliente\n";
+            "menu app_bar_cart\ndump\nitem lvVistaLista 0 checkRowContacto\ntap btn_agregarcliente\n";
 
         [Fact]
         public void EnLaBolsaSeCambiaLaCantidadYSeBorraUnProductoYSeReservaLoQueQueda()
@@ -91,16 +93,16 @@ namespace NorvaTor.Tests.Jobs
 
         // A member just signed up (born 1998-04-10, never asked her birth date) puts a T-shirt in the bag and reserves it.
         const string AfiliadaReserva =
-            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginAfiliar\ntap FramentAfiliacionBtnSiguiente\n" +
+            "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginAfiliar\ntap FramentAfiliacionBtnSiguiente\n" +
             "type edtAfiliacionNombre Elena\ntype edtAfiliacionPrimerApellido Gomez\ntype edtAfiliacionMail elena.gomez@example.com\n" +
             "type edtAfiliacionPassword Elena2024\ntype edtAfiliacionConformarPassword Elena2024\n" +
             "select spnAfiliacionAnio 10\nselect spnAfiliacionMes 3\nselect spnAfiliacionDia 9\ntap FramentAfiliacionBtnSiguiente\n" +
             "select spnAfiliacionEstado 1\nselect spnAfiliacionCiudad 1\ntype autoCompleteTextColonia Del\nselect autoCompleteTextColonia 0\n" +
             "type edtAfiliacionCalle Hidalgo\ntype edtAfiliacionNumero 12\ntype edtAfiliacionTelefono 5512345678\n" +
             "tap FramentAfiliacionBtnSiguiente\ntap FramentAfiliacionBtnSiguiente\ntap checkBoxTerminos\ntap FramentAfiliacionBtnSiguiente\n" +
-            "tap BtnNavegarApp\nbutton negative\nbutton positive\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
+            "tap BtnNavegarApp\nbutton negative\nbutton positive\nmenu home\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
             "item expandable_list_view_main_categories 1\nwait 500\nitem gridView2 0\ntap agregarABolsaButton\n" +
-            "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nitem list_slidermenu 4\n" +
+            "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nmenu app_bar_cart\n" +
             "tap buttonaccion\n";
 
         // The app asks the birth date before reserving: empty is refused, a wrong one ends the session.
@@ -134,10 +136,10 @@ namespace NorvaTor.Tests.Jobs
         {
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(
-                "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
-                "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nitem list_slidermenu 0\ntype search_src_text 1000201\\n\n" +
+                "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
+                "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nmenu home\nitem list_slidermenu 0\ntype search_src_text 1000201\\n\n" +
                 "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 1\ntap btn_aceptar_dialog\n" +
-                "item list_slidermenu 4\ntap buttonaccion\nbutton positive\ntap btnOrderFooter\n" +
+                "menu app_bar_cart\ntap buttonaccion\nbutton positive\ntap btnOrderFooter\n" +
                 "tap confirmarpedidobtn\ntap btn_noaplicar_stell\ndump\ntap rbTwoAlternativa\ntap btn_aplicar_stell_dosalter\n" +
                 "dump\ntap menos\ntap button_aceptar\nbutton positive\ndump", carpeta));
             Assert.Contains("ProductoStellar_DosAlternativas", p[0]);

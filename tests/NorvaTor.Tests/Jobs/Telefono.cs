@@ -33,12 +33,12 @@ namespace NorvaTor.Tests.Jobs
 
         /// <summary>From the launcher (México) to a log-in by e-mail and password.</summary>
         public static string Sesion(string correo, string clave) =>
-            "tap tv_aceptar\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail " + correo + "\ntype editTextcontrasena " + clave + "\ntap BtnLoginCorreoAceptar\n";
+            "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail " + correo + "\ntype editTextcontrasena " + clave + "\ntap BtnLoginCorreoAceptar\n";
 
-        /// <summary>From the drawer: the first T-shirt into the bag for the customer, reserved, and the order confirmed.</summary>
+        /// <summary>From a screen with the drawer: the first T-shirt into the bag for the customer (the bag opened from the product), reserved, and the order confirmed.</summary>
         public const string PlayeraConfirmada =
-            "item list_slidermenu 0\nitem expandable_list_view_main_categories 0\nitem expandable_list_view_main_categories 1\nwait 500\nitem gridView2 0\n" +
-            "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nitem list_slidermenu 4\n" +
+            "menu home\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\nitem expandable_list_view_main_categories 1\nwait 500\nitem gridView2 0\n" +
+            "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nmenu app_bar_cart\n" +
             "tap buttonaccion\nbutton positive\ntap btnOrderFooter\ntap confirmarpedidobtn\n";
 
         /// <summary>After PlayeraConfirmada in México: the gift declined, the order paid now: the payment forms are shown.</summary>
@@ -52,7 +52,7 @@ namespace NorvaTor.Tests.Jobs
         public static string Pesos(decimal importe) => "$ " + importe.ToString("#,0.00", System.Globalization.CultureInfo.InvariantCulture) + "  MXN";
 
         /// <summary>A fresh data folder for a device run whose backend state the test reads.</summary>
-        public static string Carpeta() => Path.Combine(Path.GetTempPath(), "norvator-device-" + Guid.NewGuid().ToString("N"));
+        public static string Carpeta() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "norvator-device-" + Guid.NewGuid().ToString("N"))).FullName;
 
         /// <summary>The dumps of a run, one screen each.</summary>
         public static string[] Pantallas(string salida) => salida.Split(new[] { "activity: " }, StringSplitOptions.RemoveEmptyEntries);

@@ -178,13 +178,13 @@ namespace Android.App
             }
         }
 
-        /// <summary>Finds a view by id in the top window (dialog first), then in the activity.</summary>
-        public static View FindView(int id) => Mostrada(TopWindow, id) ?? Mostrada(RootView, id) ?? TopWindow?.FindViewById(id) ?? RootView?.FindViewById(id);
+        /// <summary>Finds a shown view by id in the top window (dialog first), then in the activity.</summary>
+        public static View FindView(int id) => Mostrada(TopWindow, id) ?? Mostrada(RootView, id);
 
-        /// <summary>Of several views with one id (list rows), the first that is itself shown: a person taps the one on screen.</summary>
+        /// <summary>Of several views with one id (list rows), the first that is shown (it and its parents visible): a person touches only what is on screen.</summary>
         static View Mostrada(View v, int id)
         {
-            if (v == null || v.Visibility != ViewStates.Visible && v.Id == id)
+            if (v == null || v.Visibility != ViewStates.Visible)
                 return null;
             if (v.Id == id)
                 return v;
@@ -303,7 +303,10 @@ namespace Android.App
             }
             var a = CurrentActivity;
             if (a == null) return;
-            if (!a.OnKeyDown(Keycode.Back, new KeyEvent(KeyEventActions.Down, Keycode.Back))) a.OnBackPressed();
+            // As on Android: the base OnKeyDown tracks the key going down, and OnKeyUp then calls OnBackPressed.
+            var abajo = new KeyEvent(KeyEventActions.Down, Keycode.Back);
+            a.OnKeyDown(Keycode.Back, abajo);
+            a.OnKeyUp(Keycode.Back, new KeyEvent(KeyEventActions.Up, Keycode.Back) { IsTracking = abajo.IsTracking });
         });
 
         /// <summary>Opens a posted notification as a tap on it does.</summary>

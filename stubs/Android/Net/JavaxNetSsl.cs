@@ -62,23 +62,6 @@ namespace Javax.Net.Ssl
             protocolosActivos = protocols;
         }
 
-        internal SslStream Flujo
-        {
-            get
-            {
-                if (flujo == null)
-                {
-                    var tls = SslProtocols.None;
-                    foreach (var p in protocolosActivos)
-                        tls |= p == "TLSv1" ? SslProtocols.Tls : p == "TLSv1.1" ? SslProtocols.Tls11 : SslProtocols.Tls12;
-                    flujo = new SslStream(Cliente.GetStream(), false);
-                    flujo.AuthenticateAsClient(servidor, null, tls, false);
-                }
-
-                return flujo;
-            }
-        }
-
         protected override void Dispose(bool disposing)
         {
             if (disposing)

@@ -31,8 +31,6 @@ namespace Android.Runtime
         public string Connector { get; set; }
 
         public bool DoNotGenerateAcw { get; set; }
-
-        public int ApiSince { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -76,9 +74,6 @@ namespace Android.Runtime
 
         public JValue(bool value) : this() { z = value; }
         public JValue(int value) : this() { i = value; }
-        public JValue(long value) : this() { j = value; }
-        public JValue(float value) : this() { f = value; }
-        public JValue(double value) : this() { d = value; }
         public JValue(IntPtr value) : this() { l = value; }
         public JValue(IJavaObject value) : this() { l = value == null ? IntPtr.Zero : value.Handle; }
     }
@@ -104,11 +99,7 @@ namespace Android.Runtime
             return cachedJniClassHandle;
         }
 
-        public static IntPtr FindClass(Type type) => FindClass(JavaPeers.JniNameOf(type));
-
         public static IntPtr GetMethodID(IntPtr kls, string name, string signature) => JavaPeers.MethodId(kls, name, signature);
-
-        public static IntPtr GetStaticMethodID(IntPtr kls, string name, string signature) => JavaPeers.MethodId(kls, name, signature);
 
         public static IntPtr GetObjectClass(IntPtr jobject) => FindClass(JavaPeers.ClassNameOf(jobject));
 
@@ -125,8 +116,6 @@ namespace Android.Runtime
         public static void DeleteLocalRef(IntPtr jobject) => JavaPeers.Delete(jobject);
 
         public static IntPtr ToLocalJniHandle(IJavaObject value) => JavaPeers.ToHandle(value);
-
-        public static IntPtr ToJniHandle(IJavaObject value) => JavaPeers.ToHandle(value);
 
         public static IntPtr NewString(string text) => JavaPeers.ToHandle(text);
 
@@ -162,8 +151,6 @@ namespace Android.Runtime
             return JavaPeers.Call(jobject, m.Name, m.Signature, args);
         }
 
-        // A call runs the Java side (the jar replacement); an object that is all managed answers by its [Register] members.
-        public static void CallVoidMethod(IntPtr jobject, IntPtr jmethod) => Call(jobject, jmethod, null);
         public static void CallVoidMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => Call(jobject, jmethod, A(parms));
         public static int CallIntMethod(IntPtr jobject, IntPtr jmethod) => (int)Call(jobject, jmethod, null);
         public static int CallIntMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => (int)Call(jobject, jmethod, A(parms));
@@ -172,13 +159,8 @@ namespace Android.Runtime
         public static IntPtr CallObjectMethod(IntPtr jobject, IntPtr jmethod) => (IntPtr)Call(jobject, jmethod, null);
         public static IntPtr CallObjectMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => (IntPtr)Call(jobject, jmethod, A(parms));
         public static bool CallNonvirtualBooleanMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) => (bool)Call(jobject, jmethod, null);
-        public static bool CallNonvirtualBooleanMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, JValue* parms) => (bool)Call(jobject, jmethod, A(parms));
         public static int CallNonvirtualIntMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) => (int)Call(jobject, jmethod, null);
-        public static int CallNonvirtualIntMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, JValue* parms) => (int)Call(jobject, jmethod, A(parms));
         public static IntPtr CallNonvirtualObjectMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) => (IntPtr)Call(jobject, jmethod, null);
-        public static IntPtr CallNonvirtualObjectMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, JValue* parms) => (IntPtr)Call(jobject, jmethod, A(parms));
-        public static void CallNonvirtualVoidMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) => Call(jobject, jmethod, null);
-        public static void CallNonvirtualVoidMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, JValue* parms) => Call(jobject, jmethod, A(parms));
 
         public static IntPtr StartCreateInstance(Type type, string jniCtorSignature) => StartCreateInstance(type, jniCtorSignature, null);
 
@@ -216,10 +198,6 @@ namespace Android.Runtime
         public XAPeerMembers(string jniPeerTypeName, Type managedPeerType) : base(jniPeerTypeName, managedPeerType)
         {
         }
-
-        public XAPeerMembers(string jniPeerTypeName, Type managedPeerType, bool isInterface) : base(jniPeerTypeName, managedPeerType, isInterface)
-        {
-        }
     }
 
     public static class TypeManager
@@ -241,16 +219,6 @@ namespace Android.Runtime
         {
             string prefix = javaType + ":";
             return mappings.FirstOrDefault(m => m.StartsWith(prefix, StringComparison.Ordinal))?.Substring(prefix.Length);
-        }
-
-        // The managed type registered for a Java class name through RegisterPackages, or null.
-        public static Type GetJavaToManagedType(string className)
-        {
-            string package = className.Contains('/') ? className.Substring(0, className.LastIndexOf('/')) : "";
-            lock (packages)
-            {
-                return packages.Where(p => p.Key == package).Select(p => p.Value(className)).FirstOrDefault(t => t != null);
-            }
         }
     }
 

@@ -23,11 +23,6 @@ namespace Java.Interop
         {
         }
 
-        public ExportAttribute(string name)
-        {
-            Name = name;
-        }
-
         public string Name { get; }
     }
 
@@ -39,8 +34,6 @@ namespace Java.Interop
         }
 
         public IntPtr Handle { get; }
-
-        public bool IsValid => Handle != IntPtr.Zero;
     }
 
     [StructLayout(LayoutKind.Explicit)]
@@ -56,13 +49,8 @@ namespace Java.Interop
         [FieldOffset(0)] internal double d;
         [FieldOffset(0)] internal IntPtr l;
 
-        public JniArgumentValue(bool value) : this() { z = value; }
         public JniArgumentValue(int value) : this() { i = value; }
-        public JniArgumentValue(long value) : this() { j = value; }
-        public JniArgumentValue(float value) : this() { f = value; }
-        public JniArgumentValue(double value) : this() { d = value; }
         public JniArgumentValue(IntPtr value) : this() { l = value; }
-        public JniArgumentValue(JniObjectReference value) : this() { l = value.Handle; }
     }
 
     public sealed class JniPeerType
@@ -188,19 +176,6 @@ namespace Java.Interop
                 Split(encodedMember, out string name, out string sig);
                 return new JniObjectReference(JavaPeers.ToHandle(JavaPeers.GetStatic(members.Class, name)));
             }
-        }
-    }
-
-    public static class JavaObjectExtensions
-    {
-        // A Java cast: the peer of the same Java object as TResult (its Invoker for an interface), or a ClassCastException.
-        public static TResult JavaCast<TResult>(this IJavaObject instance) where TResult : class, IJavaObject
-        {
-            if (instance == null || instance is TResult same)
-            {
-                return instance as TResult;
-            }
-            return (TResult)JavaPeers.GetPeer(instance.Handle, typeof(TResult));
         }
     }
 }

@@ -9,11 +9,7 @@ namespace Java.Lang
 {
     public interface ICharSequence : IJavaObject, System.Collections.Generic.IEnumerable<char>
     {
-        char CharAt(int index);
-
         int Length();
-
-        ICharSequence SubSequenceFormatted(int start, int end);
 
         string ToString();
     }
@@ -54,11 +50,7 @@ namespace Java.Lang
             this.value = value ?? "";
         }
 
-        public char CharAt(int index) => value[index];
-
         public int Length() => value.Length;
-
-        public ICharSequence SubSequenceFormatted(int start, int end) => new String(value.Substring(start, end - start));
 
         public override string ToString() => value;
 
@@ -110,8 +102,6 @@ namespace Java.Lang
 
         public static Integer ValueOf(int i) => new Integer(i);
 
-        public int IntValue() => value;
-
         public override string ToString() => value.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 
@@ -126,8 +116,6 @@ namespace Java.Lang
         }
 
         public static Long ValueOf(long l) => new Long(l);
-
-        public long LongValue() => value;
 
         public override string ToString() => value.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
@@ -144,8 +132,6 @@ namespace Java.Lang
 
         public static Boolean ValueOf(bool b) => new Boolean(b);
 
-        public bool BooleanValue() => value;
-
         public override string ToString() => value ? "true" : "false";
     }
 
@@ -158,8 +144,6 @@ namespace Java.Lang
         {
             this.value = value;
         }
-
-        public double DoubleValue() => value;
 
         public override string ToString() => value.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
     }

@@ -181,9 +181,6 @@ namespace Java.Interop
 
         public static object JavaOf(IJavaObject peer) => peer == null || peer.Handle == IntPtr.Zero ? null : Get(peer.Handle).Java;
 
-        // The managed peer of a Java-side object, made when missing (type T, its registered subclass, or T's Invoker).
-        public static T PeerOf<T>(object java) where T : class, IJavaObject => (T)GetPeer(ToHandle(java), typeof(T));
-
         public static object GetPeer(IntPtr handle, Type want)
         {
             if (handle == IntPtr.Zero)

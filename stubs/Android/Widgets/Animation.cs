@@ -12,16 +12,6 @@ namespace Android.Animation
     {
         void OnAnimationStart(Animator animation);
         void OnAnimationEnd(Animator animation);
-        void OnAnimationCancel(Animator animation);
-        void OnAnimationRepeat(Animator animation);
-    }
-
-    public abstract class AnimatorListenerAdapter : Java.Lang.Object, IAnimatorListener
-    {
-        public virtual void OnAnimationStart(Animator animation) { }
-        public virtual void OnAnimationEnd(Animator animation) { }
-        public virtual void OnAnimationCancel(Animator animation) { }
-        public virtual void OnAnimationRepeat(Animator animation) { }
     }
 
     public abstract class Animator : Java.Lang.Object
@@ -31,17 +21,11 @@ namespace Android.Animation
 
         public event EventHandler AnimationStart;
         public event EventHandler AnimationEnd;
-        public event EventHandler AnimationCancel;
 
         public virtual long Duration { get; set; } = 300;
-        public long StartDelay { get; set; }
-        public bool IsRunning => pending;
         public bool IsStarted => pending;
 
         public virtual Animator SetDuration(long duration) { Duration = duration; return this; }
-        public void AddListener(IAnimatorListener listener) { listeners.Add(listener); }
-        public void RemoveListener(IAnimatorListener listener) { listeners.Remove(listener); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         /// <summary>Starts: on the next turn of the UI loop the animation reports its start, reaches its end values and reports its end.</summary>
         public virtual void Start()
@@ -49,20 +33,6 @@ namespace Android.Animation
             if (pending) return;
             pending = true;
             new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() => { if (pending) RunToEnd(); });
-        }
-
-        public virtual void Cancel()
-        {
-            if (!pending) return;
-            pending = false;
-            foreach (var l in listeners.ToArray()) l.OnAnimationCancel(this);
-            AnimationCancel?.Invoke(this, EventArgs.Empty);
-            FireEnd();
-        }
-
-        public virtual void End()
-        {
-            if (pending) RunToEnd();
         }
 
         internal void RunToEnd()
@@ -92,7 +62,6 @@ namespace Android.Animation
         public float AnimatedFraction { get; private set; }
 
         public static ValueAnimator OfFloat(params float[] values) => new ValueAnimator { FloatValues = values };
-        public static ValueAnimator OfInt(params int[] values) => new ValueAnimator { IntValues = values };
 
         protected internal override void ApplyEnd() { AnimatedFraction = 1f; }
     }
@@ -104,9 +73,6 @@ namespace Android.Animation
 
         public static ObjectAnimator OfFloat(Java.Lang.Object target, string propertyName, params float[] values) =>
             new ObjectAnimator { Target = target, PropertyName = propertyName, FloatValues = values };
-
-        public static ObjectAnimator OfInt(Java.Lang.Object target, string propertyName, params int[] values) =>
-            new ObjectAnimator { Target = target, PropertyName = propertyName, IntValues = values };
 
         protected internal override void ApplyEnd()
         {
@@ -128,13 +94,10 @@ namespace Android.Animation
             internal Builder(AnimatorSet s, Animator a) { set = s; current = a; s.Add(a, null); }
             public Builder With(Animator anim) { set.Add(anim, set.after.TryGetValue(current, out var d) ? d : null); return this; }
             public Builder After(Animator anim) { set.Add(anim, null); set.after[current] = anim; return this; }
-            public Builder Before(Animator anim) { set.Add(anim, current); return this; }
         }
 
         readonly List<Animator> children = new List<Animator>();
         readonly Dictionary<Animator, Animator> after = new Dictionary<Animator, Animator>();
-
-        public IList<Animator> ChildAnimations => children;
 
         void Add(Animator a, Animator dependsOn)
         {
@@ -143,13 +106,6 @@ namespace Android.Animation
         }
 
         public Builder Play(Animator anim) => new Builder(this, anim);
-
-        public void PlayTogether(params Animator[] items) { foreach (var a in items) Add(a, null); }
-
-        public void PlaySequentially(params Animator[] items)
-        {
-            for (int i = 0; i < items.Length; i++) Add(items[i], i > 0 ? items[i - 1] : null);
-        }
 
         public new AnimatorSet SetDuration(long duration)
         {
@@ -181,7 +137,6 @@ namespace Android.Views.Animations
         {
             void OnAnimationStart(Animation animation);
             void OnAnimationEnd(Animation animation);
-            void OnAnimationRepeat(Animation animation);
         }
 
         public class AnimationStartEventArgs : EventArgs
@@ -208,22 +163,12 @@ namespace Android.Views.Animations
         public long Duration { get; set; }
         public long StartOffset { get; set; }
         public bool FillAfter { get; set; }
-        public bool FillBefore { get; set; } = true;
-        public int RepeatCount { get; set; }
-        public bool HasStarted => started;
         public bool HasEnded { get; private set; }
         public bool IsInitialized { get; private set; }
 
-        public void SetAnimationListener(IAnimationListener l) { listener = l; }
-
         public virtual void Initialize(int width, int height, int parentWidth, int parentHeight) { IsInitialized = true; }
         public virtual bool WillChangeBounds() => true;
-        public virtual bool WillChangeTransformationMatrix() => true;
         protected virtual void ApplyTransformation(float interpolatedTime, Transformation t) { }
-
-        public void Start() { started = false; HasEnded = false; }
-        public void Cancel() { HasEnded = true; }
-        public void Reset() { started = false; HasEnded = false; IsInitialized = false; }
 
         /// <summary>Plays the animation on the view at once, on the next turn of the UI loop: start, the final frame, end.</summary>
         public void StartOn(Android.Views.View view)
@@ -312,7 +257,6 @@ namespace Android.Views.Animations
         public LayoutAnimationController(Animation animation, float delay) { Animation = animation; Delay = delay; }
         public Animation Animation { get; set; }
         public float Delay { get; set; } = 0.5f;
-        public void Start() { }
     }
 
     public class GridLayoutAnimationController : LayoutAnimationController

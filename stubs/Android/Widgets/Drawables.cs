@@ -9,18 +9,9 @@ namespace Android.Graphics.Drawables
     {
         public virtual int IntrinsicWidth => -1;
         public virtual int IntrinsicHeight => -1;
-        public Rect Bounds { get; private set; } = new Rect();
         public int Alpha { get; set; } = 255;
         public ColorFilter ColorFilter { get; private set; }
         public bool IsVisible { get; private set; } = true;
-
-        public void SetBounds(int left, int top, int right, int bottom) { Bounds = new Rect(left, top, right, bottom); }
-        public virtual void SetColorFilter(ColorFilter cf) { ColorFilter = cf; }
-        public void SetColorFilter(Color color, PorterDuff.Mode mode) => SetColorFilter(new PorterDuffColorFilter(color, mode));
-        public void ClearColorFilter() { ColorFilter = null; }
-        public bool SetVisible(bool visible, bool restart) { bool changed = IsVisible != visible; IsVisible = visible; return changed; }
-        public virtual void Draw(Canvas canvas) { }
-        public Drawable Mutate() => this;
 
         /// <summary>The drawable of an app resource: the image file under Resources/drawable* if there is one, else the named XML drawable.</summary>
         public static Drawable FromResource(int id, string name)
@@ -53,19 +44,16 @@ namespace Android.Graphics.Drawables
         public ColorDrawable() { }
         public ColorDrawable(Color color) { Color = color; }
         public Color Color { get; set; }
-        public override void Draw(Canvas canvas) { canvas.DrawColor(Color); }
         public override string ToString() => Color.ToString();
     }
 
     public class BitmapDrawable : Drawable
     {
         public BitmapDrawable(Bitmap bitmap) { Bitmap = bitmap; }
-        public BitmapDrawable(Android.Content.Res.Resources res, Bitmap bitmap) : this(bitmap) { }
         public Bitmap Bitmap { get; }
         internal string SourceName { get; set; }
         public override int IntrinsicWidth => Bitmap?.Width ?? -1;
         public override int IntrinsicHeight => Bitmap?.Height ?? -1;
-        public override void Draw(Canvas canvas) { if (Bitmap != null) canvas.DrawBitmap(Bitmap, Bounds.Left, Bounds.Top, null); }
         public override string ToString() => SourceName != null ? "@drawable/" + SourceName : Bitmap?.ToString() ?? "BitmapDrawable";
     }
 
@@ -75,16 +63,6 @@ namespace Android.Graphics.Drawables
         public Picture Picture { get; set; }
         public override int IntrinsicWidth => Picture?.Width ?? -1;
         public override int IntrinsicHeight => Picture?.Height ?? -1;
-        public override void Draw(Canvas canvas) { if (Picture != null) canvas.DrawPicture(Picture); }
     }
 }
 
-namespace Android.Graphics.Drawables.Shapes
-{
-    public abstract class Shape : Java.Lang.Object
-    {
-        public float Width { get; private set; }
-        public float Height { get; private set; }
-        public void Resize(float width, float height) { Width = width; Height = height; }
-    }
-}

@@ -16,12 +16,10 @@ namespace Android.Graphics
         public byte R => (byte)(argb >> 16);
         public byte G => (byte)(argb >> 8);
         public byte B => (byte)argb;
-        public int ToArgb() => argb;
 
         public static implicit operator int(Color c) => c.argb;
 
         public static Color Argb(int a, int r, int g, int b) => new Color((byte)r, (byte)g, (byte)b, (byte)a);
-        public static Color Rgb(int r, int g, int b) => new Color((byte)r, (byte)g, (byte)b);
 
         public static Color ParseColor(string colorString)
         {
@@ -67,7 +65,7 @@ namespace Android.Graphics
     }
 
     [Flags]
-    public enum PaintFlags { AntiAlias = 1, FilterBitmap = 2, Dither = 4, UnderlineText = 8, StrikeThruText = 16, FakeBoldText = 32 }
+    public enum PaintFlags { UnderlineText = 8, StrikeThruText = 16 }
 
     public class Paint : Java.Lang.Object
     {
@@ -76,15 +74,13 @@ namespace Android.Graphics
         public Typeface Typeface { get; set; }
     }
 
-    public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
+    public enum TypefaceStyle { Normal = 0, Bold = 1 }
 
     public class Typeface : Java.Lang.Object
     {
         Typeface(string family, TypefaceStyle style) { Family = family; Style = style; }
         public string Family { get; }
         public TypefaceStyle Style { get; }
-        public bool IsBold => (Style & TypefaceStyle.Bold) != 0;
-        public bool IsItalic => (Style & TypefaceStyle.Italic) != 0;
 
         public static Typeface CreateFromAsset(Android.Content.Res.AssetManager mgr, string path)
         {
@@ -98,7 +94,7 @@ namespace Android.Graphics
 
     public class PorterDuff : Java.Lang.Object
     {
-        public enum Mode { Clear, Src, Dst, SrcOver, DstOver, SrcIn, DstIn, SrcOut, DstOut, SrcAtop, DstAtop, Xor, Darken, Lighten, Multiply, Screen, Add, Overlay }
+        public enum Mode { Clear, Src, Dst, SrcOver, DstOver, SrcIn, DstIn, SrcOut, DstOut, SrcAtop, DstAtop, Xor, Darken, Lighten, Multiply, Screen, Add }
     }
 
     public class ColorFilter : Java.Lang.Object
@@ -110,15 +106,6 @@ namespace Android.Graphics
         public PorterDuffColorFilter(Color color, PorterDuff.Mode mode) { Color = color; Mode = mode; }
         public Color Color { get; }
         public PorterDuff.Mode Mode { get; }
-    }
-
-    public class Rect : Java.Lang.Object
-    {
-        public Rect() { }
-        public Rect(int left, int top, int right, int bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
-        public int Left, Top, Right, Bottom;
-        public int Width() => Right - Left;
-        public int Height() => Bottom - Top;
     }
 
     public class RectF : Java.Lang.Object
@@ -134,8 +121,6 @@ namespace Android.Graphics
         readonly float[] v = { 1, 0, 0, 0, 1, 0, 0, 0, 1 };
 
         public void SetValues(float[] values) { Array.Copy(values, v, 9); }
-
-        public bool PostScale(float sx, float sy) => PostScale(sx, sy, 0, 0);
 
         // M' = S(sx, sy, px, py) * M: the scale about the pivot (px, py) applied after this matrix.
         public bool PostScale(float sx, float sy, float px, float py)
@@ -160,9 +145,7 @@ namespace Android.Graphics
         {
             Config(string n) { Name = n; }
             public string Name { get; }
-            public static readonly Config Alpha8 = new Config("ALPHA_8");
             public static readonly Config Rgb565 = new Config("RGB_565");
-            public static readonly Config Argb4444 = new Config("ARGB_4444");
             public static readonly Config Argb8888 = new Config("ARGB_8888");
             public override string ToString() => Name;
         }
@@ -192,7 +175,6 @@ namespace Android.Graphics
         public int Height { get; }
         public Config BitmapConfig { get; }
         public bool IsRecycled { get; private set; }
-        public int ByteCount => Width * Height * 4;
         /// <summary>The file bytes this bitmap was decoded from, while its pixels are unchanged.</summary>
         public byte[] Encoded { get; private set; }
 
@@ -213,18 +195,11 @@ namespace Android.Graphics
         }
 
         public int GetPixel(int x, int y) => Pixels[y * Width + x];
-        public void SetPixel(int x, int y, int color) { Pixels[y * Width + x] = color; Encoded = null; }
 
         public void SetPixels(int[] src, int offset, int stride, int x, int y, int width, int height)
         {
             for (int row = 0; row < height; row++)
                 Array.Copy(src, offset + row * stride, Pixels, (y + row) * Width + x, width);
-            Encoded = null;
-        }
-
-        public void EraseColor(int color)
-        {
-            for (int i = 0; i < Pixels.Length; i++) pixels[i] = color;
             Encoded = null;
         }
 
@@ -253,8 +228,6 @@ namespace Android.Graphics
             return true;
         }
 
-        public void Recycle() { IsRecycled = true; pixels = null; }
-
         public override string ToString() => "Bitmap " + Width + "x" + Height;
     }
 
@@ -265,7 +238,6 @@ namespace Android.Graphics
             public Bitmap.Config InPreferredConfig { get; set; }
             public bool InScaled { get; set; } = true;
             public bool InJustDecodeBounds { get; set; }
-            public int InSampleSize { get; set; } = 1;
             public int OutWidth { get; set; }
             public int OutHeight { get; set; }
         }
@@ -336,8 +308,6 @@ namespace Android.Graphics
         public int Width => Bitmap?.Width ?? 0;
         public int Height => Bitmap?.Height ?? 0;
 
-        public void SetBitmap(Bitmap bitmap) { Bitmap = bitmap; }
-        public void DrawColor(Color color) { Bitmap?.EraseColor(color); }
         public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) { Bitmap?.DrawFrom(bitmap, (int)left, (int)top); }
         public void DrawPicture(Picture picture) { }
     }

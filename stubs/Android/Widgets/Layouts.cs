@@ -17,7 +17,6 @@ namespace AndroidX.DrawerLayout.Widget
         public const int LockModeLockedClosed = 1;
         public const int LockModeLockedOpen = 2;
         public const int StateIdle = 0;
-        public const int StateDragging = 1;
         public const int StateSettling = 2;
 
         public interface IDrawerListener : IJavaObject
@@ -53,8 +52,6 @@ namespace AndroidX.DrawerLayout.Widget
         public event EventHandler<DrawerClosedEventArgs> DrawerClosed;
 
         public void AddDrawerListener(IDrawerListener listener) { if (listener != null) listeners.Add(listener); }
-        public void RemoveDrawerListener(IDrawerListener listener) { listeners.Remove(listener); }
-        public void SetDrawerListener(IDrawerListener listener) { listeners.Clear(); AddDrawerListener(listener); }
 
         static bool IsStart(string g) => g != null && (g.Contains("start") || g.Contains("left"));
         static bool IsEnd(string g) => g != null && (g.Contains("end") || g.Contains("right"));
@@ -89,7 +86,6 @@ namespace AndroidX.DrawerLayout.Widget
         }
 
         public void OpenDrawer(int gravity) => OpenDrawer(FindDrawer(gravity) ?? throw new Java.Lang.IllegalArgumentException("No drawer view found with gravity " + gravity));
-        public void OpenDrawer(int gravity, bool animate) => OpenDrawer(gravity);
 
         public void OpenDrawer(View drawerView)
         {
@@ -100,7 +96,6 @@ namespace AndroidX.DrawerLayout.Widget
         }
 
         public void CloseDrawer(int gravity) => CloseDrawer(FindDrawer(gravity) ?? throw new Java.Lang.IllegalArgumentException("No drawer view found with gravity " + gravity));
-        public void CloseDrawer(int gravity, bool animate) => CloseDrawer(gravity);
 
         public void CloseDrawer(View drawerView)
         {
@@ -138,10 +133,6 @@ namespace AndroidX.DrawerLayout.Widget
             return d != null && open.Contains(d);
         }
 
-        public bool IsDrawerOpen(View drawer) => open.Contains(drawer);
-        public bool IsDrawerVisible(int gravity) => IsDrawerOpen(gravity);
-        public bool IsDrawerVisible(View drawer) => IsDrawerOpen(drawer);
-
         public void SetDrawerLockMode(int lockMode)
         {
             SetDrawerLockMode(lockMode, (int)GravityFlags.Start);
@@ -156,12 +147,6 @@ namespace AndroidX.DrawerLayout.Widget
             if (d == null) return;
             if (lockMode == LockModeLockedClosed) CloseDrawer(d);
             else if (lockMode == LockModeLockedOpen) OpenDrawer(d);
-        }
-
-        public int GetDrawerLockMode(int edgeGravity)
-        {
-            bool end = (edgeGravity & (int)GravityFlags.End) == (int)GravityFlags.End || (edgeGravity & (int)GravityFlags.Right) == (int)GravityFlags.Right;
-            return lockModes.TryGetValue(end ? 1 : 0, out var m) ? m : LockModeUnlocked;
         }
 
         public new class LayoutParams : ViewGroup.MarginLayoutParams
@@ -181,13 +166,6 @@ namespace AndroidX.CardView.Widget
         public CardView(Context context) : base(context) { }
         public CardView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public CardView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
-
-        public float Radius { get; set; }
-        public float CardElevation { get; set; }
-        public bool UseCompatPadding { get; set; }
-        public bool PreventCornerOverlap { get; set; } = true;
-        public Android.Content.Res.ColorStateList CardBackgroundColor { get; private set; }
-        public void SetCardBackgroundColor(Android.Graphics.Color color) { CardBackgroundColor = Android.Content.Res.ColorStateList.ValueOf(color); }
     }
 }
 
@@ -209,29 +187,3 @@ namespace AndroidX.Core.Widget
     }
 }
 
-namespace AndroidX.Core.View
-{
-    public static class ViewCompat
-    {
-        public static void SetElevation(Android.Views.View view, float elevation) { view.Elevation = elevation; }
-    }
-}
-
-namespace AndroidX.Core.Util
-{
-    public class Pair : Java.Lang.Object
-    {
-        public Pair(Java.Lang.Object first, Java.Lang.Object second) { First = first; Second = second; }
-        public Java.Lang.Object First { get; }
-        public Java.Lang.Object Second { get; }
-    }
-}
-
-namespace AndroidX.Core.Content.Resources
-{
-    public static class ResourcesCompat
-    {
-        public static Android.Graphics.Drawables.Drawable GetDrawable(Android.Content.Res.Resources res, int id, Android.Content.Res.Resources.Theme theme) => res.GetDrawable(id, theme);
-        public static Android.Graphics.Color GetColor(Android.Content.Res.Resources res, int id, Android.Content.Res.Resources.Theme theme) => res.GetColor(id, theme);
-    }
-}

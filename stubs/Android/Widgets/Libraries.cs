@@ -38,18 +38,6 @@ namespace DK.Ostebaronen.Droid.ViewPagerIndicator
         public CirclePageIndicator(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public int CurrentItem { get; private set; }
-        public int PageCount => pager?.Adapter?.Count ?? 0;
-
-        public void SetViewPager(AndroidX.ViewPager.Widget.ViewPager view)
-        {
-            if (pager != null) pager.PageSelected -= OnPageSelected;
-            pager = view ?? throw new Java.Lang.IllegalStateException("ViewPager does not have adapter instance.");
-            if (pager.Adapter == null) throw new Java.Lang.IllegalStateException("ViewPager does not have adapter instance.");
-            pager.PageSelected += OnPageSelected;
-            CurrentItem = pager.CurrentItem;
-        }
-
-        void OnPageSelected(object sender, AndroidX.ViewPager.Widget.ViewPager.PageSelectedEventArgs e) { CurrentItem = e.Position; }
     }
 }
 

@@ -13,10 +13,7 @@ namespace Google.Android.Material.FloatingActionButton
     {
         public FloatingActionButton(Context context) : base(context) { }
         public FloatingActionButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public FloatingActionButton(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
 
-        public void Show() { Visibility = ViewStates.Visible; }
-        public void Hide() { Visibility = ViewStates.Gone; }
     }
 }
 
@@ -54,12 +51,8 @@ namespace Google.Android.Material.Snackbar
         public View View => view;
 
         public static Snackbar Make(View view, string text, int duration) => new Snackbar(view, text, duration);
-        public static Snackbar Make(View view, int resId, int duration) => new Snackbar(view, view?.Context?.GetString(resId), duration);
 
-        public Snackbar SetText(string text) { Text = text; return this; }
-        public Snackbar SetDuration(int duration) { Duration = duration; return this; }
         public Snackbar SetAction(string text, Action<View> listener) { ActionText = text; return this; }
-        public Snackbar SetAction(int resId, Action<View> listener) => SetAction(view.Context.GetString(resId), listener);
 
         public void Show()
         {
@@ -67,8 +60,6 @@ namespace Google.Android.Material.Snackbar
             string shown = ActionText == null ? Text : Text + " [" + ActionText + "]";
             Toast.MakeText(view.Context, shown, Duration == LengthShort ? ToastLength.Short : ToastLength.Long).Show();
         }
-
-        public void Dismiss() { IsShown = false; }
 
     }
 }
@@ -89,8 +80,6 @@ namespace Google.Android.Material.Tabs
             public string Text { get => text; set { text = value; View?.Update(); } }
             public bool IsSelected => Parent != null && Parent.SelectedTabPosition == Position;
             public Tab SetText(string value) { Text = value; return this; }
-            public Tab SetText(int resId) => SetText(Parent?.Context?.GetString(resId));
-            public Tab SetTag(Java.Lang.Object tag) { Tag = tag; return this; }
             public void Select() => Parent?.SelectTab(this);
         }
 
@@ -139,8 +128,6 @@ namespace Google.Android.Material.Tabs
         Tab selected;
         AndroidX.ViewPager.Widget.ViewPager pager;
 
-        public TabLayout(Context context) : this(context, null) { }
-
         public TabLayout(Context context, IAttributeSet attrs) : base(context, attrs)
         {
             strip = new LinearLayout(context);
@@ -151,12 +138,9 @@ namespace Google.Android.Material.Tabs
         public event EventHandler<TabUnselectedEventArgs> TabUnselected;
         public event EventHandler<TabReselectedEventArgs> TabReselected;
 
-        public int TabCount => tabs.Count;
         public int SelectedTabPosition => selected?.Position ?? -1;
         public Tab GetTabAt(int index) => index >= 0 && index < tabs.Count ? tabs[index] : null;
         public Tab NewTab() => new Tab { Parent = this };
-
-        public void AddTab(Tab tab) => AddTab(tab, tabs.Count == 0);
 
         public void AddTab(Tab tab, bool setSelected)
         {
@@ -245,28 +229,8 @@ namespace Google.Android.Material.TextField
         public TextInputLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public string Hint { get; set; }
-        public bool ErrorEnabled { get; set; }
         public string Error { get; set; }
         public EditText EditText => FindFirst(v => v is EditText) as EditText;
     }
 }
 
-namespace Google.Android.Material.ImageView
-{
-    public class ShapeableImageView : global::Android.Widget.ImageView
-    {
-        public ShapeableImageView(Context context) : base(context) { }
-        public ShapeableImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-}
-
-namespace Google.Android.Material.BottomSheet
-{
-    public class BottomSheetBehavior : Java.Lang.Object
-    {
-        public const int StateExpanded = 3;
-        public const int StateCollapsed = 4;
-        public const int StateHidden = 5;
-        public int State { get; set; } = StateCollapsed;
-    }
-}

@@ -34,19 +34,8 @@ namespace Android.Net
 
         public string Scheme => SchemeEnd > 0 ? text.Substring(0, SchemeEnd) : null;
         public bool IsAbsolute => Scheme != null;
-        public bool IsRelative => !IsAbsolute;
         public bool IsHierarchical => !IsAbsolute || (text.Length > SchemeEnd + 1 && text[SchemeEnd + 1] == '/');
         public bool IsOpaque => !IsHierarchical;
-
-        public string SchemeSpecificPart
-        {
-            get
-            {
-                string s = text.Substring(SchemeEnd + 1);
-                int h = s.IndexOf('#');
-                return Decode(h >= 0 ? s.Substring(0, h) : s);
-            }
-        }
 
         string EncodedAuthority
         {
@@ -135,18 +124,6 @@ namespace Android.Net
             }
         }
 
-        public string GetQueryParameter(string key)
-        {
-            if (IsOpaque) throw new Java.Lang.UnsupportedOperationException("This isn't a hierarchical URI.");
-            foreach (var p in (EncodedQuery ?? "").Split('&'))
-            {
-                int eq = p.IndexOf('=');
-                string k = eq < 0 ? p : p.Substring(0, eq);
-                if (Decode(k) == key) return eq < 0 ? "" : Decode(p.Substring(eq + 1).Replace('+', ' '));
-            }
-            return null;
-        }
-
         static string Decode(string s) => s == null ? null : System.Uri.UnescapeDataString(s);
 
         public override string ToString() => text;
@@ -154,7 +131,7 @@ namespace Android.Net
         public override int GetHashCode() => text.GetHashCode();
     }
 
-    public enum ConnectivityType { Mobile = 0, Wifi = 1, Ethernet = 9 }
+    public enum ConnectivityType { Mobile = 0, Wifi = 1 }
 
     public class NetworkInfo : Java.Lang.Object
     {
@@ -162,7 +139,6 @@ namespace Android.Net
         {
             State(string n) { Name = n; }
             public string Name { get; }
-            public static readonly State Connecting = new State("CONNECTING");
             public static readonly State Connected = new State("CONNECTED");
             public static readonly State Disconnected = new State("DISCONNECTED");
             public override string ToString() => Name;
@@ -172,10 +148,7 @@ namespace Android.Net
         readonly State state0;
 
         public ConnectivityType Type { get; }
-        public string TypeName => Type == ConnectivityType.Wifi ? "WIFI" : Type == ConnectivityType.Mobile ? "MOBILE" : "ETHERNET";
         public bool IsConnected => state0 == State.Connected;
-        public bool IsConnectedOrConnecting => state0 == State.Connected || state0 == State.Connecting;
-        public bool IsAvailable => true;
         public State GetState() => state0;
     }
 
@@ -199,6 +172,5 @@ namespace Android.Net.Wifi
     public class WifiManager : Java.Lang.Object
     {
         public static WifiManager Instance { get; } = new WifiManager();
-        public bool IsWifiEnabled => true;
     }
 }

@@ -16,7 +16,6 @@ namespace AndroidX.RecyclerView.Widget
         public const int NoPosition = -1;
         public const long NoId = -1;
         public const int ScrollStateIdle = 0;
-        public const int ScrollStateDragging = 1;
         public const int ScrollStateSettling = 2;
 
         public abstract class ViewHolder : Java.Lang.Object
@@ -32,7 +31,6 @@ namespace AndroidX.RecyclerView.Widget
             internal RecyclerView Owner { get; set; }
             internal int Position { get; set; } = NoPosition;
             public int AdapterPosition => Owner != null && Owner.pendingFull ? NoPosition : Position;
-            public int LayoutPosition => Position;
             internal int OldPosition { get; set; } = NoPosition;
             public int ItemViewType { get; internal set; }
             public long ItemId { get; internal set; } = NoId;
@@ -54,7 +52,6 @@ namespace AndroidX.RecyclerView.Widget
             public virtual int GetItemViewType(int position) => 0;
             public virtual long GetItemId(int position) => NoId;
             public bool HasStableIds { get; private set; }
-            public virtual void SetHasStableIds(bool hasStableIds) { HasStableIds = hasStableIds; }
 
             public virtual void OnAttachedToRecyclerView(RecyclerView recyclerView) { }
             public virtual void OnDetachedFromRecyclerView(RecyclerView recyclerView) { }
@@ -78,7 +75,6 @@ namespace AndroidX.RecyclerView.Widget
 
             public virtual void NotifyDataSetChanged() { foreach (var r in Observers.ToArray()) r.RequestFullLayout(); }
             public virtual void NotifyItemChanged(int position) => NotifyItemRangeChanged(position, 1, null);
-            public virtual void NotifyItemChanged(int position, Java.Lang.Object payload) => NotifyItemRangeChanged(position, 1, payload);
             public virtual void NotifyItemRangeChanged(int positionStart, int itemCount) => NotifyItemRangeChanged(positionStart, itemCount, null);
             public virtual void NotifyItemRangeChanged(int positionStart, int itemCount, Java.Lang.Object payload)
             {
@@ -102,7 +98,6 @@ namespace AndroidX.RecyclerView.Widget
 
             public int ChildCount => Recycler?.ChildCount ?? 0;
             public int ItemCount => Recycler?.GetAdapter()?.ItemCount ?? 0;
-            public View GetChildAt(int index) => Recycler?.GetChildAt(index);
 
             public virtual void ScrollToPosition(int position) => Recycler?.ScrollToPosition(position);
 
@@ -118,8 +113,6 @@ namespace AndroidX.RecyclerView.Widget
             {
                 if (state is Android.OS.Bundle b) FirstPosition = Math.Max(0, b.GetInt("first_position", 0));
             }
-
-            public virtual void SmoothScrollToPosition(RecyclerView recyclerView, State state, int position) => recyclerView?.ScrollToPosition(position);
 
             public void StartSmoothScroll(SmoothScroller smoothScroller)
             {
@@ -144,7 +137,6 @@ namespace AndroidX.RecyclerView.Widget
             protected OnScrollListener() { }
             protected OnScrollListener(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
             public virtual void OnScrolled(RecyclerView recyclerView, int dx, int dy) { }
-            public virtual void OnScrollStateChanged(RecyclerView recyclerView, int newState) { }
         }
 
         public abstract class ItemDecoration : Java.Lang.Object
@@ -205,8 +197,6 @@ namespace AndroidX.RecyclerView.Widget
         }
 
         public void AddOnScrollListener(OnScrollListener listener) { if (listener != null) scrollListeners.Add(listener); }
-        public void RemoveOnScrollListener(OnScrollListener listener) { scrollListeners.Remove(listener); }
-        public void ClearOnScrollListeners() { scrollListeners.Clear(); }
         public void AddItemDecoration(ItemDecoration decor) { decorations.Add(decor); }
         public void RemoveItemDecoration(ItemDecoration decor) { decorations.Remove(decor); }
 
@@ -305,9 +295,6 @@ namespace AndroidX.RecyclerView.Widget
         }
 
         public ViewHolder FindViewHolderForAdapterPosition(int position) => position >= 0 && position < holders.Count ? holders[position] : null;
-        public ViewHolder FindViewHolderForLayoutPosition(int position) => FindViewHolderForAdapterPosition(position);
-        public ViewHolder GetChildViewHolder(View child) => holders.FirstOrDefault(h => h.ItemView == child);
-        public int GetChildAdapterPosition(View child) => GetChildViewHolder(child)?.AdapterPosition ?? NoPosition;
 
         public virtual void ScrollToPosition(int position)
         {
@@ -317,22 +304,6 @@ namespace AndroidX.RecyclerView.Widget
             int before = layout.FirstPosition;
             layout.FirstPosition = target;
             if (target != before) DispatchScrolled(0, target - before);
-        }
-
-        public void SmoothScrollToPosition(int position)
-        {
-            if (layout == null) return;
-            ScrollState = ScrollStateSettling;
-            foreach (var l in scrollListeners.ToArray()) l.OnScrollStateChanged(this, ScrollState);
-            layout.SmoothScrollToPosition(this, new State(adapter?.ItemCount ?? 0), position);
-            ScrollState = ScrollStateIdle;
-            foreach (var l in scrollListeners.ToArray()) l.OnScrollStateChanged(this, ScrollState);
-        }
-
-        /// <summary>Scrolls by whole items: dy items down (positive) or up (negative).</summary>
-        public void ScrollBy(int x, int y)
-        {
-            if (layout != null) ScrollToPosition(layout.FirstPosition + y);
         }
 
         void DispatchScrolled(int dx, int dy)
@@ -345,7 +316,6 @@ namespace AndroidX.RecyclerView.Widget
     {
         public const int Horizontal = 0;
         public const int Vertical = 1;
-        public const int InvalidOffset = int.MinValue;
 
         public LinearLayoutManager(Context context) : this(context, Vertical, false) { }
 
@@ -354,8 +324,6 @@ namespace AndroidX.RecyclerView.Widget
             Orientation = orientation;
             ReverseLayout = reverseLayout;
         }
-
-        public LinearLayoutManager(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context) { }
 
         public int Orientation { get; set; }
         public bool ReverseLayout { get; set; }
@@ -383,13 +351,11 @@ namespace AndroidX.RecyclerView.Widget
     public class LinearSmoothScroller : RecyclerView.SmoothScroller
     {
         public const int SnapToStart = -1;
-        public const int SnapToEnd = 1;
         public const int SnapToAny = 0;
 
         public LinearSmoothScroller(Context context) { }
 
         protected virtual int VerticalSnapPreference => SnapToAny;
-        protected virtual int HorizontalSnapPreference => SnapToAny;
         protected virtual float CalculateSpeedPerPixel(DisplayMetrics displayMetrics) => 25f / (int)displayMetrics.DensityDpi;
     }
 
@@ -411,9 +377,7 @@ namespace AndroidX.RecyclerView.Widget
         public const int Right = 8;
         public const int Start = 16;
         public const int End = 32;
-        public const int ActionStateIdle = 0;
         public const int ActionStateSwipe = 1;
-        public const int ActionStateDrag = 2;
 
         public abstract class Callback : Java.Lang.Object
         {

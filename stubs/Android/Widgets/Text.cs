@@ -29,13 +29,9 @@ namespace Android.Text
 
         public SpannableStringBuilder() { sb = new System.Text.StringBuilder(); }
         public SpannableStringBuilder(string text) { sb = new System.Text.StringBuilder(text ?? ""); }
-        public SpannableStringBuilder(ICharSequence text) : this(text?.ToString()) { }
 
-        public char CharAt(int index) => sb[index];
         public int Length() => sb.Length;
-        public ICharSequence SubSequenceFormatted(int start, int end) => new SpannableStringBuilder(sb.ToString(start, end - start));
         public IEditable Append(ICharSequence text) { sb.Append(text?.ToString()); return this; }
-        public IEditable Append(string text) { sb.Append(text); return this; }
         public IEditable Replace(int st, int en, ICharSequence source)
         {
             sb.Remove(st, en - st).Insert(st, source?.ToString() ?? "");
@@ -78,7 +74,6 @@ namespace Android.Text
 
     public interface IInputFilter : IJavaObject
     {
-        ICharSequence FilterFormatted(ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend);
     }
 
     /// <summary>Keeps the text at most Max characters long.</summary>
@@ -86,14 +81,6 @@ namespace Android.Text
     {
         public InputFilterLengthFilter(int max) { Max = max; }
         public int Max { get; }
-
-        public ICharSequence FilterFormatted(ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend)
-        {
-            int keep = Max - (dest.Length() - (dend - dstart));
-            if (keep <= 0) return new SpannableStringBuilder("");
-            if (keep >= end - start) return null;
-            return source.SubSequenceFormatted(start, start + keep);
-        }
     }
 
     [Flags]
@@ -102,63 +89,7 @@ namespace Android.Text
         Null = 0,
         ClassText = 1,
         ClassNumber = 2,
-        ClassPhone = 3,
-        ClassDatetime = 4,
-        TextVariationEmailAddress = 32,
-        TextVariationPersonName = 96,
         TextVariationPassword = 128,
-        TextVariationVisiblePassword = 144,
-        NumberVariationPassword = 16,
-        TextFlagCapWords = 8192,
-        TextFlagCapSentences = 16384,
-        TextFlagMultiLine = 131072,
-        TextFlagNoSuggestions = 524288,
-        NumberFlagSigned = 4096,
-        NumberFlagDecimal = 8192,
-    }
-
-    public static class TextUtils
-    {
-        public sealed class TruncateAt : Java.Lang.Object
-        {
-            TruncateAt(string n) { Name = n; }
-            public string Name { get; }
-            public static readonly TruncateAt Start = new TruncateAt("START");
-            public static readonly TruncateAt Middle = new TruncateAt("MIDDLE");
-            public static readonly TruncateAt End = new TruncateAt("END");
-            public static readonly TruncateAt Marquee = new TruncateAt("MARQUEE");
-            public override string ToString() => Name;
-        }
-
-        public static bool IsEmpty(string str) => string.IsNullOrEmpty(str);
-    }
-}
-
-namespace Android.Text.Method
-{
-    public interface IMovementMethod : IJavaObject
-    {
-    }
-
-    public interface ITransformationMethod : IJavaObject
-    {
-        ICharSequence GetTransformationFormatted(ICharSequence source, Android.Views.View view);
-    }
-}
-
-namespace Android.Text.Style
-{
-    /// <summary>Base of the character spans.</summary>
-    public abstract class CharacterStyle : Java.Lang.Object
-    {
-    }
-}
-
-namespace Android.Text.Format
-{
-    public static class DateFormat
-    {
-        public static bool Is24HourFormat(Android.Content.Context context) => true;
     }
 }
 

@@ -7,7 +7,7 @@ namespace Android.Util
     {
     }
 
-    public enum LogPriority { Verbose = 2, Debug = 3, Info = 4, Warn = 5, Error = 6, Assert = 7 }
+    public enum LogPriority { Verbose = 2, Debug = 3, Info = 4, Error = 6, Assert = 7 }
 
     public static class Log
     {
@@ -21,12 +21,10 @@ namespace Android.Util
         public static int Verbose(string tag, string msg) => Write(LogPriority.Verbose, tag, msg);
         public static int Debug(string tag, string msg) => Write(LogPriority.Debug, tag, msg);
         public static int Info(string tag, string msg) => Write(LogPriority.Info, tag, msg);
-        public static int Warn(string tag, string msg) => Write(LogPriority.Warn, tag, msg);
         public static int Error(string tag, string msg) => Write(LogPriority.Error, tag, msg);
-        public static int Error(string tag, string msg, Exception ex) => Write(LogPriority.Error, tag, msg + " " + ex);
     }
 
-    public enum DisplayMetricsDensity { Low = 120, Medium = 160, High = 240, Xhigh = 320, Xxhigh = 480, Xxxhigh = 640, Default = 160 }
+    public enum DisplayMetricsDensity { Medium = 160, Default = 160 }
 
     public class DisplayMetrics : Java.Lang.Object
     {
@@ -51,7 +49,7 @@ namespace Android.Util
 
     }
 
-    public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
+    public enum ComplexUnitType { Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
 
     public class TypedValue : Java.Lang.Object
     {
@@ -73,7 +71,7 @@ namespace Android.Util
     }
 
     [Flags]
-    public enum Base64Flags { Default = 0, NoPadding = 1, NoWrap = 2, Crlf = 4, UrlSafe = 8, NoClose = 16 }
+    public enum Base64Flags { Default = 0, NoPadding = 1, NoWrap = 2, Crlf = 4, UrlSafe = 8 }
 
     public static class Base64
     {

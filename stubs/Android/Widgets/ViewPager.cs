@@ -43,7 +43,6 @@ namespace AndroidX.ViewPager.Widget
     public class ViewPager : ViewGroup
     {
         public const int ScrollStateIdle = 0;
-        public const int ScrollStateDragging = 1;
         public const int ScrollStateSettling = 2;
 
         public interface IOnPageChangeListener : IJavaObject
@@ -100,12 +99,6 @@ namespace AndroidX.ViewPager.Widget
 
         public int PageMargin { get; set; }
         public int ScrollState { get; private set; }
-
-        public int OffscreenPageLimit
-        {
-            get => offscreenLimit;
-            set { offscreenLimit = Math.Max(1, value); Populate(); }
-        }
 
         public PagerAdapter Adapter
         {
@@ -271,7 +264,6 @@ namespace AndroidX.Fragment.App
     public abstract class FragmentPagerAdapter : AndroidX.ViewPager.Widget.PagerAdapter
     {
         public const int BehaviorSetUserVisibleHint = 0;
-        public const int BehaviorResumeOnlyCurrentFragment = 1;
 
         readonly FragmentManager fragmentManager;
         FragmentTransaction transaction;

@@ -33,7 +33,6 @@ namespace Android.Webkit
         public bool AllowContentAccess { get; set; } = true;
         public bool AllowFileAccess { get; set; } = true;
         public bool AllowFileAccessFromFileURLs { get; set; }
-        public bool JavaScriptCanOpenWindowsAutomatically { get; set; }
         public int MinimumFontSize { get; set; } = 8;
         public string UserAgentString { get; set; } = "Mozilla/5.0 (Linux; Android 10; CyvoMex Device) AppleWebKit/537.36 (KHTML, like Gecko) Version/4.0 Chrome/83.0 Mobile Safari/537.36";
         public bool SupportZoom { get; private set; } = true;
@@ -44,8 +43,6 @@ namespace Android.Webkit
     {
         Android.Net.Uri Url { get; }
         string Method { get; }
-        bool IsForMainFrame { get; }
-        IDictionary<string, string> RequestHeaders { get; }
     }
 
     sealed class WebResourceRequest : Java.Lang.Object, IWebResourceRequest
@@ -53,11 +50,9 @@ namespace Android.Webkit
         public WebResourceRequest(string url, string method) { Url = Android.Net.Uri.Parse(url); Method = method; }
         public Android.Net.Uri Url { get; }
         public string Method { get; }
-        public bool IsForMainFrame => true;
-        public IDictionary<string, string> RequestHeaders { get; } = new Dictionary<string, string>();
     }
 
-    public enum ClientError { Unknown = -1, HostLookup = -2, Connect = -6, Timeout = -8, BadUrl = -12 }
+    public enum ClientError { Unknown = -1, Connect = -6, Timeout = -8 }
 
     public class WebResourceError : Java.Lang.Object
     {
@@ -100,12 +95,7 @@ namespace Android.Webkit
     {
         public static CookieManager Instance { get; } = new CookieManager();
         internal readonly CookieContainer Cookies = new CookieContainer();
-        public bool AcceptCookie { get; private set; } = true;
-        public void SetAcceptCookie(bool accept) { AcceptCookie = accept; }
         public void SetAcceptThirdPartyCookies(WebView webview, bool accept) { }
-        public string GetCookie(string url) => Cookies.GetCookieHeader(new System.Uri(url));
-        public void SetCookie(string url, string value) { Cookies.SetCookies(new System.Uri(url), value); }
-        public void RemoveAllCookie() { foreach (System.Net.Cookie c in Cookies.GetCookies(new System.Uri("http://localhost"))) c.Expired = true; }
     }
 
     /// <summary>
@@ -142,7 +132,6 @@ namespace Android.Webkit
         /// <summary>The HTML of the page shown (the device prints it).</summary>
         public string PageContent { get; private set; }
         public bool VerticalScrollBarEnabled { get; set; } = true;
-        public bool HorizontalScrollBarEnabled { get; set; } = true;
         public int InitialScale { get; private set; }
         public bool IsPaused { get; private set; }
 
@@ -153,13 +142,10 @@ namespace Android.Webkit
         public void SetWebChromeClient(WebChromeClient c) { chromeClient = c; }
         public void SetInitialScale(int scaleInPercent) { InitialScale = scaleInPercent; }
         public void ClearCache(bool includeDiskFiles) { }
-        public void ClearHistory() { history.Clear(); }
         public void OnPause() { IsPaused = true; }
         public void OnResume() { IsPaused = false; }
-        public void StopLoading() { loadSerial++; }
 
         public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) { jsInterfaces[interfaceName] = obj; }
-        public void RemoveJavascriptInterface(string interfaceName) { jsInterfaces.Remove(interfaceName); }
 
         public bool CanGoBack() => history.Count > 1;
 
@@ -184,8 +170,6 @@ namespace Android.Webkit
         }
 
         public void PostUrl(string url, byte[] postData) => Start(url, HttpMethod.Post, postData, null);
-
-        public void LoadData(string data, string mimeType, string encoding) => LoadDataWithBaseURL(null, data, mimeType, encoding, null);
 
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)
         {

@@ -51,8 +51,6 @@ namespace SectionedRecyclerview.Droid
             NotifyDataSetChanged();
         }
 
-        public bool IsSectionExpanded(int section) => positionManager.isSectionExpanded(section);
-
         public void ToggleSectionExpanded(int section)
         {
             positionManager.toggleSectionExpanded(section);

@@ -391,14 +391,6 @@ namespace Solnetra
             }
         }
 
-        public void AddItem(Java.Lang.Object item)
-        {
-            lock (items)
-            {
-                items.Add(item);
-            }
-        }
-
         public void RemoveItem(Java.Lang.Object item)
         {
             lock (items)

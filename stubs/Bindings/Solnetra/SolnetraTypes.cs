@@ -30,13 +30,6 @@ namespace Solnetra
             set => instance = value;
         }
 
-        public static Solnetra.Notification.PushMessage Push(string json)
-        {
-            JObject root = JObject.Parse(json);
-            return SolnetraJava.Receive(root["data"] as JObject ?? root);
-        }
-
-        public static void OpenNotification(Solnetra.Notification.PushMessage message) => SolnetraJava.Open(message);
     }
 }
 
@@ -75,8 +68,6 @@ namespace Solnetra.Internal.Chain
     [Register("com/solnetra/internal/chain/Chain", "", "")]
     public interface IChain : IJavaObject
     {
-        void AddItem(Java.Lang.Object item);
-
         void RemoveItem(Java.Lang.Object item);
     }
 }

@@ -20,8 +20,6 @@ namespace Firebase
 
         public static FirebaseApp Instance => instancia ?? throw new InvalidOperationException("Default FirebaseApp is not initialized in this process.");
 
-        public static FirebaseApp InitializeApp(Context context) => instancia ?? (instancia = new FirebaseApp());
-
         /// <summary>The device's data folder (ANDROID_DATA), where Firebase keeps its state.</summary>
         internal static string CarpetaDatos => Context.DataFolder;
     }
@@ -44,29 +42,6 @@ namespace Firebase.Analytics
         }
 
         public static FirebaseAnalytics GetInstance(Context context) => instancia;
-
-        /// <summary>Events logged so far: "name {bundle}".</summary>
-        public static IReadOnlyList<string> LoggedEvents
-        {
-            get
-            {
-                lock (eventos)
-                {
-                    return eventos.ToArray();
-                }
-            }
-        }
-
-        public static IReadOnlyDictionary<string, string> UserProperties
-        {
-            get
-            {
-                lock (eventos)
-                {
-                    return new Dictionary<string, string>(propiedades);
-                }
-            }
-        }
 
         public void LogEvent(string name, Bundle parameters)
         {
@@ -184,10 +159,6 @@ namespace Firebase.Messaging
         {
         }
 
-        public virtual void OnNewToken(string token)
-        {
-        }
-
         public override IBinder OnBind(Intent intent) => null;
 
         /// <summary>The device receives a push: JSON {"from":..., "data":{...}, "notification":{"title","body"}} or a flat object of
@@ -237,18 +208,6 @@ namespace Com.Crashlytics.Android
 
         public static string UserIdentifier { get; private set; }
         public static string UserName { get; private set; }
-
-        /// <summary>Log lines and exceptions reported so far.</summary>
-        public static IReadOnlyList<string> Reports
-        {
-            get
-            {
-                lock (registro)
-                {
-                    return registro.ToArray();
-                }
-            }
-        }
 
         public static void SetUserIdentifier(string identifier)
         {

@@ -37,18 +37,6 @@ namespace Android.Gms.Analytics
         public string TrackingId { get; }
         public string ScreenName { get; private set; }
 
-        /// <summary>Hits sent so far, each with its tracking id (&amp;tid) and screen name (&amp;cd).</summary>
-        public IReadOnlyList<IDictionary<string, string>> SentHits
-        {
-            get
-            {
-                lock (hits)
-                {
-                    return hits.ToArray();
-                }
-            }
-        }
-
         public void SetScreenName(string screenName)
         {
             ScreenName = screenName;

@@ -8,10 +8,7 @@ namespace Android.Gms.Location
 {
     public class LocationRequest : Java.Lang.Object
     {
-        public const int PriorityHighAccuracy = 100;
         public const int PriorityBalancedPowerAccuracy = 102;
-        public const int PriorityLowPower = 104;
-        public const int PriorityNoPower = 105;
 
         public long Interval { get; private set; } = 3600000;
         public long FastestInterval { get; private set; } = 600000;
@@ -51,7 +48,6 @@ namespace Android.Gms.Location
         }
 
         public IList<Android.Locations.Location> Locations { get; }
-        public Android.Locations.Location LastLocation => Locations.Count == 0 ? null : Locations[Locations.Count - 1];
     }
 
     public class LocationCallback : Java.Lang.Object
@@ -80,12 +76,6 @@ namespace Android.Gms.Location
                 l.Provider = "fused";
                 callback.OnLocationResult(new LocationResult(new List<Android.Locations.Location> { l }));
             });
-            return Android.Gms.Tasks.Task.Completado;
-        }
-
-        public Android.Gms.Tasks.Task RemoveLocationUpdates(LocationCallback callback)
-        {
-            Android.Locations.LocationManager.Unsubscribe(callback);
             return Android.Gms.Tasks.Task.Completado;
         }
     }
@@ -136,16 +126,6 @@ namespace Android.Gms.Common.Apis
 
         public bool IsConnected { get; private set; }
 
-        public void Connect()
-        {
-            IsConnected = apis.Count > 0;
-        }
-
-        public void Disconnect()
-        {
-            IsConnected = false;
-        }
-
         public class Builder : Java.Lang.Object
         {
             private readonly List<Api> apis = new List<Api>();
@@ -171,15 +151,6 @@ namespace Android.Gms.Tasks
     {
         internal static readonly Task Completado = new Task();
 
-        public bool IsComplete => true;
-        public bool IsSuccessful => true;
     }
 }
 
-namespace Android.Gms.Extensions
-{
-    public static class TasksExtensions
-    {
-        public static System.Threading.Tasks.Task AsAsync(this Android.Gms.Tasks.Task task) => System.Threading.Tasks.Task.CompletedTask;
-    }
-}

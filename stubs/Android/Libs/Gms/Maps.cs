@@ -88,11 +88,7 @@ namespace Android.Gms.Maps
 
     public class GoogleMap : Java.Lang.Object
     {
-        public const int MapTypeNone = 0;
         public const int MapTypeNormal = 1;
-        public const int MapTypeSatellite = 2;
-        public const int MapTypeTerrain = 3;
-        public const int MapTypeHybrid = 4;
 
         private static readonly List<GoogleMap> todos = new List<GoogleMap>();
         private readonly List<Marker> marcadores = new List<Marker>();
@@ -171,7 +167,6 @@ namespace Android.Gms.Maps
         public int MapType { get; set; }
         public CameraPosition CameraPosition { get; private set; }
         public IReadOnlyList<Marker> Markers => marcadores.ToArray();
-        public IReadOnlyList<Polyline> Polylines => lineas.ToArray();
         public Android.Locations.Location MyLocation { get; private set; }
 
         /// <summary>The info window on screen: its marker and the view the adapter built (null for the default window).</summary>
@@ -303,10 +298,6 @@ namespace Android.Gms.Maps
     /// <summary>The map's view: created by the map fragments; the map is ready once the view exists.</summary>
     public class MapView : FrameLayout
     {
-        public MapView(Context context) : this(context, null)
-        {
-        }
-
         public MapView(Context context, GoogleMapOptions options) : base(context)
         {
             Map = new GoogleMap(context, options);
@@ -364,8 +355,6 @@ namespace Android.Gms.Maps
     {
         private readonly MapaDeFragmento mapa = new MapaDeFragmento();
 
-        public static SupportMapFragment NewInstance() => new SupportMapFragment();
-
         public static SupportMapFragment NewInstance(GoogleMapOptions options)
         {
             var f = new SupportMapFragment();
@@ -382,16 +371,12 @@ namespace Android.Gms.Maps
     {
         private readonly MapaDeFragmento mapa = new MapaDeFragmento();
 
-        public static MapFragment NewInstance() => new MapFragment();
-
         public static MapFragment NewInstance(GoogleMapOptions options)
         {
             var f = new MapFragment();
             f.mapa.Opciones = options;
             return f;
         }
-
-        public void GetMapAsync(IOnMapReadyCallback callback) => mapa.GetMapAsync(callback);
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Android.OS.Bundle savedInstanceState) => mapa.CrearVista(inflater?.Context ?? Activity);
     }

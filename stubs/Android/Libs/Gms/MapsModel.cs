@@ -175,7 +175,6 @@ namespace Android.Gms.Maps.Model
         public string Title { get; set; }
         public string Snippet { get; set; }
         public BitmapDescriptor Icon { get; }
-        public bool IsInfoWindowShown => mapa.InfoWindowMarker == this;
 
         public void ShowInfoWindow()
         {

@@ -116,41 +116,10 @@ namespace Com.Bumptech.Glide
 }
 
 // Namespaces the app names in using directives only.
-namespace Com.Bumptech.Glide.Load.Resource
-{
-    public sealed class SimpleResource : Java.Lang.Object
-    {
-    }
-}
-
-namespace Com.Bumptech.Glide.Load.Resource.Bitmap
-{
-    public sealed class BitmapTransitionOptions : Java.Lang.Object
-    {
-    }
-}
-
-namespace Com.Bumptech.Glide.Load.Resource.Drawable
-{
-    public sealed class DrawableTransitionOptions : Java.Lang.Object
-    {
-    }
-}
-
-namespace Bumptech.Glide
-{
-    public enum MemoryCategory
-    {
-        Low,
-        Normal,
-        High,
-    }
-}
 
 namespace Bumptech.Glide.Util
 {
     public static class Util
     {
-        public static bool IsOnMainThread => Android.OS.Looper.MainLooper.IsCurrentThread;
     }
 }

@@ -237,8 +237,6 @@ namespace Com.Nostra13.Universalimageloader.Core
 
         public void DisplayImage(string uri, ImageView imageView) => DisplayImage(uri, imageView, null, null);
 
-        public void DisplayImage(string uri, ImageView imageView, DisplayImageOptions options) => DisplayImage(uri, imageView, options, null);
-
         public void DisplayImage(string uri, ImageView imageView, DisplayImageOptions options, IImageLoadingListener listener)
         {
             var o = options ?? DisplayImageOptions.Simple;

@@ -17,39 +17,18 @@ namespace Java.IO
         {
         }
 
-        public File(string parent, string child) : this(System.IO.Path.Combine(parent ?? "", child ?? ""))
-        {
-        }
-
         public string Path { get; }
         public string AbsolutePath => System.IO.Path.GetFullPath(Path.Length == 0 ? "." : Path);
-        public string CanonicalPath => AbsolutePath;
         public string Name => System.IO.Path.GetFileName(Path.TrimEnd('/', '\\'));
         public string Parent => System.IO.Path.GetDirectoryName(AbsolutePath);
-        public File ParentFile => Parent == null ? null : new File(Parent);
-        public File AbsoluteFile => new File(AbsolutePath);
         public bool IsAbsolute => System.IO.Path.IsPathRooted(Path);
-        public bool IsDirectory => Directory.Exists(Path);
-        public bool IsFile => System.IO.File.Exists(Path);
 
         public bool Exists() => System.IO.File.Exists(Path) || Directory.Exists(Path);
-        public bool CanRead() => Exists();
         public long Length() => System.IO.File.Exists(Path) ? new FileInfo(Path).Length : 0;
-        public long LastModified() => Exists() ? new DateTimeOffset(System.IO.File.GetLastWriteTimeUtc(Path)).ToUnixTimeMilliseconds() : 0;
 
         public bool Mkdir()
         {
             if (Exists() || !Directory.Exists(Parent ?? ""))
-            {
-                return false;
-            }
-            Directory.CreateDirectory(Path);
-            return true;
-        }
-
-        public bool Mkdirs()
-        {
-            if (Exists())
             {
                 return false;
             }
@@ -84,25 +63,6 @@ namespace Java.IO
                 return true;
             }
             return false;
-        }
-
-        public bool RenameTo(File dest)
-        {
-            if (!System.IO.File.Exists(Path) || dest == null)
-            {
-                return false;
-            }
-            System.IO.File.Move(Path, dest.Path);
-            return true;
-        }
-
-        public File[] ListFiles()
-        {
-            if (!Directory.Exists(Path))
-            {
-                return null;
-            }
-            return Array.ConvertAll(Directory.GetFileSystemEntries(Path), p => new File(p));
         }
 
         public override string ToString() => Path;

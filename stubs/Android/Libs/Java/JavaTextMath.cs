@@ -2,21 +2,6 @@
 using System;
 using System.Globalization;
 
-namespace Java.Text
-{
-    public class SimpleDateFormat : Java.Lang.Object
-    {
-        private readonly string patron;
-
-        public SimpleDateFormat(string pattern)
-        {
-            patron = pattern.Replace("a", "tt").Replace("E", "ddd");
-        }
-
-        public string Format(DateTime fecha) => fecha.ToString(patron, CultureInfo.InvariantCulture);
-    }
-}
-
 namespace Java.Math
 {
     public class BigDecimal : Java.Lang.Object
@@ -36,7 +21,6 @@ namespace Java.Math
         }
 
         public decimal Value { get; }
-        public double DoubleValue() => (double)Value;
         public override string ToString() => Value.ToString(CultureInfo.InvariantCulture);
     }
 }

@@ -44,7 +44,6 @@ namespace Java.Util
         public static TimeZone Default => new TimeZone(TimeZoneInfo.Local);
         public string ID => zona.Id;
         public string DisplayName => zona.StandardName;
-        public int RawOffset => (int)zona.BaseUtcOffset.TotalMilliseconds;
     }
 
     public class Calendar : Java.Lang.Object

@@ -22,9 +22,3 @@ namespace Org.Apache.Http.Util
     }
 }
 
-namespace Org.Apache.Http.Client
-{
-    public interface IHttpClient
-    {
-    }
-}

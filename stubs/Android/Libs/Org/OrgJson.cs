@@ -70,10 +70,6 @@ namespace Org.Json
             return token is JValue valor ? valor.Value : token.ToString(Newtonsoft.Json.Formatting.None);
         }
 
-        public string GetString(string name) => Get(name).ToString();
-        public bool Has(string name) => datos.ContainsKey(name);
-        public int Length() => datos.Count;
-
         public override string ToString() => datos.ToString(Newtonsoft.Json.Formatting.None);
     }
 }

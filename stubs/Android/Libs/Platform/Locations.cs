@@ -8,8 +8,6 @@ namespace Android.Locations
 {
     public enum Availability
     {
-        OutOfService = 0,
-        TemporarilyUnavailable = 1,
         Available = 2,
     }
 
@@ -50,7 +48,6 @@ namespace Android.Locations
     {
         public const string GpsProvider = "gps";
         public const string NetworkProvider = "network";
-        public const string PassiveProvider = "passive";
 
         private static readonly object cerrojo = new object();
         private static readonly List<Suscripcion> suscripciones = new List<Suscripcion>();

@@ -279,10 +279,3 @@ namespace Android.Media
     }
 }
 
-namespace Android.Media.TV
-{
-    public static class TvContract
-    {
-        public const string Authority = "android.media.tv";
-    }
-}

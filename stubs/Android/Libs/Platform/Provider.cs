@@ -10,7 +10,6 @@ namespace Android.Provider
     public static class MediaStore
     {
         public const string ActionImageCapture = "android.media.action.IMAGE_CAPTURE";
-        public const string ExtraOutput = "output";
         internal const string Autoridad = "media";
 
         /// <summary>Path of the picture the device's camera takes and its gallery offers (null: the user cancels).</summary>

@@ -52,8 +52,6 @@ namespace Plugin.Media.Abstractions
     public interface IMedia
     {
         bool IsCameraAvailable { get; }
-        bool IsTakePhotoSupported { get; }
-        bool IsPickPhotoSupported { get; }
         Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null);
         Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options);
     }
@@ -64,8 +62,6 @@ namespace Plugin.Media
     public class MediaImplementation : IMedia
     {
         public bool IsCameraAvailable => true;
-        public bool IsTakePhotoSupported => true;
-        public bool IsPickPhotoSupported => true;
 
         /// <summary>The user picks the device's picture from the gallery; the app gets a copy in its cache (null if cancelled).</summary>
         public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null)

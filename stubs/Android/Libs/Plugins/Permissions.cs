@@ -21,10 +21,6 @@ namespace Plugin.Permissions.Abstractions
         Sensors,
         Sms,
         Storage,
-        Speech,
-        LocationAlways,
-        LocationWhenInUse,
-        MediaLibrary,
     }
 
     public enum PermissionStatus

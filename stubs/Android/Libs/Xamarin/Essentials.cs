@@ -59,8 +59,6 @@ namespace Xamarin.Essentials
         /// <summary>The device's clipboard text (the toolkit has no ClipboardManager).</summary>
         public static string Text { get; private set; }
 
-        public static bool HasText => !string.IsNullOrEmpty(Text);
-
         public static Task SetTextAsync(string text)
         {
             Text = text;
@@ -73,7 +71,6 @@ namespace Xamarin.Essentials
         Unknown = 0,
         None = 1,
         Local = 2,
-        ConstrainedInternet = 3,
         Internet = 4,
     }
 

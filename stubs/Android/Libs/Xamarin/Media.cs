@@ -23,8 +23,6 @@ namespace Xamarin.Media
 
         public string Path { get; }
 
-        public Stream GetStream() => File.OpenRead(Path);
-
         public void Dispose()
         {
         }

@@ -29,7 +29,6 @@ namespace AndroidX.AppCompat.App
         }
 
         public virtual bool OnSupportNavigateUp() { if (SupportFragmentManager.PopBackStackImmediate()) return true; Finish(); return true; }
-        public void SupportInvalidateOptionsMenu() => InvalidateOptionsMenu();
         public override string Title { get => base.Title; set { base.Title = value; if (SupportToolbar != null) SupportToolbar.Title = value; } }
     }
 
@@ -44,22 +43,10 @@ namespace AndroidX.AppCompat.App
         public bool HomeAsUpEnabled { get; private set; }
         public string Title { get => toolbar.Title; set => toolbar.Title = value; }
         public string Subtitle { get => toolbar.Subtitle; set => toolbar.Subtitle = value; }
-        public void SetTitle(int resId) => Title = activity.GetString(resId);
         public void SetDisplayHomeAsUpEnabled(bool enabled) => HomeAsUpEnabled = enabled;
         public void SetDefaultDisplayHomeAsUpEnabled(bool enabled) => HomeAsUpEnabled = enabled;
         public void SetHomeButtonEnabled(bool enabled) { }
         public void SetDisplayShowHomeEnabled(bool enabled) { }
-        public void SetDisplayShowTitleEnabled(bool enabled) { }
-        public void SetDisplayShowCustomEnabled(bool enabled) { }
-        public void SetHomeAsUpIndicator(int resId) { }
-        public void SetHomeAsUpIndicator(Android.Graphics.Drawables.Drawable d) { }
-        public void SetLogo(int resId) => toolbar.SetLogo(resId);
-        public void SetIcon(int resId) => toolbar.SetLogo(resId);
-        public void SetCustomView(View view) => toolbar.AddView(view);
-        public void SetBackgroundDrawable(Android.Graphics.Drawables.Drawable d) { }
-        public float Elevation { get; set; }
-        public void Hide() => toolbar.Visibility = ViewStates.Gone;
-        public void Show() => toolbar.Visibility = ViewStates.Visible;
     }
 
     /// <summary>Ties the toolbar's navigation button to the drawer: opens/closes it while the indicator is on.</summary>
@@ -67,9 +54,6 @@ namespace AndroidX.AppCompat.App
     {
         readonly Android.App.Activity activity;
         readonly AndroidX.DrawerLayout.Widget.DrawerLayout drawer;
-
-        public ActionBarDrawerToggle(Android.App.Activity activity, AndroidX.DrawerLayout.Widget.DrawerLayout drawerLayout, int openDrawerContentDescRes, int closeDrawerContentDescRes)
-            : this(activity, drawerLayout, null, openDrawerContentDescRes, closeDrawerContentDescRes) { }
 
         public ActionBarDrawerToggle(Android.App.Activity activity, AndroidX.DrawerLayout.Widget.DrawerLayout drawerLayout, Widget.Toolbar toolbar, int openDrawerContentDescRes, int closeDrawerContentDescRes)
         {
@@ -93,14 +77,6 @@ namespace AndroidX.AppCompat.App
             else drawer.OpenDrawer((int)GravityFlags.Start);
         }
 
-        /// <summary>Handles the home item as the activity's OnOptionsItemSelected passes it.</summary>
-        public bool OnOptionsItemSelected(IMenuItem item)
-        {
-            if (item == null || item.ItemId != Android.Resource.Id.Home || !DrawerIndicatorEnabled) return false;
-            Toggle();
-            return true;
-        }
-
         public void SyncState() { }
         public void OnConfigurationChanged(Configuration newConfig) { }
         public virtual void OnDrawerClosed(View drawerView) { }
@@ -114,23 +90,19 @@ namespace AndroidX.AppCompat.App
         public class Builder : AlertBuilder<Builder, AlertDialog>
         {
             public Builder(Context context) : base(context) { }
-            public Builder(Context context, int themeResId) : base(context) { }
             internal override AlertDialog NewDialog(AlertContent content) => new AlertDialog(Context, content);
         }
 
         readonly AlertContent content;
 
-        protected AlertDialog(Context context) : this(context, new AlertContent()) { }
         internal AlertDialog(Context context, AlertContent c) : base(context) { content = c; }
 
         protected override void OnCreate(Bundle savedInstanceState) { base.OnCreate(savedInstanceState); content.Build(this); }
         public override void SetTitle(string title) { base.SetTitle(title); content.Title = title; }
         public override string Message => content.Message;
         public void SetMessage(string message) => content.SetMessage(message);
-        public void SetView(View view) => content.View = view;
         public void SetIcon(int resId) { }
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => content.Buttons[whichButton] = (text, handler);
-        public Button GetButton(int whichButton) => FindViewById<Button>(whichButton == -1 ? AlertContent.Button1 : whichButton == -2 ? AlertContent.Button2 : AlertContent.Button3);
         public ListView ListView => FindViewById<ListView>(AlertContent.ListId);
     }
 
@@ -160,11 +132,7 @@ namespace AndroidX.AppCompat.Widget
             public IMenuItem Item { get; }
         }
 
-        public interface IOnMenuItemClickListener : IJavaObject { bool OnMenuItemClick(IMenuItem item); }
-
         IMenu menu;
-        IOnMenuItemClickListener menuListener;
-        View.IOnClickListener navListener;
 
         public Toolbar(Context context) : base(context) { }
         public Toolbar(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
@@ -174,7 +142,6 @@ namespace AndroidX.AppCompat.Widget
         public string Title { get; set; }
         public string Subtitle { get; set; }
         public string LogoName { get; private set; }
-        public Android.Graphics.Drawables.Drawable NavigationIcon { get; set; }
 
         /// <summary>The toolbar's items: the host activity's options menu when it is the action bar, else its own menu.</summary>
         public IMenu Menu => Host != null ? Host.OptionsMenu : menu ??= new Android.Views.Menu(Context);
@@ -183,33 +150,7 @@ namespace AndroidX.AppCompat.Widget
         public event EventHandler<MenuItemClickEventArgs> MenuItemClick;
 
         public void SetLogo(int resId) => LogoName = resId == 0 ? null : ImageView.ResourceName(resId);
-        public void SetLogo(Android.Graphics.Drawables.Drawable d) => LogoName = d == null ? null : "drawable";
-        public void SetTitle(int resId) => Title = Context.GetString(resId);
-        public void SetSubtitle(int resId) => Subtitle = Context.GetString(resId);
-        public void SetTitleTextColor(Android.Graphics.Color color) { }
-        public void SetSubtitleTextColor(Android.Graphics.Color color) { }
-        public void SetNavigationIcon(int resId) { }
-        public void SetNavigationOnClickListener(View.IOnClickListener l) => navListener = l;
-        public void SetOnMenuItemClickListener(IOnMenuItemClickListener l) => menuListener = l;
-        public void InflateMenu(int resId) => new MenuInflater(Context).Inflate(resId, Menu);
 
-        /// <summary>A tap on the navigation (home/up) button.</summary>
-        public void PerformNavigationClick()
-        {
-            navListener?.OnClick(this);
-            NavigationClick?.Invoke(this, new NavigationClickEventArgs());
-            if (navListener == null && NavigationClick == null && Host != null)
-                Host.PerformOptionsItem(new Android.Views.Menu(Context).Add(0, Android.Resource.Id.Home, 0, "home"));
-        }
-
-        /// <summary>A tap on one of the toolbar's own menu items.</summary>
-        public bool PerformMenuItemClick(IMenuItem item)
-        {
-            if (item is MenuItem mi && mi.InvokeClickListener()) return true;
-            if (menuListener != null && menuListener.OnMenuItemClick(item)) return true;
-            if (MenuItemClick != null) { var a = new MenuItemClickEventArgs(true, item); MenuItemClick(this, a); return a.Handled; }
-            return false;
-        }
     }
 
     public class SearchView : Android.Widget.SearchView
@@ -234,8 +175,6 @@ namespace AndroidX.AppCompat.Widget
         public MenuInflater MenuInflater => new MenuInflater(Context);
         public event EventHandler<MenuItemClickEventArgs> MenuItemClick;
         public event EventHandler DismissEvent;
-        public void Inflate(int menuRes) => MenuInflater.Inflate(menuRes, Menu);
-        public void Show() => DeviceState.OpenPopup = this;
         public void Dismiss()
         {
             if (DeviceState.OpenPopup != this) return;
@@ -272,16 +211,6 @@ namespace AndroidX.Legacy.App
 
         public bool DrawerIndicatorEnabled { get; set; } = true;
 
-        public bool OnOptionsItemSelected(IMenuItem item)
-        {
-            if (item == null || item.ItemId != Android.Resource.Id.Home || !DrawerIndicatorEnabled) return false;
-            if (drawer.IsDrawerOpen((int)GravityFlags.Start)) drawer.CloseDrawer((int)GravityFlags.Start);
-            else drawer.OpenDrawer((int)GravityFlags.Start);
-            return true;
-        }
-
-        public void SyncState() { }
-        public void OnConfigurationChanged(Configuration newConfig) { }
         public virtual void OnDrawerClosed(View drawerView) { }
         public virtual void OnDrawerOpened(View drawerView) { }
         public virtual void OnDrawerSlide(View drawerView, float slideOffset) { }

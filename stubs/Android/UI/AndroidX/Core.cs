@@ -17,14 +17,10 @@ namespace AndroidX.Core.App
         }
 
         public static void RequestPermissions(Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions(permissions, requestCode);
-        public static bool ShouldShowRequestPermissionRationale(Activity activity, string permission) => false;
-        public static void FinishAffinity(Activity activity) => activity.FinishAffinity();
     }
 
     public class NotificationCompat
     {
-        public const int PriorityDefault = 0, PriorityHigh = 1, PriorityMax = 2;
-
         public abstract class Style : Java.Lang.Object
         {
             internal abstract void Apply(Notification n);
@@ -34,7 +30,6 @@ namespace AndroidX.Core.App
         {
             string text;
             public BigTextStyle BigText(string t) { text = t; return this; }
-            public BigTextStyle SetBigContentTitle(string t) => this;
             internal override void Apply(Notification n) => n.BigText = text;
         }
 
@@ -43,7 +38,6 @@ namespace AndroidX.Core.App
             readonly Notification n = new Notification();
             Style style;
 
-            public Builder(Context context) { }
             public Builder(Context context, string channelId) { n.ChannelId = channelId; }
 
             public Builder SetSmallIcon(int icon) { n.SmallIcon = icon; return this; }
@@ -52,9 +46,6 @@ namespace AndroidX.Core.App
             public Builder SetStyle(Style s) { style = s; return this; }
             public Builder SetAutoCancel(bool autoCancel) { n.AutoCancel = autoCancel; return this; }
             public Builder SetContentIntent(PendingIntent intent) { n.ContentIntent = intent; return this; }
-            public Builder SetPriority(int priority) => this;
-            public Builder SetChannelId(string channelId) { n.ChannelId = channelId; return this; }
-            public Builder SetWhen(long when) { n.When = when; return this; }
 
             public Notification Build()
             {
@@ -68,10 +59,7 @@ namespace AndroidX.Core.App
     {
         NotificationManagerCompat() { }
         public static NotificationManagerCompat From(Context context) => new NotificationManagerCompat();
-        public void Notify(int id, Notification notification) => NotificationManager.Instance.Notify(id, notification);
-        public void Cancel(int id) => NotificationManager.Instance.Cancel(id);
         public void CancelAll() => NotificationManager.Instance.CancelAll();
-        public bool AreNotificationsEnabled() => true;
     }
 }
 
@@ -81,15 +69,6 @@ namespace AndroidX.Core.Content
     {
         public static Permission CheckSelfPermission(Context context, string permission) => Permission.Granted;
         public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id) => context.Resources.GetDrawable(id, null);
-        public static Android.Graphics.Color GetColor(Context context, int id) => context.Resources.GetColor(id, null);
-        public static Android.Content.Res.ColorStateList GetColorStateList(Context context, int id) => context.Resources.GetColorStateList(id);
-        public static void StartActivity(Context context, Intent intent, Bundle options) => context.StartActivity(intent);
-        public static void StartForegroundService(Context context, Intent intent) => context.StartService(intent);
     }
 }
 
-namespace AndroidX.Lifecycle
-{
-    /// <summary>Marker for classes that observe a lifecycle (it has no members of its own).</summary>
-    public interface ILifecycleObserver : IJavaObject { }
-}

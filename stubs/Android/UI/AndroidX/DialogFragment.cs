@@ -8,14 +8,14 @@ using Android.Views;
 
 namespace Android.App
 {
-    public enum DialogFragmentStyle { Normal = 0, NoTitle = 1, NoFrame = 2, NoInput = 3 }
+    public enum DialogFragmentStyle { Normal = 0, NoTitle = 1, NoFrame = 2 }
 }
 
 namespace AndroidX.Fragment.App
 {
     public class DialogFragment : Fragment, IDialogInterfaceOnDismissListener, IDialogInterfaceOnCancelListener
     {
-        public const int StyleNormal = 0, StyleNoTitle = 1, StyleNoFrame = 2, StyleNoInput = 3;
+        public const int StyleNormal = 0, StyleNoFrame = 2;
         bool dismissed;
         bool cancelable = true;
 
@@ -48,12 +48,6 @@ namespace AndroidX.Fragment.App
             dismissed = false;
             transaction.Add(this, tag);
             return transaction.Commit();
-        }
-
-        public void ShowNow(FragmentManager manager, string tag)
-        {
-            dismissed = false;
-            manager.BeginTransaction().Add(this, tag).CommitNow();
         }
 
         public virtual void Dismiss() => DismissInternal(false);

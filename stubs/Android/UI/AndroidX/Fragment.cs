@@ -37,34 +37,19 @@ namespace AndroidX.Fragment.App
         public bool IsVisible => IsAdded && !IsHidden && View != null && View.Parent != null && View.Visibility == ViewStates.Visible;
         public bool IsInLayout { get; internal set; }
         public bool RetainInstance { get; set; }
-        public bool UserVisibleHint { get; set; } = true;
         public bool HasOptionsMenu { get => hasMenu; set => SetHasOptionsMenu(value); }
         public bool MenuVisibility { get; private set; } = true;
-        public Fragment ParentFragment => Manager?.Parent;
-        public Fragment TargetFragment { get; private set; }
-        public int TargetRequestCode { get; private set; }
         public FragmentManager FragmentManager => Manager;
-        public FragmentManager ParentFragmentManager => Manager ?? throw new InvalidOperationException("Fragment " + this + " not associated with a fragment manager.");
         public FragmentManager ChildFragmentManager => child ??= new FragmentManager(null, this);
         public LayoutInflater LayoutInflater => LayoutInflater.From(Activity);
 
         public FragmentActivity RequireActivity() => Activity ?? throw new InvalidOperationException("Fragment " + this + " not attached to an activity.");
-        public Context RequireContext() => RequireActivity();
-        public View RequireView() => View ?? throw new InvalidOperationException("Fragment " + this + " did not return a View from onCreateView().");
-        public Bundle RequireArguments() => Arguments ?? throw new InvalidOperationException("Fragment " + this + " does not have any arguments.");
 
         public void SetHasOptionsMenu(bool hasMenu) { this.hasMenu = hasMenu; Activity?.InvalidateOptionsMenu(); }
         public void SetMenuVisibility(bool visible) => MenuVisibility = visible;
-        public void SetTargetFragment(Fragment fragment, int requestCode) { TargetFragment = fragment; TargetRequestCode = requestCode; }
         public string GetString(int resId) => Resources.GetString(resId);
-        public string GetString(int resId, params Java.Lang.Object[] args) => Resources.GetString(resId, args);
         public void StartActivity(Intent intent) => RequireActivity().StartActivity(intent);
         public void StartActivityForResult(Intent intent, int requestCode) { RequireActivity().ResultFragment = this; RequireActivity().StartActivityForResult(intent, requestCode); }
-        public void RequestPermissions(string[] permissions, int requestCode)
-        {
-            var granted = permissions.Select(_ => Android.Content.PM.Permission.Granted).ToArray();
-            new Handler(Looper.MainLooper).Post(() => OnRequestPermissionsResult(requestCode, permissions, granted));
-        }
 
         public virtual void OnAttach(Context context) { }
         public virtual void OnAttach(Android.App.Activity activity) { }
@@ -82,15 +67,11 @@ namespace AndroidX.Fragment.App
         public virtual void OnDetach() { }
         public virtual void OnSaveInstanceState(Bundle outState) { }
         public virtual void OnHiddenChanged(bool hidden) { }
-        public virtual void OnLowMemory() { }
-        public virtual void OnConfigurationChanged(Configuration newConfig) { }
         public virtual void OnActivityResult(int requestCode, int resultCode, Intent data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
         public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
         public virtual void OnPrepareOptionsMenu(IMenu menu) { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
-        public virtual void OnDestroyOptionsMenu() { }
-        public virtual void SetUserVisibleHint(bool isVisibleToUser) => UserVisibleHint = isVisibleToUser;
 
         internal FragmentManager ChildManagerOrNull => child;
 
@@ -184,13 +165,9 @@ namespace AndroidX.Fragment.App
         public IList<Fragment> Fragments => Added.ToList();
         public int BackStackEntryCount => backStack.Count;
         public bool IsDestroyed => state == None && Activity?.IsDestroyed == true;
-        public bool IsStateSaved => false;
-        public Fragment PrimaryNavigationFragment { get; internal set; }
 
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
-        public IBackStackEntry GetBackStackEntryAt(int index) => backStack[index];
         public void AddOnBackStackChangedListener(IOnBackStackChangedListener l) => listeners.Add(l);
-        public void RemoveOnBackStackChangedListener(IOnBackStackChangedListener l) => listeners.Remove(l);
         public Fragment FindFragmentByTag(string tag) => tag == null ? null : Added.LastOrDefault(f => f.Tag == tag) ?? active.LastOrDefault(f => f.Tag == tag);
         public Fragment FindFragmentById(int id) => Added.LastOrDefault(f => f.Id == id || f.ContainerId == id) ?? active.LastOrDefault(f => f.Id == id);
 
@@ -243,7 +220,6 @@ namespace AndroidX.Fragment.App
 
         public void PopBackStack() => Pendiente((Func<bool>)PopTop);
         public void PopBackStack(string name, int flags) => Pendiente((Func<bool>)(() => PopNombre(name, flags)));
-        public void PopBackStack(int id, int flags) => Pendiente((Func<bool>)(() => PopId(id, flags)));
 
         public bool PopBackStackImmediate()
         {
@@ -263,33 +239,11 @@ namespace AndroidX.Fragment.App
             return true;
         }
 
-        public bool PopBackStackImmediate(string name, int flags)
-        {
-            ExecutePendingTransactions();
-            return PopNombre(name, flags);
-        }
-
         bool PopNombre(string name, int flags)
         {
             int i = name == null ? ((flags & PopBackStackInclusive) != 0 ? 0 : backStack.Count) : backStack.FindLastIndex(t => t.Name == name);
             if (i < 0) return false;
             if ((flags & PopBackStackInclusive) == 0 && name != null) i++;
-            if (i >= backStack.Count) return false;
-            Pop(i);
-            return true;
-        }
-
-        public bool PopBackStackImmediate(int id, int flags)
-        {
-            ExecutePendingTransactions();
-            return PopId(id, flags);
-        }
-
-        bool PopId(int id, int flags)
-        {
-            int i = backStack.FindIndex(t => t.Id == id);
-            if (i < 0) return false;
-            if ((flags & PopBackStackInclusive) == 0) i++;
             if (i >= backStack.Count) return false;
             Pop(i);
             return true;
@@ -475,10 +429,6 @@ namespace AndroidX.Fragment.App
 
     public class FragmentTransaction : Java.Lang.Object, IBackStackEntry
     {
-        public const int TransitFragmentOpen = 4097;
-        public const int TransitFragmentClose = 8194;
-        public const int TransitFragmentFade = 4099;
-
         enum OpKind { Add, Replace, Remove, Hide, Show, Attach, Detach }
 
         class Op
@@ -499,7 +449,6 @@ namespace AndroidX.Fragment.App
         internal bool AddToStack;
         public int Id { get; private set; } = -1;
         public string Name { get; private set; }
-        public bool IsEmpty => ops.Count == 0;
 
         FragmentTransaction Do(OpKind k, Fragment f, int container = 0, string tag = null)
         {
@@ -509,22 +458,15 @@ namespace AndroidX.Fragment.App
         }
 
         public FragmentTransaction Add(Fragment fragment, string tag) => Do(OpKind.Add, fragment, 0, tag);
-        public FragmentTransaction Add(int containerViewId, Fragment fragment) => Do(OpKind.Add, fragment, containerViewId);
         public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) => Do(OpKind.Add, fragment, containerViewId, tag);
         public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Do(OpKind.Replace, fragment, containerViewId);
         public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) => Do(OpKind.Replace, fragment, containerViewId, tag);
         public FragmentTransaction Remove(Fragment fragment) => Do(OpKind.Remove, fragment);
-        public FragmentTransaction Hide(Fragment fragment) => Do(OpKind.Hide, fragment);
-        public FragmentTransaction Show(Fragment fragment) => Do(OpKind.Show, fragment);
         public FragmentTransaction Attach(Fragment fragment) => Do(OpKind.Attach, fragment);
         public FragmentTransaction Detach(Fragment fragment) => Do(OpKind.Detach, fragment);
         public FragmentTransaction AddToBackStack(string name) { AddToStack = true; Name = name; return this; }
-        public FragmentTransaction DisallowAddToBackStack() => this;
         public FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
         public FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) => this;
-        public FragmentTransaction SetTransition(int transit) => this;
-        public FragmentTransaction SetReorderingAllowed(bool allowed) => this;
-        public FragmentTransaction SetPrimaryNavigationFragment(Fragment f) { fm.PrimaryNavigationFragment = f; return this; }
 
         public int Commit() => CommitCore(false);
         public int CommitAllowingStateLoss() => CommitCore(false);

@@ -10,7 +10,7 @@ using Android.Views;
 
 namespace Android.App
 {
-    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+    public enum Result { Canceled = 0, Ok = -1 }
 
     public class Activity : ContextThemeWrapper
     {
@@ -31,21 +31,17 @@ namespace Android.App
         public bool IsResumed { get; internal set; }
         internal bool IsStarted { get; set; }
         public View CurrentFocus => Window.CurrentFocus;
-        public ComponentName CallingActivity => Caller == null ? null : new ComponentName(Caller, Caller.GetType());
         internal Activity Caller { get; set; }
         internal int RequestCode { get; set; } = -1;
         internal Result ResultCode { get; set; } = Result.Canceled;
         internal Intent ResultData { get; set; }
         public ScreenOrientation RequestedOrientation { get; set; }
-        public Java.Lang.ICharSequence TitleFormatted { get => Title == null ? null : new Java.Lang.String(Title); set => Title = value?.ToString(); }
         public virtual string Title { get; set; }
         public override Resources Resources => base.Resources;
         ActionBar actionBar;
         public ActionBar ActionBar => actionBar ??= new ActionBar();
         /// <summary>The framework fragment manager; here the same manager as SupportFragmentManager.</summary>
         public AndroidX.Fragment.App.FragmentManager FragmentManager => (this as AndroidX.Fragment.App.FragmentActivity)?.SupportFragmentManager ?? throw new InvalidOperationException("FragmentManager needs a FragmentActivity host here");
-
-        public void SetTitle(int resId) => Title = GetString(resId);
 
         public virtual void SetContentView(int layoutResID)
         {
@@ -62,7 +58,6 @@ namespace Android.App
             OnContentChanged();
         }
 
-        public virtual void SetContentView(View view, ViewGroup.LayoutParams lp) { view.LayoutParameters = lp; SetContentView(view); }
         public virtual void AddContentView(View view, ViewGroup.LayoutParams lp) => Window.ContentParent.AddView(view, lp);
         public virtual void OnContentChanged() { }
 
@@ -85,11 +80,6 @@ namespace Android.App
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
         public virtual void OnConfigurationChanged(Configuration newConfig) { }
         public virtual void OnLowMemory() { }
-        public virtual void OnWindowFocusChanged(bool hasFocus) { }
-        public virtual void OnAttachedToWindow() { }
-        public virtual bool OnTouchEvent(MotionEvent e) => false;
-        public virtual bool DispatchTouchEvent(MotionEvent e) => OnTouchEvent(e);
-        public virtual void OnUserInteraction() { }
 
         public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e)
         {
@@ -109,8 +99,6 @@ namespace Android.App
         public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
         public virtual bool OnMenuItemSelected(int featureId, IMenuItem item) => OnOptionsItemSelected(item);
-        public virtual void OnOptionsMenuClosed(IMenu menu) { }
-        public virtual bool OnNavigateUp() { Finish(); return true; }
 
         /// <summary>The options menu (action bar), built on first use and after InvalidateOptionsMenu.</summary>
         public IMenu OptionsMenu => optionsMenu ??= BuildOptionsMenu();
@@ -145,17 +133,12 @@ namespace Android.App
         }
 
         public virtual void Finish() => ActivityThread.Finish(this);
-        public void FinishAffinity() { foreach (var a in ActivityThread.Stack.ToArray()) a.Finish(); }
-        public void FinishAndRemoveTask() => FinishAffinity();
         public bool MoveTaskToBack(bool nonRoot) { ActivityThread.MoveTaskToBack(); return true; }
-        public void Recreate() => ActivityThread.Recreate(this);
 
         public void SetResult(Result resultCode) { ResultCode = resultCode; ResultData = null; }
         public void SetResult(Result resultCode, Intent data) { ResultCode = resultCode; ResultData = data; }
 
         public void StartActivityForResult(Intent intent, int requestCode) => ActivityThread.StartActivity(this, intent, requestCode, null);
-        public void StartActivityForResult(Type type, int requestCode) => StartActivityForResult(new Intent(this, type), requestCode);
-        public void StartActivity(Type type) => StartActivity(new Intent(this, type));
         public void OverridePendingTransition(int enterAnim, int exitAnim) { }
 
         public void RunOnUiThread(Action action)
@@ -164,12 +147,7 @@ namespace Android.App
             else new Handler(Looper.MainLooper).Post(action);
         }
 
-        public void RunOnUiThread(Java.Lang.IRunnable action) => RunOnUiThread(action.Run);
-
         public void RequestPermissions(string[] permissions, int requestCode) => ActivityThread.GrantPermissions(this, permissions, requestCode);
-        public bool ShouldShowRequestPermissionRationale(string permission) => false;
-        public bool RequestWindowFeature(WindowFeatures featureId) => true;
-        public ISharedPreferences GetPreferences(FileCreationMode mode) => GetSharedPreferences(GetType().Name, mode);
 
         internal void PerformCreate(Bundle state) { OnCreate(state); OnPostCreate(state); }
         internal void PerformStart() { IsStarted = true; OnStart(); }
@@ -179,16 +157,13 @@ namespace Android.App
         internal void PerformStop() { IsStarted = false; OnStop(); }
         internal void PerformDestroy() { IsDestroyed = true; OnDestroy(); }
         internal void PerformNewIntent(Intent i) => OnNewIntent(i);
-        internal void PerformSaveState(Bundle b) => OnSaveInstanceState(b);
         internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
     }
 
     public class ContextThemeWrapper : ContextWrapper
     {
         public ContextThemeWrapper() { }
-        public ContextThemeWrapper(Context @base, int themeResId) : base(@base) { }
         protected ContextThemeWrapper(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
-        public virtual void SetTheme(int resid) { }
     }
 
     /// <summary>The framework action bar of a non-AppCompat activity: its state, kept for the device.</summary>
@@ -202,9 +177,6 @@ namespace Android.App
         public void SetDisplayHomeAsUpEnabled(bool enabled) => HomeAsUpEnabled = enabled;
         public void SetHomeButtonEnabled(bool enabled) { }
         public void SetDisplayShowCustomEnabled(bool enabled) => ShowCustom = enabled;
-        public void SetDisplayShowTitleEnabled(bool enabled) { }
-        public void Hide() => IsShowing = false;
-        public void Show() => IsShowing = true;
     }
 
     public class Application : ContextWrapper
@@ -219,11 +191,6 @@ namespace Android.App
         public static Context Context => Current ??= new Application();
 
         public virtual void OnCreate() { }
-        public virtual void OnTerminate() { }
-        public virtual void OnLowMemory() { }
-        public virtual void OnTrimMemory(TrimMemory level) { }
         public override Context ApplicationContext => this;
     }
-
-    public enum TrimMemory { Complete = 80, Moderate = 60, Background = 40, UiHidden = 20, RunningCritical = 15, RunningLow = 10, RunningModerate = 5 }
 }

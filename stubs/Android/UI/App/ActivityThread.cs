@@ -158,27 +158,6 @@ namespace Android.App
             top.PerformResume();
         }
 
-        internal static void Recreate(Activity a)
-        {
-            H.Post(() =>
-            {
-                int i = Stack.IndexOf(a);
-                if (i < 0) return;
-                var state = new Bundle();
-                a.PerformSaveState(state);
-                if (a.IsResumed) a.PerformPause();
-                if (a.IsStarted) a.PerformStop();
-                a.PerformDestroy();
-                var b = (Activity)Activator.CreateInstance(a.GetType(), true);
-                b.Intent = a.Intent;
-                Stack[i] = b;
-                DeviceState.ActivityGone(a);
-                b.PerformCreate(state);
-                b.PerformStart();
-                b.PerformResume();
-            });
-        }
-
         internal static void GrantPermissions(Activity a, string[] permissions, int requestCode)
         {
             var granted = permissions.Select(_ => Permission.Granted).ToArray();
@@ -203,25 +182,7 @@ namespace Android.App
             return new ComponentName(Application.Context, type);
         }
 
-        internal static bool StopService(Intent intent)
-        {
-            var type = Resolve(intent);
-            if (type == null || !services.TryGetValue(type, out var s)) return false;
-            services.Remove(type);
-            H.Post(s.OnDestroy);
-            return true;
-        }
-
-        internal static void StopService(Service s)
-        {
-            var t = s.GetType();
-            if (services.TryGetValue(t, out var x) && x == s) { services.Remove(t); H.Post(s.OnDestroy); }
-        }
-
-        internal static IEnumerable<Service> RunningServices => services.Values;
-
         internal static void Register(BroadcastReceiver r, IntentFilter f) { lock (receivers) receivers.Add((r, f)); }
-        internal static void Unregister(BroadcastReceiver r) { lock (receivers) receivers.RemoveAll(x => x.receiver == r); }
 
         internal static void SendBroadcast(Context context, Intent intent)
         {

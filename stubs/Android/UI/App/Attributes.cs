@@ -12,21 +12,13 @@ namespace Android.App
         public string Name { get; set; }
         public string Label { get; set; }
         public string Icon { get; set; }
-        public string RoundIcon { get; set; }
         public string Theme { get; set; }
         public bool MainLauncher { get; set; }
         public bool NoHistory { get; set; }
         public bool Exported { get; set; }
         public bool Enabled { get; set; } = true;
-        public bool AlwaysRetainTaskState { get; set; }
-        public bool ExcludeFromRecents { get; set; }
-        public bool HardwareAccelerated { get; set; }
-        public string ParentActivity { get; set; }
-        public string TaskAffinity { get; set; }
         public LaunchMode LaunchMode { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
-        public ConfigChanges ConfigurationChanges { get; set; }
-        public Android.Views.SoftInput WindowSoftInputMode { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = false, Inherited = false)]
@@ -37,10 +29,6 @@ namespace Android.App
         public string Icon { get; set; }
         public string Theme { get; set; }
         public bool AllowBackup { get; set; }
-        public bool Debuggable { get; set; }
-        public bool LargeHeap { get; set; }
-        public bool HardwareAccelerated { get; set; }
-        public bool UsesCleartextTraffic { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
@@ -52,7 +40,6 @@ namespace Android.App
         public bool Enabled { get; set; } = true;
         public string Permission { get; set; }
         public string Process { get; set; }
-        public ForegroundService ForegroundServiceType { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
@@ -75,14 +62,12 @@ namespace Android.App
         public string DataHost { get; set; }
         public string DataPath { get; set; }
         public string DataPathPrefix { get; set; }
-        public string DataMimeType { get; set; }
         public string[] DataSchemes { get; set; }
         public string[] DataHosts { get; set; }
         public string[] DataPathPrefixes { get; set; }
         public string Label { get; set; }
         public string Icon { get; set; }
         public int Priority { get; set; }
-        public bool AutoVerify { get; set; }
 
         /// <summary>Whether an implicit intent (action and data URI) is for this filter.</summary>
         internal bool Matches(Intent intent)
@@ -122,8 +107,8 @@ namespace Android.App
         public string Name { get; }
     }
 
-    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+    public enum LaunchMode { SingleTop = 1 }
 
     [Flags]
-    public enum ForegroundService { None = 0, TypeDataSync = 1, TypeLocation = 8 }
+    public enum ForegroundService { None = 0 }
 }

@@ -33,10 +33,7 @@ namespace Android.App
         public static ViewGroup RootView => CurrentActivity?.Window.DecorView;
         /// <summary>The window that receives input: the top dialog, else the activity.</summary>
         public static ViewGroup TopWindow => Dialogs.LastOrDefault()?.Window.DecorView ?? RootView;
-        public static IReadOnlyList<string> Toasts { get { lock (toasts) return toasts.ToList(); } }
         public static IReadOnlyList<Notification> Notifications { get { lock (notifications) return notifications.ToList(); } }
-        /// <summary>Intents no activity of the app handles (browser, dialer, share, camera...).</summary>
-        public static IReadOnlyList<Intent> ExternalIntents { get { lock (external) return external.ToList(); } }
         /// <summary>Exceptions thrown on the UI thread (on a phone, the app would have crashed).</summary>
         public static IReadOnlyList<Exception> Crashes { get { lock (crashes) return crashes.ToList(); } }
         /// <summary>Raised for every uncaught UI-thread exception.</summary>
@@ -106,12 +103,6 @@ namespace Android.App
         /// <summary>Delivers an intent from outside the app (a deep link, a notification, a launcher shortcut).</summary>
         public static void StartActivity(Intent intent) => Run(() => ActivityThread.StartActivity(null, intent, -1, null));
 
-        /// <summary>Sends a broadcast to the app's receivers.</summary>
-        public static void SendBroadcast(Intent intent) => Run(() => ActivityThread.SendBroadcast(Application.Context, intent));
-
-        /// <summary>Starts one of the app's services with an intent.</summary>
-        public static void StartService(Intent intent) => Run(() => ActivityThread.StartService(intent));
-
         /// <summary>Runs an action on the UI thread (inline when called there), reporting its exception as a crash.</summary>
         public static void Run(Action action)
         {
@@ -130,8 +121,6 @@ namespace Android.App
 
         /// <summary>Requests the app waits on that the device can see being answered (the backend stand-in): busy, like a due message.</summary>
         public static Func<bool> RequestsBusy { get; set; }
-        /// <summary>Sets the phone's language (values-xx resources follow it), e.g. "es" or "en".</summary>
-        public static void SetLocale(string language) => Android.Content.Res.Resources.System.Configuration.Locale = new Java.Util.Locale(language);
 
         /// <summary>Runs the main loop until the app is idle: no message due within delayedMs, no running async-void handler, no request
         /// being answered (RequestsBusy), no work it started running on the thread pool, for quietMs (on the clock and in polls 20 ms apart:
@@ -210,7 +199,6 @@ namespace Android.App
         public static string IdName(View v) => v.Id == View.NoId ? null : Android.Content.Res.ResourceTable.NameOf("Id", v.Id) ?? Android.Resource.NameOf(v.Id);
 
         public static void Click(View v) => Run(() => v.PerformClick());
-        public static void LongClick(View v) => Run(() => v.PerformLongClick());
 
         /// <summary>Presses a view and holds it for some milliseconds (touch down, the app runs, touch up).</summary>
         public static void Press(View v, int millis)
@@ -235,9 +223,6 @@ namespace Android.App
             else throw new ArgumentException(v + " takes no text");
         });
 
-        public static void EditorAction(TextView v, Android.Views.InputMethods.ImeAction action) => Run(() => v.OnEditorAction(action));
-        public static void SetChecked(CompoundButton v, bool value) => Run(() => { if (v.Checked != value) v.PerformClick(); });
-
         /// <summary>Picks item n: a spinner selects it; a list/grid clicks it; a number picker takes the value; a radio group checks its n-th button.</summary>
         public static void SelectItem(View v, int position) => Run(() =>
         {
@@ -249,8 +234,6 @@ namespace Android.App
             else if (v is AdapterView av) av.PerformItemClick(av.GetViewForPosition(position), position, av.GetItemIdAtPosition(position));
             else if (v is RadioGroup rg) rg.GetChildAt(position).PerformClick();
         });
-
-        public static void LongClickItem(AdapterView v, int position) => Run(() => v.PerformItemLongClick(v.GetViewForPosition(position), position, v.GetItemIdAtPosition(position)));
 
         /// <summary>The options menu of the current activity (action bar/toolbar items).</summary>
         public static IMenu OptionsMenu => CurrentActivity?.OptionsMenu;

@@ -24,11 +24,9 @@ namespace Android.Content
         void Dismiss();
     }
 
-    public interface IDialogInterfaceOnClickListener : IJavaObject { void OnClick(IDialogInterface dialog, int which); }
     public interface IDialogInterfaceOnDismissListener : IJavaObject { void OnDismiss(IDialogInterface dialog); }
     public interface IDialogInterfaceOnCancelListener : IJavaObject { void OnCancel(IDialogInterface dialog); }
     public interface IDialogInterfaceOnShowListener : IJavaObject { void OnShow(IDialogInterface dialog); }
-    public interface IDialogInterfaceOnKeyListener : IJavaObject { bool OnKey(IDialogInterface dialog, Keycode keyCode, KeyEvent e); }
 }
 
 namespace Android.App
@@ -43,7 +41,6 @@ namespace Android.App
 
         public Dialog(Context context) { Context = context; }
         public Dialog(Context context, int themeResId) : this(context) { }
-        protected Dialog(Context context, bool cancelable, IDialogInterfaceOnCancelListener cancelListener) : this(context) { Cancelable = cancelable; this.cancelListener = cancelListener; }
         protected Dialog(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
         public Context Context { get; private set; }
@@ -64,14 +61,12 @@ namespace Android.App
 
         public void SetContentView(int layoutResID) { Window.ContentParent.RemoveAllViews(); LayoutInflater.Inflate(layoutResID, Window.ContentParent, true); }
         public void SetContentView(View view) { if (view.Parent is ViewGroup p) p.RemoveView(view); Window.SetContentView(view); }
-        public void SetContentView(View view, ViewGroup.LayoutParams lp) { view.LayoutParameters = lp; SetContentView(view); }
         public View FindViewById(int id) { EnsureCreated(); return Window.DecorView.FindViewById(id); }
         public T FindViewById<T>(int id) where T : View => FindViewById(id) as T;
         public void SetCancelable(bool flag) => Cancelable = flag;
         public void SetCanceledOnTouchOutside(bool cancel) => CanceledOnTouchOutside = cancel;
         public virtual void SetTitle(string title) => Title = title;
         public virtual void SetTitle(int titleId) => Title = Context.GetString(titleId);
-        public void SetTitle(Java.Lang.ICharSequence title) => SetTitle(title?.ToString());
         public bool RequestWindowFeature(int featureId) => true;
         public void SetOnDismissListener(IDialogInterfaceOnDismissListener l) => dismissListener = l;
         public void SetOnShowListener(IDialogInterfaceOnShowListener l) => showListener = l;
@@ -89,8 +84,6 @@ namespace Android.App
             created = true;
             OnCreate(null);
         }
-
-        public void Create() => EnsureCreated();
 
         public virtual void Show()
         {
@@ -205,7 +198,6 @@ namespace Android.App
     {
         internal readonly AlertContent C = new AlertContent();
         bool cancelable = true;
-        EventHandler dismiss;
         IDialogInterfaceOnDismissListener dismissListener;
         IDialogInterfaceOnCancelListener cancelListener;
 
@@ -216,33 +208,17 @@ namespace Android.App
 
         public TSelf SetTitle(string title) { C.Title = title; return Me; }
         public TSelf SetTitle(int titleId) { C.Title = S(titleId); return Me; }
-        public TSelf SetTitle(Java.Lang.ICharSequence title) { C.Title = title?.ToString(); return Me; }
-        public TSelf SetCustomTitle(View view) => Me;
         public TSelf SetMessage(string message) { C.Message = message; return Me; }
-        public TSelf SetMessage(int messageId) { C.Message = S(messageId); return Me; }
-        public TSelf SetMessage(Java.Lang.ICharSequence message) { C.Message = message?.ToString(); return Me; }
         public TSelf SetIcon(int iconId) => Me;
-        public TSelf SetIcon(Android.Graphics.Drawables.Drawable icon) => Me;
         public TSelf SetView(View view) { C.View = view; return Me; }
         public TSelf SetView(int layoutResId) { C.ViewLayout = layoutResId; return Me; }
         public TSelf SetCancelable(bool cancelable) { this.cancelable = cancelable; return Me; }
         public TSelf SetInverseBackgroundForced(bool useInverseBackground) => Me;
         public TSelf SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { C.Buttons[-1] = (text, handler); return Me; }
-        public TSelf SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetPositiveButton(S(textId), handler);
-        public TSelf SetPositiveButton(string text, IDialogInterfaceOnClickListener l) => SetPositiveButton(text, Wrap(l));
         public TSelf SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { C.Buttons[-2] = (text, handler); return Me; }
-        public TSelf SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNegativeButton(S(textId), handler);
-        public TSelf SetNegativeButton(string text, IDialogInterfaceOnClickListener l) => SetNegativeButton(text, Wrap(l));
         public TSelf SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { C.Buttons[-3] = (text, handler); return Me; }
-        public TSelf SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNeutralButton(S(textId), handler);
         public TSelf SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { C.Items = items; C.ItemsHandler = handler; return Me; }
-        public TSelf SetItems(int itemsId, EventHandler<DialogClickEventArgs> handler) => SetItems(Context.Resources.GetStringArray(itemsId), handler);
         public TSelf SetAdapter(IListAdapter adapter, EventHandler<DialogClickEventArgs> handler) { C.Adapter = adapter; C.ItemsHandler = handler; return Me; }
-        public TSelf SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) { C.Items = items; C.CheckedItem = checkedItem; C.ItemsHandler = handler; return Me; }
-        public TSelf SetOnDismissListener(IDialogInterfaceOnDismissListener l) { dismissListener = l; return Me; }
-        public TSelf SetOnCancelListener(IDialogInterfaceOnCancelListener l) { cancelListener = l; return Me; }
-
-        static EventHandler<DialogClickEventArgs> Wrap(IDialogInterfaceOnClickListener l) => l == null ? null : (s, e) => l.OnClick((IDialogInterface)s, e.Which);
 
         internal abstract TDialog NewDialog(AlertContent content);
 
@@ -276,20 +252,15 @@ namespace Android.App
         internal readonly AlertContent Content;
 
         protected AlertDialog(Context context) : this(context, new AlertContent()) { }
-        protected AlertDialog(Context context, int themeResId) : this(context, new AlertContent()) { }
         internal AlertDialog(Context context, AlertContent content) : base(context) { Content = content; }
 
         protected override void OnCreate(Bundle savedInstanceState) { base.OnCreate(savedInstanceState); Content.Build(this); }
         public override void SetTitle(string title) { base.SetTitle(title); Content.Title = title; }
         public override string Message => Content.Message;
         public void SetMessage(string message) => Content.SetMessage(message);
-        public void SetMessage(Java.Lang.ICharSequence message) => Content.SetMessage(message?.ToString());
-        public void SetView(View view) => Content.View = view;
-        public void SetIcon(int resId) { }
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => Content.Buttons[whichButton] = (text, handler);
         public void SetButton(string text, EventHandler<DialogClickEventArgs> handler) => SetButton(-1, text, handler);
         public void SetButton2(string text, EventHandler<DialogClickEventArgs> handler) => SetButton(-2, text, handler);
-        public void SetButton3(string text, EventHandler<DialogClickEventArgs> handler) => SetButton(-3, text, handler);
         public Button GetButton(int whichButton) => FindViewById<Button>(whichButton == -1 ? AlertContent.Button1 : whichButton == -2 ? AlertContent.Button2 : AlertContent.Button3);
         public ListView ListView => FindViewById<ListView>(AlertContent.ListId);
     }
@@ -305,21 +276,6 @@ namespace Android.App
         public int Max { get; set; } = 100;
         public int Progress { get; set; }
         public void SetProgressStyle(ProgressDialogStyle style) { }
-        public void SetIndeterminate(bool indeterminate) => Indeterminate = indeterminate;
-        public void IncrementProgressBy(int diff) => Progress += diff;
-
-        public static ProgressDialog Show(Context context, string title, string message) => Show(context, title, message, true, false);
-
-        public static ProgressDialog Show(Context context, string title, string message, bool indeterminate, bool cancelable)
-        {
-            var d = new ProgressDialog(context);
-            d.SetTitle(title);
-            d.SetMessage(message);
-            d.Indeterminate = indeterminate;
-            d.SetCancelable(cancelable);
-            d.Show();
-            return d;
-        }
     }
 }
 
@@ -336,11 +292,7 @@ namespace Android.Widget
         public View View { get; set; }
 
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context) { Text = text, Duration = duration };
-        public static Toast MakeText(Context context, int resId, ToastLength duration) => MakeText(context, context.GetString(resId), duration);
-        public static Toast MakeText(Context context, Java.Lang.ICharSequence text, ToastLength duration) => MakeText(context, text?.ToString(), duration);
 
-        public void SetText(string s) => Text = s;
-        public void SetText(int resId) => Text = Context.GetString(resId);
         public void SetGravity(Android.Views.GravityFlags gravity, int xOffset, int yOffset) { }
         public void Show() => Android.App.DeviceState.ToastShown(Text ?? (View as TextView)?.Text ?? View?.FindFirstText());
         public void Cancel() { }

@@ -9,7 +9,7 @@ using Android.OS;
 
 namespace Android.App
 {
-    public enum DownloadVisibility { Visible = 0, VisibleNotifyCompleted = 1, Hidden = 2, VisibleNotifyOnlyCompletion = 3 }
+    public enum DownloadVisibility { Visible = 0, VisibleNotifyCompleted = 1, Hidden = 2 }
 
     /// <summary>Downloads a URL into the device's shared storage in the background.</summary>
     public class DownloadManager : Java.Lang.Object
@@ -22,10 +22,6 @@ namespace Android.App
             internal string Name;
             public Request AllowScanningByMediaScanner() => this;
             public Request SetNotificationVisibility(DownloadVisibility visibility) => this;
-            public Request SetTitle(string title) => this;
-            public Request SetDescription(string description) => this;
-            public Request AddRequestHeader(string header, string value) => this;
-            public Request SetMimeType(string mimeType) => this;
             public Request SetDestinationInExternalPublicDir(string dirType, string subPath) { Folder = dirType; Name = subPath; return this; }
         }
 
@@ -67,10 +63,7 @@ namespace Android.Content
         public void Put(string key, string value) => values[key] = value;
         public void Put(string key, int value) => values[key] = value;
         public void Put(string key, long value) => values[key] = value;
-        public void Put(string key, bool value) => values[key] = value;
-        public void Put(string key, double value) => values[key] = value;
         public string GetAsString(string key) => values.TryGetValue(key, out var v) ? v?.ToString() : null;
-        public bool ContainsKey(string key) => values.ContainsKey(key);
     }
 
     public partial class ContentResolver
@@ -95,8 +88,6 @@ namespace Android.OS
         {
             public sealed class Builder : Java.Lang.Object
             {
-                public Builder DetectAll() => this;
-                public Builder PenaltyLog() => this;
                 public VmPolicy Build() => new VmPolicy();
             }
         }
@@ -110,7 +101,6 @@ namespace Android.OS
         static readonly System.Diagnostics.Stopwatch boot = System.Diagnostics.Stopwatch.StartNew();
         public static long ElapsedRealtime() => boot.ElapsedMilliseconds;
         public static long UptimeMillis() => boot.ElapsedMilliseconds;
-        public static void Sleep(long ms) => System.Threading.Thread.Sleep((int)ms);
     }
 }
 

@@ -7,10 +7,10 @@ using Android.OS;
 
 namespace Android.App
 {
-    public enum NotificationImportance { None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
+    public enum NotificationImportance { None = 0, Min = 1, Default = 3, Max = 5 }
 
     [Flags]
-    public enum PendingIntentFlags { OneShot = 1073741824, NoCreate = 536870912, CancelCurrent = 268435456, UpdateCurrent = 134217728, Immutable = 67108864, Mutable = 33554432 }
+    public enum PendingIntentFlags { NoCreate = 536870912, CancelCurrent = 268435456, UpdateCurrent = 134217728 }
 
     public class Notification : Java.Lang.Object, IParcelable
     {
@@ -28,14 +28,10 @@ namespace Android.App
     public class NotificationChannel : Java.Lang.Object
     {
         public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; Name = name; Importance = importance; }
-        public NotificationChannel(string id, Java.Lang.ICharSequence name, NotificationImportance importance) : this(id, name?.ToString(), importance) { }
         public string Id { get; }
         public string Name { get; }
         public NotificationImportance Importance { get; set; }
         public string Description { get; set; }
-        public void EnableLights(bool b) { }
-        public void EnableVibration(bool b) { }
-        public void SetShowBadge(bool b) { }
     }
 
     /// <summary>A posted notification as the status bar holds it.</summary>
@@ -58,9 +54,6 @@ namespace Android.App
         public static NotificationManager FromContext(Context context) => Instance;
 
         public void CreateNotificationChannel(NotificationChannel channel) { lock (channels) channels[channel.Id] = channel; }
-        public NotificationChannel GetNotificationChannel(string id) { lock (channels) return channels.TryGetValue(id, out var c) ? c : null; }
-        public void DeleteNotificationChannel(string id) { lock (channels) channels.Remove(id); }
-        public bool AreNotificationsEnabled() => true;
 
         public void Notify(int id, Notification notification) => Notify(null, id, notification);
 
@@ -74,7 +67,6 @@ namespace Android.App
             DeviceState.NotificationPosted(notification);
         }
 
-        public void Cancel(int id) => Cancel(null, id);
         public void Cancel(string tag, int id) { lock (active) active.RemoveAll(n => n.Id == id && n.Tag == tag); }
         public void CancelAll() { lock (active) active.Clear(); }
 
@@ -119,11 +111,7 @@ namespace Android.App
         static bool Same(Intent a, Intent b) => a.Action == b.Action && a.Component?.ClassName == b.Component?.ClassName && a.Data?.ToString() == b.Data?.ToString();
 
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => Get(Kind.Activity, context, requestCode, intent, flags);
-        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags, Bundle options) => Get(Kind.Activity, context, requestCode, intent, flags);
-        public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => Get(Kind.Service, context, requestCode, intent, flags);
         public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => Get(Kind.Broadcast, context, requestCode, intent, flags);
-
-        public void Cancel() { lock (all) all.Remove(this); }
 
         public void Send()
         {
@@ -143,16 +131,12 @@ namespace Android.App
         public abstract IBinder OnBind(Intent intent);
         public virtual void OnDestroy() { }
         public Application Application => Application.Current;
-        public void StopSelf() => ActivityThread.StopService(this);
-        public void StopSelf(int startId) => StopSelf();
-        public void StartForeground(int id, Notification notification) => NotificationManager.Instance.Notify(id, notification);
-        public void StopForeground(bool removeNotification) { }
     }
 
-    public enum StartCommandResult { StickyCompatibility = 0, Sticky = 1, NotSticky = 2, RedeliverIntent = 3 }
+    public enum StartCommandResult { Sticky = 1 }
 
     [Flags]
-    public enum StartCommandFlags { None = 0, Redelivery = 1, Retry = 2 }
+    public enum StartCommandFlags { None = 0, Retry = 2 }
 }
 
 namespace Android.Content

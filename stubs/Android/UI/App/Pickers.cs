@@ -13,8 +13,6 @@ namespace Android.Widget
         public int Year { get; private set; } = DateTime.Today.Year;
         public int Month { get; private set; } = DateTime.Today.Month - 1;
         public int DayOfMonth { get; private set; } = DateTime.Today.Day;
-        public long MinDate { get; set; }
-        public long MaxDate { get; set; }
         public DateTime DateTime
         {
             get => new DateTime(Year, Month + 1, DayOfMonth);
@@ -63,7 +61,6 @@ namespace Android.App
         }
 
         public DatePicker DatePicker { get; }
-        public void UpdateDate(int year, int month, int dayOfMonth) => DatePicker.UpdateDate(year, month, dayOfMonth);
     }
 
     public class TimePickerDialog : AlertDialog
@@ -85,7 +82,5 @@ namespace Android.App
             Content.Buttons[-1] = (Context.GetString(Android.Resource.String.Ok), (s, e) => callBack?.Invoke(this, new TimeSetEventArgs(picker, picker.Hour, picker.Minute)));
             Content.Buttons[-2] = (Context.GetString(Android.Resource.String.Cancel), null);
         }
-
-        public void UpdateTime(int hourOfDay, int minuteOfHour) { picker.Hour = hourOfDay; picker.Minute = minuteOfHour; }
     }
 }

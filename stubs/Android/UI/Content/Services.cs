@@ -12,27 +12,25 @@ namespace Android.Content.PM
 {
     public enum Permission { Granted = 0, Denied = -1 }
 
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, User = 2, Behind = 3, Sensor = 4, Nosensor = 5, SensorLandscape = 6, SensorPortrait = 7, FullSensor = 10, Locked = 14 }
+    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, User = 2 }
 
     [Flags]
-    public enum ConfigChanges { Mcc = 1, Mnc = 2, Locale = 4, Touchscreen = 8, Keyboard = 16, KeyboardHidden = 32, Navigation = 64, Orientation = 128, ScreenLayout = 256, UiMode = 512, ScreenSize = 1024, SmallestScreenSize = 2048, LayoutDirection = 8192, FontScale = 1073741824 }
+    public enum ConfigChanges { Locale = 4, Navigation = 64, Orientation = 128, ScreenSize = 1024, FontScale = 1073741824 }
 
     [Flags]
-    public enum PackageInfoFlags { Activities = 1, Receivers = 2, Services = 4, Providers = 8, Instrumentation = 16, IntentFilters = 32, Signatures = 64, MetaData = 128, GidS = 256, MatchDefaultOnly = 65536 }
+    public enum PackageInfoFlags { Activities = 1, Services = 4, Providers = 8, IntentFilters = 32, MetaData = 128 }
 
     public class PackageInfo : Java.Lang.Object
     {
         public string PackageName { get; set; }
         public string VersionName { get; set; }
         public int VersionCode { get; set; }
-        public long LongVersionCode => VersionCode;
         public ApplicationInfo ApplicationInfo { get; set; }
     }
 
     public class ApplicationInfo : Java.Lang.Object
     {
         public string PackageName { get; set; }
-        public string DataDir => Context.DataFolder;
         public string Name { get; set; }
         public Android.OS.Bundle MetaData { get; set; } = new Android.OS.Bundle();
     }
@@ -49,7 +47,6 @@ namespace Android.Content.PM
         public ActivityInfo ActivityInfo { get; set; }
         /// <summary>The intent action this app answers (for installed apps the device declares).</summary>
         public string Action { get; set; }
-        public Java.Lang.ICharSequence LoadLabel(PackageManager pm) => new Java.Lang.String(ActivityInfo?.Name ?? "");
     }
 
     public class PackageManager : Java.Lang.Object
@@ -110,15 +107,7 @@ namespace Android.Content.PM
             return list;
         }
 
-        public ComponentName ResolveActivity(Intent intent)
-        {
-            var r = QueryIntentActivities(intent, 0).FirstOrDefault();
-            return r == null ? null : new ComponentName(r.ActivityInfo.PackageName, r.ActivityInfo.Name);
-        }
-
         public Android.Graphics.Drawables.Drawable GetApplicationIcon(string packageName) => new Android.Graphics.Drawables.ColorDrawable(Android.Graphics.Color.Gray);
-        public Intent GetLaunchIntentForPackage(string packageName) => packageName == Android.App.Application.Context.PackageName && Android.App.DeviceState.MainLauncher != null ? new Intent(Android.App.Application.Context, Android.App.DeviceState.MainLauncher) : null;
-        public bool HasSystemFeature(string name) => true;
     }
 }
 
@@ -165,8 +154,6 @@ namespace Android.Content
             if (s.StartsWith("file://", StringComparison.Ordinal)) return File.Create(new Uri(s).LocalPath);
             throw new FileNotFoundException("No content provider: " + s);
         }
-
-        public string GetType(Android.Net.Uri uri) => null;
     }
 }
 
@@ -175,7 +162,6 @@ namespace Android.Content
     public static class ContentUris
     {
         public static Android.Net.Uri WithAppendedId(Android.Net.Uri contentUri, long id) => Android.Net.Uri.Parse(contentUri.ToString().TrimEnd('/') + "/" + id);
-        public static long ParseId(Android.Net.Uri contentUri) => long.TryParse(contentUri.LastPathSegment, out var id) ? id : -1;
     }
 }
 
@@ -185,18 +171,14 @@ namespace Android.Database
     {
         int Count { get; }
         int Position { get; }
-        string[] GetColumnNames();
         int GetColumnIndex(string columnName);
         int GetColumnIndexOrThrow(string columnName);
         string GetString(int columnIndex);
         int GetInt(int columnIndex);
         long GetLong(int columnIndex);
-        double GetDouble(int columnIndex);
-        bool IsNull(int columnIndex);
         bool MoveToFirst();
         bool MoveToNext();
         bool MoveToPosition(int position);
-        bool IsAfterLast { get; }
         void Close();
     }
 
@@ -207,51 +189,41 @@ namespace Android.Database
         readonly List<object[]> rows = new List<object[]>();
 
         public MatrixCursor(string[] columnNames) { columns = columnNames; }
-        public void AddRow(Java.Lang.Object[] columnValues) => rows.Add(columnValues);
         public void AddRow(object[] columnValues) => rows.Add(columnValues);
 
         public int Count => rows.Count;
         public int Position { get; private set; } = -1;
-        public string[] GetColumnNames() => columns;
         public int GetColumnIndex(string columnName) => Array.IndexOf(columns, columnName);
         public int GetColumnIndexOrThrow(string columnName) { var i = GetColumnIndex(columnName); if (i < 0) throw new ArgumentException("column '" + columnName + "' does not exist"); return i; }
         object V(int c) => rows[Position][c];
         public string GetString(int columnIndex) => V(columnIndex)?.ToString();
         public int GetInt(int columnIndex) => Convert.ToInt32(V(columnIndex)?.ToString() ?? "0");
         public long GetLong(int columnIndex) => Convert.ToInt64(V(columnIndex)?.ToString() ?? "0");
-        public double GetDouble(int columnIndex) => Convert.ToDouble(V(columnIndex)?.ToString() ?? "0", System.Globalization.CultureInfo.InvariantCulture);
-        public bool IsNull(int columnIndex) => V(columnIndex) == null;
         public bool MoveToPosition(int position) { Position = Math.Max(-1, Math.Min(position, rows.Count)); return Position >= 0 && Position < rows.Count; }
         public bool MoveToFirst() => MoveToPosition(0);
         public bool MoveToNext() => MoveToPosition(Position + 1);
-        public bool IsAfterLast => Position >= rows.Count;
         public void Close() { }
     }
 }
 
 namespace Android.Views.InputMethods
 {
-    public enum ImeAction { Unspecified = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6, Previous = 7 }
+    public enum ImeAction { Unspecified = 0, None = 1, Search = 3, Send = 4, Next = 5, Done = 6 }
 
     [Flags]
-    public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
+    public enum HideSoftInputFlags { None = 0 }
 
     [Flags]
-    public enum ShowFlags { Implicit = 1, Forced = 2 }
+    public enum ShowFlags { }
 
     [Flags]
-    public enum ShowSoftInputFlags { None = 0, Implicit = 1, Forced = 2 }
+    public enum ShowSoftInputFlags { None = 0 }
 
     /// <summary>The soft keyboard: whether it is shown, for the device.</summary>
     public class InputMethodManager : Java.Lang.Object
     {
         internal static readonly InputMethodManager Instance = new InputMethodManager();
         public static bool KeyboardShown { get; private set; }
-        public bool IsActive => KeyboardShown;
         public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags) { bool was = KeyboardShown; KeyboardShown = false; return was; }
-        public bool ShowSoftInput(View view, ShowFlags flags) { KeyboardShown = true; return true; }
-        public bool ShowSoftInput(View view, ShowSoftInputFlags flags) { KeyboardShown = true; return true; }
-        public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags) => KeyboardShown = !KeyboardShown;
-        public void ToggleSoftInput(int showFlags, int hideFlags) => KeyboardShown = !KeyboardShown;
     }
 }

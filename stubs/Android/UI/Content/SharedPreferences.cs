@@ -18,23 +18,17 @@ namespace Android.Content
         IDictionary<string, object> All { get; }
         bool Contains(string key);
         string GetString(string key, string defValue);
-        ICollection<string> GetStringSet(string key, ICollection<string> defValues);
         int GetInt(string key, int defValue);
         long GetLong(string key, long defValue);
-        float GetFloat(string key, float defValue);
         bool GetBoolean(string key, bool defValue);
         ISharedPreferencesEditor Edit();
-        void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
-        void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
     }
 
     public interface ISharedPreferencesEditor : IJavaObject
     {
         ISharedPreferencesEditor PutString(string key, string value);
-        ISharedPreferencesEditor PutStringSet(string key, ICollection<string> values);
         ISharedPreferencesEditor PutInt(string key, int value);
         ISharedPreferencesEditor PutLong(string key, long value);
-        ISharedPreferencesEditor PutFloat(string key, float value);
         ISharedPreferencesEditor PutBoolean(string key, bool value);
         ISharedPreferencesEditor Remove(string key);
         ISharedPreferencesEditor Clear();
@@ -92,14 +86,10 @@ namespace Android.Content
         public IDictionary<string, object> All { get { lock (map) return new Dictionary<string, object>(map); } }
         public bool Contains(string key) { lock (map) return map.ContainsKey(key); }
         public string GetString(string key, string defValue) => Get(key, defValue);
-        public ICollection<string> GetStringSet(string key, ICollection<string> defValues) => Get<List<string>>(key, null) ?? defValues;
         public int GetInt(string key, int defValue) => Get(key, defValue);
         public long GetLong(string key, long defValue) => Get(key, defValue);
-        public float GetFloat(string key, float defValue) => Get(key, defValue);
         public bool GetBoolean(string key, bool defValue) => Get(key, defValue);
         public ISharedPreferencesEditor Edit() => new Editor(this);
-        public void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener l) => listeners.Add(l);
-        public void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener l) => listeners.Remove(l);
 
         void Save()
         {
@@ -134,10 +124,8 @@ namespace Android.Content
 
             ISharedPreferencesEditor Put(string key, object value) { changes[key] = value ?? Removed; return this; }
             public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
-            public ISharedPreferencesEditor PutStringSet(string key, ICollection<string> values) => Put(key, values?.ToList());
             public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
             public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
-            public ISharedPreferencesEditor PutFloat(string key, float value) => Put(key, value);
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
             public ISharedPreferencesEditor Remove(string key) => Put(key, null);
             public ISharedPreferencesEditor Clear() { clear = true; return this; }

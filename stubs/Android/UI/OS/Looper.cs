@@ -88,11 +88,6 @@ namespace Android.OS
             lock (gate) queue.RemoveAll(i => i.Owner == owner && (token == null || Equals(i.Token, token)));
         }
 
-        internal bool Has(Handler owner, object token)
-        {
-            lock (gate) return queue.Exists(i => i.Owner == owner && Equals(i.Token, token));
-        }
-
         Item TakeDue()
         {
             lock (gate)
@@ -144,9 +139,6 @@ namespace Android.OS
             LastActivity = System.Environment.TickCount;
             return true;
         }
-
-        public void Quit() { lock (gate) queue.Clear(); }
-        public void QuitSafely() => Quit();
     }
 
     /// <summary>Posts await continuations and Post calls to the main looper; counts async-void operations so the device knows when the app is idle.</summary>
@@ -176,22 +168,13 @@ namespace Android.OS
             Interlocked.Decrement(ref looper.PendingOperations);
             looper.Wake();
         }
-
-        public override SynchronizationContext CreateCopy() => this;
     }
 
     public class Message : Java.Lang.Object
     {
         public int What { get; set; }
-        public int Arg1 { get; set; }
-        public int Arg2 { get; set; }
-        public Java.Lang.Object Obj { get; set; }
         public Handler Target { get; set; }
         public Bundle Data { get; set; } = new Bundle();
-        public static Message Obtain() => new Message();
-        public static Message Obtain(Handler h, int what) => new Message { Target = h, What = what };
-        public static Message Obtain(Handler h, int what, Java.Lang.Object obj) => new Message { Target = h, What = what, Obj = obj };
-        public void SendToTarget() => Target.SendMessage(this);
     }
 
     public class Handler : Java.Lang.Object
@@ -200,43 +183,14 @@ namespace Android.OS
 
         public Handler() : this(Looper.MyLooper() ?? Looper.MainLooper) { }
         public Handler(Looper looper) { Looper = looper ?? Looper.MainLooper; }
-        public Handler(Action<Message> handler) : this() { callback = handler; }
-        public Handler(Looper looper, Action<Message> handler) : this(looper) { callback = handler; }
         protected Handler(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { Looper = Looper.MainLooper; }
 
         public Looper Looper { get; }
 
         public bool Post(Action action) { Looper.Enqueue(action, 0, this, action); return true; }
-        public bool Post(Java.Lang.IRunnable r) { Looper.Enqueue(r.Run, 0, this, r); return true; }
         public bool PostDelayed(Action action, long delayMillis) { Looper.Enqueue(action, delayMillis, this, action); return true; }
         public bool PostDelayed(Java.Lang.IRunnable r, long delayMillis) { Looper.Enqueue(r.Run, delayMillis, this, r); return true; }
-        public bool PostAtFrontOfQueue(Action action) => Post(action);
         public void RemoveCallbacks(Action action) => Looper.Remove(this, action);
         public void RemoveCallbacks(Java.Lang.IRunnable r) => Looper.Remove(this, r);
-        public void RemoveCallbacksAndMessages(Java.Lang.Object token) => Looper.Remove(this, token);
-        public void RemoveMessages(int what) => Looper.Remove(this, what);
-        public bool HasMessages(int what) => Looper.Has(this, what);
-
-        public bool SendMessage(Message msg) => SendMessageDelayed(msg, 0);
-
-        public bool SendMessageDelayed(Message msg, long delayMillis)
-        {
-            msg.Target = this;
-            Looper.Enqueue(() => DispatchMessage(msg), delayMillis, this, msg.What);
-            return true;
-        }
-
-        public bool SendEmptyMessage(int what) => SendMessage(new Message { What = what });
-        public bool SendEmptyMessageDelayed(int what, long delayMillis) => SendMessageDelayed(new Message { What = what }, delayMillis);
-        public Message ObtainMessage() => new Message { Target = this };
-        public Message ObtainMessage(int what) => new Message { Target = this, What = what };
-        public Message ObtainMessage(int what, Java.Lang.Object obj) => new Message { Target = this, What = what, Obj = obj };
-
-        public void DispatchMessage(Message msg)
-        {
-            if (callback != null) callback(msg); else HandleMessage(msg);
-        }
-
-        public virtual void HandleMessage(Message msg) { }
     }
 }

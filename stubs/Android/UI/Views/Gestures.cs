@@ -37,10 +37,6 @@ namespace Android.Views
             public virtual bool OnDown(MotionEvent e) => false;
             public virtual bool OnSingleTapUp(MotionEvent e) => false;
             public virtual bool OnSingleTapConfirmed(MotionEvent e) => false;
-            public virtual bool OnDoubleTap(MotionEvent e) => false;
-            public virtual void OnLongPress(MotionEvent e) { }
-            public virtual bool OnFling(MotionEvent e1, MotionEvent e2, float velocityX, float velocityY) => false;
-            public virtual bool OnScroll(MotionEvent e1, MotionEvent e2, float distanceX, float distanceY) => false;
         }
 
         readonly IOnGestureListener listener;

@@ -38,7 +38,6 @@ namespace Android.Views
             return ResourceTable.IdOf(char.ToUpperInvariant(kind[0]) + kind.Substring(1), name);
         }
 
-        public bool GetBool(string name, bool def) => Get(name) is string s ? s == "true" : def;
         public int GetInt(string name, int def) => int.TryParse(Get(name), out var v) ? v : def;
     }
 
@@ -53,8 +52,6 @@ namespace Android.Views
 
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
         public static LayoutInflater FromContext(Context context) => From(context);
-
-        public LayoutInflater CloneInContext(Context newContext) => new LayoutInflater(newContext);
 
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 

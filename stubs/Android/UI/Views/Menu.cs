@@ -10,7 +10,7 @@ using Android.Runtime;
 namespace Android.Views
 {
     [Flags]
-    public enum ShowAsAction { Never = 0, IfRoom = 1, Always = 2, WithText = 4, CollapseActionView = 8 }
+    public enum ShowAsAction { Never = 0, IfRoom = 1, Always = 2, CollapseActionView = 8 }
 
     public interface IMenuItemOnMenuItemClickListener : IJavaObject { bool OnMenuItemClick(IMenuItem item); }
 
@@ -22,11 +22,8 @@ namespace Android.Views
         IMenuItem Add(string title);
         IMenuItem Add(int groupId, int itemId, int order, string title);
         IMenuItem Add(int groupId, int itemId, int order, int titleRes);
-        ISubMenu AddSubMenu(string title);
         void RemoveItem(int id);
         void Clear();
-        bool HasVisibleItems { get; }
-        void SetGroupVisible(int group, bool visible);
         void Close();
     }
 
@@ -40,12 +37,10 @@ namespace Android.Views
         int ItemId { get; }
         int GroupId { get; }
         string Title { get; }
-        Java.Lang.ICharSequence TitleFormatted { get; }
         bool IsVisible { get; }
         bool IsEnabled { get; }
         bool IsChecked { get; }
         bool IsCheckable { get; }
-        bool HasSubMenu { get; }
         ISubMenu SubMenu { get; }
         View ActionView { get; }
         Android.Graphics.Drawables.Drawable Icon { get; }
@@ -62,7 +57,6 @@ namespace Android.Views
         IMenuItem SetOnMenuItemClickListener(IMenuItemOnMenuItemClickListener listener);
         IMenuItem SetOnActionExpandListener(IMenuItemOnActionExpandListener listener);
         void SetShowAsAction(ShowAsAction action);
-        IMenuItem SetShowAsActionFlags(ShowAsAction action);
         bool ExpandActionView();
         bool CollapseActionView();
         bool IsActionViewExpanded { get; }
@@ -97,17 +91,8 @@ namespace Android.Views
             return m;
         }
 
-        public ISubMenu AddSubMenu(string title)
-        {
-            var m = (MenuItem)Add(title);
-            m.SubMenuImpl = new SubMenu(Context, m);
-            return m.SubMenuImpl;
-        }
-
         public void RemoveItem(int id) => Items.RemoveAll(i => i.ItemId == id);
         public void Clear() => Items.Clear();
-        public bool HasVisibleItems => Items.Any(i => i.IsVisible);
-        public void SetGroupVisible(int group, bool visible) { foreach (var i in Items.Where(i => i.GroupId == group)) i.SetVisible(visible); }
         public void Close() { }
 
         /// <summary>All items, sub-menu items included.</summary>
@@ -134,12 +119,10 @@ namespace Android.Views
         internal string TitleValue;
         internal SubMenu SubMenuImpl;
         public string Title => TitleValue;
-        public Java.Lang.ICharSequence TitleFormatted => TitleValue == null ? null : new Java.Lang.String(TitleValue);
         public bool IsVisible { get; private set; } = true;
         public bool IsEnabled { get; private set; } = true;
         public bool IsChecked { get; private set; }
         public bool IsCheckable { get; private set; }
-        public bool HasSubMenu => SubMenuImpl != null;
         public ISubMenu SubMenu => SubMenuImpl;
         public View ActionView { get; private set; }
         public Android.Graphics.Drawables.Drawable Icon { get; private set; }
@@ -150,7 +133,6 @@ namespace Android.Views
 
         public IMenuItem SetTitle(string title) { TitleValue = title; return this; }
         public IMenuItem SetTitle(int title) { TitleValue = menu.Context.GetString(title); return this; }
-        public IMenuItem SetTitle(Java.Lang.ICharSequence title) { TitleValue = title?.ToString(); return this; }
         public IMenuItem SetVisible(bool visible) { IsVisible = visible; return this; }
         public IMenuItem SetEnabled(bool enabled) { IsEnabled = enabled; return this; }
         public IMenuItem SetChecked(bool isChecked) { IsChecked = isChecked; return this; }
@@ -162,7 +144,6 @@ namespace Android.Views
         public IMenuItem SetOnMenuItemClickListener(IMenuItemOnMenuItemClickListener l) { listener = l; return this; }
         public IMenuItem SetOnActionExpandListener(IMenuItemOnActionExpandListener l) { expandListener = l; return this; }
         public void SetShowAsAction(ShowAsAction action) => ShowAsActionFlags = action;
-        public IMenuItem SetShowAsActionFlags(ShowAsAction action) { ShowAsActionFlags = action; return this; }
         public bool ExpandActionView()
         {
             if (IsActionViewExpanded) return true;

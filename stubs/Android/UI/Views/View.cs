@@ -18,16 +18,9 @@ namespace Android.Views
     {
         public const int NoId = -1;
         public interface IOnClickListener : IJavaObject { void OnClick(View v); }
-        public interface IOnLongClickListener : IJavaObject { bool OnLongClick(View v); }
         public interface IOnTouchListener : IJavaObject { bool OnTouch(View v, MotionEvent e); }
         public interface IOnFocusChangeListener : IJavaObject { void OnFocusChange(View v, bool hasFocus); }
-        public interface IOnKeyListener : IJavaObject { bool OnKey(View v, Keycode keyCode, KeyEvent e); }
 
-        public class LongClickEventArgs : EventArgs
-        {
-            public LongClickEventArgs(bool handled) { Handled = handled; }
-            public bool Handled { get; set; }
-        }
         public class TouchEventArgs : EventArgs
         {
             public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; }
@@ -51,8 +44,6 @@ namespace Android.Views
 
         public View(Context context) { Context = context; }
         public View(Context context, Android.Util.IAttributeSet attrs) : this(context) { }
-        public View(Context context, Android.Util.IAttributeSet attrs, int defStyle) : this(context, attrs) { }
-        public View(Context context, Android.Util.IAttributeSet attrs, int defStyle, int defStyleRes) : this(context, attrs) { }
         protected View(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
         public Context Context { get; internal set; }
@@ -61,14 +52,10 @@ namespace Android.Views
         public virtual ViewStates Visibility { get; set; }
         public virtual bool Enabled { get; set; } = true;
         public virtual bool Clickable { get; set; }
-        public bool LongClickable { get; set; }
         public bool Focusable { get; set; }
-        public bool FocusableInTouchMode { get; set; }
         public bool Selected { get; set; }
-        public bool Activated { get; set; }
         public bool Pressed { get; set; }
         public bool HasFocus { get; private set; }
-        public bool IsFocused => HasFocus;
         public Java.Lang.Object Tag { get; set; }
         public string ContentDescription { get; set; }
         public float Alpha { get; set; } = 1f;
@@ -77,13 +64,9 @@ namespace Android.Views
         public float ScaleX { get; set; } = 1f;
         public float ScaleY { get; set; } = 1f;
         public float Rotation { get; set; }
-        public float PivotX { get; set; }
         public float PivotY { get; set; }
         public float GetX() => Left + TranslationX;
         public float GetY() => Top + TranslationY;
-        public void SetX(float x) => TranslationX = x - Left;
-        public void SetY(float y) => TranslationY = y - Top;
-        public float Elevation { get; set; }
         public int Width { get; set; }
         public int Height { get; set; }
         public int MeasuredWidth { get; private set; }
@@ -102,12 +85,9 @@ namespace Android.Views
         public Android.Graphics.Drawables.Drawable Background { get; set; }
         /// <summary>Name of the background resource, or "#AARRGGBB" for a color, for the device.</summary>
         public string BackgroundName { get; private set; }
-        public Android.Content.Res.ColorStateList BackgroundTintList { get; set; }
         public void SetBackgroundResource(int resId) { BackgroundName = resId == 0 ? null : Android.Widget.ImageView.ResourceName(resId); Background = null; }
         public void SetBackgroundColor(Android.Graphics.Color color) { BackgroundName = color.ToString(); Background = new Android.Graphics.Drawables.ColorDrawable(color); }
-        public void SetBackgroundDrawable(Android.Graphics.Drawables.Drawable d) { Background = d; BackgroundName = d == null ? null : "drawable"; }
         public bool IsShown => Visibility == ViewStates.Visible && (!(Parent is View p) || p.IsShown);
-        public bool IsAttachedToWindow => RootView is ViewGroup g && g.IsWindowRoot;
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
         public Android.Content.Res.Resources Resources => Context?.Resources;
         public Handler Handler => new Handler(Android.OS.Looper.MainLooper);
@@ -125,24 +105,18 @@ namespace Android.Views
         }
 
         public event EventHandler Click;
-        public event EventHandler<LongClickEventArgs> LongClick;
         public event EventHandler<TouchEventArgs> Touch;
         public event EventHandler<FocusChangeEventArgs> FocusChange;
         public event EventHandler<KeyEventArgs> KeyPress;
 
         IOnClickListener clickListener;
-        IOnLongClickListener longClickListener;
         IOnTouchListener touchListener;
         IOnFocusChangeListener focusListener;
 
         public bool HasClickHandler => Click != null || clickListener != null;
-        public bool HasLongClickHandler => LongClick != null || longClickListener != null;
 
         public void SetOnClickListener(IOnClickListener l) { clickListener = l; if (l != null) Clickable = true; }
-        public void SetOnLongClickListener(IOnLongClickListener l) { longClickListener = l; }
         public void SetOnTouchListener(IOnTouchListener l) { touchListener = l; }
-        public void SetOnFocusChangeListener(IOnFocusChangeListener l) { focusListener = l; }
-        public IOnFocusChangeListener OnFocusChangeListener { get => focusListener; set => focusListener = value; }
 
         public virtual bool PerformClick()
         {
@@ -155,15 +129,6 @@ namespace Android.Views
         }
 
         internal virtual void OnClickCore() { }
-
-        public virtual bool PerformLongClick()
-        {
-            if (!Enabled) return false;
-            bool handled = false;
-            if (longClickListener != null) handled |= longClickListener.OnLongClick(this);
-            if (LongClick != null) { var a = new LongClickEventArgs(true); LongClick(this, a); handled |= a.Handled; }
-            return handled;
-        }
 
         public virtual bool DispatchTouchEvent(MotionEvent e)
         {
@@ -191,14 +156,6 @@ namespace Android.Views
             FocusChange?.Invoke(this, new FocusChangeEventArgs(false));
         }
 
-        internal bool DispatchKey(Keycode code, KeyEvent e)
-        {
-            if (KeyPress == null) return false;
-            var a = new KeyEventArgs(true, code, e);
-            KeyPress(this, a);
-            return a.Handled;
-        }
-
         public virtual View FindViewById(int id) => id != NoId && Id == id ? this : null;
         public T FindViewById<T>(int id) where T : View => FindViewById(id) as T;
         public View FindViewWithTag(Java.Lang.Object tag) => FindFirst(v => v.Tag != null && v.Tag.Equals(tag));
@@ -210,27 +167,20 @@ namespace Android.Views
         public void SetTag(int key, Java.Lang.Object tag) { (keyedTags ??= new Dictionary<int, Java.Lang.Object>())[key] = tag; }
 
         public bool Post(Action action) { Handler.Post(action); return true; }
-        public bool Post(Java.Lang.IRunnable r) { Handler.Post(r.Run); return true; }
         public bool PostDelayed(Action action, long delayMillis) { Handler.PostDelayed(action, delayMillis); return true; }
-        public bool PostDelayed(Java.Lang.IRunnable r, long delayMillis) { Handler.PostDelayed(r.Run, delayMillis); return true; }
 
         public void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
         public LayerType LayerType { get; private set; }
         public void SetLayerType(LayerType type, Android.Graphics.Paint paint) => LayerType = type;
-        public virtual void Invalidate() { }
         public void Draw(Android.Graphics.Canvas canvas) => OnDraw(canvas);
         protected virtual void OnDraw(Android.Graphics.Canvas canvas) { }
         public int NextFocusLeftId { get; set; } = NoId;
-        public int NextFocusRightId { get; set; } = NoId;
-        public int NextFocusUpId { get; set; } = NoId;
         public int NextFocusDownId { get; set; } = NoId;
         public ScrollbarStyles ScrollBarStyle { get; set; }
         public bool ScrollbarFadingEnabled { get; set; } = true;
         public bool DrawingCacheEnabled { get; set; }
         public void BuildDrawingCache() { }
         public virtual void RequestLayout() { }
-        public void ForceLayout() { }
-        public void BringToFront() { }
         public void Measure(int widthMeasureSpec, int heightMeasureSpec) => OnMeasure(widthMeasureSpec, heightMeasureSpec);
         /// <summary>Headless measure: the spec's size, or (unspecified) the view's size, else the screen's.</summary>
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
@@ -242,14 +192,8 @@ namespace Android.Views
         }
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { MeasuredWidth = measuredWidth; MeasuredHeight = measuredHeight; }
         public void Layout(int l, int t, int r, int b) { Left = l; Top = t; Width = r - l; Height = b - t; }
-        public void SetMinimumHeight(int h) { }
-        public void SetMinimumWidth(int w) { }
         public void StartAnimation(Android.Views.Animations.Animation animation) => animation?.StartOn(this);
-        public void ClearAnimation() { }
         public ViewPropertyAnimator Animate() => new ViewPropertyAnimator(this);
-        public void PerformHapticFeedback(FeedbackConstants feedback) { }
-        public void GetLocationOnScreen(int[] location) { if (location != null && location.Length > 1) { location[0] = Left; location[1] = Top; } }
-        public void GetLocationInWindow(int[] location) => GetLocationOnScreen(location);
         public IBinder WindowToken => RootView is ViewGroup g && g.IsWindowRoot ? new Binder() : null;
 
         /// <summary>Called by the layout inflater after the attributes are read, to take the ones the view knows.</summary>
@@ -278,23 +222,14 @@ namespace Android.Views
         Action end;
         internal ViewPropertyAnimator(View v) { view = v; }
         public ViewPropertyAnimator Alpha(float v) { view.Alpha = v; return this; }
-        public ViewPropertyAnimator TranslationX(float v) { view.TranslationX = v; return this; }
-        public ViewPropertyAnimator TranslationY(float v) { view.TranslationY = v; return this; }
-        public ViewPropertyAnimator ScaleX(float v) { view.ScaleX = v; return this; }
-        public ViewPropertyAnimator ScaleY(float v) { view.ScaleY = v; return this; }
-        public ViewPropertyAnimator Rotation(float v) { view.Rotation = v; return this; }
         public ViewPropertyAnimator SetDuration(long ms) => this;
-        public ViewPropertyAnimator SetStartDelay(long ms) => this;
-        public ViewPropertyAnimator WithEndAction(Java.Lang.IRunnable r) { end = r.Run; return this; }
-        public ViewPropertyAnimator WithEndAction(Action a) { end = a; return this; }
-        public void Start() { if (end != null) view.Post(end); }
     }
 
-    public enum TextAlignment { Inherit = 0, Gravity = 1, TextStart = 2, TextEnd = 3, Center = 4, ViewStart = 5, ViewEnd = 6 }
+    public enum TextAlignment { Gravity = 1, Center = 4 }
 
-    public enum ScrollbarStyles { InsideOverlay = 0, InsideInset = 16777216, OutsideOverlay = 33554432, OutsideInset = 50331648 }
+    public enum ScrollbarStyles { OutsideOverlay = 33554432 }
 
-    public enum OverScrollMode { Always = 0, IfContentScrolls = 1, Never = 2 }
+    public enum OverScrollMode { Always = 0, Never = 2 }
 
     public static class ViewAnimationUtils
     {
@@ -302,6 +237,4 @@ namespace Android.Views
         public static Android.Animation.Animator CreateCircularReveal(View view, int centerX, int centerY, float startRadius, float endRadius) =>
             Android.Animation.ValueAnimator.OfFloat(startRadius, endRadius);
     }
-
-    public enum FeedbackConstants { LongPress = 0, VirtualKey = 1, KeyboardTap = 3 }
 }

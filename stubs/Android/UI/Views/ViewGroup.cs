@@ -6,16 +6,15 @@ using Android.Runtime;
 
 namespace Android.Views
 {
-    public enum DescendantFocusability { BeforeDescendants = 131072, AfterDescendants = 262144, BlockDescendants = 393216 }
+    public enum DescendantFocusability { BlockDescendants = 393216 }
 
-    public enum LayerType { None = 0, Software = 1, Hardware = 2 }
+    public enum LayerType { None = 0, Software = 1 }
 
     public class ViewGroup : View, IViewParent
     {
         public class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
-            public const int FillParent = -1;
             public const int WrapContent = -2;
             public LayoutParams(int width, int height) { Width = width; Height = height; }
             public LayoutParams(LayoutParams source) : this(source.Width, source.Height) { }
@@ -32,8 +31,6 @@ namespace Android.Views
             public int TopMargin { get; set; }
             public int RightMargin { get; set; }
             public int BottomMargin { get; set; }
-            public int MarginStart { get => LeftMargin; set => LeftMargin = value; }
-            public int MarginEnd { get => RightMargin; set => RightMargin = value; }
             public void SetMargins(int left, int top, int right, int bottom) { LeftMargin = left; TopMargin = top; RightMargin = right; BottomMargin = bottom; }
         }
 
@@ -52,12 +49,10 @@ namespace Android.Views
         public Android.Views.Animations.LayoutAnimationController LayoutAnimation { get; set; }
 
         public virtual View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
-        public int IndexOfChild(View child) => children.IndexOf(child);
 
         public virtual void AddView(View child) => AddView(child, -1, child?.LayoutParameters);
         public virtual void AddView(View child, int index) => AddView(child, index, child?.LayoutParameters);
         public virtual void AddView(View child, LayoutParams lp) => AddView(child, -1, lp);
-        public virtual void AddView(View child, int width, int height) => AddView(child, -1, new LayoutParams(width, height));
         public virtual void AddView(View child, int index, LayoutParams lp)
         {
             if (child == null) throw new ArgumentNullException(nameof(child));
@@ -73,7 +68,6 @@ namespace Android.Views
 
         /// <summary>Layout parameters of this group's kind, as the inflater and AddView give its children.</summary>
         protected internal virtual LayoutParams GenerateLayoutParams(int width, int height) => new MarginLayoutParams(width, height);
-        public virtual bool OnInterceptTouchEvent(MotionEvent e) => false;
 
         public virtual void RemoveView(View child)
         {
@@ -87,8 +81,6 @@ namespace Android.Views
             foreach (var c in children) c.Parent = null;
             children.Clear();
         }
-
-        public void RemoveAllViewsInLayout() => RemoveAllViews();
 
         public override View FindViewById(int id)
         {

@@ -10,7 +10,7 @@ using Android.Views;
 
 namespace Android.Widget
 {
-    public enum ChoiceMode { None = 0, Single = 1, Multiple = 2 }
+    public enum ChoiceMode { None = 0, Single = 1 }
 
     public interface IAdapter : IJavaObject
     {
@@ -26,7 +26,6 @@ namespace Android.Widget
 
     public interface ISpinnerAdapter : IAdapter
     {
-        View GetDropDownView(int position, View convertView, ViewGroup parent);
     }
 
     public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
@@ -40,12 +39,9 @@ namespace Android.Widget
         public abstract Java.Lang.Object GetItem(int position);
         public abstract long GetItemId(int position);
         public abstract View GetView(int position, View convertView, ViewGroup parent);
-        public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
         public virtual int ViewTypeCount => 1;
         public virtual int GetItemViewType(int position) => 0;
         public virtual bool HasStableIds => false;
-        public virtual bool IsEmpty => Count == 0;
-        public virtual bool IsEnabled(int position) => true;
         public virtual bool AreAllItemsEnabled() => true;
 
         public void RegisterDataSetObserver(DataSetObserver observer) { if (!observers.Contains(observer)) observers.Add(observer); }
@@ -79,8 +75,6 @@ namespace Android.Widget
         readonly List<object> all;
         int dropDownResource;
 
-        public ArrayAdapter(Context context, int resource) : this(context, resource, 0, new List<object>()) { }
-        public ArrayAdapter(Context context, int resource, int textViewResourceId) : this(context, resource, textViewResourceId, new List<object>()) { }
         public ArrayAdapter(Context context, int resource, IList objects) : this(context, resource, 0, objects) { }
         public ArrayAdapter(Context context, int resource, int textViewResourceId, IList objects)
         {
@@ -98,13 +92,7 @@ namespace Android.Widget
         public override long GetItemId(int position) => position;
         public void SetDropDownViewResource(int resource) => dropDownResource = resource;
 
-        public void Add(Java.Lang.Object item) { items.Add(item); NotifyDataSetChanged(); }
-        public void Clear() { items.Clear(); NotifyDataSetChanged(); }
-        public void AddAll(ICollection collection) { items.AddRange(collection.Cast<object>()); NotifyDataSetChanged(); }
-        public int GetPosition(Java.Lang.Object item) => items.FindIndex(x => Equals(x, item) || x?.ToString() == item?.ToString());
-
         public override View GetView(int position, View convertView, ViewGroup parent) => Bind(position, convertView, parent, resource);
-        public override View GetDropDownView(int position, View convertView, ViewGroup parent) => Bind(position, convertView, parent, dropDownResource);
 
         View Bind(int position, View convertView, ViewGroup parent, int layout)
         {
@@ -141,18 +129,10 @@ namespace Android.Widget
 
     public class ArrayAdapter<T> : ArrayAdapter
     {
-        public ArrayAdapter(Context context, int resource) : base(context, resource) { }
-        public ArrayAdapter(Context context, int resource, int textViewResourceId) : base(context, resource, textViewResourceId) { }
         public ArrayAdapter(Context context, int resource, IList<T> objects) : base(context, resource, objects.ToList()) { }
         public ArrayAdapter(Context context, int resource, T[] objects) : base(context, resource, objects) { }
-        public ArrayAdapter(Context context, int resource, int textViewResourceId, IList<T> objects) : base(context, resource, textViewResourceId, objects.ToList()) { }
-        public ArrayAdapter(Context context, int resource, int textViewResourceId, T[] objects) : base(context, resource, textViewResourceId, objects) { }
 
         public new T GetItem(int position) => (T)items[position];
-        public void Add(T item) { items.Add(item); NotifyDataSetChanged(); }
-        public int GetPosition(T item) => items.IndexOf(item);
-        public void Remove(T item) { items.Remove(item); NotifyDataSetChanged(); }
-        public void Insert(T item, int index) { items.Insert(index, item); NotifyDataSetChanged(); }
     }
 
     public interface IFilterable { Filter Filter { get; } }
@@ -185,7 +165,6 @@ namespace Android.Widget
         public const long InvalidRowId = long.MinValue;
 
         public interface IOnItemClickListener : IJavaObject { void OnItemClick(AdapterView parent, View view, int position, long id); }
-        public interface IOnItemLongClickListener : IJavaObject { bool OnItemLongClick(AdapterView parent, View view, int position, long id); }
         public interface IOnItemSelectedListener : IJavaObject
         {
             void OnItemSelected(AdapterView parent, View view, int position, long id);
@@ -199,12 +178,6 @@ namespace Android.Widget
             public View View { get; }
             public int Position { get; }
             public long Id { get; }
-        }
-
-        public class ItemLongClickEventArgs : ItemClickEventArgs
-        {
-            public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id) : base(parent, view, position, id) { Handled = handled; }
-            public bool Handled { get; set; }
         }
 
         public class ItemSelectedEventArgs : ItemClickEventArgs
@@ -223,12 +196,10 @@ namespace Android.Widget
         protected AdapterView(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
         public event EventHandler<ItemClickEventArgs> ItemClick;
-        public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
         public event EventHandler<NothingSelectedEventArgs> NothingSelected;
 
         public IOnItemClickListener OnItemClickListener { get; set; }
-        public IOnItemLongClickListener OnItemLongClickListener { get; set; }
         public IOnItemSelectedListener OnItemSelectedListener { get; set; }
 
         public abstract IAdapter RawAdapter { get; }
@@ -236,12 +207,8 @@ namespace Android.Widget
         public View EmptyView { get; set; }
         public virtual int SelectedItemPosition { get; protected set; } = InvalidPosition;
         public Java.Lang.Object SelectedItem => SelectedItemPosition >= 0 && SelectedItemPosition < Count ? RawAdapter.GetItem(SelectedItemPosition) : null;
-        public long SelectedItemId => SelectedItemPosition >= 0 && SelectedItemPosition < Count ? RawAdapter.GetItemId(SelectedItemPosition) : InvalidRowId;
-        public View SelectedView => GetViewForPosition(SelectedItemPosition);
         public Java.Lang.Object GetItemAtPosition(int position) => position >= 0 && position < Count ? RawAdapter.GetItem(position) : null;
         public long GetItemIdAtPosition(int position) => position >= 0 && position < Count ? RawAdapter.GetItemId(position) : InvalidRowId;
-        public int FirstVisiblePosition => 0;
-        public int LastVisiblePosition => Count - 1;
 
         /// <summary>The bound view of an adapter position, or null when it has none.</summary>
         public virtual View GetViewForPosition(int position) => GetChildAt(position);
@@ -251,13 +218,6 @@ namespace Android.Widget
             bool handled = false;
             if (OnItemClickListener != null) { OnItemClickListener.OnItemClick(this, view, position, id); handled = true; }
             if (ItemClick != null) { ItemClick(this, new ItemClickEventArgs(this, view, position, id)); handled = true; }
-            return handled;
-        }
-
-        public bool PerformItemLongClick(View view, int position, long id)
-        {
-            bool handled = OnItemLongClickListener?.OnItemLongClick(this, view, position, id) ?? false;
-            if (ItemLongClick != null) { var a = new ItemLongClickEventArgs(true, this, view, position, id); ItemLongClick(this, a); handled |= a.Handled; }
             return handled;
         }
 
@@ -318,11 +278,6 @@ namespace Android.Widget
 
         public event EventHandler<ScrollEventArgs> Scroll;
         public ChoiceMode ChoiceMode { get; set; }
-        public int CheckedItemPosition { get; private set; } = InvalidPosition;
-        public void SetItemChecked(int position, bool value) { if (value) CheckedItemPosition = position; else if (CheckedItemPosition == position) CheckedItemPosition = InvalidPosition; }
-        public bool SmoothScrollbarEnabled { get; set; }
-        public bool FastScrollEnabled { get; set; }
-        public bool TextFilterEnabled { get; set; }
 
         public override IListAdapter Adapter
         {
@@ -341,7 +296,6 @@ namespace Android.Widget
 
         int TipoDeVista(int position) => adapter is BaseAdapter b ? b.GetItemViewType(position) : 0;
 
-        public IReadOnlyList<View> ItemViews => items;
         public override View GetViewForPosition(int position) => position >= 0 && position < items.Count ? items[position] : null;
 
         /// <summary>Creates and binds a view for every adapter item, reusing the previous view at the same position.</summary>
@@ -371,20 +325,11 @@ namespace Android.Widget
 
         public void SmoothScrollToPosition(int position) { }
 
-        /// <summary>The list position (first visible item), to restore after the list is rebuilt.</summary>
-        public Android.OS.IParcelable OnSaveInstanceState()
-        {
-            var b = new Android.OS.Bundle();
-            b.PutInt("selection", SelectedItemPosition);
-            return b;
-        }
-
         public void OnRestoreInstanceState(Android.OS.IParcelable state)
         {
             if (state is Android.OS.Bundle b && b.ContainsKey("selection")) SetSelection(b.GetInt("selection"));
         }
         public void SmoothScrollToPositionFromTop(int position, int offset) { }
-        public void SetSelectionFromTop(int position, int y) => SetSelection(position);
 
         class Observer : DataSetObserver
         {
@@ -399,23 +344,9 @@ namespace Android.Widget
     {
         public ListView(Context context) : base(context) { }
         public ListView(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
-        public ListView(Context context, Android.Util.IAttributeSet attrs, int defStyle) : base(context, attrs) { }
         protected ListView(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
         public Android.Graphics.Drawables.Drawable Divider { get; set; }
         public int DividerHeight { get; set; }
-        public void AddHeaderView(View v) => AddView(v, 0);
-        public void AddFooterView(View v) => AddView(v);
-        public bool RemoveFooterView(View v) { RemoveView(v); return true; }
-        public int HeaderViewsCount => 0;
-    }
-
-    public class GridView : AbsListView
-    {
-        public GridView(Context context) : base(context) { }
-        public GridView(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
-        protected GridView(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
-        public int NumColumns { get; set; } = 1;
-        public void SetNumColumns(int n) => NumColumns = n;
     }
 
     /// <summary>Shows the adapter's selected item; the drop-down items are bound on request.</summary>
@@ -429,10 +360,6 @@ namespace Android.Widget
         public Spinner(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { observer = new Observer(this); }
         public Spinner(Context context, Android.Util.IAttributeSet attrs, int defStyle) : base(context, attrs) { observer = new Observer(this); }
         protected Spinner(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { observer = new Observer(this); }
-
-        public string Prompt { get; set; }
-        public void SetPopupBackgroundResource(int resId) { }
-        public void SetPopupBackgroundDrawable(Android.Graphics.Drawables.Drawable d) { }
 
         public override ISpinnerAdapter Adapter
         {
@@ -474,9 +401,6 @@ namespace Android.Widget
 
         public override View GetViewForPosition(int position) => position == SelectedItemPosition ? shown : null;
 
-        /// <summary>The drop-down item views, bound as the open spinner would.</summary>
-        public IList<View> DropDownViews() => Enumerable.Range(0, Count).Select(i => adapter.GetDropDownView(i, null, this)).ToList();
-
         public override void SetSelection(int position) => SetSelection(position, false);
 
         public void SetSelection(int position, bool animate)
@@ -487,9 +411,6 @@ namespace Android.Widget
             Show(position);
             if (changed) FireSelected(position);
         }
-
-        /// <summary>Chooses an item as the user does in the drop-down.</summary>
-        public void SelectFromUser(int position) => SetSelection(position);
 
         class Observer : DataSetObserver
         {

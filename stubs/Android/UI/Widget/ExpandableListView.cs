@@ -40,8 +40,6 @@ namespace Android.Widget
         public abstract bool IsChildSelectable(int groupPosition, int childPosition);
         public void RegisterDataSetObserver(DataSetObserver observer) => observers.Add(observer);
         public void UnregisterDataSetObserver(DataSetObserver observer) => observers.Remove(observer);
-        public virtual void NotifyDataSetChanged() { foreach (var o in observers.ToArray()) o.OnChanged(); }
-        public virtual void NotifyDataSetInvalidated() { foreach (var o in observers.ToArray()) o.OnInvalidated(); }
     }
 
     public class ExpandableListView : ListView
@@ -97,8 +95,6 @@ namespace Android.Widget
         public event EventHandler<GroupCollapseEventArgs> GroupCollapse;
 
         public IExpandableListAdapter ExpandableListAdapter { get; private set; }
-        /// <summary>The bound rows in display order: (group, child or -1 for the group row, view).</summary>
-        public IReadOnlyList<(int group, int child, View view)> Rows => rows;
 
         public void SetAdapter(IExpandableListAdapter adapter)
         {
@@ -110,9 +106,6 @@ namespace Android.Widget
         }
 
         public void SetOnGroupClickListener(IOnGroupClickListener l) => groupListener = l;
-        public void SetOnChildClickListener(IOnChildClickListener l) => childListener = l;
-        public void SetGroupIndicator(Android.Graphics.Drawables.Drawable d) { }
-        public void SetChildDivider(Android.Graphics.Drawables.Drawable d) { }
         public bool IsGroupExpanded(int groupPosition) => expanded.Contains(groupPosition);
 
         public bool ExpandGroup(int groupPosition)

@@ -8,7 +8,7 @@ namespace Android.Widget
 {
     public class ImageView : View
     {
-        public enum ScaleType { Matrix = 0, FitXy = 1, FitStart = 2, FitCenter = 3, FitEnd = 4, Center = 5, CenterCrop = 6, CenterInside = 7 }
+        public enum ScaleType { Matrix = 0, FitXy = 1, FitCenter = 3, Center = 5, CenterCrop = 6, CenterInside = 7 }
 
         public ImageView(Context context) : base(context) { }
         public ImageView(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
@@ -53,10 +53,6 @@ namespace Android.Widget
         public void SetColorFilter(Android.Graphics.Color color) => SetColorFilter(color, Android.Graphics.PorterDuff.Mode.SrcAtop);
         public void SetColorFilter(Android.Graphics.Color color, Android.Graphics.PorterDuff.Mode mode) => ColorFilter = new Android.Graphics.PorterDuffColorFilter(color, mode);
         public void SetColorFilter(Android.Graphics.ColorFilter cf) => ColorFilter = cf;
-        public void ClearColorFilter() => ColorFilter = null;
-        public bool AdjustViewBounds { get; set; }
-        public Android.Content.Res.ColorStateList ImageTintList { get; set; }
-        public void SetImageAlpha(int alpha) => Alpha = alpha / 255f;
 
         internal static string ResourceName(int resId)
         {
@@ -90,12 +86,6 @@ namespace Android.Widget
         public virtual int Progress { get; set; }
         public virtual int Max { get; set; } = 100;
         public bool Indeterminate { get; set; } = true;
-        public void IncrementProgressBy(int diff) => Progress = Math.Min(Max, Progress + diff);
-        public Android.Graphics.Drawables.Drawable ProgressDrawable { get; set; }
-        public Android.Graphics.Drawables.Drawable IndeterminateDrawable { get; set; }
-        public Android.Content.Res.ColorStateList ProgressTintList { get; set; }
-        public Android.Content.Res.ColorStateList IndeterminateTintList { get; set; }
-        public void SetProgress(int progress, bool animate) => Progress = progress;
 
         protected internal override void OnInflate(XmlAttributes attrs)
         {

@@ -24,7 +24,6 @@ namespace Android.Widget
         public event EventHandler<ValueChangeEventArgs> ValueChanged;
         public int MinValue { get; set; }
         public int MaxValue { get; set; }
-        public bool WrapSelectorWheel { get; set; }
         public string[] DisplayedValues { get; private set; }
         public void SetDisplayedValues(string[] values) => DisplayedValues = values;
 
@@ -34,9 +33,6 @@ namespace Android.Widget
             get => value;
             set => this.value = Math.Max(MinValue, Math.Min(MaxValue, value));
         }
-
-        /// <summary>The text shown for the current value.</summary>
-        public string DisplayedValue => DisplayedValues != null && value - MinValue >= 0 && value - MinValue < DisplayedValues.Length ? DisplayedValues[value - MinValue] : value.ToString();
 
         /// <summary>A change made by the user (scrolling the wheel): fires ValueChanged.</summary>
         public void SetValueFromUser(int newValue)

@@ -64,11 +64,6 @@ namespace Android.Widget
         public string Query => text.Text;
         public string QueryHint { get => text.Hint; set => text.Hint = value; }
         public bool Iconified { get; set; } = true;
-        public int MaxWidth { get; set; }
-        public bool SubmitButtonEnabled { get; set; }
-        public void SetIconifiedByDefault(bool iconified) => Iconified = iconified;
-        public void SetOnQueryTextListener(IOnQueryTextListener l) => listener = l;
-        public void SetQueryHint(string hint) => QueryHint = hint;
 
         public void SetQuery(string query, bool submit)
         {

@@ -10,8 +10,6 @@ namespace Android.Widget
 {
     public class TextView : View
     {
-        public enum BufferType { Normal = 0, Spannable = 1, Editable = 2 }
-
         public interface IOnEditorActionListener : IJavaObject { bool OnEditorAction(TextView v, ImeAction actionId, KeyEvent e); }
 
         public class EditorActionEventArgs : EventArgs
@@ -42,19 +40,6 @@ namespace Android.Widget
             get => text;
             set => SetTextCore(value ?? "", null);
         }
-
-        public Java.Lang.ICharSequence TextFormatted
-        {
-            get => formatted ?? new Java.Lang.String(text);
-            set => SetTextCore(value?.ToString() ?? "", value);
-        }
-
-        public void SetText(string value, BufferType type) => Text = value;
-        public void SetText(Java.Lang.ICharSequence value, BufferType type) => TextFormatted = value;
-        public void SetText(int resId) => Text = Context.Resources.GetString(resId);
-        public void SetText(char[] chars, int start, int len) => Text = new string(chars, start, len);
-
-        public void Append(string more) => Text = text + more;
 
         void SetTextCore(string value, Java.Lang.ICharSequence styled)
         {
@@ -90,11 +75,6 @@ namespace Android.Widget
         Android.Text.IInputFilter[] filters;
         // As on Android, filters apply to what is typed from now on, not to the text already there.
         public void SetFilters(Android.Text.IInputFilter[] value) { filters = value; }
-        public Android.Text.IInputFilter[] GetFilters() => filters ?? new Android.Text.IInputFilter[0];
-
-        public void AddTextChangedListener(Android.Text.ITextWatcher watcher) => watchers.Add(watcher);
-        public void RemoveTextChangedListener(Android.Text.ITextWatcher watcher) => watchers.Remove(watcher);
-        public void SetOnEditorActionListener(IOnEditorActionListener l) => editorListener = l;
 
         /// <summary>Sends an IME action (Done, Search, Go...) as the keyboard would; returns whether it was handled.</summary>
         public bool OnEditorAction(ImeAction action)
@@ -105,52 +85,28 @@ namespace Android.Widget
         }
 
         public string Hint { get; set; }
-        public Java.Lang.ICharSequence HintFormatted { get => Hint == null ? null : new Java.Lang.String(Hint); set => Hint = value?.ToString(); }
-        public void SetHint(int resId) => Hint = Context.Resources.GetString(resId);
 
         public string Error { get; set; }
-        public Java.Lang.ICharSequence ErrorFormatted { get => Error == null ? null : new Java.Lang.String(Error); set => Error = value?.ToString(); }
         public void SetError(Java.Lang.ICharSequence error, Android.Graphics.Drawables.Drawable icon) => Error = error?.ToString();
 
         public int SelectionStart { get; protected set; }
         public int SelectionEnd { get; protected set; }
-        public int Length() => text.Length;
 
         public float TextSize { get; set; } = 14f;
         public void SetTextSize(Android.Util.ComplexUnitType unit, float size) => TextSize = size;
         public Android.Graphics.Color CurrentTextColor { get; private set; }
         public void SetTextColor(Android.Graphics.Color color) => CurrentTextColor = color;
-        public void SetTextColor(Android.Content.Res.ColorStateList colors) { }
-        public void SetHintTextColor(Android.Graphics.Color color) { }
-        public void SetLinkTextColor(Android.Graphics.Color color) { }
         public Android.Graphics.Typeface Typeface { get; set; }
-        public void SetTypeface(Android.Graphics.Typeface tf) => Typeface = tf;
         public void SetTypeface(Android.Graphics.Typeface tf, Android.Graphics.TypefaceStyle style) => Typeface = tf;
         public Android.Graphics.PaintFlags PaintFlags { get; set; }
         public GravityFlags Gravity { get; set; }
         public Android.Text.InputTypes InputType { get; set; }
         public ImeAction ImeOptions { get; set; }
-        public Android.Text.TextUtils.TruncateAt Ellipsize { get; set; }
-        public Android.Text.Method.IMovementMethod MovementMethod { get; set; }
-        public Android.Text.Method.ITransformationMethod TransformationMethod { get; set; }
         public int MaxLines { get; private set; } = int.MaxValue;
         public void SetMaxLines(int lines) => MaxLines = lines;
-        public void SetLines(int lines) => MaxLines = lines;
-        public void SetSingleLine(bool singleLine) => MaxLines = singleLine ? 1 : int.MaxValue;
-        public void SetSingleLine() => MaxLines = 1;
-        public void SetMaxEms(int ems) { }
-        public void SetAllCaps(bool allCaps) { }
-        public void SetLineSpacing(float add, float mult) { }
-        public void SetTextAppearance(int resId) { }
-        public void SetTextAppearance(Context context, int resId) { }
-        public void SetTextIsSelectable(bool selectable) { }
-        public void SetCursorVisible(bool visible) { }
         public void SetShadowLayer(float radius, float dx, float dy, Android.Graphics.Color color) { }
         public void SetCompoundDrawablesWithIntrinsicBounds(int left, int top, int right, int bottom) { }
         public void SetCompoundDrawablesWithIntrinsicBounds(Android.Graphics.Drawables.Drawable left, Android.Graphics.Drawables.Drawable top, Android.Graphics.Drawables.Drawable right, Android.Graphics.Drawables.Drawable bottom) { }
-        public void SetCompoundDrawables(Android.Graphics.Drawables.Drawable left, Android.Graphics.Drawables.Drawable top, Android.Graphics.Drawables.Drawable right, Android.Graphics.Drawables.Drawable bottom) { }
-        public Android.Graphics.Drawables.Drawable[] GetCompoundDrawables() => new Android.Graphics.Drawables.Drawable[4];
-        public int CompoundDrawablePadding { get; set; }
 
         protected internal override void OnInflate(XmlAttributes attrs)
         {
@@ -175,13 +131,9 @@ namespace Android.Widget
     {
         public EditText(Context context) : base(context) { Focusable = true; }
         public EditText(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { Focusable = true; }
-        public EditText(Context context, Android.Util.IAttributeSet attrs, int defStyle) : base(context, attrs) { Focusable = true; }
         protected EditText(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
         public void SetSelection(int index) { SelectionStart = SelectionEnd = Math.Max(0, Math.Min(index, Text.Length)); }
-        public void SetSelection(int start, int stop) { SelectionStart = start; SelectionEnd = stop; }
-        public void SelectAll() { SelectionStart = 0; SelectionEnd = Text.Length; }
-        public Android.Text.IEditable EditableText => new Android.Text.SpannableStringBuilder(Text);
     }
 
     public class AutoCompleteTextView : EditText
@@ -191,13 +143,10 @@ namespace Android.Widget
         protected AutoCompleteTextView(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
         public IListAdapter Adapter { get; set; }
-        public void SetAdapter(IListAdapter adapter) => Adapter = adapter;
         public int Threshold { get; set; } = 2;
         public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
         bool sinFiltro;
         public void SetText(string text, bool filter) { sinFiltro = !filter; Text = text; sinFiltro = false; }
-        public void ShowDropDown() { }
-        public void DismissDropDown() { }
 
         /// <summary>Typing filters the suggestions through the adapter's filter once the text reaches the threshold.</summary>
         public override string Text
@@ -219,7 +168,6 @@ namespace Android.Widget
     {
         public Button(Context context) : base(context) { Clickable = true; }
         public Button(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { Clickable = true; }
-        public Button(Context context, Android.Util.IAttributeSet attrs, int defStyle) : base(context, attrs) { Clickable = true; }
         protected Button(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
     }
 
@@ -262,10 +210,6 @@ namespace Android.Widget
         }
 
         public virtual void Toggle() => Checked = !Checked;
-        public void SetOnCheckedChangeListener(IOnCheckedChangeListener l) => listener = l;
-        public void SetButtonDrawable(int resId) { }
-        public void SetButtonDrawable(Android.Graphics.Drawables.Drawable d) { }
-        public Android.Content.Res.ColorStateList ButtonTintList { get; set; }
 
         internal override void OnClickCore() => Toggle();
 

@@ -31,8 +31,10 @@ namespace Android.App
         public static AndroidX.AppCompat.Widget.PopupMenu OpenPopup { get; internal set; }
         /// <summary>The view tree of the current activity's window.</summary>
         public static ViewGroup RootView => CurrentActivity?.Window.DecorView;
-        /// <summary>The window that receives input: the top dialog, else the activity.</summary>
-        public static ViewGroup TopWindow => Dialogs.LastOrDefault()?.Window.DecorView ?? RootView;
+        /// <summary>The newest showing dialog, unless it belongs to another activity than the current one (whose window hides it).</summary>
+        static Dialog TopDialog => Dialogs.LastOrDefault(d => !(((Context)d.OwnerActivity ?? d.Context) is Activity a) || a == CurrentActivity);
+        /// <summary>The window that receives input: the top dialog (modal: nothing beneath it takes a touch), else the activity.</summary>
+        public static ViewGroup TopWindow => TopDialog?.Window.DecorView ?? RootView;
         public static IReadOnlyList<string> Toasts { get { lock (toasts) return toasts.ToList(); } }
         public static IReadOnlyList<Notification> Notifications { get { lock (notifications) return notifications.ToList(); } }
         /// <summary>Intents no activity of the app handles (browser, dialer, share, camera...).</summary>
@@ -178,22 +180,35 @@ namespace Android.App
             }
         }
 
-        /// <summary>Finds a shown view by id in the top window (dialog first), then in the activity.</summary>
-        public static View FindView(int id) => Mostrada(TopWindow, id) ?? Mostrada(RootView, id);
+        /// <summary>Finds a view by id that a touch reaches in the top window (the top dialog, else the activity).</summary>
+        public static View FindView(int id) => Mostrada(TopWindow, v => v.Id == id);
 
-        /// <summary>Of several views with one id (list rows), the first that is shown (it and its parents visible): a person touches only what is on screen.</summary>
-        static View Mostrada(View v, int id)
+        /// <summary>Of several matching views (list rows), the first that is shown (it and its parents visible) and not covered: a person touches only
+        /// what is on screen. An open drawer (its scrim), or a later child of a frame that fills it and takes touches (an overlay the app added over
+        /// its content), covers the children before it.</summary>
+        static View Mostrada(View v, Func<View, bool> buscada)
         {
             if (v == null || v.Visibility != ViewStates.Visible)
                 return null;
-            if (v.Id == id)
+            if (buscada(v))
                 return v;
             if (v is ViewGroup g)
-                for (int i = 0; i < g.ChildCount; i++)
-                    if (Mostrada(g.GetChildAt(i), id) is View r)
+            {
+                var hijos = Enumerable.Range(0, g.ChildCount).Select(g.GetChildAt).ToList();
+                var encima = hijos.FindLastIndex(h => g is AndroidX.DrawerLayout.Widget.DrawerLayout d ? d.IsDrawerView(h) && h.Visibility == ViewStates.Visible : g is FrameLayout && Cubre(h));
+                foreach (var h in hijos.Skip(Math.Max(encima, 0)))
+                    if (Mostrada(h, buscada) is View r)
                         return r;
+            }
             return null;
         }
+
+        /// <summary>A shown view that fills its parent (match_parent both ways) and takes every touch on it: clickable, or through a child that does the same.</summary>
+        static bool Cubre(View v) => v.Visibility == ViewStates.Visible && v.LayoutParameters?.Width == ViewGroup.LayoutParams.MatchParent && v.LayoutParameters.Height == ViewGroup.LayoutParams.MatchParent
+            && (v.Clickable || v.HasClickHandler || v is ViewGroup g && Enumerable.Range(0, g.ChildCount).Any(i => Cubre(g.GetChildAt(i))));
+
+        /// <summary>Whether a touch reaches the current activity's options menu: its toolbar, or with no toolbar its window, is not covered.</summary>
+        static bool MenuAlcanzable(Activity a) => (a as AndroidX.AppCompat.App.AppCompatActivity)?.SupportToolbar is View barra ? Mostrada(TopWindow, v => v == barra) != null : TopDialog == null;
 
         /// <summary>Finds a view by its id name (as in @+id/name).</summary>
         public static View FindView(string idName)
@@ -201,7 +216,7 @@ namespace Android.App
             var id = Android.Content.Res.ResourceTable.IdOf("Id", idName, false);
             // An expanded menu item's action view (a toolbar search field) goes by the item's id.
             var item = id == 0 ? null : CurrentActivity?.OptionsMenu.FindItem(id);
-            var v = id == 0 ? null : FindView(id) ?? (item != null && item.IsActionViewExpanded ? item.ActionView : null);
+            var v = id == 0 ? null : FindView(id) ?? (item != null && item.IsActionViewExpanded && MenuAlcanzable(CurrentActivity) ? item.ActionView : null);
             if (v == null) id = Android.Resource.IdOf("id", idName);
             return v ?? (id == 0 ? null : FindView(id));
         }
@@ -264,6 +279,7 @@ namespace Android.App
                 var popup = OpenPopup;
                 if (popup != null && popup.Menu.FindItem(id) is IMenuItem pi) { done = true; popup.ItemClicked(pi); return; }
                 var a = CurrentActivity;
+                if (a != null && !MenuAlcanzable(a)) return;
                 var item = a?.OptionsMenu.FindItem(id);
                 bool home = id == Android.Resource.Id.Home || Android.Content.Res.ResourceTable.NameOf("Id", id) == "home";
                 if (item == null && home && a != null) item = new Menu(a).Add(0, Android.Resource.Id.Home, 0, "home");
@@ -284,7 +300,7 @@ namespace Android.App
         /// <summary>Taps a button of the top dialog: -1 positive, -2 negative, -3 neutral.</summary>
         public static bool DialogButton(int which)
         {
-            var d = Dialogs.LastOrDefault();
+            var d = TopDialog;
             var b = d?.Window.DecorView.FindViewById(which == -1 ? AlertContent.Button1 : which == -2 ? AlertContent.Button2 : AlertContent.Button3);
             if (b == null || b.Visibility != ViewStates.Visible) return false;
             Click(b);
@@ -295,7 +311,7 @@ namespace Android.App
         public static void Back() => Run(() =>
         {
             if (OpenPopup != null) { OpenPopup.Dismiss(); return; }
-            var d = Dialogs.LastOrDefault();
+            var d = TopDialog;
             if (d != null)
             {
                 if (!d.DispatchKey(Keycode.Back)) d.OnBackPressed();

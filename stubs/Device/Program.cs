@@ -130,11 +130,11 @@ namespace Device
                     break;
                 case "marker":
                     var titulo = linea.Substring(7);
-                    var conMarca = Android.Gms.Maps.GoogleMap.All.Last(x => x.Markers.Any(m => m.Title == titulo));
+                    var conMarca = Mapa(x => x.Markers.Any(m => m.Title == titulo));
                     DeviceState.Run(() => conMarca.PerformMarkerClick(conMarca.Markers.Last(m => m.Title == titulo)));
                     break;
                 case "infowindow":
-                    var conVentana = Android.Gms.Maps.GoogleMap.All.Last(x => x.InfoWindowMarker != null);
+                    var conVentana = Mapa(x => x.InfoWindowMarker != null);
                     DeviceState.Run(() => conVentana.PerformInfoWindowClick(conVentana.InfoWindowMarker));
                     break;
                 case "back":
@@ -190,6 +190,10 @@ namespace Device
         }
 
         static View Vista(string nombre) => DeviceState.FindView(nombre) ?? throw new InvalidOperationException("no hay vista " + nombre);
+
+        /// <summary>The map shown that a touch reaches and that matches.</summary>
+        static Android.Gms.Maps.GoogleMap Mapa(Func<Android.Gms.Maps.GoogleMap, bool> buscado) =>
+            (DeviceState.FindView(v => v is Android.Gms.Maps.MapView m && buscado(m.Map)) as Android.Gms.Maps.MapView)?.Map ?? throw new InvalidOperationException("no hay ese mapa");
 
         // item LISTID N [ID]: taps item N of a list; with ID, taps that view inside the item.
         static void Item(View lista, string resto)

@@ -6,7 +6,7 @@ namespace NorvaTor.Tests.Jobs
 {
     public class AlternativasTests
     {
-        static string Agregar(string codigo) => "type search_src_text " + codigo + "\\n\ntap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 1\ntap btn_aceptar_dialog\n";
+        static string Agregar(string codigo) => "type search_src_text " + codigo + "\\n\ntap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 1\ntap btn_aceptar_dialog\nwait 1000\n";
 
         // Ana reserves a handbag and the black ankle boots size 23; the backend data has no stock of that size (only of sizes 24 and 25, and
         // of the brown boots of the same subcategory), so the boots go to search and the order screen lists them with their alternatives.

@@ -86,7 +86,7 @@ namespace NorvaTor.Tests.Jobs
         public void AgregarALaBolsaPideTallaYGuardaTallaCantidadYClienteQueLuegoSeEditan()
         {
             var p = Telefono.Pantallas(Telefono.Ejecutar(ComoAna + Buscar("2000101") + "tap agregarABolsaButton\n" +
-                "item lv_clientes_bolsa 0\ntap btn_aceptar_dialog\ndump\nselect product_seek 2\ntap but_mas\ntap btn_aceptar_dialog\n" +
+                "item lv_clientes_bolsa 0\ntap btn_aceptar_dialog\ndump\nselect product_seek 2\ntap but_mas\ntap btn_aceptar_dialog\nwait 1000\n" +
                 "menu app_bar_cart\ndump\nitem figuras_recyclerView 0 LinearRecyclerHolder\ntap numberPlusButton\n" +
                 "tap btn_aceptarDetalle\ndump"));
             Assert.Contains("toast: Selecciona una talla", p[0]);

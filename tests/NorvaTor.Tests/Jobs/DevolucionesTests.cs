@@ -8,7 +8,6 @@ namespace NorvaTor.Tests.Jobs
     /// <summary>Returns of paid products (with defect photos or a paid return waybill) and the order-tracking cards that lead to paid orders, waybills and OXXO vouchers.</summary>
     public class DevolucionesTests
     {
-        static readonly string Carla = Telefono.Sesion("carla@example.com", "Carla2024");
         const string Devolucion = "menu home\nitem list_slidermenu 5\nselect listView 3\ntap btnDevolucion\nselect spnMeses 1\nitem recyclerDevoluciones 0 checkDevolucion\n";
 
         static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAAEklEQVR4nGP4z8CAFWEXHbQSACj/P8Fu7N9hAAAAAElFTkSuQmCC");
@@ -19,7 +18,7 @@ namespace NorvaTor.Tests.Jobs
             var carpeta = Path.Combine(Path.GetTempPath(), "norvator-ret-" + Guid.NewGuid().ToString("N"));
             var foto = Path.Combine(Path.GetTempPath(), "norvator-ret-" + Guid.NewGuid().ToString("N") + ".png");
             File.WriteAllBytes(foto, Png);
-            var p = Telefono.Pantallas(Telefono.Ejecutar(Carla + Devolucion + "tap btnGuardar\ndump\ntap btnAceptar\n"
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Telefono.Carla + Devolucion + "tap btnGuardar\ndump\ntap btnAceptar\n"
                 + "select radioGroup 2\ntap btContinuarAdevolucion\ndump\nbutton positive\n"
                 + "picture " + foto + "\ntap btAgregarImagenADevolucion\nitem List 0\ndump\n"
                 + "type txtDescripcionDevolucion La suela viene despegada\ntap btContinuarAdevolucion\ntap btnGuardar\ntap btnAceptar\ndump\ntap btnAceptar\ndump", carpeta));
@@ -59,10 +58,10 @@ namespace NorvaTor.Tests.Jobs
         public void LaDevolucionPorTallaPagaLaGuiaConTarjetaYSeRegistraConGuia()
         {
             var carpeta = Path.Combine(Path.GetTempPath(), "norvator-ret-" + Guid.NewGuid().ToString("N"));
-            var p = Telefono.Pantallas(Telefono.Ejecutar(Carla + Devolucion + "select radioGroup 0\ntap btnGuardar\ntap btnAceptar\ndump\n"
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Telefono.Carla + Devolucion + "select radioGroup 0\ntap btnGuardar\ntap btnAceptar\ndump\n"
                 + "type txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\ntype txtAnioVigenciaTarjeta 30\ntype txtCodigoTarjeta 123\n"
                 + "tap btnAceptarConfir\ndump\ntap btnAceptar\n"
-                + "menu home\nmenu home\nselect listView 1\nitem listaConsulta 5\ndump", carpeta));
+                + "menu home\nmenu home\nselect listView 1\nwait 500\nitem listaConsulta 5\ndump", carpeta));
             Assert.Contains("lblPagoPor TextView \"$ 17.99  USD\"", p[0]);
             Assert.Contains("txtDescripcion TextView \"¿Confirmas la devolución?\"", p[1]);
 
@@ -83,7 +82,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void ElSeguimientoNombraCadaTarjetaYLosPagadosLlevanAlPedidoPagado()
         {
-            var p = Telefono.Pantallas(Telefono.Ejecutar(Telefono.Sesion("ana@example.com", "Ana12345") + "tap btnCancelarOpcion\nmenu home\nitem list_slidermenu 5\nselect listView 1\nitem listaConsulta 3\ndump"));
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Telefono.Sesion("ana@example.com", "Ana12345") + "tap btnCancelarOpcion\nmenu home\nitem list_slidermenu 5\nselect listView 1\nwait 500\nitem listaConsulta 3\ndump"));
             var tarjetas = p[0].Substring(0, p[0].IndexOf("lvProductosPedidos"));
             var nombres = tarjetas.Split('\n').Where(l => l.Contains("lbl_nombre_estatus")).Select(l => l.Trim()).ToArray();
             Assert.Equal(new[] { "Reservados para ti", "En búsqueda", "Pendientes de pago", "Pagado" }.Select(n => "lbl_nombre_estatus TextView \"" + n + "\""), nombres);
@@ -95,7 +94,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void LosPendientesDePagoConOxxoMuestranLaReferenciaYAbrenLaFicha()
         {
-            var p = Telefono.Pantallas(Telefono.Ejecutar(Telefono.Sesion("beto@example.com", "Beto2024") + "tap btnCancelarOpcion\nmenu home\nitem list_slidermenu 5\nselect listView 1\nitem listaConsulta 2\ndump\n"
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Telefono.Sesion("beto@example.com", "Beto2024") + "tap btnCancelarOpcion\nmenu home\nitem list_slidermenu 5\nselect listView 1\nwait 500\nitem listaConsulta 2\ndump\n"
                 + "item lvProductosPedidos 0 txtReferenciaPedido\ndump"));
             Assert.Contains("txtReferenciaPedido TextView \"93000000400007\"", p[0]);
             Assert.Contains("txtCostoProductoCatalogo TextView \"$ 559.20  MXN\"", p[0]);

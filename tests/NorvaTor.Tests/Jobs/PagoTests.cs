@@ -71,7 +71,7 @@ namespace NorvaTor.Tests.Jobs
         {
             var carpeta = Telefono.Carpeta();
             var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaLaFormaDelBanco + "123&meses=3\ndump\ntap aceptar\ndump\n" +
-                "menu home\nbutton positive\nmenu home\nitem list_slidermenu 5\nselect listView 1\nitem listaConsulta 4\ndump", carpeta));
+                "menu home\nbutton positive\nmenu home\nitem list_slidermenu 5\nselect listView 1\nwait 500\nitem listaConsulta 4\ndump", carpeta));
             var estado = Telefono.Estado(carpeta);
             var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "600005");
             var cargo = estado["Cargos"].Single();

@@ -12,7 +12,7 @@ namespace NorvaTor.Tests.Jobs
             "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
             "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nmenu home\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
             "item expandable_list_view_main_categories 1\nwait 500\nitem gridView2 0\ntap agregarABolsaButton\n" +
-            "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nmenu app_bar_cart\ndump\n" +
+            "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 1000\nmenu app_bar_cart\ndump\n" +
             "tap buttonaccion\nbutton positive\nwait 1000\ndump\n";
 
         [Fact]
@@ -61,9 +61,9 @@ namespace NorvaTor.Tests.Jobs
             "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
             "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nmenu home\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
             "item expandable_list_view_main_categories 1\nwait 500\nitem gridView2 0\n" +
-            "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\n" +
-            "tap agregarABolsaButton\nitem lv_clientes_bolsa 1\nselect product_seek 3\ntap btn_aceptar_dialog\n" +
-            "tap agregarABolsaButton\nitem lv_clientes_bolsa 1\nselect product_seek 1\ntap btn_aceptar_dialog\n" +
+            "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 1000\n" +
+            "tap agregarABolsaButton\nitem lv_clientes_bolsa 1\nselect product_seek 3\ntap btn_aceptar_dialog\nwait 1000\n" +
+            "tap agregarABolsaButton\nitem lv_clientes_bolsa 1\nselect product_seek 1\ntap btn_aceptar_dialog\nwait 1000\n" +
             "menu app_bar_cart\ndump\nitem lvVistaLista 0 checkRowContacto\ntap btn_agregarcliente\n";
 
         [Fact]
@@ -102,7 +102,7 @@ namespace NorvaTor.Tests.Jobs
             "tap FramentAfiliacionBtnSiguiente\ntap FramentAfiliacionBtnSiguiente\ntap checkBoxTerminos\ntap FramentAfiliacionBtnSiguiente\n" +
             "tap BtnNavegarApp\nbutton negative\nbutton positive\nmenu home\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\n" +
             "item expandable_list_view_main_categories 1\nwait 500\nitem gridView2 0\ntap agregarABolsaButton\n" +
-            "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nmenu app_bar_cart\n" +
+            "item lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 1000\nmenu app_bar_cart\n" +
             "tap buttonaccion\n";
 
         // The app asks the birth date before reserving: empty is refused, a wrong one ends the session.
@@ -138,7 +138,7 @@ namespace NorvaTor.Tests.Jobs
             var p = Telefono.Pantallas(Telefono.Ejecutar(
                 "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail ana@example.com\ntype editTextcontrasena Ana12345\n" +
                 "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nmenu home\nitem list_slidermenu 0\ntype search_src_text 1000201\\n\n" +
-                "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 1\ntap btn_aceptar_dialog\n" +
+                "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 1\ntap btn_aceptar_dialog\nwait 1000\n" +
                 "menu app_bar_cart\ntap buttonaccion\nbutton positive\ntap btnOrderFooter\n" +
                 "tap confirmarpedidobtn\ntap btn_noaplicar_stell\ndump\ntap rbTwoAlternativa\ntap btn_aplicar_stell_dosalter\n" +
                 "dump\ntap menos\ntap button_aceptar\nbutton positive\ndump", carpeta));

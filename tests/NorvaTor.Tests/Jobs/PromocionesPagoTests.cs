@@ -14,7 +14,7 @@ namespace NorvaTor.Tests.Jobs
             var salida = Telefono.Ejecutar(
                 "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail carla@example.com\ntype editTextcontrasena Carla2024\n" +
                 "tap BtnLoginCorreoAceptar\nbutton positive\nbutton positive\nmenu home\nitem list_slidermenu 0\ntype search_src_text 3000102\\n\n" +
-                "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 1\ntap btn_aceptar_dialog\nmenu app_bar_cart\n" +
+                "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 1\ntap btn_aceptar_dialog\nwait 1000\nmenu app_bar_cart\n" +
                 "tap buttonaccion\nbutton positive\ntap btnOrderFooter\ntap confirmarpedidobtn\n" +
                 "button positive\nbutton positive\ndump\ntap lblPromocionAplicada\ndump\nback\ntap btnAceptarTarjeta\n" +
                 "item rvFormasPago 0 linearPedido\ndump\ntype txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\n" +

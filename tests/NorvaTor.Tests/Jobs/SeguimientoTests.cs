@@ -9,7 +9,6 @@ namespace NorvaTor.Tests.Jobs
     public class SeguimientoTests
     {
         static readonly string Ana = Telefono.Sesion("ana@example.com", "Ana12345") + "tap btnCancelarOpcion\n";
-        static readonly string Carla = Telefono.Sesion("carla@example.com", "Carla2024");
 
         // One run through the three enquiries of the drawer's "Consultas" that only read: charges, balances (with the available ones), purchases by month.
         static readonly Lazy<string[]> consultas = new Lazy<string[]>(() =>
@@ -24,7 +23,7 @@ namespace NorvaTor.Tests.Jobs
         public void ElSeguimientoMuestraLosReservadosYPermiteProrrogarUnoYCancelarOtro()
         {
             var carpeta = Path.Combine(Path.GetTempPath(), "norvator-trk-" + Guid.NewGuid().ToString("N"));
-            var pantalla = Telefono.Ejecutar(Ana + "menu home\nitem list_slidermenu 5\nselect listView 1\ndump\nitem listaConsulta 0\n"
+            var pantalla = Telefono.Ejecutar(Ana + "menu home\nitem list_slidermenu 5\nselect listView 1\nwait 500\ndump\nitem listaConsulta 0\n"
                 + "item lvProductosPedidos 1 itemProducto_Check\ntap btnProrrogaPedidos\nbutton positive\n"
                 + "item lvProductosPedidos 3 itemProducto_Check\ntap btnCancelarPedidos\nbutton positive\ndump", carpeta);
             var tarjetas = pantalla.Substring(0, pantalla.IndexOf("activity:", 1));
@@ -93,7 +92,7 @@ namespace NorvaTor.Tests.Jobs
         [Fact]
         public void LaDevolucionListaLoPagadoYPideConfirmarConElMotivo()
         {
-            var pantalla = Telefono.Ejecutar(Carla + "menu home\nitem list_slidermenu 5\nselect listView 3\ntap btnDevolucion\nselect spnMeses 1\n"
+            var pantalla = Telefono.Ejecutar(Telefono.Carla + "menu home\nitem list_slidermenu 5\nselect listView 3\ntap btnDevolucion\nselect spnMeses 1\n"
                 + "select radioGroup 0\nitem recyclerDevoluciones 0 checkDevolucion\ntap btnGuardar\ndump");
             Assert.Contains("fragments: FragmentDevoluciones, DialogoConfirmarDevolucion", pantalla);
             Assert.Contains("lblSKU TextView \"Tenis deportivo negro\"", pantalla);

@@ -35,10 +35,13 @@ namespace NorvaTor.Tests.Jobs
         public static string Sesion(string correo, string clave) =>
             "tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginCorreo\ntype editTextMail " + correo + "\ntype editTextcontrasena " + clave + "\ntap BtnLoginCorreoAceptar\n";
 
+        /// <summary>Carla (consumer customer) logged in: she accepts the notices of her price zone that the log-in shows.</summary>
+        public static readonly string Carla = Sesion("carla@example.com", "Carla2024") + "button positive\nbutton positive\n";
+
         /// <summary>From a screen with the drawer: the first T-shirt into the bag for the customer (the bag opened from the product), reserved, and the order confirmed.</summary>
         public const string PlayeraConfirmada =
             "menu home\nitem list_slidermenu 0\nitem expandable_list_view_main_categories 0\nitem expandable_list_view_main_categories 1\nwait 500\nitem gridView2 0\n" +
-            "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nmenu app_bar_cart\n" +
+            "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 2\ntap btn_aceptar_dialog\nwait 1000\nmenu app_bar_cart\n" +
             "tap buttonaccion\nbutton positive\ntap btnOrderFooter\ntap confirmarpedidobtn\n";
 
         /// <summary>After PlayeraConfirmada in México: the gift declined, the order paid now: the payment forms are shown.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for Google Maps (Android.Gms.Maps): a headless map keeping camera, markers, polylines and info window, listed in GoogleMap.All for the dump.
+// Stand-in for Google Maps (Android.Gms.Maps): a headless map keeping camera, markers, polylines and info window, shown by its view (MapView) in the dump.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -94,7 +94,6 @@ namespace Android.Gms.Maps
         public const int MapTypeTerrain = 3;
         public const int MapTypeHybrid = 4;
 
-        private static readonly List<GoogleMap> todos = new List<GoogleMap>();
         private readonly List<Marker> marcadores = new List<Marker>();
         private readonly List<Polyline> lineas = new List<Polyline>();
         private IDisposable suscripcionUbicacion;
@@ -144,22 +143,6 @@ namespace Android.Gms.Maps
             Context = context;
             MapType = options?.MapType ?? MapTypeNormal;
             CameraPosition = new CameraPosition(new LatLng(0, 0), 2, 0, 0);
-            lock (todos)
-            {
-                todos.Add(this);
-            }
-        }
-
-        /// <summary>Every map the app made, oldest first (for the device's dump).</summary>
-        public static IReadOnlyList<GoogleMap> All
-        {
-            get
-            {
-                lock (todos)
-                {
-                    return todos.ToArray();
-                }
-            }
         }
 
         internal Context Context { get; }

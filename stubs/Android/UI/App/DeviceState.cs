@@ -181,7 +181,10 @@ namespace Android.App
         }
 
         /// <summary>Finds a view by id that a touch reaches in the top window (the top dialog, else the activity).</summary>
-        public static View FindView(int id) => Mostrada(TopWindow, v => v.Id == id);
+        public static View FindView(int id) => FindView(v => v.Id == id);
+
+        /// <summary>Finds a view that a touch reaches in the top window and that matches (e.g. the map showing a marker).</summary>
+        public static View FindView(Func<View, bool> buscada) => Mostrada(TopWindow, buscada);
 
         /// <summary>Of several matching views (list rows), the first that is shown (it and its parents visible) and not covered: a person touches only
         /// what is on screen. An open drawer (its scrim), or a later child of a frame that fills it and takes touches (an overlay the app added over

@@ -11,7 +11,7 @@ namespace NorvaTor.Tests.Jobs
         // Ana reserves a handbag and the black ankle boots size 23; the backend data has no stock of that size (only of sizes 24 and 25, and
         // of the brown boots of the same subcategory), so the boots go to search and the order screen lists them with their alternatives.
         static readonly string EnBusqueda = Telefono.Sesion("ana@example.com", "Ana12345") + "tap btnCancelarOpcion\nmenu home\nitem list_slidermenu 0\n" +
-            Agregar("3000101") + "back\nback\n" + Agregar("2000202") + "menu app_bar_cart\ntap buttonaccion\nbutton positive\n" +
+            Agregar("3000101") + "back\n" + Agregar("2000202") + "menu app_bar_cart\ntap buttonaccion\nbutton positive\n" +
             "tap btnOrderFooter\n";
 
         const string Confirmar = "tap btnSearch\ndump\ntap confirmarpedidobtn\ntap btn_aplicar_stell\nbutton positive\ndump\n";

@@ -40,7 +40,7 @@ namespace NorvaTor.Tests.Jobs
         {
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(Inicio + "item expandable_list_view_main_categories 2\ndump\n" +
-                "item ListSubcategorias 0\nmenu item_lista_view\nitem list 1 ivBackground\ndump\ntap btnclose\n" +
+                "item ListSubcategorias 0\nwait 500\nmenu item_lista_view\nitem list 1 ivBackground\ndump\ntap btnclose\n" +
                 "item list 1\ndump\ntap toolbarIconButton_Left\ndump", carpeta));
             Assert.Contains("fragments: SubCategoriaFragment", p[0]);
             Assert.Contains("tit_item_accesorio TextView \"Bolsas\"", p[0]);

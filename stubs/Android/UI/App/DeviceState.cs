@@ -33,8 +33,8 @@ namespace Android.App
         public static ViewGroup RootView => CurrentActivity?.Window.DecorView;
         /// <summary>The newest showing dialog, unless it belongs to another activity than the current one (whose window hides it).</summary>
         static Dialog TopDialog => Dialogs.LastOrDefault(d => !(((Context)d.OwnerActivity ?? d.Context) is Activity a) || a == CurrentActivity);
-        /// <summary>The window that receives input: the top dialog (modal: nothing beneath it takes a touch), else the activity.</summary>
-        public static ViewGroup TopWindow => TopDialog?.Window.DecorView ?? RootView;
+        /// <summary>The window that receives input: the top dialog (modal: nothing beneath it takes a touch), else the activity; none while the app is in the background.</summary>
+        public static ViewGroup TopWindow => InBackground ? null : TopDialog?.Window.DecorView ?? RootView;
         public static IReadOnlyList<string> Toasts { get { lock (toasts) return toasts.ToList(); } }
         public static IReadOnlyList<Notification> Notifications { get { lock (notifications) return notifications.ToList(); } }
         /// <summary>Intents no activity of the app handles (browser, dialer, share, camera...).</summary>
@@ -211,7 +211,7 @@ namespace Android.App
             && (v.Clickable || v.HasClickHandler || v is ViewGroup g && Enumerable.Range(0, g.ChildCount).Any(i => Cubre(g.GetChildAt(i))));
 
         /// <summary>Whether a touch reaches the current activity's options menu: its toolbar, or with no toolbar its window, is not covered.</summary>
-        static bool MenuAlcanzable(Activity a) => (a as AndroidX.AppCompat.App.AppCompatActivity)?.SupportToolbar is View barra ? Mostrada(TopWindow, v => v == barra) != null : TopDialog == null;
+        static bool MenuAlcanzable(Activity a) => TopWindow != null && ((a as AndroidX.AppCompat.App.AppCompatActivity)?.SupportToolbar is View barra ? Mostrada(TopWindow, v => v == barra) != null : TopDialog == null);
 
         /// <summary>Finds a view by its id name (as in @+id/name).</summary>
         public static View FindView(string idName)

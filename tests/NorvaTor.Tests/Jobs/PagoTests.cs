@@ -51,19 +51,21 @@ namespace NorvaTor.Tests.Jobs
         }
 
         [Fact]
-        public void ElBancoRechazaUnCodigoEquivocadoYLaAppMuestraSuMensajeConReintentar()
+        public void ElBancoRechazaUnCodigoEquivocadoYReintentarConElCodigoCorrectoPagaElPedido()
         {
             var carpeta = Telefono.Carpeta();
-            var pantalla = Telefono.Ejecutar(HastaLaTarjeta + "type txtCodigoTarjeta 999\ntap btnAceptarConfir\ndump", carpeta);
-            var ultima = pantalla.Substring(pantalla.LastIndexOf("activity:"));
-            Assert.Contains("FragmentConfirmarPago", ultima);
-            Assert.Contains("error_text TextView \"Código de seguridad incorrecto\"", ultima);
-            Assert.Contains("reintentar Button", ultima);
+            var partes = Telefono.Pantallas(Telefono.Ejecutar(HastaLaTarjeta + "type txtCodigoTarjeta 999\ntap btnAceptarConfir\ndump\ntap reintentar\n" +
+                "type txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\ntype txtAnioVigenciaTarjeta 30\ntype txtCodigoTarjeta 123\ntap btnAceptarConfir\ndump", carpeta));
+            Assert.Contains("FragmentConfirmarPago", partes[2]);
+            Assert.Contains("error_text TextView \"Código de seguridad incorrecto\"", partes[2]);
+            Assert.Contains("reintentar Button", partes[2]);
             var estado = Telefono.Estado(carpeta);
-            var cargo = estado["Cargos"].Single();
-            Assert.False((bool)cargo["Aprobado"]);
-            Assert.Equal("Código de seguridad incorrecto", (string)cargo["Motivo"]);
-            Assert.Null((string)estado["Pedidos"].Single(o => (string)o["ClaveCliente"] == "400003" && (int)o["Estatus"] == 9)["Autorizacion"]);
+            var rechazo = estado["Cargos"].Single(x => !(bool)x["Aprobado"]);
+            Assert.Equal("Código de seguridad incorrecto", (string)rechazo["Motivo"]);
+            var cargo = estado["Cargos"].Single(x => (bool)x["Aprobado"]);
+            var pedido = estado["Pedidos"].Single(o => (string)o["ClaveCliente"] == "400003" && (string)o["Autorizacion"] == (string)cargo["CodigoAutorizacion"]);
+            Assert.Equal(10, (int)pedido["Estatus"]);
+            Assert.Contains("foliopedido TextView \"Folio " + pedido["Folio"] + "\"", partes[3]);
         }
 
         [Fact]
@@ -128,6 +130,7 @@ namespace NorvaTor.Tests.Jobs
             Assert.Contains("FragmentConfirmarPago", partes[1]);
             Assert.Contains("folio TextView \"" + pedido["Folio"] + "\"", partes[1]);
             Assert.Contains("total TextView \"" + Telefono.Pesos((decimal)pago["Importe"]) + "\"", partes[1]);
+            Assert.Contains("fecha TextView \"" + DateTime.Now.ToString("MMM dd, yyyy", new System.Globalization.CultureInfo("es-MX")).ToUpper() + "\"", partes[1]);
         }
 
         [Fact]

@@ -850,6 +850,7 @@ namespace CyvoMex
                 mCodigoSeguridad.Text = "";
                 mMes.Text = "";
                 mYear.Text = "";
+                mAceptar.Enabled = !string.IsNullOrEmpty(mensajeError);
             });
 
             if (string.IsNullOrEmpty(mensajeError))

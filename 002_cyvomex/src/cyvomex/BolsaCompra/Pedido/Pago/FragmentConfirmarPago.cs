@@ -198,7 +198,7 @@ namespace CyvoMex
                 }
                 else
                 {
-                    fechaPago = DateTime.Now.ToString("M/d/yyyy");
+                    fechaPago = DateTime.Now.ToString("d");
                 }
 
                 var fechaString = UtileriasDeTexto.FormatoFechaEstandar(fechaPago);

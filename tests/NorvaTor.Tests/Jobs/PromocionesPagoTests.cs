@@ -7,7 +7,7 @@ namespace NorvaTor.Tests.Jobs
 {
     public class PromocionesPagoTests
     {
-        // Carla (USA) buys the grey backpack, which the backend's "Back to school" promotion discounts, opens the promotion, then pays by card.
+        // Carla (USA) buys the grey backpack, which the backend's "Back to school" promotion discounts, changes the carrier (the summary is computed again), opens the promotion, then pays by card.
         static readonly Lazy<(string[] Partes, JObject Estado)> Compra = new Lazy<(string[], JObject)>(() =>
         {
             var carpeta = Telefono.Carpeta();
@@ -16,7 +16,7 @@ namespace NorvaTor.Tests.Jobs
                 "tap BtnLoginCorreoAceptar\nbutton positive\nbutton positive\nmenu home\nitem list_slidermenu 0\ntype search_src_text 3000102\\n\n" +
                 "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 1\ntap btn_aceptar_dialog\nwait 1000\nmenu app_bar_cart\n" +
                 "tap buttonaccion\nbutton positive\ntap btnOrderFooter\ntap confirmarpedidobtn\n" +
-                "button positive\nbutton positive\ndump\ntap lblPromocionAplicada\ndump\nback\ntap btnAceptarTarjeta\n" +
+                "button positive\nbutton positive\ntap btnPaqueteria\nitem rvPaqueterias 1 linearPaqueterias\ndump\ntap lblPromocionAplicada\ndump\nback\ntap btnAceptarTarjeta\n" +
                 "item rvFormasPago 0 linearPedido\ndump\ntype txtNumeroTarjeta 4111111111111111\ntype txtMesVigenciaTarjeta 12\n" +
                 "type txtAnioVigenciaTarjeta 30\ntap ckVisa\ntype txtCodigoTarjeta 123\ntap btnAceptarConfir\ndump", carpeta);
             return (Telefono.Pantallas(salida), Telefono.Estado(carpeta));
@@ -43,7 +43,8 @@ namespace NorvaTor.Tests.Jobs
             var (partes, estado) = Compra.Value;
             var orden = estado["OrdenesCompra"].Single(x => (string)x["ClaveCliente"] == "400003" && (string)x["EstatusOrden"] == "Pagada");
             Assert.Equal(6.00m, (decimal)orden["TotalImporteDescuentoPromocion"]);
-            Assert.Equal(30m - 6m + (decimal)orden["Tax"] + 99m, (decimal)orden["TotalPorPagar"]);
+            Assert.Equal("DHL", (string)orden["Paqueteria"]["Nombre"]);
+            Assert.Equal(30m - 6m + (decimal)orden["Tax"] + (decimal)orden["Paqueteria"]["Costo"], (decimal)orden["TotalPorPagar"]);
             Assert.Contains("lblPromocionAplicada TextView \"$ 6.00  USD\"", partes[0]);
             Assert.Contains("tvTotalPagar TextView \"" + Telefono.Dolares(orden["TotalPorPagar"]) + "\"", partes[0]);
             var dialogo = partes[1].Substring(partes[1].IndexOf("dialog: Dialog"));

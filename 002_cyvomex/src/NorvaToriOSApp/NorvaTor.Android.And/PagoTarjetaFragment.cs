@@ -831,16 +831,19 @@ namespace CyvoMex
                     lblDescPromo.PaintFlags = PaintFlags.UnderlineText; // establece la propiedad
                     lblDescPromo.SetTextColor(Color.Red);
                     // Agregamos un click y un dialogo si es que las promociones aplicadas en la orden de compra son mayores a 0
-                    lblDescPromo.Click += (s, e) =>
-                    {
-                        CrearDialogoPromo(administradorPedidos.PagoActual.OrdenCompra.OrdenCompra.DesglosePromociones);
-                    };
+                    lblDescPromo.Click -= mostrarPromociones;
+                    lblDescPromo.Click += mostrarPromociones;
                 }
             }
             catch (Exception ex)
             {
                 Console.WriteLine($"Error en PagoTarjetFragment -> actualizarInformacion: {ex.Message}");
             }
+        }
+
+        private void mostrarPromociones(object sender, EventArgs e)
+        {
+            CrearDialogoPromo(administradorPedidos.PagoActual.OrdenCompra.OrdenCompra.DesglosePromociones);
         }
 
         #region EVENTOS

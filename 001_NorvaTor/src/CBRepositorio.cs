@@ -127,6 +127,7 @@ namespace NorvaTor.Core.Datos
 						manager.Close();
 
 						manager = Manager.SharedInstance;
+						cbDatabase = manager.GetDatabase("am-db");
 
 						// restauramos los datos 
 

@@ -554,7 +554,7 @@ namespace NorvaTor.Core.Negocio
                                             {
                                                 token.ThrowIfCancellationRequested();
                                                 var existe = true;
-                                                foreach (var categoriaActual1 in categoriaActual.Items)
+                                                foreach (var categoriaActual1 in menuActual.Items.SelectMany(x => x.Items).SelectMany(x => x.Items))
                                                 {
 
                                                     if (categoriaActual1.ItemId == categoriasActual.ItemId)
@@ -929,13 +929,13 @@ namespace NorvaTor.Core.Negocio
                             Imagen = producto.Imagen,
                             Modelo = producto.Modelo,
                             Code = producto.Code,
-                            Nombre = DeserializarNombre(producto.Nombre).ToList(),
-                            Material = DeserializarMaterial(producto.Material).ToList(),
-                            Color = DeserializarColor(producto.Color).ToList(),
-                            Filtros = DeserializarFiltro(producto.Filtro).ToList(),
+                            Nombre = DeserializarNombre(producto.Nombre)?.ToList() ?? new List<Producto.NombreProductoDto>(),
+                            Material = DeserializarMaterial(producto.Material)?.ToList() ?? new List<Producto.MaterialDto>(),
+                            Color = DeserializarColor(producto.Color)?.ToList() ?? new List<Producto.ColorDto>(),
+                            Filtros = DeserializarFiltro(producto.Filtro)?.ToList() ?? new List<Producto.FiltroDto>(),
                             Vistas = producto.Vistas,
-                            Tallas = DeserializarTallas(producto.Tallas, producto.Pais).ToList(),
-                            Zonas = DeserializarZonas(producto.Zonas).ToList(),
+                            Tallas = DeserializarTallas(producto.Tallas, producto.Pais)?.ToList() ?? new List<Producto.TallaDto>(),
+                            Zonas = DeserializarZonas(producto.Zonas)?.ToList() ?? new List<Producto.ZonaDto>(),
                             esSMP = producto.TieneMP != null ? !((bool)producto.TieneMP) : producto.TieneMP,
                             esPaquete = producto.EsPaquete,
                             Categoria = producto.Categoria,

@@ -728,7 +728,7 @@ namespace NorvaTor.Core.Negocio
             {
                 try
                 {
-                    var obtenerDocumento = new T();
+                    var obtenerDocumento = default(T);
 
                     var validarMD5 = string.Empty;
                     if (necesitaValidar)

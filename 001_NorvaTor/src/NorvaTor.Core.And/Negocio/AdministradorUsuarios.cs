@@ -89,8 +89,9 @@ namespace NorvaTor.Core.Negocio
             }
             private set
             {
+                bool mismoUsuario = ReferenceEquals(usuario, value);
                 usuario = value;
-                if (usuario != null && usuario.Datos != null)
+                if (!mismoUsuario && usuario != null && usuario.Datos != null)
                 {
                     usuario.Datos.DatosCliente.Password = Rijndael.Encrypt(usuario.Datos.DatosCliente.Password);
                 }

@@ -47,7 +47,7 @@ namespace NorvaTor.Core.Utilerias
 
         public static bool EsNombreValido(string nombre)
         {
-            string regularExpressionNombre = "^([A-Za-zÀ-ÿñÑ]*((\\s))*)+[A-Za-zÀ-ÿñÑ]*$";
+            string regularExpressionNombre = "^[A-Za-zÀ-ÿñÑ\\s]*$";
             var res = new Regex(regularExpressionNombre);
             return res.IsMatch(nombre);
         }
@@ -85,7 +85,7 @@ namespace NorvaTor.Core.Utilerias
                 return string.Empty;
 
             //Remplazar acentos por letras no acentuadas y eliminar , y -
-            criterio = criterio.Trim().ToUpper().Replace(",", " ").Replace("-", "");
+            criterio = criterio.Trim().ToUpper().Normalize(NormalizationForm.FormD).Replace(",", " ").Replace("-", "");
 
             //Reemplazar dobles espacios por un solo espacio    
             string resultString = System.Text.RegularExpressions.Regex.Replace(criterio, @"\s{2,}", " ");

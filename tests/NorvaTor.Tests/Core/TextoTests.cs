@@ -34,6 +34,7 @@ namespace NorvaTor.Tests.Core
 
         [Theory]
         [InlineData("nueva.clienta@correo.com", true)]
+        [InlineData("nueva.clienta@correo.info", true)]
         [InlineData("nueva.clienta.correo.com", false)]
         public async Task LaAfiliacionRevisaElCorreoAntesDeRegistrar(string correo, bool registrada)
         {

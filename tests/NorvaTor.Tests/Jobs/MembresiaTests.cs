@@ -97,6 +97,17 @@ namespace NorvaTor.Tests.Jobs
         }
 
         [Fact]
+        public void UnCorreoConDominioDeMasDeTresLetrasPasaALaDireccion()
+        {
+            var pantalla = Telefono.Ejecutar("tap tv_aceptar\nmenu home\nitem list_slidermenu 8\ntap BtnLoginAfiliar\n" +
+                "type edtAfiliacionNombre Elena\ntype edtAfiliacionPrimerApellido Gomez\ntype edtAfiliacionMail elena.gomez@correo.info\n" +
+                "type edtAfiliacionPassword Elena2024\ntype edtAfiliacionConformarPassword Elena2024\n" +
+                "select spnAfiliacionAnio 10\nselect spnAfiliacionMes 3\nselect spnAfiliacionDia 9\ntap FramentAfiliacionBtnSiguiente\ndump");
+            Assert.Contains("FragmentAfiliacionDireccion", pantalla);
+            Assert.DoesNotContain("Correo no válido", pantalla);
+        }
+
+        [Fact]
         public void AlVolverAEntrarPideCalificarLaAppTrasVerUnProducto()
         {
             Assert.Contains("fragments: MainBannersFragment, DialogoCalificar", c.SegundaEntrada[0]);

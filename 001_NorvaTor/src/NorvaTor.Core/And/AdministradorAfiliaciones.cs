@@ -178,7 +178,7 @@ namespace NorvaTor.Core.Negocio
         {
             if (string.IsNullOrWhiteSpace(email))
                 return false;
-            string patronCorreo = @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$";
+            string patronCorreo = @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$";
             Regex expresion = new Regex(patronCorreo);
             return expresion.IsMatch(email);
         }

@@ -52,7 +52,7 @@ namespace CyvoMex
             {
                 return false;
             }
-            return Regex.IsMatch(correo.Trim(), @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
+            return Regex.IsMatch(correo.Trim(), @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$");
         }
 
         /// <summary>

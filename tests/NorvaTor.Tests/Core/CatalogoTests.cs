@@ -19,6 +19,7 @@ namespace NorvaTor.Tests.Core
         [InlineData("1000102", "1000102")]
         [InlineData("102", "1000102")]
         [InlineData("rayas", "1000102")]
+        [InlineData("rayas azul", "1000102")]
         public async Task LuceneEncuentraLosProductosDeLaSubcategoriaDescargada(string criterio, string codigos)
         {
             await Dispositivo.Playeras();

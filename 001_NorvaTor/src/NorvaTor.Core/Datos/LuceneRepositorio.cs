@@ -595,6 +595,7 @@ namespace NorvaTor.Core.Datos
 					token.ThrowIfCancellationRequested();
 					criterio = criterio.Trim();
 					criterio = criterio.Replace("-", "");
+					var textoBusqueda = criterio;
 					criterio = criterio.Replace(" ", "");
 
 					int codigo;
@@ -634,7 +635,7 @@ namespace NorvaTor.Core.Datos
 						else
 						{
 							qp = new QueryParser(Version.LUCENE_30, "TextoProductos", analyzer);
-							consultaProductos = qp.Parse(criterio);
+							consultaProductos = qp.Parse(textoBusqueda);
 						}
 					}
 					token.ThrowIfCancellationRequested();

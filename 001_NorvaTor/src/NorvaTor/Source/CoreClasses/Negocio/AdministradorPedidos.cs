@@ -798,7 +798,7 @@ namespace NorvaTor.Core.Negocio
                                     }
                                     else
                                     {
-                                        pedido.NoDisponible.Add(producto);
+                                        pedido.NoDisponible.Add(itemCopiaFaltantes);
                                     }
                                     continue;
                                 }
@@ -956,7 +956,7 @@ namespace NorvaTor.Core.Negocio
                                     }
                                     else
                                     {
-                                        PedidoActual.NoDisponible.Add(producto);
+                                        PedidoActual.NoDisponible.Add(itemCopiaFaltantes);
                                     }
                                     continue;
                                 }

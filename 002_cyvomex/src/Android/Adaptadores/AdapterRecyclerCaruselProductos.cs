@@ -37,7 +37,7 @@ namespace CyvoMex
             string departamento = listProductos[position].Departamento.Trim();
             view.Image.SetScaleType(ImageView.ScaleType.CenterCrop);
             view.product = listProductos[position];
-            if (view.product.PrecioBasePorUdn.Trim() != view.product.PrecioConsumidorPorUdn.Trim()) {
+            if (view.product.PrecioBasePorUdn?.Trim() != view.product.PrecioConsumidorPorUdn?.Trim()) {
                 view.precioBase.Visibility = ViewStates.Visible;
                 view.precioBase.Text = UtileriasDeTexto.FormatoDePrecio(view.product.PrecioBasePorUdn ?? "0.0");
                 view.precio.Text = UtileriasDeTexto.FormatoDePrecio(view.product.PrecioConsumidorPorUdn ?? "0.0");

@@ -95,7 +95,7 @@ namespace CyvoMex
 
                 var tmpLanguage = CultureInfo.GetCultureInfo(nameLocale).NativeName;
                 tmpLanguage = UppercaseFirst(tmpLanguage);
-                localeByName.Add(tmpLanguage, nameLocale);
+                localeByName[tmpLanguage] = nameLocale;
 
                 if (AdministradorComun.Instance.CurrentLanguage.ToLower().Contains("es"))
                 {

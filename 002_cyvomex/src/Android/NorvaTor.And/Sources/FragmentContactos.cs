@@ -200,7 +200,7 @@ namespace CyvoMex
 						if (constraint == null) { return returnObj; }
 						if (_adapter.contactosOriginales != null && _adapter.contactosOriginales.Any())
 						{
-							buscarProducto.AddRange(_adapter.contactosOriginales.Where(Cliente => Cliente.Nombre.ToUpper().Contains(constraint.ToString().ToUpper())));
+							buscarProducto.AddRange(_adapter.contactosOriginales.Where(Cliente => Cliente.Nombre.ToUpper().Contains(constraint.ToString().ToUpper()) && (!_adapter.selectAddress || Cliente.EnvioaDomicilio)));
 						}
 
 						returnObj.Values = FromArray(buscarProducto.Select(r => r.ToJavaObject()).ToArray());
@@ -410,7 +410,7 @@ namespace CyvoMex
 						{
 							vistaVacia.Visibility = ViewStates.Visible;
 						}
-					});
+					}, TaskScheduler.FromCurrentSynchronizationContext());
 
 				}
 				else

@@ -384,8 +384,11 @@ namespace CyvoMex
 
                     
                     //Asigna a similares
-                    productoSeleccionado.UltimoSeleccionado = bandera;
-                    productoSeleccionado.Seleccionado = bandera;
+                    if (productoSeleccionado != null)
+                    {
+                        productoSeleccionado.UltimoSeleccionado = bandera;
+                        productoSeleccionado.Seleccionado = bandera;
+                    }
 
                     AndroidX.Fragment.App.FragmentManager adminFragment = ZalvazoApp.ActividadActual.SupportFragmentManager;
                     AndroidX.Fragment.App.FragmentTransaction transaction = adminFragment.BeginTransaction();

@@ -234,6 +234,8 @@ namespace CyvoMex
                             string mensaje1 = catalogoActivity.GetString(Resource.String.ventanaConexionSinInternetText);
                             string mensaje2 = catalogoActivity.GetString(Resource.String.ventanaCancelarPedido_CerrarVentana);
                             catalogoActivity.MostrarDialogoSoloAceptar(mensaje1, mensaje2);
+                            catalogoActivity.SetProgressVisibility(ViewStates.Gone);
+                            return;
                         }
 
                         ((CatalogoActivity)ZalvazoApp.ActividadActual).SetProgressVisibility(ViewStates.Gone);

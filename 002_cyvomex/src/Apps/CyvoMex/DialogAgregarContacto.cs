@@ -227,7 +227,7 @@ namespace CyvoMex
                     {
                         await ObtenerEstados(); await BuscarPorCP(txtCodigoPostalCliente.Text);
                         var colonia = Colonias.Where(c => c.Nombre == contacto.Direccion.Colonia).FirstOrDefault();
-                        autoCompleteTextColoniaCliente.SetText(colonia.Nombre, false);
+                        autoCompleteTextColoniaCliente.SetText(colonia?.Nombre ?? contacto.Direccion.Colonia, false);
                         txtCalle.Text = contacto.Direccion.Calle;
                         txtNoExterior.Text = contacto.Direccion.Numero;
                         txtNoInterior.Text = contacto.Direccion.NumeroInterior;
@@ -772,8 +772,8 @@ namespace CyvoMex
                             Calle = txtCalle.Text,
                             Ciudad = Ciudad.Nombre,
                             ClaveCiudad = Ciudad.Id,
-                            ClaveColonia = Colonia.Id,
-                            Colonia = Colonia.Nombre,
+                            ClaveColonia = Colonia?.Id ?? 0,
+                            Colonia = Colonia?.Nombre ?? autoCompleteTextColoniaCliente.Text,
                             ClaveEstado = Estado.Id,
                             ClavePais = AdministradorComun.Instance.PaisActualNumerico,
                             CodigoPostal = txtCodigoPostalCliente.Text,
@@ -877,8 +877,8 @@ namespace CyvoMex
                             Calle = txtCalle.Text,
                             Ciudad = Ciudad.Nombre,
                             ClaveCiudad = Ciudad.Id,
-                            ClaveColonia = Colonia.Id,
-                            Colonia = Colonia.Nombre,
+                            ClaveColonia = Colonia?.Id ?? 0,
+                            Colonia = Colonia?.Nombre ?? autoCompleteTextColoniaCliente.Text,
                             ClaveEstado = Estado.Id,
                             ClavePais = AdministradorComun.Instance.PaisActualNumerico,
                             CodigoPostal = txtCodigoPostalCliente.Text,
@@ -896,7 +896,7 @@ namespace CyvoMex
 
                     if (respuesta != null)
                     {
-                        SaveImage(contacto.ClaveContacto, _path);
+                        if (_path != null) SaveImage(contacto.ClaveContacto, _path);
 
                         var result = await AdministradorContactos.Instance.ConsultarContactosPorEstrella();
 

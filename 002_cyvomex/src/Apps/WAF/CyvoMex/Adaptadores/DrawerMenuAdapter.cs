@@ -761,7 +761,10 @@ namespace CyvoMex
 
         ClaveClientePorUDNDto _currentUDN;
 
-        public DialogSelectUDN() { }
+        public DialogSelectUDN()
+        {
+            listaUdnCliente = new List<ClaveClientePorUDNDto>();
+        }
       
         public DialogSelectUDN(List<ClaveClientePorUDNDto> udns)
         {

@@ -195,6 +195,7 @@ namespace CyvoMex
         public override void OnDestroyView()
         {
             base.OnDestroyView();
+            adminitradorPedidos.SeleccionarPaqueteria -= ObtenerPaqueteriaSeleccionada;
             adminitradorPedidos.EsPagarDespues = false;
         }
 
@@ -410,6 +411,7 @@ namespace CyvoMex
                 catalogoActivity.SetProgressVisibility(ViewStates.Visible);
                 var sucursalResultado = await adminitradorPedidos.ConsultarSucursalesPickUp(AdministradorComun.Instance.PaisActualNumerico, ciudadaId);
                 Sucursales.Clear();
+                adapter.NotifyDataSetChanged();
                 if (sucursalResultado != null && sucursalResultado.Sucursales.Count > 0)
                 {
                     Sucursales = sucursalResultado.Sucursales;

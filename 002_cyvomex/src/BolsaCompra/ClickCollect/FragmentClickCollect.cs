@@ -24,15 +24,32 @@ namespace CyvoMex.BolsaCompra.ClickCollect
         public static string TAG = "FragmentClickCollect";
         public static bool Activo { get; set; }
 
+        public FragmentClickCollect()
+        {
+        }
+
         public FragmentClickCollect(DialogConfirmarPedido.ClickAndCollectDto datos, string url)
         {
             this.datos = datos;
             this.url = url;
+            Bundle args = new Bundle();
+            args.PutString("datos", JsonConvert.SerializeObject(datos));
+            args.PutString("url", url);
+            Arguments = args;
         }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (datos == null && Arguments != null)
+            {
+                string datosJson = Arguments.GetString("datos");
+                if (datosJson != null)
+                {
+                    datos = JsonConvert.DeserializeObject<DialogConfirmarPedido.ClickAndCollectDto>(datosJson);
+                }
+                url = Arguments.GetString("url");
+            }
             HasOptionsMenu = true;
         }
 

@@ -138,6 +138,11 @@ namespace CyvoMex.BolsaCompra.Pedido.Dialogos
             }
 
             var colonia = colonias[posicionColonia];
+            if (colonia.CodigoPostal != edtCodigoPostal.Text?.Trim())
+            {
+                edtCodigoPostal.SetError(Resources.GetString(Resource.String.direccion_error), null);
+                return;
+            }
             var direccion = new DireccionDto
             {
                 ClavePais = AdministradorComun.Instance.PaisActualNumerico,

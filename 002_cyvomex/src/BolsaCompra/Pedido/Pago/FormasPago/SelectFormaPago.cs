@@ -52,6 +52,10 @@ namespace CyvoMex
         private Context context;
         private TextView lblMonto;
 
+        public SelectFormaPago()
+        {
+        }
+
         public SelectFormaPago(Context context)
         {
             this.context = context;
@@ -319,7 +323,7 @@ namespace CyvoMex
             };
 
             mRecyclerView = rootView.FindViewById<RecyclerView>(Resource.Id.rvFormasPago);
-            mLayoutManager = new LinearLayoutManager(context);
+            mLayoutManager = new LinearLayoutManager(context ?? Activity);
             mRecyclerView.SetLayoutManager(mLayoutManager);
             mRecyclerView.SetAdapter(formasPagoAdapter);
 

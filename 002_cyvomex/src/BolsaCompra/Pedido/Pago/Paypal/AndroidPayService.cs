@@ -47,7 +47,7 @@ namespace CyvoMex.BolsaCompra.Pedido.Pago.Paypal
                 FragmentTransaction ft = ZalvazoApp.ActividadActual.SupportFragmentManager.BeginTransaction();
                 ft.SetCustomAnimations(Resource.Animation.anim_slide_in, Resource.Animation.anim_slide_out, Resource.Animation.anim_slide_in_pop, Resource.Animation.anim_slide_out_pop);
                 ft.AddToBackStack(null);
-                FragmentConfirmarPago fragmentConfirmarPago = new FragmentConfirmarPago(string.Empty, response.MensajeProceso, FormaPagoOrden.Paypal, string.Empty);
+                FragmentConfirmarPago fragmentConfirmarPago = new FragmentConfirmarPago(string.Empty, response.MensajeProceso, FormaPagoOrden.Paypal, AdministradorPedidos.UltimoMensajeError);
                 ft.Replace(Resource.Id.container, fragmentConfirmarPago);
                 ft.Commit();
             }

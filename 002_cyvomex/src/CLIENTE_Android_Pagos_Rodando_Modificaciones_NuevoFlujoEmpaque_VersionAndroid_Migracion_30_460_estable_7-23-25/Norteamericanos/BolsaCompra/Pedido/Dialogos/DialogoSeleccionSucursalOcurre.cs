@@ -246,6 +246,7 @@ namespace CyvoMex.BolsaCompra.Pedido.Dialogos
                 NorvaTor.Core.BL.Pedidos.Dto.ConsultarSucursalesOcurreRespuestaDto Respuesta = await administradorPedidos.ConsultarSucursalesOcurre(direccionRequest);
 
                 Sucursales.Clear();
+                adapter.NotifyDataSetChanged();
                 if (Respuesta != null)
                 {
                     if (Respuesta.Sucursales?.Count > 0)
@@ -350,6 +351,7 @@ namespace CyvoMex.BolsaCompra.Pedido.Dialogos
             }
             catch(Exception ex)
             {
+                ((Actividad ?? ZalvazoApp.ActividadActual) as CatalogoActivity)?.SetProgressVisibility(ViewStates.Gone);
                 System.Console.WriteLine("Error en DialogoSeleccionOcurre -> CambiarDireccion" + ex.Message);
             }
             return true;

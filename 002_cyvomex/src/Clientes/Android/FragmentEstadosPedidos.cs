@@ -210,7 +210,7 @@ namespace CyvoMex
             pedidos = AdministradorPedidos.Instance;
             tiempoTranscurrido = ((CatalogoActivity)ZalvazoApp.ActividadActual).FuncionesGenerales.TiempoTranscurrido;
             if(tiempoTranscurrido > 0) {
-                pedidos.ContadorTiempo = pedidos.ContadorTiempo - tiempoTranscurrido;
+                pedidos.ContadorTiempo = Math.Max(1, pedidos.ContadorTiempo - tiempoTranscurrido);
             }
             ((CatalogoActivity)ZalvazoApp.ActividadActual).FuncionesGenerales.TiempoTranscurrido = 0;
             ((BaseDrawerActivity)Activity).SetActionBarTitle(Resources.GetString(Resource.String.actividad_productos_reservados));

@@ -50,6 +50,13 @@ namespace CyvoMex
             {
                 return false;
             }
+            finally
+            {
+                if ((int)global::Android.OS.Build.VERSION.SdkInt >= 11)
+                {
+                    e.SetLocation(e.GetY(), e.GetX());
+                }
+            }
         }
 
         public override bool OnTouchEvent(MotionEvent e)

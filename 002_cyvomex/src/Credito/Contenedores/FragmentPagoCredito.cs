@@ -44,12 +44,19 @@ namespace CyvoMex.BolsaCompra.Pedido.Pago.Credito.Contenedores
             administradorPedido = AdministradorPedidos.Instance;
             administradorUsuarios = AdministradorUsuarios.Instance;
             this.montoAPagar = monto;
+            Arguments = new Bundle();
+            Arguments.PutString("montoAPagar", monto);
         }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             HasOptionsMenu = true;
+            administradorPago = AdministradorPagoCredito.Instance;
+            administradorPedido = AdministradorPedidos.Instance;
+            administradorUsuarios = AdministradorUsuarios.Instance;
+            if (montoAPagar == null)
+                montoAPagar = Arguments?.GetString("montoAPagar");
 
         }
 
@@ -130,7 +137,7 @@ namespace CyvoMex.BolsaCompra.Pedido.Pago.Credito.Contenedores
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
-                string mensaje = Activity.GetString(Resource.String.mensaje_verificar_seguimientos);
+                string mensaje = ZalvazoApp.ActividadActual.GetString(Resource.String.mensaje_verificar_seguimientos);
 
                 EventHandler<Android.Content.DialogClickEventArgs> mensajeAceptar =
                 (senderElim, eElim) =>

@@ -726,7 +726,7 @@ namespace CyvoMex
 
             foreach (var sub in item.Items)
             {
-                if (item.Visible)
+                if (sub.Visible)
                 {
                     items.Add(sub);
                 }

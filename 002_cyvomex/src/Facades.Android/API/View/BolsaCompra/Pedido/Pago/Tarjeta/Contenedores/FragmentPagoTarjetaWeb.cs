@@ -29,16 +29,30 @@ namespace CyvoMex.BolsaCompra.Pedido.Pago.Tarjeta.Contenedores
         public String rutaPago { get; set; }
         public WebView webView { get; set; }
 
+        public FragmentPagoTarjetaWeb()
+        {
+        }
+
         public FragmentPagoTarjetaWeb(TipoPago formaPago, string rutaPago)
         {
             FragmentPagoTarjetaWeb.FormaPago = formaPago;
             this.rutaPago = rutaPago;
+            Bundle args = new Bundle();
+            args.PutInt("formaPago", (int)formaPago);
+            args.PutString("rutaPago", rutaPago);
+            Arguments = args;
         }
 
         private CustomWebClient webClient;
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+
+            if (Arguments != null)
+            {
+                FragmentPagoTarjetaWeb.FormaPago = (TipoPago)Arguments.GetInt("formaPago");
+                this.rutaPago = Arguments.GetString("rutaPago");
+            }
 
             HasOptionsMenu = true;
         }
@@ -108,7 +122,7 @@ namespace CyvoMex.BolsaCompra.Pedido.Pago.Tarjeta.Contenedores
 
                          msi_producto = documentos.Mensualidades.Where(y => y.UnidadDeNegocio == usuarioActual.UdnCliente).ToList();
 
-                         foreach (var documento in msi_producto)
+                         foreach (var documento in msi_producto.GroupBy(z => z.ClaveBanco).Select(g => g.First()))
                          {
                              var numeroProductosEnLaLista = msi_producto.Where(z => z.ClaveBanco == documento.ClaveBanco).ToList();
 

@@ -51,7 +51,7 @@ namespace CyvoMex
 
                     if((int)Android.OS.Build.VERSION.SdkInt >= 30)
                     {
-                        var bytes = DescargarImagen(urlDescargaImagen);
+                        var bytes = await Task.Run(() => DescargarImagen(urlDescargaImagen));
                         if(bytes == null || bytes.Length == 0)
                         {
                             return;

@@ -423,7 +423,7 @@ namespace CyvoMex
                 return;
             }
 
-            if (_current_size != 0)
+            if (tallaSeleccionada != null && _current_size != 0)
             {
                 (ZalvazoApp.ActividadActual as CatalogoActivity).SetProgressVisibility(ViewStates.Visible);
                 var productos = AdministradorBolsa.Instance.ProductosBolsa;

@@ -49,6 +49,7 @@ namespace CyvoMex
 
         private int previous_count = -1;
         private int positionList = -1;
+        private bool _vistasIniciadas;
         public static string TAG = "DialogAgregarBolsa";
 
         private static IParcelable mListViewScrollPos = null;
@@ -113,6 +114,7 @@ namespace CyvoMex
             }
 
             _titulo_bolsa_dialog.Text = str;
+            _vistasIniciadas = false;
             InitViews();
 
             StyleButtons();
@@ -331,21 +333,28 @@ namespace CyvoMex
             
             _seek.Adapter = new TallasAdapter(actividad, tallasLista);
 
-            _seek.ItemSelected += (sender, e) => 
+            if (!_vistasIniciadas)
             {
-                tallaSeleccionada = tallasLista[e.Position];
-                _current_size = tallaSeleccionada.claveTalla;
-            };
+                _seek.ItemSelected += (sender, e) => 
+                {
+                    tallaSeleccionada = ((TallasAdapter)_seek.Adapter)[e.Position];
+                    _current_size = tallaSeleccionada.claveTalla;
+                };
+            }
 
             //la posicion 0 del adapter de tallas corresponde al ¿cuàl? que se va a mostrar
             _seek.SetSelection(0);
 
             _countLabel = rootView.FindViewById<TextView>(Resource.Id.count_label);
-            CambiarCantidad(1);
-            var but_menos = rootView.FindViewById<Button>(Resource.Id.but_menos);
-            but_menos.Click += (sender, e) => { CambiarCantidad(-1); };
-            var but_mas = rootView.FindViewById<Button>(Resource.Id.but_mas);
-            but_mas.Click += (sender, e) => { CambiarCantidad(1); };
+            if (!_vistasIniciadas)
+            {
+                _vistasIniciadas = true;
+                CambiarCantidad(1);
+                var but_menos = rootView.FindViewById<Button>(Resource.Id.but_menos);
+                but_menos.Click += (sender, e) => { CambiarCantidad(-1); };
+                var but_mas = rootView.FindViewById<Button>(Resource.Id.but_mas);
+                but_mas.Click += (sender, e) => { CambiarCantidad(1); };
+            }
         }
 
         /// <summary>
@@ -424,7 +433,7 @@ namespace CyvoMex
         /// </summary>
         private async Task GuardarEnBolsa()
         {
-            if (!_current_size.Equals(0d))
+            if (tallaSeleccionada != null && !_current_size.Equals(0d))
             {
                 if (_count > 0)
                 {

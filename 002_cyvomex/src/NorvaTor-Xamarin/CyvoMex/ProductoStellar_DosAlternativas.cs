@@ -68,6 +68,11 @@ namespace CyvoMex
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
+            if (regalosPromo == null)
+            {
+                DismissAllowingStateLoss();
+                return null;
+            }
             Dialog.Window.RequestFeature(WindowFeatures.NoTitle);
             Dialog.Window.SetBackgroundDrawable(new ColorDrawable());
             Dialog.SetCanceledOnTouchOutside(true);

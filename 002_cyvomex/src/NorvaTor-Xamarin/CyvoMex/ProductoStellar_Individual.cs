@@ -36,7 +36,7 @@ namespace CyvoMex
 
         #endregion
 
-        public ProductoStellar_Individual() { }
+        public ProductoStellar_Individual() { administradorPedidos = AdministradorPedidos.Instance; }
         public ProductoStellar_Individual(RegalosPorPromocionDto regalosPromo)
         {
             this.regalosPromo = regalosPromo;
@@ -55,6 +55,11 @@ namespace CyvoMex
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
+            if (regalosPromo == null)
+            {
+                DismissAllowingStateLoss();
+                return null;
+            }
             Dialog.Window.RequestFeature(WindowFeatures.NoTitle);
             Dialog.Window.SetBackgroundDrawable(new ColorDrawable());
             Dialog.SetCanceledOnTouchOutside(true);

@@ -359,7 +359,7 @@ namespace CyvoMex
                     AlertDialog.Builder builder = new AlertDialog.Builder(Activity);
                     AlertDialog dialog = builder.Create();
                     dialog.RequestWindowFeature(1);
-                    dialog.SetCancelable(false);
+                    builder.SetCancelable(false);
 
                     builder.SetIcon(17301569);
                     builder.SetMessage(Resources.GetString(Resource.String.mensaje_actualizacion_informacion_solicitada));
@@ -468,11 +468,19 @@ namespace CyvoMex
                     activity.StartActivity(intent);
                 };
 
-                using (var client = new System.Net.Http.HttpClient())
+                try
                 {
-                    var bytes = await client.GetByteArrayAsync(img);
-                    var bitmap = BitmapFactory.DecodeByteArray(bytes, 0, bytes.Length);
-                    imageView1.SetImageBitmap(bitmap);
+                    using (var client = new System.Net.Http.HttpClient())
+                    {
+                        var bytes = await client.GetByteArrayAsync(img);
+                        var bitmap = BitmapFactory.DecodeByteArray(bytes, 0, bytes.Length);
+                        imageView1.SetImageBitmap(bitmap);
+                    }
+                }
+                catch (System.Exception ex)
+                {
+                    System.Console.WriteLine("Error en MainBannersFragment -> MostrarImagenPromocional: " + ex.Message);
+                    return;
                 }
 
                 // TextView superpuesto con texto largo
@@ -520,11 +528,19 @@ namespace CyvoMex
                     };
 
                     
-                    using (var client = new System.Net.Http.HttpClient())
+                    try
                     {
-                        var bytes = await client.GetByteArrayAsync(urlImagen);
-                        var bitmap = BitmapFactory.DecodeByteArray(bytes, 0, bytes.Length);
-                        imageView.SetImageBitmap(bitmap);
+                        using (var client = new System.Net.Http.HttpClient())
+                        {
+                            var bytes = await client.GetByteArrayAsync(urlImagen);
+                            var bitmap = BitmapFactory.DecodeByteArray(bytes, 0, bytes.Length);
+                            imageView.SetImageBitmap(bitmap);
+                        }
+                    }
+                    catch (System.Exception ex)
+                    {
+                        System.Console.WriteLine("Error en MainBannersFragment -> MostrarImagenPromocional: " + ex.Message);
+                        return;
                     }
 
                     // Calculamos el tamaño centrado a lo alto

@@ -357,7 +357,16 @@ namespace CyvoMex.Sucursales.Utilerias
                                      .AddApi(LocationServices.API)
                                      .Build();
 
-                            Locacion ultimaLocacion = LocationServices.FusedLocationApi.GetLastLocation(apiClient);
+                            Locacion ultimaLocacion = null;
+                            try
+                            {
+                                ultimaLocacion = LocationServices.FusedLocationApi.GetLastLocation(apiClient);
+                            }
+                            catch
+                            {
+                            }
+                            if (ultimaLocacion == null)
+                                return;
                             Latitude = ultimaLocacion.Latitude;
                             Longitude = ultimaLocacion.Longitude;
                         }
@@ -418,7 +427,16 @@ namespace CyvoMex.Sucursales.Utilerias
                                      .AddApi(LocationServices.API)
                                      .Build();
 
-                            Locacion ultimaLocacion = LocationServices.FusedLocationApi.GetLastLocation(apiClient);
+                            Locacion ultimaLocacion = null;
+                            try
+                            {
+                                ultimaLocacion = LocationServices.FusedLocationApi.GetLastLocation(apiClient);
+                            }
+                            catch
+                            {
+                            }
+                            if (ultimaLocacion == null)
+                                return;
                             Latitude = ultimaLocacion.Latitude;
                             Longitude = ultimaLocacion.Longitude;
                         }

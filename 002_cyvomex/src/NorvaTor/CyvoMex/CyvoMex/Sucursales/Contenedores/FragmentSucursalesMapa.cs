@@ -39,6 +39,7 @@ namespace CyvoMex.Sucursales.Contenedores
 		ChecarPermisos verificadorPermiso;
 
 		bool locShown = false;
+		GoogleMap mapaUbicado;
 
 		string latidudSucursalCliente;
 		string longitudSucursalCliente;
@@ -170,6 +171,8 @@ namespace CyvoMex.Sucursales.Contenedores
 
 						mapa.MyLocationChange += (sender, e) =>
 						{
+							if (mapaUbicado == googleMap)
+								return;
 							if (e.Location == null)
 							{
 								if (GoogleApiAvailability.Instance.IsGooglePlayServicesAvailable(Activity) == ConnectionResult.Success)
@@ -177,7 +180,16 @@ namespace CyvoMex.Sucursales.Contenedores
 									var googleApiCLient = new GoogleApiClient.Builder(Activity)
 										.AddApi(LocationServices.API)
 										.Build();
-									var locationTemp = LocationServices.FusedLocationApi.GetLastLocation(googleApiCLient);
+									Android.Locations.Location locationTemp = null;
+									try
+									{
+										locationTemp = LocationServices.FusedLocationApi.GetLastLocation(googleApiCLient);
+									}
+									catch (Exception)
+									{
+									}
+									if (locationTemp == null)
+										return;
 									Latitud = locationTemp.Latitude;
 									Longitud = locationTemp.Longitude;
 								}
@@ -192,6 +204,7 @@ namespace CyvoMex.Sucursales.Contenedores
 							myLocation = new LatLng(Latitud, Longitud);
 							//Animacion de camara.							
 							mapa.MoveCamera(CameraUpdateFactory.NewLatLngZoom(myLocation, 12));
+							mapaUbicado = googleMap;
 						};
 					}
 					else

@@ -30,14 +30,23 @@ namespace CyvoMex.Promociones.Contenedor
         public TextView txtImporteVentas;
         DocumentoPromociones promo;
 
+        public FragmentListadoVentas()
+        {
+        }
+
         public FragmentListadoVentas(ContactoDto Contacto)
         {
             this.Contacto = Contacto;
+            Bundle args = new Bundle();
+            args.PutString("contacto", JsonConvert.SerializeObject(Contacto));
+            Arguments = args;
         }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (Contacto == null && Arguments != null && Arguments.GetString("contacto") != null)
+                Contacto = JsonConvert.DeserializeObject<ContactoDto>(Arguments.GetString("contacto"));
             HasOptionsMenu = true;
         }
 

@@ -134,34 +134,34 @@ namespace CyvoMex
 
 												if (productosDetalle?.Count > 0)
 												{
-													if (administrador.ListaMostrar == TipoListaMostrar.Grid_Grande)
+													if (administrador.ListaMostrar == TipoListaMostrar.Grid_Grande && adapterGridGrande != null)
 													{
-														adapterGridGrande.Productos.AddRange(productosDetalle);
 														((Android.App.Activity)ZalvazoApp.ActividadActual).RunOnUiThread(() =>
 														{
+															adapterGridGrande.Productos.AddRange(productosDetalle);
 															adapterGridGrande.RecargarRecycler(adapterGridGrande.Productos.Count - 1);
 															esperarCargarProductos = true;
 															contadorItemTotales = adapterGridGrande.ItemCount;
 														});
 
 													}
-													else if (administrador.ListaMostrar == TipoListaMostrar.Grid_Chico)
+													else if (administrador.ListaMostrar == TipoListaMostrar.Grid_Chico && adapterGridChico != null)
 													{
-														adapterGridChico.Productos.AddRange(productosDetalle);
 														((Android.App.Activity)ZalvazoApp.ActividadActual).RunOnUiThread(() =>
 														{
+															adapterGridChico.Productos.AddRange(productosDetalle);
 															adapterGridChico.RecargarRecycler(adapterGridChico.Productos.Count - 1);
 															esperarCargarProductos = true;
 															contadorItemTotales = adapterGridChico.ItemCount;
 														});
 
 													}
-													else if (administrador.ListaMostrar == TipoListaMostrar.Lista)
+													else if (administrador.ListaMostrar == TipoListaMostrar.Lista && adapterLista != null)
 													{
 														
-														adapterLista.Productos.AddRange(productosDetalle);
 														((Android.App.Activity)ZalvazoApp.ActividadActual).RunOnUiThread(() =>
 														{
+															adapterLista.Productos.AddRange(productosDetalle);
 															
 															adapterLista.RecargarRecycler(adapterLista.Productos.Count - 1);
 															esperarCargarProductos = true;

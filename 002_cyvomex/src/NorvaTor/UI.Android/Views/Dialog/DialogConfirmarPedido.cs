@@ -175,6 +175,7 @@ namespace CyvoMex
                                 {
                                     if (folio.DescripcionEstatus.Equals("RESERVADA") || folio.DescripcionEstatus.Equals("EN CAMINO"))
                                     {
+                                        ListaProductos = new List<Producto>();
                                         if (status == true)
                                         {
                                             var listaConfirmados = AdministradorConsultaPedidos.Instance.ListaEstatusPedidos;
@@ -241,7 +242,7 @@ namespace CyvoMex
                                 {
                                     DocumentoMensualidades listaDocumentos = x.Result;
                                     List<MensualidadBancoDto> listaBancosUDNCliente = listaDocumentos.Mensualidades.Where(y => y.UnidadDeNegocio == usuarioActual.UdnCliente).ToList();
-                                    foreach (MensualidadBancoDto documento in listaBancosUDNCliente)
+                                    foreach (MensualidadBancoDto documento in listaBancosUDNCliente.GroupBy(b => b.ClaveBanco).Select(g => g.First()))
                                     {
                                         List<MensualidadBancoDto> listaMeses = listaBancosUDNCliente.Where(z => z.ClaveBanco == documento.ClaveBanco).ToList();
                                         listaMSI.Add(new MensualidadBancoDto

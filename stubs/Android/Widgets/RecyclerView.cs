@@ -197,6 +197,7 @@ namespace AndroidX.RecyclerView.Widget
         }
 
         public void AddOnScrollListener(OnScrollListener listener) { if (listener != null) scrollListeners.Add(listener); }
+        public void ClearOnScrollListeners() => scrollListeners.Clear();
         public void AddItemDecoration(ItemDecoration decor) { decorations.Add(decor); }
         public void RemoveItemDecoration(ItemDecoration decor) { decorations.Remove(decor); }
 

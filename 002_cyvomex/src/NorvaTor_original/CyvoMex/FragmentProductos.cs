@@ -475,6 +475,7 @@ namespace CyvoMex
                     if (administrador.EsBusquedaPrincipal || administrador.EsBusquedaSecundaria)
                     {
                         EscuchaScrollRecyclerBusqueda escuchaRecyclerBusqueda = new EscuchaScrollRecyclerBusqueda(_gridBigAdapter);
+                        _gridView_detailed.ClearOnScrollListeners();
                         _gridView_detailed.AddOnScrollListener(escuchaRecyclerBusqueda);
                     }
                     _gridView_detailed.SetAdapter(_gridBigAdapter);
@@ -508,6 +509,7 @@ namespace CyvoMex
                     if (administrador.EsBusquedaPrincipal || administrador.EsBusquedaSecundaria)
                     {
                         EscuchaScrollRecyclerBusqueda escuchaRecyclerBusqueda = new EscuchaScrollRecyclerBusqueda(_gridSmallAdapter);
+                        _gridView_small.ClearOnScrollListeners();
                         _gridView_small.AddOnScrollListener(escuchaRecyclerBusqueda);
                     }
                     _gridView_small.SetAdapter(_gridSmallAdapter);
@@ -542,6 +544,7 @@ namespace CyvoMex
                     if (administrador.EsBusquedaPrincipal || administrador.EsBusquedaSecundaria)
                     {
                         EscuchaScrollRecyclerBusqueda escuchaRecyclerBusqueda = new EscuchaScrollRecyclerBusqueda(_adapterLista);
+                        _listView.ClearOnScrollListeners();
                         _listView.AddOnScrollListener(escuchaRecyclerBusqueda);
                     }
                     _listView.SetAdapter(_adapterLista);
@@ -978,7 +981,7 @@ namespace CyvoMex
                 {
                     ((Activity ?? ZalvazoApp.ActividadActual) as CatalogoActivity).SetProgressVisibility(ViewStates.Visible);
                     var item = (Producto)handler.Instance;
-                    this.ClickProducto(item);
+                    this.ClickProducto(item, null, (int)v.Tag);
                 }
             }
             catch (Exception ex)
@@ -1064,7 +1067,7 @@ namespace CyvoMex
                 {
                     ((Activity ?? ZalvazoApp.ActividadActual) as CatalogoActivity).SetProgressVisibility(ViewStates.Visible);
                     var item = (Producto)handler.Instance;
-                    this.ClickProducto(item);
+                    this.ClickProducto(item, null, (int)view.Tag);
                 }
             }
             catch (Exception ex)

@@ -49,6 +49,7 @@ namespace CyvoMex
         List<MetodoEntrega> listaPreferenciasEnvio;
         List<ClaveClientePorUDNDto> listaUdnCliente;
         AdapterMetodoEntrega _adapter;
+        Action desuscribirRecargarInformacionPedido;
 
         JsonSerializerSettings serializationSettings = new JsonSerializerSettings
         {
@@ -126,7 +127,7 @@ namespace CyvoMex
             btnAceptarTarjeta.Enabled = true;
             btnCancelarTarjeta.Enabled = true;
 
-            administradorPedidos.RecargarInformacionPedido += async () =>
+            async void RecargarInformacionPedidoLocal()
             {
                 ((Activity ?? ZalvazoApp.ActividadActual) as CatalogoActivity).SetProgressVisibility(ViewStates.Visible);
                 var tipoEntregaId = 0;
@@ -151,9 +152,12 @@ namespace CyvoMex
                     tipoEntregaId = 0;
                 }
 
-                var aux = listaPreferenciasEnvio.IndexOf(listaPreferenciasEnvio.Where(x => x.TipoEnvioId == tipoEntregaId.ToString()).First());
+                var aux = listaPreferenciasEnvio.FindIndex(x => x.TipoEnvioId == tipoEntregaId.ToString());
 
-                spnUdns.SetSelection(aux);
+                if (aux >= 0)
+                {
+                    spnUdns.SetSelection(aux);
+                }
 
                 btnAceptarTarjeta.Enabled = false;
                 btnCancelarTarjeta.Enabled = false;
@@ -171,7 +175,9 @@ namespace CyvoMex
                 {
                     ((Activity ?? ZalvazoApp.ActividadActual) as CatalogoActivity).SetProgressVisibility(ViewStates.Gone);
                 }
-            };
+            }
+            administradorPedidos.RecargarInformacionPedido += RecargarInformacionPedidoLocal;
+            desuscribirRecargarInformacionPedido = () => administradorPedidos.RecargarInformacionPedido -= RecargarInformacionPedidoLocal;
             administradorPedidos.habilitarBotones += HabilitarBotones;
 
             if (administradorUsuarios.UsuarioActual.PaisCliente == 2)
@@ -1061,8 +1067,14 @@ namespace CyvoMex
                             administradorUsuarios.UsuarioActual.UdnCliente = administradorComun.ObtenerValorDeParametros("ClaveCallCenterNacional");
 
                         }
-                        consultarPaqueteria = await administradorPedidos.ConsultarPaqueteriasMex(administradorPedidos.PagoActual.Total, administradorPedidos.PedidoActual.CantidadTotalParaPaqueteria, administradorPedidos.PagoActual.DireccionEnvio.DomicilioEntrega.CodigoPostal);
-                        administradorUsuarios.UsuarioActual.UdnCliente = auxUdn;
+                        try
+                        {
+                            consultarPaqueteria = await administradorPedidos.ConsultarPaqueteriasMex(administradorPedidos.PagoActual.Total, administradorPedidos.PedidoActual.CantidadTotalParaPaqueteria, administradorPedidos.PagoActual.DireccionEnvio.DomicilioEntrega.CodigoPostal);
+                        }
+                        finally
+                        {
+                            administradorUsuarios.UsuarioActual.UdnCliente = auxUdn;
+                        }
                         auxUdn = null;
                     }
                     else if (administradorUsuarios.EsCCI || administradorUsuarios.UsuarioActual.PaisCliente == 2)
@@ -1073,8 +1085,14 @@ namespace CyvoMex
                             administradorUsuarios.UsuarioActual.UdnCliente = administradorComun.ObtenerValorDeParametros("ClaveCallCenterInternacional");
 
                         }
-                        consultarPaqueteria = await administradorPedidos.ConsultarPaqueteriasUSA(administradorPedidos.PagoActual.DireccionEnvio.DomicilioEntrega.CodigoPostal, administradorPedidos.TotalNoTax);
-                        administradorUsuarios.UsuarioActual.UdnCliente = auxUdn;
+                        try
+                        {
+                            consultarPaqueteria = await administradorPedidos.ConsultarPaqueteriasUSA(administradorPedidos.PagoActual.DireccionEnvio.DomicilioEntrega.CodigoPostal, administradorPedidos.TotalNoTax);
+                        }
+                        finally
+                        {
+                            administradorUsuarios.UsuarioActual.UdnCliente = auxUdn;
+                        }
                         auxUdn = null;
                     }
 
@@ -1199,6 +1217,8 @@ namespace CyvoMex
         {
             base.OnDestroyView();
             administradorPedidos.RecargarInformacionPedido -= RecargarDireccion;
+            desuscribirRecargarInformacionPedido?.Invoke();
+            desuscribirRecargarInformacionPedido = null;
             administradorPedidos.SeleccionarPaqueteria -= ObtenerPaqueteriaSeleccionada;
             administradorPedidos.habilitarBotones -= HabilitarBotones;
             HabilitarBotones();

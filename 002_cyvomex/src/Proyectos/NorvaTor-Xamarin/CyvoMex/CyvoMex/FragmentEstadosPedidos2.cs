@@ -87,7 +87,7 @@ namespace CyvoMex
             HasOptionsMenu = true;
             ZalvazoApp.CambiarFragmentReservado = false;
 
-            if (inicioContador)
+            if (inicioContador && savedInstanceState == null)
             {
                 AdministradorPedidos.Instance.ContadorTiempo = 1200;
             }
@@ -98,6 +98,7 @@ namespace CyvoMex
             {
                 //Es recreado
                 pedidos = AdministradorPedidos.Instance;
+                pedidos.ContadorTiempo = savedInstanceState.GetInt("tiempo", pedidos.ContadorTiempo);
                 _productos = JsonConvert.DeserializeObject<List<ItemProductoPedido>>(savedInstanceState.GetString("productos"), this.serializationSettings);
                 reservadoSeleccionados = JsonConvert.DeserializeObject<List<ItemProductoPedido>>(savedInstanceState.GetString("reservados"), this.serializationSettings);
             }
@@ -134,7 +135,7 @@ namespace CyvoMex
                     {
                         pedidos.ContadorTiempo--;
 
-                        TimeSpan t = TimeSpan.FromSeconds(pedidos.ContadorTiempo);
+                        TimeSpan t = TimeSpan.FromSeconds(Math.Max(0, pedidos.ContadorTiempo));
                         string timeString = t.ToString("mm\\:ss");
 
                         int minutos = Int32.Parse(timeString.Split(':')[0]);
@@ -229,7 +230,7 @@ namespace CyvoMex
                              });
                          });
                 }
-                if (reservadoSeleccionadosEnBusqueda.Count == 0 && reservadoSeleccionados.Count == 0 && reservadoSeleccionadosNoDisp.Count == 0)
+                else if (reservadoSeleccionadosEnBusqueda.Count == 0 && reservadoSeleccionados.Count == 0 && reservadoSeleccionadosNoDisp.Count == 0)
                 {
                     Activity actividadActual = this.Activity ?? ZalvazoApp.ActividadActual;
                     CatalogoActivity cat = actividadActual as CatalogoActivity;
@@ -243,10 +244,12 @@ namespace CyvoMex
                         (ZalvazoApp.ActividadActual as CatalogoActivity).ClearBackStack();
                         (ZalvazoApp.ActividadActual as CatalogoActivity).SetProgressVisibility(ViewStates.Gone);
                     };
+                    cat.SetProgressVisibility(ViewStates.Gone);
+                    btnB.Enabled = true;
                     cat.MostrarDialogoGenerico(title, message, eventHandlerOk, null, null, cancel); ;
 
                 }
-                if (reservadoSeleccionadosEnBusqueda.Count > 0 || reservadoSeleccionados.Count > 0 || reservadoSeleccionadosNoDisp.Count > 0)
+                else if (reservadoSeleccionadosEnBusqueda.Count > 0 || reservadoSeleccionados.Count > 0 || reservadoSeleccionadosNoDisp.Count > 0)
                 {
                     IsConnected();
                 }
@@ -469,7 +472,7 @@ namespace CyvoMex
                     (ZalvazoApp.ActividadActual as CatalogoActivity).SetProgressVisibility(ViewStates.Gone);
                     btnB.Enabled = true;
                     btnB.SetBackgroundColor(Android.Graphics.Color.ParseColor("#FFFFFF"));
-                    textbotonCont.SetBackgroundColor(Android.Graphics.Color.ParseColor("#FFFFFF"));
+                    textbotonCont?.SetBackgroundColor(Android.Graphics.Color.ParseColor("#FFFFFF"));
                 }
             }
             else

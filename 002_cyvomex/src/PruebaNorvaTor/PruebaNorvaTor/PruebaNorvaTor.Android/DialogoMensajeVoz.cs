@@ -25,6 +25,7 @@ namespace CyvoMex
         private int TipoMensaje = 1;
         int minuto = 0;
         int segundo = 0;
+        int contadorId = 0;
 
         private Plugin.AudioRecorder.AudioRecorderService recorder;
         private Plugin.AudioRecorder.AudioPlayer player;
@@ -95,6 +96,7 @@ namespace CyvoMex
             cronos.Base = SystemClock.ElapsedRealtime();
             cronos.Format = activity.GetString(Resource.String.Chronometer_Format_Grabando);
 
+            new Java.IO.File(Android.OS.Environment.ExternalStorageDirectory.Path + "/AudioRecorder/VoiceMessage.wav").Delete();
             wavRecorder = new WavRecorder("VoiceMessage.wav");
             string textoMensaje = string.IsNullOrEmpty(NorvaTor.Core.Negocio.AdministradorComun.Instance.ObtenerValorDeParametros("LimiteTextoComentario")) ? "350" : NorvaTor.Core.Negocio.AdministradorComun.Instance.ObtenerValorDeParametros("LimiteTextoComentario");
 
@@ -110,6 +112,7 @@ namespace CyvoMex
             {
                 bandera = false;
                 
+                var accion = e.Event.Action;
                 var status = await new ChecarPermisos().VerificarPermiso(Plugin
                         .Permissions.Abstractions.Permission.Microphone, Plugin
                         .Permissions.Abstractions.Permission.Storage);
@@ -126,7 +129,7 @@ namespace CyvoMex
                         lblMatener.Visibility = ViewStates.Gone;
                     }
 
-                    switch (e.Event.Action)
+                    switch (accion)
                     {
                         //Inicia la grabación
                         case MotionEventActions.Down:
@@ -142,6 +145,7 @@ namespace CyvoMex
                             IniciarContadorAsync();
                             break;
                         case MotionEventActions.Up:
+                            contadorId++;
                             long a = SystemClock.ElapsedRealtime() - cronos.Base;
 
                             if (a <= 1000)
@@ -329,7 +333,9 @@ namespace CyvoMex
         public async Task IniciarContadorAsync() {
             string segundos = NorvaTor.Core.Negocio.AdministradorComun.Instance.ObtenerValorDeParametros("LimiteAudioComentario");
             int tiempo = int.Parse(segundos) * 1000;
+            int id = ++contadorId;
             await Task.Delay(tiempo);
+            if (id != contadorId) return;
 
             cronos.Format = null;
             cronos.Format = activity.GetString(Resource.String.Chronometer_Format_Reproduciendo);

@@ -22,7 +22,7 @@ using AndroidX.Annotations;
 
 namespace CyvoMex
 {
-    [Service(Exported = true)]
+    [Service(Exported = false)]
     [IntentFilter(new[] { "com.google.firebase.MESSAGING_EVENT" })]
     public class FirebaseService : FirebaseMessagingService
     {
@@ -97,7 +97,7 @@ namespace CyvoMex
                     intent.PutExtra(key, data[key]);
                 }
 
-                PendingIntent pendingIntent = PendingIntent.GetActivity(this, FirebaseService.NOTIFICATION_ID, intent, PendingIntentFlags.UpdateCurrent);
+                PendingIntent pendingIntent = PendingIntent.GetActivity(this, FirebaseService.NOTIFICATION_ID, intent, PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Immutable);
 
                 JObject? json = obtenerJson(data);
                 string header = !json.ContainsKey("header") ? "Zalvazo" : json.GetValue("header").ToString();
@@ -362,9 +362,17 @@ namespace CyvoMex
 
         public async void AbrirFragmentDeNotificacion(Android.Net.Uri uri)
         {
-            var _object = JObject.Parse(uri.ToString());
-            string pantalla = ((object)_object.GetValue("Pantalla"))?.ToString();
-            string valor = ((object)_object.GetValue("Valor"))?.ToString();
+            JObject? _object = null;
+            try
+            {
+                _object = JObject.Parse(uri.ToString());
+            }
+            catch (JsonException)
+            {
+                _object = null;
+            }
+            string pantalla = ((object)_object?.GetValue("Pantalla"))?.ToString();
+            string valor = ((object)_object?.GetValue("Valor"))?.ToString();
 
             if (pantalla != null)
             {

@@ -10,7 +10,7 @@ namespace Android.App
     public enum NotificationImportance { None = 0, Min = 1, Default = 3, Max = 5 }
 
     [Flags]
-    public enum PendingIntentFlags { NoCreate = 536870912, CancelCurrent = 268435456, UpdateCurrent = 134217728 }
+    public enum PendingIntentFlags { NoCreate = 536870912, CancelCurrent = 268435456, UpdateCurrent = 134217728, Immutable = 67108864 }
 
     public class Notification : Java.Lang.Object, IParcelable
     {

@@ -448,7 +448,10 @@ namespace CyvoMex
                 try
                 {
                     var fileStream = Context.ContentResolver.OpenInputStream(uri);
-                    dataSize = fileStream.Length;
+                    var memoryStream = new MemoryStream();
+                    fileStream.CopyTo(memoryStream);
+                    fileStream.Dispose();
+                    dataSize = memoryStream.Length;
                     MediaImplementation mi = new MediaImplementation();
 
                     await mi.ResizeAsync(uri.ToString(),

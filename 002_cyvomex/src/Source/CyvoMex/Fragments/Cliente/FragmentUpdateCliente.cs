@@ -73,7 +73,7 @@ namespace CyvoMex
             _nombre = rootView.FindViewById<EditText>(Resource.Id.edt_nombre);
             _tel = rootView.FindViewById<EditText>(Resource.Id.edt_telefono);
             _email = rootView.FindViewById<EditText>(Resource.Id.edt_email);
-            _tel.Text = ApplyPhoneMask(_contacto.Telefono);
+            _tel.Text = ApplyPhoneMask(_contacto?.Telefono ?? "");
             _tel.SetFilters(new IInputFilter[] { new InputFilterLengthFilter(15) });
 
 
@@ -238,11 +238,11 @@ namespace CyvoMex
             _email.Enabled = false;
             btn_container.Visibility = ViewStates.Gone;
             fragmentOperaciones = new FragmentOperacionesClientes(_contacto);
-            fragmentoDireccion = new FragmentDireccionCliente(_contacto.Direccion);
+            fragmentoDireccion = new FragmentDireccionCliente(_contacto?.Direccion ?? new DireccionDto());
 
             ViewPager viewPager = rootView.FindViewById<ViewPager>(Resource.Id.view_pager);
             viewPager.Adapter = new FragmentPagerAdapterClientes(
-                ChildFragmentManager, _contacto.Direccion,
+                ChildFragmentManager, _contacto?.Direccion,
                 _contacto, fragmentOperaciones,
                 fragmentoDireccion);
 
@@ -559,6 +559,8 @@ namespace CyvoMex
             Log.Verbose("task", "aguanta");
             await data.GetMediaFileExtraAsync(Activity).ContinueWith(t => handler.Post(() =>
             {
+                if (t.IsFaulted || t.IsCanceled || t.Result == null)
+                    return;
                 string path = t.Result.Path;
                 string pathFinal = ImagesUtilities.ScaleImage(path);
                 ShowImage(pathFinal);

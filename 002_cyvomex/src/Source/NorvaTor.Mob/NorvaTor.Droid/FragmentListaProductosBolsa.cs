@@ -428,7 +428,7 @@ namespace CyvoMex
                 foreach (var item in listaSeleccionados)
                 {
                     var productoBorrado = _adapter.Productos.IndexOf(item);
-                    bolsaCompras.ListaProductos.RemoveAt(productoBorrado);
+                    bolsaCompras.ListaProductos.Remove(item);
                     _adapter.Productos.RemoveAt(productoBorrado);
                     NorvaTor.Core.Negocio.AdministradorBolsa.Instance.EliminarProducto(item.ClaveProducto, item.ClaveTalla, (long)item.ClaveContacto);
                     _adapter.NotifyItemRemoved(productoBorrado);

@@ -552,6 +552,7 @@ namespace CyvoMex
             }
             finally
             {
+                AllowLoadData = true;
                 ((Activity ?? ZalvazoApp.ActividadActual) as CatalogoActivity).SetProgressVisibility(ViewStates.Gone);
             }
         }

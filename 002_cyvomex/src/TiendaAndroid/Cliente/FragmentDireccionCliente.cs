@@ -223,6 +223,7 @@ namespace CyvoMex
 
 		private void EdtClienteNumeroInterior_KeyPress(object sender, View.KeyEventArgs e)
 		{
+			e.Handled = false;
 			direccion.NumeroInterior = this.edtClienteNumeroInterior.Text;
 		}
 
@@ -409,6 +410,7 @@ namespace CyvoMex
 			}
 			finally
 			{
+				this.AllowLoadData = true;
 				((Activity ?? ZalvazoApp.ActividadActual) as CatalogoActivity).SetProgressVisibility(ViewStates.Gone);
 			}
 		}

@@ -176,18 +176,19 @@ namespace CyvoMex
         public async void buscar(string producto, string udn)
         {
             DtoRespuestaVerificador resultado = await  AdministradorVerificador.Instance.VerificadorPrecios(producto, udn);
+            if (!IsAdded) return;
 
             if(resultado != null && resultado.MensajeProceso == "Ok")
             {
                 string descuentoUsuario = AdministradorUsuarios.Instance.UsuarioActual.Datos.NivelDescuentoCliente.Replace("Nivel.", "0.").Replace("%","");
                 modelo.Text = resultado.Modelo.ToString();
                 alternativa.Text = resultado.Nombre;
-                talla.Text = resultado.Tallas.TallasProducto[0].DescripcionTalla + " a " + resultado.Tallas.TallasProducto[resultado.Tallas.TallasProducto.Count-1].DescripcionTalla;
+                talla.Text = resultado.Tallas.TallasProducto.Count > 0 ? resultado.Tallas.TallasProducto[0].DescripcionTalla + " a " + resultado.Tallas.TallasProducto[resultado.Tallas.TallasProducto.Count-1].DescripcionTalla : "";
                 clasificacion.Text = resultado.Clasificacion;
                 precioProducto.Text = "$" + resultado.PrecioBase.ToString();
                 descuentoProducto.Text = resultado.DescuentoEstrella.ToString() + "%";
                 porcentajeDescuento.Text = AdministradorUsuarios.Instance.UsuarioActual.Datos.NivelDescuentoCliente.Replace("Nivel.", "");
-                montoPorcentaje.Text = "$" + (resultado.PrecioEstrella * double.Parse(descuentoUsuario)).ToString();
+                montoPorcentaje.Text = "$" + (resultado.PrecioEstrella * double.Parse(descuentoUsuario, System.Globalization.CultureInfo.InvariantCulture)).ToString();
                 subtotal.Text = "$" + resultado.PrecioEstrella.ToString();
                 string montoDescuento = montoPorcentaje.Text.Replace("$","");
                 total.Text = "$" + (resultado.PrecioEstrella - double.Parse(montoDescuento)).ToString();
@@ -212,6 +213,8 @@ namespace CyvoMex
 
                 if (resultado.Vistas != null)
                 {
+                    try
+                    {
                     for (int i = 0; i < resultado.Vistas.Count; i++)
                     {
                         VistasDto vista = resultado.Vistas[i];
@@ -227,7 +230,7 @@ namespace CyvoMex
                         }
                     }
 
-                    if (imgProducto != null)
+                    if (imgProducto != null && resultado.Vistas.Count > 0)
                     {
                         string nombreImagen = "https://www.pedidos-catalogo.example/ImgProductos/" + resultado.Vistas[0].Vista.Replace("M_", "");
                         var httpClient = new System.Net.Http.HttpClient();
@@ -235,6 +238,11 @@ namespace CyvoMex
                         byte[] imageBytes = await httpClient.GetByteArrayAsync(nombreImagen);
                         Bitmap imagen = BitmapFactory.DecodeByteArray(imageBytes, 0, imageBytes.Length);
                         imgProducto.SetImageBitmap(imagen);
+                    }
+                    }
+                    catch (Exception)
+                    {
+                        imgProducto.SetImageResource(Resource.Drawable.no_image);
                     }
                 }
                 else

@@ -8,6 +8,7 @@ using NorvaTor.Core.Negocio;
 using CyvoMex.App;
 using CyvoMex.Recordatorios.Utilerias;
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 
 namespace CyvoMex.Promociones.Contenedor
@@ -116,7 +117,7 @@ namespace CyvoMex.Promociones.Contenedor
                 }
 
                 var fecha = "";
-                var aux = txtDateReminder.Text.Split('/');
+                var aux = DateTime.ParseExact(txtDateReminder.Text, "MMM dd, yyyy", CultureInfo.CurrentCulture).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture).Split('/');
                 for (int i = 0; i < aux.Length; i++)
                 {
                     fecha = (i < aux.Length - 1 ? "/" : "") + aux[i] + fecha;

@@ -630,7 +630,7 @@ namespace CyvoMex
 
 		public void NotifyDataSetChanged()
 		{
-			_adapter.NotifyDataSetChanged();
+			_adapter?.NotifyDataSetChanged();
 			InitListView();
 		}
 

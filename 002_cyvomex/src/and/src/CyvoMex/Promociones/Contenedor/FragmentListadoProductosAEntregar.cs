@@ -272,7 +272,7 @@ namespace CyvoMex.Promociones.Contenedor
 
         public new void NotifyDataSetChanged()
         {
-            _adapter.NotifyDataSetChanged();
+            _adapter?.NotifyDataSetChanged();
             InitListView();
         }
 

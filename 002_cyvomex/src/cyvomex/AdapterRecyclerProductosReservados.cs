@@ -287,6 +287,7 @@ namespace CyvoMex
             vh.fecha.Text = UtileriasDeTexto.FormatoFechaEstandar(producto.FechaEntrega);
             if (!string.IsNullOrEmpty(producto.MensajeProceso))
             {
+                vh.layoutMensajeServidor.Visibility = ViewStates.Visible;
                 vh.lblMensaje.Text = producto.MensajeProceso;
                 vh.lblMensajeCompleto.Text = "•" + producto.MensajeProceso;
             }

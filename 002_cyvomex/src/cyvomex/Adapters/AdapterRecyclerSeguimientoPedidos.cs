@@ -141,6 +141,11 @@ namespace CyvoMex
                         view.ImageAlert.Visibility = ViewStates.Visible;
                         view.Fecha.SetTextColor(Color.Red);
                     }
+                    else
+                    {
+                        view.ImageAlert.Visibility = ViewStates.Gone;
+                        view.Fecha.SetTextColor(view.FechaColorOriginal);
+                    }
                 }
                 else if (clave == 2)
                 {
@@ -248,6 +253,7 @@ namespace CyvoMex
         {
             public TextView Cabecera, Cantidad, Fecha, PrecioHeader;
             public ImageView ImageAlert;
+            public Android.Content.Res.ColorStateList FechaColorOriginal;
             public CheckBox CheckBoxCabecera;
             public View view;
             public RecyclerViewHolderHeader(View view,AdapterRecyclerSeguimientoPedidos adapter) : base(view)
@@ -257,6 +263,7 @@ namespace CyvoMex
                 Cabecera = view.FindViewById<TextView>(Resource.Id.itemProducto_cabecera);
                 Cantidad = view.FindViewById<TextView>(Resource.Id.tvCantidadTotalHeader);
                 Fecha = view.FindViewById<TextView>(Resource.Id.tv_FechaProxCompra);
+                FechaColorOriginal = Fecha.TextColors;
                 PrecioHeader = view.FindViewById<TextView>(Resource.Id.tvPrecioTotalEncabezado);
                 CheckBoxCabecera = view.FindViewById<CheckBox>(Resource.Id.itemProducto_check);
                 ImageAlert = view.FindViewById<ImageView>(Resource.Id.ImageAlert);

@@ -96,6 +96,8 @@ namespace Android.Widget
         public void SetTextSize(Android.Util.ComplexUnitType unit, float size) => TextSize = size;
         public Android.Graphics.Color CurrentTextColor { get; private set; }
         public void SetTextColor(Android.Graphics.Color color) => CurrentTextColor = color;
+        public Android.Content.Res.ColorStateList TextColors => new Android.Content.Res.ColorStateList(CurrentTextColor);
+        public void SetTextColor(Android.Content.Res.ColorStateList colors) => CurrentTextColor = colors.DefaultColor;
         public Android.Graphics.Typeface Typeface { get; set; }
         public void SetTypeface(Android.Graphics.Typeface tf, Android.Graphics.TypefaceStyle style) => Typeface = tf;
         public Android.Graphics.PaintFlags PaintFlags { get; set; }

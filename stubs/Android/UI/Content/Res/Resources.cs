@@ -131,6 +131,12 @@ namespace Android.Content.Res
         public void SetTo(Configuration o) { Locale = o.Locale; Orientation = o.Orientation; FontScale = o.FontScale; }
     }
 
+    public class ColorStateList : Java.Lang.Object
+    {
+        public ColorStateList(Android.Graphics.Color color) { DefaultColor = color; }
+        public Android.Graphics.Color DefaultColor { get; }
+    }
+
     public class AssetManager : Java.Lang.Object
     {
         internal static readonly AssetManager Instance = new AssetManager();

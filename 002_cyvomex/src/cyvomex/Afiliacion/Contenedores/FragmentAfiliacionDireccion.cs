@@ -459,6 +459,7 @@ namespace CyvoMex.Afiliacion.Contenedores
             }
             finally
             {
+                AllowLoadData = true;
                 if (Activity == null)
                     (ZalvazoApp.ActividadActual as CatalogoActivity).SetProgressVisibility(ViewStates.Gone);
                 else

@@ -18,6 +18,8 @@ namespace Android.Net
             return new Uri(uriString);
         }
 
+        public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
+
         int SchemeEnd
         {
             get

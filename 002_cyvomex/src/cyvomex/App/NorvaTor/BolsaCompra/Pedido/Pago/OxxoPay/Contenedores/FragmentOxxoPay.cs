@@ -154,7 +154,8 @@ namespace CyvoMex.BolsaCompra.Pedido.Pago.OxxoPay.Contenedores
                             {
                                 Intent intent = new Intent();
                                 intent.SetAction(Intent.ActionView);
-                                intent.SetDataAndType(global::Android.Net.Uri.Parse(image_path), "image/*");
+                                StrictMode.SetVmPolicy(new StrictMode.VmPolicy.Builder().Build());
+                                intent.SetDataAndType(global::Android.Net.Uri.FromFile(new Java.IO.File(image_path)), "image/*");
                                 this.Activity.StartActivity(intent);
                             }
                             catch (Exception ex1)

@@ -495,7 +495,7 @@ namespace CyvoMex.BolsaCompra.Pedido.Contenedores
                                 {
                                     productoSimilar.Seleccionado = false;
                                     productoSimilar.UltimoSeleccionado = false;
-                                    Button codes = (Button)pager2.FindViewWithTag(productoSimilar.Code);
+                                    Button codes = (Button)pager2.FindViewWithTag(productoSimilar.Code == null ? productoSimilar.CodeModelo : productoSimilar.Code);
                                     codes.SetTextColor(Color.ParseColor("#a71818"));
                                     codes.SetBackgroundResource(Resource.Drawable.base_corner_bordered);
                                 }

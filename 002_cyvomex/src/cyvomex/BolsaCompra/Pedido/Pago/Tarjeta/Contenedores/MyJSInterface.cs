@@ -106,7 +106,10 @@ namespace CyvoMex.BolsaCompra.Pedido.Pago.Tarjeta.Contenedores
                 else if (FragmentPagoTarjetaWeb.FormaPago == TipoPago.PagarDespues)
                 {
 
-                    mostrarResumenPago(respuestaServicio, respuestaServicio.Mensaje);
+                    (ZalvazoApp.ActividadActual as Activity).RunOnUiThread(() =>
+                    {
+                        mostrarResumenPago(respuestaServicio, respuestaServicio.Mensaje);
+                    });
                 }
 
             }
@@ -147,7 +150,7 @@ namespace CyvoMex.BolsaCompra.Pedido.Pago.Tarjeta.Contenedores
                 //nada
             });
 
-            catalogo.MostrarDialogoGenerico(titulo, mensaje, onConfirmButtonTap, onCancelzButtonTap, null, btnAceptar, btnCancelar);
+            actividadActual.RunOnUiThread(() => catalogo.MostrarDialogoGenerico(titulo, mensaje, onConfirmButtonTap, onCancelzButtonTap, null, btnAceptar, btnCancelar));
         }
 
         async Task verificarPagoBanorte(EstructuraPago obj)
@@ -173,9 +176,11 @@ namespace CyvoMex.BolsaCompra.Pedido.Pago.Tarjeta.Contenedores
                         catalogoActivity.PopAll(true);
                     });
                     
-                    catalogoActivity.MostrarDialogoSinInternetConfirmar(accionDialogoConfirmar, accionDialogoCancelar);
-                    
-                    catalogoActivity.SetProgressVisibility(ViewStates.Gone);
+                    catalogoActivity.RunOnUiThread(() =>
+                    {
+                        catalogoActivity.MostrarDialogoSinInternetConfirmar(accionDialogoConfirmar, accionDialogoCancelar);
+                        catalogoActivity.SetProgressVisibility(ViewStates.Gone);
+                    });
                     return;
                 }
 
@@ -194,7 +199,20 @@ namespace CyvoMex.BolsaCompra.Pedido.Pago.Tarjeta.Contenedores
                 respuestaVerificacion = respucestaVerificacion;
                 if (!string.IsNullOrEmpty(respuestaVerificacion?.CodigoAutorizacion))
                 {
-                    await confirmarPedido(respuestaVerificacion, obj);
+                    var confirmacion = new TaskCompletionSource<bool>();
+                    (ZalvazoApp.ActividadActual as Activity).RunOnUiThread(async () =>
+                    {
+                        try
+                        {
+                            await confirmarPedido(respuestaVerificacion, obj);
+                            confirmacion.SetResult(true);
+                        }
+                        catch (Exception error)
+                        {
+                            confirmacion.SetException(error);
+                        }
+                    });
+                    await confirmacion.Task;
                 }
                 else
                 {
@@ -219,7 +237,10 @@ namespace CyvoMex.BolsaCompra.Pedido.Pago.Tarjeta.Contenedores
             {
                 Console.WriteLine($"Error en ConfirmacionTarjetaFragment -> verificarPagoBanorte: { ex.Message }");
                 string mensaje = ZalvazoApp.ActividadActual.Resources.GetString(Resource.String.error_edicion);
-                mostrarResumenPago(respuestaVerificacion, mensaje);
+                (ZalvazoApp.ActividadActual as Activity).RunOnUiThread(() =>
+                {
+                    mostrarResumenPago(respuestaVerificacion, mensaje);
+                });
             }
 
         }

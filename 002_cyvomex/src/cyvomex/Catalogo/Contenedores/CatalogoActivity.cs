@@ -153,6 +153,7 @@ namespace CyvoMex
         private LocationCallback locationCallback;
 
         private const int RequestLocationPermissionRequestCode = 1;
+        private bool permisoUbicacionDenegado = false;
         IMenu menu;
         public string UltimoItemSeleccionado { get => _lastItem; set => _lastItem = value; }
 
@@ -355,7 +356,8 @@ namespace CyvoMex
             locationRequest.SetMaxWaitTime(60000); // Tiempo mÃ¡ximo de espera para obtener una actualizaciÃ³n en milisegundos
             locationCallback = new LocationCallback();
             locationCallback = new MyLocationCallback(this);
-            fusedLocationProvider.RequestLocationUpdates(locationRequest, locationCallback, null);
+            if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) == Permission.Granted)
+                fusedLocationProvider.RequestLocationUpdates(locationRequest, locationCallback, null);
         }
 
         protected override void OnRestoreInstanceState(Bundle savedInstanceState)
@@ -421,7 +423,7 @@ namespace CyvoMex
                 fusedLocationProvider.RequestLocationUpdates(locationRequest, locationCallback, Android.OS.Looper.MainLooper);
 
             }
-            else
+            else if (!permisoUbicacionDenegado)
             {
                 // Request dangerous permission for Android versions >= 6.0
                 RequestPermissions(new string[] { Android.Manifest.Permission.AccessFineLocation }, RequestLocationPermissionRequestCode);
@@ -953,6 +955,7 @@ namespace CyvoMex
                     return;
                 }
 
+                permisoUbicacionDenegado = true;
                 Toast.MakeText(this, "Location permission denied", ToastLength.Long).Show();
             }
         }

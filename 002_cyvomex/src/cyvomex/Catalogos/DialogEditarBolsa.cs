@@ -151,7 +151,7 @@ namespace CyvoMex
 
                 var _listaMostrar = x.Where(c => c.ClaveContacto == _claveContacto).ToList();
 
-                if (_listaMostrar[0] != null)
+                if (_listaMostrar.Count > 0 && _listaMostrar[0] != null)
                     lista.Add(_listaMostrar[0]);
 
                 _adapter = new AdapterListaClientes(
@@ -434,6 +434,7 @@ namespace CyvoMex
                             (x.ClaveProducto == _alternativa.ClaveProducto)
                     )
                     .ElementAt(0);
+                var cantidadAnterior = pedido.CantidadSolicitada;
                 pedido.CantidadSolicitada = _count; 
 
                 var zona = AdministradorProductos.Instance.ObtenerPreciosPorZona(_product);
@@ -458,6 +459,8 @@ namespace CyvoMex
                 }
                 else
                 {
+                    pedido.CantidadSolicitada = cantidadAnterior;
+                    (ZalvazoApp.ActividadActual as CatalogoActivity).SetProgressVisibility(ViewStates.Gone);
                     string titulo = ((CatalogoActivity)ZalvazoApp.ActividadActual).GetString(Resource.String.error_recibo_titulo);
                     if (mostrarMensajeTotalBolsa)
                     {

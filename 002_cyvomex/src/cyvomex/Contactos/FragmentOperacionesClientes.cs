@@ -23,13 +23,21 @@ namespace CyvoMex
 
         private bool isInAfterTextChanged = false;
 
+        public FragmentOperacionesClientes () {
+        }
+
         public FragmentOperacionesClientes (ContactoDto contacto) {
             _contacto = contacto;
+            Bundle args = new Bundle();
+            args.PutString("contacto", Newtonsoft.Json.JsonConvert.SerializeObject(contacto));
+            Arguments = args;
         }
 
         public override void OnCreate (Bundle savedState)
         {
             base.OnCreate(savedState);
+            if (_contacto == null && Arguments != null && Arguments.GetString("contacto") != null)
+                _contacto = Newtonsoft.Json.JsonConvert.DeserializeObject<ContactoDto>(Arguments.GetString("contacto"));
 
             HasOptionsMenu = true;
             Tracker tracker = ((ZalvazoApp)ZalvazoApp.Context).AppTracker;

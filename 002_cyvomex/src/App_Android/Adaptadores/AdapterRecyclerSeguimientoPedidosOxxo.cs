@@ -181,6 +181,8 @@ namespace CyvoMex
 
             public async void OnClick(View v)
             {
+                if (AdapterPosition == RecyclerView.NoPosition)
+                    return;
                 var vtype = v.GetType();
                 var vId = v.Id;
                 if (vtype == typeof(RelativeLayout))

@@ -178,6 +178,10 @@ namespace CyvoMex.Seguimiento.Pedidos.Adaptadores
             public void OnClick(View v)
             {
                 var estatus=adapter.ObtenerEstatusActual(AdapterPosition);
+                if (estatus == null)
+                {
+                    return;
+                }
 
                 switch (estatus.ClaveEstatusPedido)
                 {

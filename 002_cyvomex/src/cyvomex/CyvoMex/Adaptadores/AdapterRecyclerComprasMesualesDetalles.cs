@@ -64,6 +64,10 @@ namespace CyvoMex.Seguimiento.Compras.Adaptadores
                     string url = AdministradorComun.Instance.urlImagenMEDIUM + compras.Imagen;
                     ImagesUtilities.DisplayImage(viewHolder.imagenProducto, url, 0, Resource.Drawable.blank_image_catalog, false);
                 }
+                else
+                {
+                    viewHolder.imagenProducto.SetImageResource(Resource.Drawable.blank_image_catalog);
+                }
 
                 if (compras.EstatusDevolucion == EnumEstatusDevolucion.Devuelto)
                 {

@@ -38,6 +38,12 @@ namespace CyvoMex.Seguimiento.Compras.Adaptadores
 			return new Java.Lang.String((position + 1).ToString() + " - " + fragments.Count.ToString());
 		}
 
+		public override int GetItemPosition(Java.Lang.Object @object)
+		{
+			int index = fragments.IndexOf(@object as Fragment);
+			return index >= 0 ? index : PositionNone;
+		}
+
 		public void RemoveItem(int position)
 		{
 			if (position > -1 && position < fragments.Count)

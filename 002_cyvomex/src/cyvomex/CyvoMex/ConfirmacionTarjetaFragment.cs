@@ -241,9 +241,9 @@ namespace CyvoMex
                     {
                         layoutSubtotal.Visibility = ViewStates.Visible;
                         layoutComision.Visibility = ViewStates.Visible;
-                        var mensualidadSeleccionada = AdministradorPromociones.ListaMensualidadesComision.Where(x => x.Mensualidad == administradorPedidos.MensualidadActual.Mensualidad).FirstOrDefault();
+                        var mensualidadSeleccionada = AdministradorPromociones.ListaMensualidadesComision.Where(x => x.Mensualidad == administradorPedidos.MensualidadActual?.Mensualidad).FirstOrDefault();
                         administradorPedidos.AsignarDatosComisionBancaria(0, 0, administradorPedidos.MontoTotalTarjetaAnterior);
-                        if (mensualidadSeleccionada.ImporteComision > 0 && mensualidadSeleccionada.Mensualidad > 1)
+                        if (mensualidadSeleccionada?.ImporteComision > 0 && mensualidadSeleccionada.Mensualidad > 1)
                         {
                             lblComision.Text = UtileriasDeTexto.FormatoDePrecio(mensualidadSeleccionada.ImporteComision.ToString());
                             totalPay.Text = UtileriasDeTexto.FormatoDePrecio(mensualidadSeleccionada.MontoTotal.ToString());
@@ -307,8 +307,8 @@ namespace CyvoMex
                                     if (AdministradorPromociones.ListaMensualidadesComision?.Count > 0)
                                     {
                                         int? mensualidadSeleccionada = administradorPedidos.ListaMensualidades?.FirstOrDefault()?.Mensualidad;
-                                        var comisionMensualidad = AdministradorPromociones.ListaMensualidadesComision.Where(x => x.Mensualidad == mensualidadSeleccionada.Value).FirstOrDefault();
-                                        if (comisionMensualidad.ImporteComision > 0)
+                                        var comisionMensualidad = AdministradorPromociones.ListaMensualidadesComision.Where(x => x.Mensualidad == mensualidadSeleccionada).FirstOrDefault();
+                                        if (comisionMensualidad?.ImporteComision > 0)
                                         {
                                             layoutSubtotal.Visibility = ViewStates.Visible;
                                             layoutComision.Visibility = ViewStates.Visible;
@@ -447,6 +447,7 @@ namespace CyvoMex
                             };
                             EventHandler<DialogClickEventArgs> clickCancelarHandler = (sender, e) =>
                             {
+                                mAceptar.Enabled = true;
                             };
                             actividad.SetProgressVisibility(ViewStates.Gone);
                             actividad.MostrarDialogoGenerico(titulo, mensaje, clickAceptarCancelarHandler, clickCancelarHandler, textoBotonAceptar: btnAceptarCancelar, textoBotonCancelar: btnCancelar);

@@ -65,6 +65,7 @@ namespace CyvoMex
             holder.view.Tag = position;
             if (producto != null)
             { 
+                holder.view.Visibility = ViewStates.Visible;
                 string url = AdministradorComun.Instance.urlImagenMEDIUM + producto.Imagen;
                 ImagesUtilities.DisplayImage(holder.ImageView, url, 250, Resource.Drawable.progress_img, producto.esSMP.GetValueOrDefault(), null);
                 Producto.ZonaDto zona = AdministradorProductos.Instance.ObtenerPreciosPorZona(producto);

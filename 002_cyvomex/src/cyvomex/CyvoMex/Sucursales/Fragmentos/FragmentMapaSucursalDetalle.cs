@@ -280,7 +280,7 @@ namespace CyvoMex.Sucursales.Contenedores
                                 MostroCamara = false;
                             }
                         }
-                        else
+                        else if (LocacionDestino.Trim() != ",")
                         {
                             AgregarMarkadores(TextoDestino, new LatLng(double.Parse(LocacionDestino.Split(',')[0], System.Globalization.CultureInfo.GetCultureInfo("es-MX")), double.Parse(LocacionDestino.Split(',')[1], System.Globalization.CultureInfo.GetCultureInfo("es-MX"))), Resource.Mipmap.MarkerSuc);
                             if (MostroCamara)
@@ -290,7 +290,7 @@ namespace CyvoMex.Sucursales.Contenedores
                             }
                         }
                     }
-                    else
+                    else if (LocacionDestino.Trim() != ",")
                     {
                         AgregarMarkadores(TextoDestino, new LatLng(double.Parse(LocacionDestino.Split(',')[0], System.Globalization.CultureInfo.GetCultureInfo("es-MX")), double.Parse(LocacionDestino.Split(',')[1], System.Globalization.CultureInfo.GetCultureInfo("es-MX"))), Resource.Mipmap.MarkerSuc);
                         if (MostroCamara)
@@ -300,7 +300,7 @@ namespace CyvoMex.Sucursales.Contenedores
                         }
                     }
                 }
-                else
+                else if (LocacionDestino.Trim() != ",")
                 {
                     AgregarMarkadores(TextoDestino, new LatLng(double.Parse(LocacionDestino.Split(',')[0], System.Globalization.CultureInfo.GetCultureInfo("es-MX")), double.Parse(LocacionDestino.Split(',')[1], System.Globalization.CultureInfo.GetCultureInfo("es-MX"))), Resource.Mipmap.MarkerSuc);
                     if (MostroCamara)

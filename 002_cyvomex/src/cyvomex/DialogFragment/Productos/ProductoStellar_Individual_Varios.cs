@@ -74,6 +74,11 @@ namespace CyvoMex
 								 Bundle savedInstanceState)
 		{
 			base.OnCreateView(inflater, container, savedInstanceState);
+			if (this.regalosPromo == null || this.administradorPedidos == null)
+			{
+				this.DismissAllowingStateLoss();
+				return null;
+			}
             Dialog.Window.RequestFeature(WindowFeatures.NoTitle);
             Dialog.Window.SetBackgroundDrawable(new ColorDrawable());
             Dialog.SetCanceledOnTouchOutside(true);

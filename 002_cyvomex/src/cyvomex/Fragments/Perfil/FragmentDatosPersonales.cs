@@ -269,8 +269,8 @@ namespace CyvoMex
                         if (_path != null)
                         {
                             this.imagepath = _path;
-                            _path = $"file://{ImagesUtilities.ImagePath(_path)}";
-                            ImageLoader.Instance.DisplayImage(_path, this.img_photo, ImagesUtilities.DefaultImageOptions(), new ImagesUtilities.LoadListener());
+                            var rutaImagen = $"file://{ImagesUtilities.ImagePath(_path)}";
+                            ImageLoader.Instance.DisplayImage(rutaImagen, this.img_photo, ImagesUtilities.DefaultImageOptions(), new ImagesUtilities.LoadListener());
                         }
                     }
 
@@ -294,7 +294,7 @@ namespace CyvoMex
         public override void OnSaveInstanceState(Bundle outState)
         {
             base.OnSaveInstanceState(outState);
-            outState.PutBoolean("edicion_datos", true);
+            outState.PutBoolean("edicion_datos", this.editable);
             outState.PutString("Nombre", nombre.Text);
             outState.PutString("Numero", clave_cliente.Text);
             outState.PutString("Direccion", domicilio.Text);

@@ -14,6 +14,11 @@ namespace Android.Runtime
     {
         IntPtr Handle { get; }
     }
+
+    public static class Extensions
+    {
+        public static TResult JavaCast<TResult>(this IJavaObject instance) where TResult : class, IJavaObject => (TResult)instance;
+    }
 }
 
 namespace Java.Lang

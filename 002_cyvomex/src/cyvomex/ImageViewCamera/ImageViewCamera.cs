@@ -13,9 +13,16 @@ namespace CyvoMex.Seguimiento.Compras.Adaptadores
 		Android.Net.Uri uriImage;
 		Bitmap bitmapImage;
 
+		public ImageViewDevolucion()
+		{
+		}
+
 		public ImageViewDevolucion(Android.Net.Uri uri)
 		{
             this.uriImage = uri;
+            Bundle args = new Bundle();
+            args.PutParcelable("uriImage", uri);
+            Arguments = args;
 		}
 
 		public ImageViewDevolucion(Bitmap bitmapImage)
@@ -28,6 +35,9 @@ namespace CyvoMex.Seguimiento.Compras.Adaptadores
             Android.Views.View view = inflater.Inflate(Resource.Layout.View_Fotos_Devolucion, container, false);
 
             var imageView = (ImageView)view.FindViewById(Resource.Id.imagenProducto);
+
+            if (uriImage == null && Arguments != null)
+                uriImage = Arguments.GetParcelable("uriImage")?.JavaCast<Android.Net.Uri>();
 
             if (uriImage != null)
                 imageView.SetImageURI(uriImage);

@@ -132,10 +132,13 @@ namespace CyvoMex.Inicio.Acceso.Contenedores
 
                                         if (unidadNegocio != null)
                                         {
-                                            _currentUDN = listaUdnCliente.FirstOrDefault(x => x.UDN == unidadNegocio.Valor);
-                                            listViewUdns.SetSelection(listaUdnCliente.IndexOf(_currentUDN));
-                                            _currentUDN.Seleccionado = true;
-                                            _adapter.NotifyDataSetChanged();
+                                            _currentUDN = listaUdnCliente?.FirstOrDefault(x => x.UDN == unidadNegocio.Valor);
+                                            if (_currentUDN != null)
+                                            {
+                                                listViewUdns.SetSelection(listaUdnCliente.IndexOf(_currentUDN));
+                                                _currentUDN.Seleccionado = true;
+                                                _adapter.NotifyDataSetChanged();
+                                            }
                                         }
 
                                         CambiarASucursal();
@@ -146,10 +149,13 @@ namespace CyvoMex.Inicio.Acceso.Contenedores
 
                                         if (unidadNegocio != null)
                                         {
-                                            _currentUDN = listaUdnCliente.FirstOrDefault(x => x.UDN == unidadNegocio.Valor);
-                                            listViewUdns.SetSelection(listaUdnCliente.IndexOf(_currentUDN));
-                                            _currentUDN?.Seleccionado = true;
-                                            _adapter?.NotifyDataSetChanged();
+                                            _currentUDN = listaUdnCliente?.FirstOrDefault(x => x.UDN == unidadNegocio.Valor);
+                                            if (_currentUDN != null)
+                                            {
+                                                listViewUdns.SetSelection(listaUdnCliente.IndexOf(_currentUDN));
+                                                _currentUDN.Seleccionado = true;
+                                                _adapter?.NotifyDataSetChanged();
+                                            }
                                         }
 
                                         CambiarAOcurre();

@@ -49,6 +49,7 @@ namespace AndroidX.Fragment.App
         public void SetMenuVisibility(bool visible) => MenuVisibility = visible;
         public string GetString(int resId) => Resources.GetString(resId);
         public void StartActivity(Intent intent) => RequireActivity().StartActivity(intent);
+        public void RequestPermissions(string[] permissions, int requestCode) => ActivityThread.GrantPermissions(permissions, granted => OnRequestPermissionsResult(requestCode, permissions, granted));
         public void StartActivityForResult(Intent intent, int requestCode) { RequireActivity().ResultFragment = this; RequireActivity().StartActivityForResult(intent, requestCode); }
 
         public virtual void OnAttach(Context context) { }

@@ -158,10 +158,13 @@ namespace Android.App
             top.PerformResume();
         }
 
-        internal static void GrantPermissions(Activity a, string[] permissions, int requestCode)
+        internal static void GrantPermissions(Activity a, string[] permissions, int requestCode) =>
+            GrantPermissions(permissions, granted => a.OnRequestPermissionsResult(requestCode, permissions, granted));
+
+        internal static void GrantPermissions(string[] permissions, Action<Permission[]> result)
         {
             var granted = permissions.Select(_ => Permission.Granted).ToArray();
-            H.Post(() => a.OnRequestPermissionsResult(requestCode, permissions, granted));
+            H.Post(() => result(granted));
         }
 
         internal static ComponentName StartService(Intent intent)

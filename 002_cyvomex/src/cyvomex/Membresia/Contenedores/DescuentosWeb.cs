@@ -35,10 +35,20 @@ namespace CyvoMex.Membresia.Contenedores
             this.latitud = latitud;
             this.longitud = longitud;
             this.url = url.Trim('"');
+            Arguments = new Bundle();
+            Arguments.PutString("latitud", this.latitud);
+            Arguments.PutString("longitud", this.longitud);
+            Arguments.PutString("url", this.url);
         }   
         public override void OnCreate(Bundle savedState)
         {
             base.OnCreate(savedState);
+            if (url == null && Arguments != null)
+            {
+                latitud = Arguments.GetString("latitud");
+                longitud = Arguments.GetString("longitud");
+                url = Arguments.GetString("url");
+            }
             HasOptionsMenu = true;
         }
 
@@ -66,7 +76,7 @@ namespace CyvoMex.Membresia.Contenedores
             if (ContextCompat.CheckSelfPermission(Context, Manifest.Permission.AccessFineLocation) != Android.Content.PM.Permission.Granted ||
                 ContextCompat.CheckSelfPermission(Context, Manifest.Permission.AccessCoarseLocation) != Android.Content.PM.Permission.Granted)
             {
-                ActivityCompat.RequestPermissions(Activity, new string[] {
+                RequestPermissions(new string[] {
                     Manifest.Permission.AccessFineLocation,
                     Manifest.Permission.AccessCoarseLocation
                 }, 1);
@@ -90,6 +100,7 @@ namespace CyvoMex.Membresia.Contenedores
             else
             {
                 Console.WriteLine("GPS no está habilitado.");
+                LoadUrl(url + "&Latitud=" + latitud + "&Longitud=" + longitud + "&Tarjeta=" + tarjeta);
             }
         }
 
@@ -127,6 +138,17 @@ namespace CyvoMex.Membresia.Contenedores
             base.OnPause();
             // Detener la solicitud de ubicación cuando el fragmento está pausado
             locationManager?.RemoveUpdates(this);
+        }
+
+        public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults)
+        {
+            base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+            if (requestCode != 1)
+                return;
+            if (ContextCompat.CheckSelfPermission(Context, Manifest.Permission.AccessFineLocation) == Android.Content.PM.Permission.Granted)
+                StartLocationUpdates();
+            else
+                LoadUrl(url + "&Latitud=" + latitud + "&Longitud=" + longitud + "&Tarjeta=" + tarjeta);
         }
 
         private void LoadUrl(string url)

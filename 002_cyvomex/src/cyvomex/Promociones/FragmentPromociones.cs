@@ -192,7 +192,7 @@ namespace CyvoMex.Promociones.Contenedor
                 }
                 foreach (var promo in lista)
                 {
-                    Console.WriteLine("Promos -> " + promo.NombreImagen.Where(x => x.IdiomaId == 1).FirstOrDefault().Imagen);
+                    Console.WriteLine("Promos -> " + promo.NombreImagen.Where(x => x.IdiomaId == 1).FirstOrDefault()?.Imagen);
                 }
             }
             else
@@ -203,6 +203,11 @@ namespace CyvoMex.Promociones.Contenedor
                     await Task.Delay(1500);
                     (ZalvazoApp.ActividadActual as CatalogoActivity).SetProgressVisibility(ViewStates.Gone);
                     await MostrarPromociones(bundle);
+                    if (lista != null)
+                    {
+                        viewPagerAdapter = new AdaptadorPromociones(ChildFragmentManager, lista);
+                        viewPager.Adapter = viewPagerAdapter;
+                    }
                 };
                 EventHandler<DialogClickEventArgs> cancelar = delegate (object sender, DialogClickEventArgs e)
                 {

@@ -86,11 +86,14 @@ namespace CyvoMex
                     view.Precio.Text = UtileriasDeTexto.FormatoDePrecio((producto.PrecioVenta * producto.CantidadReservada).ToString());
                     view.Cantidad.Text = "x" + string.Format("{0}", producto.CantidadReservada);
                     view.Busqueda.Visibility = ViewStates.Invisible;
+                    view.Producto.Visibility = ViewStates.Visible;
+                    view.Precio.SetTextColor(view.PrecioColorOriginal);
 
                     if (producto.TieneDescuento)
                     {
                         view.lblDescuento.Text = (ZalvazoApp.ActividadActual as CatalogoActivity).Resources.GetString(Resource.String.precio_especial);
                         view.lblDescuento.PaintFlags = PaintFlags.UnderlineText;
+                        view.linearDescuento.Visibility = ViewStates.Visible;
                     }
                     else
                         view.linearDescuento.Visibility = ViewStates.Gone;
@@ -152,6 +155,7 @@ namespace CyvoMex
             public TextView Talla;
             public TextView Tipo;
             public TextView Precio;
+            public Android.Content.Res.ColorStateList PrecioColorOriginal;
             public TextView Numero;
             public TextView Cantidad;
             public TextView Producto;
@@ -174,6 +178,7 @@ namespace CyvoMex
                 Talla = view.FindViewById<TextView>(Resource.Id.lblTalla);
                 Tipo = view.FindViewById<TextView>(Resource.Id.lblTipo);
                 Precio = view.FindViewById<TextView>(Resource.Id.lblPrecio);
+                PrecioColorOriginal = Precio.TextColors;
                 Cantidad = view.FindViewById<TextView>(Resource.Id.lblCantidad);
                 Numero = view.FindViewById<TextView>(Resource.Id.lblNumero);
                 Producto = view.FindViewById<TextView>(Resource.Id.lblProducto);

@@ -41,7 +41,21 @@ namespace CyvoMex.Sucursales.Utilerias
     public Sucursal _sucursal { get; set; }
 
     GoogleMap mMap;
+    GoogleMap mMapaListo;
     SupportMapFragment _mapFragment;
+
+    private class MapaListo : Java.Lang.Object, IOnMapReadyCallback
+    {
+      readonly MapaSucursalDetalle_bk _actividad;
+
+      public MapaListo(MapaSucursalDetalle_bk actividad) { _actividad = actividad; }
+
+      public void OnMapReady(GoogleMap googleMap)
+      {
+        _actividad.mMapaListo = googleMap;
+        _actividad.cargarMarcas();
+      }
+    }
 
     public override bool OnCreateOptionsMenu(IMenu menu)
     {
@@ -132,6 +146,7 @@ namespace CyvoMex.Sucursales.Utilerias
     {
       if (mMap == null)
       {
+        mMap = mMapaListo;
         if (mMap != null)
         {
           
@@ -165,6 +180,7 @@ namespace CyvoMex.Sucursales.Utilerias
         var trans = SupportFragmentManager.BeginTransaction();
         _mapFragment = SupportMapFragment.NewInstance(mapOptions);
       }
+      (myFragment as SupportMapFragment ?? _mapFragment)?.GetMapAsync(new MapaListo(this));
     }
 
 

@@ -48,6 +48,12 @@ namespace CyvoMex.Sucursales.Utilerias
       AdministradorSucursales.Instance.ObtenerSucursales()
        .ContinueWith((res) =>
        {
+          if (res.IsFaulted || res.IsCanceled || res.Result?.ListaSucursales == null)
+          {
+            Console.WriteLine(res.Exception?.ToString());
+          }
+          else
+          {
           var sucursalResult = res.Result;
           var listaSucursal = sucursalResult.ListaSucursales;
           var itemMostrar = new AppPreferences(this);
@@ -61,6 +67,7 @@ namespace CyvoMex.Sucursales.Utilerias
           foreach(var z in listaSucursal) { result.Add(z); }
 
                     Sucursales.AddRange(result);
+          }
                     RunOnUiThread(() => {
 
                         ActionBar.SetDisplayHomeAsUpEnabled(true);
@@ -178,7 +185,7 @@ namespace CyvoMex.Sucursales.Utilerias
     {
             try
             {
-                if (_map == null)
+                if (_map != null)
                 {
                     if (_map != null)
                     {

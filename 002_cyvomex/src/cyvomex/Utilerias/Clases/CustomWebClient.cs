@@ -99,7 +99,7 @@ namespace CyvoMex
             try
             {
                 string definicionCampos = AdministradorComun.Instance.ObtenerValorDeParametros("NombreCampoBusquedaVtex");
-                itemsIdentificadoresURLZalvazo = Newtonsoft.Json.JsonConvert.DeserializeObject<List<string>>(definicionCampos);
+                itemsIdentificadoresURLZalvazo = Newtonsoft.Json.JsonConvert.DeserializeObject<List<string>>(definicionCampos) ?? definicionCamposDefault;
 
             }
             catch (Exception x)

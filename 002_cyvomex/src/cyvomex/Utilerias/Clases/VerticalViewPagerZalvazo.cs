@@ -50,7 +50,9 @@ namespace CyvoMex.Utilerias.Clases
                 return false;
             }
             ev.SetLocation(ev.GetY(), ev.GetX());
-            return base.OnInterceptTouchEvent(ev);
+            bool interceptado = base.OnInterceptTouchEvent(ev);
+            ev.SetLocation(ev.GetY(), ev.GetX());
+            return interceptado;
         }
 
         public override bool OnTouchEvent(MotionEvent ev)

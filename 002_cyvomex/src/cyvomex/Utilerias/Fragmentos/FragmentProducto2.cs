@@ -83,8 +83,11 @@ namespace CyvoMex.Utilerias.Fragmentos
                 DisplayMetrics metrics = new DisplayMetrics();
                 (ZalvazoApp.ActividadActual as CatalogoActivity).WindowManager.DefaultDisplay.GetMetrics(metrics);
 
-                _fragment.View.LayoutParameters.Height = metrics.HeightPixels;
-                _fragment.View.LayoutParameters.Width = metrics.WidthPixels;
+                if (_fragment != null)
+                {
+                    _fragment.View.LayoutParameters.Height = metrics.HeightPixels;
+                    _fragment.View.LayoutParameters.Width = metrics.WidthPixels;
+                }
             }
             else
             {
@@ -146,13 +149,13 @@ namespace CyvoMex.Utilerias.Fragmentos
 
             if (currentScale <= 1f)
             {
-                _fragment.LockPager(true);
-                _fragment.LockZoom(false);
+                _fragment?.LockPager(true);
+                _fragment?.LockZoom(false);
                 view.recomputeImgMatrix();
             }
             else{
-                _fragment.LockPager(false);
-                _fragment.LockZoom(true);
+                _fragment?.LockPager(false);
+                _fragment?.LockZoom(true);
                 if (!imageFound && !loaded)
                 {
                     ImageHighResolution(view);

@@ -177,6 +177,12 @@ namespace CyvoMex.Sucursales.Utilerias
                         .InvokeCompassEnabled(true);
                     mapView = SupportMapFragment.NewInstance(mapOptions);
                     this.FragmentoMapa = mapView;
+                    fragTx.Add(Resource.Id.mapView, mapView);
+                    fragTx.Commit();
+                }
+                else
+                {
+                    this.FragmentoMapa = (SupportMapFragment)mapFragment;
                 }
 
                 FragmentoMapa.GetMapAsync(this);
@@ -401,9 +407,10 @@ namespace CyvoMex.Sucursales.Utilerias
                     }
                 };
 
-                AgregarMarkadores(TextoDestino, new LatLng(double.Parse(this.LocacionDestino.Split(',')[0]), double.Parse(this.LocacionDestino.Split(',')[1])), Resource.Drawable.placeholder);
+                if (this.LocacionDestino.Trim() != ",")
+                    AgregarMarkadores(TextoDestino, new LatLng(double.Parse(this.LocacionDestino.Split(',')[0]), double.Parse(this.LocacionDestino.Split(',')[1])), Resource.Drawable.placeholder);
 
-                if (this.MostroCamara)
+                if (this.MostroCamara && this.LocacionDestino.Trim() != ",")
                 {
                     this.GoogleMap.MoveCamera(CameraUpdateFactory.NewLatLngZoom(new LatLng(double.Parse(this.LocacionDestino.Split(',')[0]), double.Parse(this.LocacionDestino.Split(',')[1])), 15));
                     this.MostroCamara = false;
@@ -463,9 +470,10 @@ namespace CyvoMex.Sucursales.Utilerias
                     }
                 };
 
-                AgregarMarkadores(TextoDestino, new LatLng(double.Parse(this.LocacionDestino.Split(',')[0]), double.Parse(this.LocacionDestino.Split(',')[1])), Resource.Drawable.placeholder);
+                if (this.LocacionDestino.Trim() != ",")
+                    AgregarMarkadores(TextoDestino, new LatLng(double.Parse(this.LocacionDestino.Split(',')[0]), double.Parse(this.LocacionDestino.Split(',')[1])), Resource.Drawable.placeholder);
 
-                if (this.MostroCamara)
+                if (this.MostroCamara && this.LocacionDestino.Trim() != ",")
                 {
                     this.GoogleMap.MoveCamera(CameraUpdateFactory.NewLatLngZoom(new LatLng(double.Parse(this.LocacionDestino.Split(',')[0]), double.Parse(this.LocacionDestino.Split(',')[1])), 15));
                     this.MostroCamara = false;

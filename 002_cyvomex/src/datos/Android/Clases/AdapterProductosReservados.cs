@@ -88,6 +88,7 @@ namespace CyvoMex
             public readonly ImageView Caret;
             private readonly AdapterProductosReservados _adapter;
             private  Toast _toast;
+            public int seccionActual;
 
             public MainVh(View itemView, AdapterProductosReservados actividad,Activity activity, LinearLayoutManager layoutManager, LayoutSmooth smooth, SectionedRecyclerViewAdapterViewType tipo,int tipoSeccion)
                 : base(itemView)
@@ -144,7 +145,7 @@ namespace CyvoMex
 
                         bool seleccionado = Check.Checked;
 
-                        ItemProductoPedido contactoSeleccionado = actividad.ObtenerProductoActual(pos,tipoSeccion) ?? actividad.productos[0];
+                        ItemProductoPedido contactoSeleccionado = actividad.ObtenerProductoActual(pos,seccionActual) ?? actividad.productos[0];
                         contactoSeleccionado.Seleccionado = seleccionado;
                         if (contactoSeleccionado.TipoProducto == EnumTipoProducto.Reservado)
                         {
@@ -165,7 +166,7 @@ namespace CyvoMex
                         int pos = int.Parse(view.Tag.ToString());
                         bool seleccionado = Check.Checked;
 
-                        ItemProductoPedido contactoSeleccionado = actividad.ObtenerProductoActual(pos, tipoSeccion) ?? actividad.productos[0];
+                        ItemProductoPedido contactoSeleccionado = actividad.ObtenerProductoActual(pos, seccionActual) ?? actividad.productos[0];
                         contactoSeleccionado.Seleccionado = seleccionado;
                         if (contactoSeleccionado.UltimoSeleccionado)
                         {
@@ -196,7 +197,7 @@ namespace CyvoMex
                         int pos = int.Parse(view.Tag.ToString());
                         bool seleccionado = Check.Checked;
 
-                        ItemProductoPedido contactoSeleccionado = actividad.ObtenerProductoActual(pos,tipoSeccion) ?? actividad.productos[0];
+                        ItemProductoPedido contactoSeleccionado = actividad.ObtenerProductoActual(pos,seccionActual) ?? actividad.productos[0];
 
                         float x = Imagen.GetX() + 10;
                         int height = Imagen.Height;
@@ -300,6 +301,7 @@ namespace CyvoMex
             {
                 var itemHolder = (MainVh)holder;
                 itemHolder.view.Tag = position;
+                itemHolder.seccionActual = section;
                 var contacto = ObtenerProductoActual(position, section);
                 itemHolder.Cliente.Text = "";
 

@@ -183,6 +183,7 @@ namespace CyvoMex
                             }
                             else
                             {
+                                ValidateConexionInternet.conectChanged += invocarValidarDescargaDocumentos;
                                 Toast.MakeText(Android.App.Application.Context, Resources.GetString(Resource.String.StrMensajeErrorInternet), ToastLength.Long).Show();
                                 mensajeSinInternet.Visibility = ViewStates.Visible;
                             }

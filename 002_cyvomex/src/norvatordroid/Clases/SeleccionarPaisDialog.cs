@@ -54,7 +54,7 @@ namespace CyvoMex
         void InitViews()
         {
             var PaisesDTO = AdministradorComun.Instance.PaisesZalvazo;
-            var paisesList = PaisesDTO?.Paises;
+            var paisesList = PaisesDTO?.Paises ?? new List<PaisDto>();
             if (paisesList?.Count == 0)
             {
                 paisesList.Add(new PaisDto() { IdPais = 1, NombrePais = "MEXICO" });

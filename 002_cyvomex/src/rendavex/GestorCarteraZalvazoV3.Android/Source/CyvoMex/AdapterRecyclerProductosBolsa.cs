@@ -93,9 +93,18 @@ namespace CyvoMex
 
 
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-
+                System.Console.WriteLine("Error en AdapterRecyclerProductosBolsa -> OnBindViewHolder: " + ex.Message);
+                if (holder is RecyclerViewHolder vh)
+                {
+                    vh.Modelo.Text = "";
+                    vh.Numero.Text = "";
+                    vh.Tipo.Text = "";
+                    vh.Precio.Text = "";
+                    vh.Cantidad.Text = "";
+                    vh.PrecioTotal.Text = "";
+                }
             }
 
         }

@@ -15,6 +15,10 @@ namespace CyvoMex
         private ListView listaOpciones;
         AdministradorPedidos administradorPedidos;
 
+        public SeleccionarBanco() : this(AdministradorPedidos.Instance.ListaDeBancosDisponibles)
+        {
+        }
+
         public SeleccionarBanco(List<BancoDto> bancos)
         {
             this.listaBancos = bancos;

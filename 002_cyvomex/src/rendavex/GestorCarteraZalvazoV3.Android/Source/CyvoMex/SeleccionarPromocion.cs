@@ -17,6 +17,10 @@ namespace CyvoMex
         List<string> listMensualidades;
         AdministradorPedidos administradorPedidos;
 
+        public SeleccionarPromocion() : this(AdministradorPedidos.Instance.ListaMensualidades)
+        {
+        }
+
         public SeleccionarPromocion(List<MensualidadBancoDto> listMensualidades)
         {
             ListMensualidades = listMensualidades;
@@ -26,6 +30,12 @@ namespace CyvoMex
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
+
+            if (ListMensualidades == null)
+            {
+                DismissAllowingStateLoss();
+                return null;
+            }
 
             Dialog.Window.RequestFeature(WindowFeatures.NoTitle);
             Dialog.SetCancelable(false);

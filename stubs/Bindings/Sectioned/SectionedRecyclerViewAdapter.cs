@@ -188,7 +188,7 @@ namespace SectionedRecyclerview.Droid
     }
 
     // The jar's SectionedViewHolder: header, footer and section coordinates of the row it shows now.
-    [JavaClass("com/afollestad/sectionedrecyclerview/SectionedViewHolder", "com/garlatix/sectionedrecyclerview/SectionedViewHolder")]
+    [JavaClass("com/afollestad/sectionedrecyclerview/SectionedViewHolder")]
     sealed class SectionedViewHolderJava : IJavaPeerAware
     {
         readonly Android.Views.View itemView;
@@ -221,7 +221,7 @@ namespace SectionedRecyclerview.Droid
         }
     }
 
-    [JavaClass("com/afollestad/sectionedrecyclerview/ItemCoord", "com/garlatix/sectionedrecyclerview/ItemCoord")]
+    [JavaClass("com/afollestad/sectionedrecyclerview/ItemCoord")]
     sealed class ItemCoordJava
     {
         readonly int sectionIndex;

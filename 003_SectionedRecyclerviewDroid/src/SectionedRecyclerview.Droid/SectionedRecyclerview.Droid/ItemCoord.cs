@@ -3,14 +3,14 @@ using Android.Runtime;
 
 namespace SectionedRecyclerview.Droid
 {
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.garlatix.sectionedrecyclerview']/class[@name='ItemCoord']"
-	[global::Android.Runtime.Register ("com/garlatix/sectionedrecyclerview/ItemCoord", DoNotGenerateAcw=true)]
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.afollestad.sectionedrecyclerview']/class[@name='ItemCoord']"
+	[global::Android.Runtime.Register ("com/afollestad/sectionedrecyclerview/ItemCoord", DoNotGenerateAcw=true)]
 	public class ItemCoord : global::Java.Lang.Object
 	{
 		internal static new IntPtr java_class_handle;
 		internal static IntPtr class_ref {
 			get {
-				return JNIEnv.FindClass ("com/garlatix/sectionedrecyclerview/ItemCoord", ref java_class_handle);
+				return JNIEnv.FindClass ("com/afollestad/sectionedrecyclerview/ItemCoord", ref java_class_handle);
 			}
 		}
 
@@ -41,7 +41,7 @@ namespace SectionedRecyclerview.Droid
 #pragma warning restore 0169
 
 		static IntPtr id_relativePos;
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.garlatix.sectionedrecyclerview']/class[@name='ItemCoord']/method[@name='relativePos' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.afollestad.sectionedrecyclerview']/class[@name='ItemCoord']/method[@name='relativePos' and count(parameter)=0]"
 		[Register ("relativePos", "()I", "GetRelativePosHandler")]
 		public virtual unsafe int RelativePos ()
 		{
@@ -70,7 +70,7 @@ namespace SectionedRecyclerview.Droid
 #pragma warning restore 0169
 
 		static IntPtr id_section;
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.garlatix.sectionedrecyclerview']/class[@name='ItemCoord']/method[@name='section' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.afollestad.sectionedrecyclerview']/class[@name='ItemCoord']/method[@name='section' and count(parameter)=0]"
 		[Register ("section", "()I", "GetSectionHandler")]
 		public virtual unsafe int Section ()
 		{

@@ -3,35 +3,35 @@ using Android.Runtime;
 
 namespace SectionedRecyclerview.Droid
 {
-	// Metadata.xml XPath interface reference: path="/api/package[@name='com.garlatix.sectionedrecyclerview']/interface[@name='ItemProvider']"
-	[global::Android.Runtime.Register ("com/garlatix/sectionedrecyclerview/ItemProvider", "", "SectionedRecyclerview.Droid.IItemProviderInvoker")]
+	// Metadata.xml XPath interface reference: path="/api/package[@name='com.afollestad.sectionedrecyclerview']/interface[@name='ItemProvider']"
+	[global::Android.Runtime.Register ("com/afollestad/sectionedrecyclerview/ItemProvider", "", "SectionedRecyclerview.Droid.IItemProviderInvoker")]
 	internal partial interface IItemProvider : IJavaObject
 	{
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.garlatix.sectionedrecyclerview']/interface[@name='ItemProvider']/method[@name='getSectionCount' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.afollestad.sectionedrecyclerview']/interface[@name='ItemProvider']/method[@name='getSectionCount' and count(parameter)=0]"
 		[Register ("getSectionCount", "()I", "GetGetSectionCountHandler:SectionedRecyclerview.Droid.IItemProviderInvoker, SectionedRecyclerview.Droid")]
 		int SectionCount {
 			get;
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.garlatix.sectionedrecyclerview']/interface[@name='ItemProvider']/method[@name='getItemCount' and count(parameter)=1 and parameter[1][@type='int']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.afollestad.sectionedrecyclerview']/interface[@name='ItemProvider']/method[@name='getItemCount' and count(parameter)=1 and parameter[1][@type='int']]"
 		[Register ("getItemCount", "(I)I", "GetGetItemCount_IHandler:SectionedRecyclerview.Droid.IItemProviderInvoker, SectionedRecyclerview.Droid")]
 		int GetItemCount (int p0);
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.garlatix.sectionedrecyclerview']/interface[@name='ItemProvider']/method[@name='showFooters' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.afollestad.sectionedrecyclerview']/interface[@name='ItemProvider']/method[@name='showFooters' and count(parameter)=0]"
 		[Register ("showFooters", "()Z", "GetShowFootersHandler:SectionedRecyclerview.Droid.IItemProviderInvoker, SectionedRecyclerview.Droid")]
 		bool ShowFooters ();
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.garlatix.sectionedrecyclerview']/interface[@name='ItemProvider']/method[@name='showHeadersForEmptySections' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.afollestad.sectionedrecyclerview']/interface[@name='ItemProvider']/method[@name='showHeadersForEmptySections' and count(parameter)=0]"
 		[Register ("showHeadersForEmptySections", "()Z", "GetShowHeadersForEmptySectionsHandler:SectionedRecyclerview.Droid.IItemProviderInvoker, SectionedRecyclerview.Droid")]
 		bool ShowHeadersForEmptySections ();
 
 	}
 
-	[global::Android.Runtime.Register ("com/garlatix/sectionedrecyclerview/ItemProvider", DoNotGenerateAcw=true)]
+	[global::Android.Runtime.Register ("com/afollestad/sectionedrecyclerview/ItemProvider", DoNotGenerateAcw=true)]
 	internal class IItemProviderInvoker : global::Java.Lang.Object, IItemProvider
 	{
-		static IntPtr java_class_ref = JNIEnv.FindClass ("com/garlatix/sectionedrecyclerview/ItemProvider");
+		static IntPtr java_class_ref = JNIEnv.FindClass ("com/afollestad/sectionedrecyclerview/ItemProvider");
 
 		IntPtr class_ref;
 
@@ -52,7 +52,7 @@ namespace SectionedRecyclerview.Droid
 		{
 			if (!JNIEnv.IsInstanceOf (handle, java_class_ref))
 				throw new InvalidCastException (string.Format ("Unable to convert instance of type '{0}' to type '{1}'.",
-						JNIEnv.GetClassNameFromInstance (handle), "com.garlatix.sectionedrecyclerview.ItemProvider"));
+						JNIEnv.GetClassNameFromInstance (handle), "com.afollestad.sectionedrecyclerview.ItemProvider"));
 			return handle;
 		}
 

@@ -9,10 +9,10 @@ namespace Java.Interop {
 		{
 			global::Android.Runtime.TypeManager.RegisterPackages (
 					new string[]{
-						"com/garlatix/sectionedrecyclerview",
+						"com/afollestad/sectionedrecyclerview",
 					},
 					new global::System.Converter<string, global::System.Type>[]{
-						new global::System.Converter<string, global::System.Type> (lookup_com_garlatix_sectionedrecyclerview_package),
+						new global::System.Converter<string, global::System.Type> (lookup_com_afollestad_sectionedrecyclerview_package),
 					}
 			);
 		}
@@ -26,19 +26,19 @@ namespace Java.Interop {
 		}
 
 		[global::System.Diagnostics.CodeAnalysis.SuppressMessage ("Trimming", "IL3050:RequiresDynamicCode', 'DynamicallyAccessedMembersAttribute", Justification="Type name must match what's in the registry.")]
-		static Type? lookup_com_garlatix_sectionedrecyclerview_package (string klass)
+		static Type? lookup_com_afollestad_sectionedrecyclerview_package (string klass)
 		{
-			if (package_com_garlatix_sectionedrecyclerview_mappings == null) {
-				package_com_garlatix_sectionedrecyclerview_mappings = new string[]{
-					"com/garlatix/sectionedrecyclerview/BuildConfig:SectionedRecyclerview.Droid.BuildConfig",
-					"com/garlatix/sectionedrecyclerview/ItemCoord:SectionedRecyclerview.Droid.ItemCoord",
-					"com/garlatix/sectionedrecyclerview/SectionedRecyclerViewAdapter:SectionedRecyclerview.Droid.SectionedRecyclerViewAdapter",
-					"com/garlatix/sectionedrecyclerview/SectionedViewHolder:SectionedRecyclerview.Droid.SectionedViewHolder",
+			if (package_com_afollestad_sectionedrecyclerview_mappings == null) {
+				package_com_afollestad_sectionedrecyclerview_mappings = new string[]{
+					"com/afollestad/sectionedrecyclerview/BuildConfig:SectionedRecyclerview.Droid.BuildConfig",
+					"com/afollestad/sectionedrecyclerview/ItemCoord:SectionedRecyclerview.Droid.ItemCoord",
+					"com/afollestad/sectionedrecyclerview/SectionedRecyclerViewAdapter:SectionedRecyclerview.Droid.SectionedRecyclerViewAdapter",
+					"com/afollestad/sectionedrecyclerview/SectionedViewHolder:SectionedRecyclerview.Droid.SectionedViewHolder",
 				};
 			}
-			return Lookup (package_com_garlatix_sectionedrecyclerview_mappings, klass);
+			return Lookup (package_com_afollestad_sectionedrecyclerview_mappings, klass);
 		}
 
-		static string[]? package_com_garlatix_sectionedrecyclerview_mappings;
+		static string[]? package_com_afollestad_sectionedrecyclerview_mappings;
 	}
 }

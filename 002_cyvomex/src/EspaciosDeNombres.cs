@@ -124,5 +124,4 @@ namespace NorvaTor.Droid.Listas { }
 namespace NorvaTor.Utilerias.Clases { }
 namespace Org.Apache.Http.Client { }
 namespace SectionedRecyclerView { }
-namespace Xamarin.Esentials.Models { }
 namespace ZalvazoAppCore.Domain { }

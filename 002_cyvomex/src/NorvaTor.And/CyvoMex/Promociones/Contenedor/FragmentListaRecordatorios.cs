@@ -25,7 +25,6 @@ using NorvaTor.Core.Negocio;
 using CyvoMex.Cuentas.Contenedores;
 using NorvaTor.Core.Utilidades;
 using Xamarin.Essentials;
-using Xamarin.Esentials.Models;
 using NorvaTor.Core.And.Modulos;
 using CyvoMex.Cuentas.Dialogs;
 using NorvaTor.Core.BL.Catalogos.Dto;

@@ -605,7 +605,7 @@ namespace CyvoMex
 
         public override void OnResume()
         {
-            Dialog.Window.SetLayout(-1, -1);
+            Dialog.Window.SetLayout(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
             Dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
             SetStyle(DialogFragment.StyleNoFrame, Android.Resource.Style.Theme);
             var windowParams = Dialog.Window.Attributes;

@@ -157,11 +157,11 @@ namespace CyvoMex
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            if (item.ItemId == 16908332)
+            if (item.ItemId == Android.Resource.Id.Home)
             {
                 if (this.m_DrawerToggle.DrawerIndicatorEnabled)
                 {
-                    if (item.ItemId == 16908332)
+                    if (item.ItemId == Android.Resource.Id.Home)
                     {
                         if (drawerLayout.IsDrawerOpen((int)GravityFlags.Start))
                         {
@@ -565,7 +565,7 @@ namespace CyvoMex
         public void OnClick(View v)
         {
             var menu = toolbar.Menu;
-            var item = menu.FindItem(16908332);
+            var item = menu.FindItem(Android.Resource.Id.Home);
             OnOptionsItemSelected(item);
         }
 

@@ -369,7 +369,7 @@ namespace CyvoMex
 
         public override void OnResume()
         {
-            Dialog.Window.SetLayout(-1, -1);
+            Dialog.Window.SetLayout(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
             Dialog.Window.SetBackgroundDrawable(new Android.Graphics.Drawables.ColorDrawable(Android.Graphics.Color.Transparent));
 
             SetStyle((int)DialogFragmentStyle.NoFrame, Android.Resource.Style.Theme);

@@ -358,7 +358,7 @@ namespace CyvoMex
                 {
                     AlertDialog.Builder builder = new AlertDialog.Builder(Activity);
                     AlertDialog dialog = builder.Create();
-                    dialog.RequestWindowFeature(1);
+                    dialog.RequestWindowFeature((int)WindowFeatures.NoTitle);
                     builder.SetCancelable(false);
 
                     builder.SetIcon(17301569);

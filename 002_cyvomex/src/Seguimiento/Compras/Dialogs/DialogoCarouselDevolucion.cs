@@ -441,7 +441,7 @@ namespace CyvoMex
         {
             base.OnActivityResult(requestCode, resultCode, intent);
 
-            if (requestCode == PickImageId && resultCode == -1 && intent != null)
+            if (requestCode == PickImageId && resultCode == (int)Result.Ok && intent != null)
             {
                 var uri = intent.Data;
                 long dataSize = 0;

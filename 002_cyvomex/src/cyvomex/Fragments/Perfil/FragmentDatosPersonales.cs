@@ -881,7 +881,7 @@ namespace CyvoMex
         {
             base.OnActivityResult(requestCode, resultCode, data);
 
-            if (resultCode == 0)
+            if (resultCode == (int)Android.App.Result.Canceled)
             {
                 return;
             }

@@ -147,7 +147,7 @@ namespace CyvoMex.Utilerias.Clases
         {
             var alert = new AlertDialog.Builder(Activity);
             var dialogo = alert.Create();
-            dialogo.RequestWindowFeature(1);
+            dialogo.RequestWindowFeature((int)WindowFeatures.NoTitle);
             alert.SetIcon(17301569);
             alert.SetMessage(Activity.Resources.GetString(Resource.String.text_msg_login_cambio_precios));
             alert.SetPositiveButton(Activity.Resources.GetString(Resource.String.text_btn_yes), (a, b) =>

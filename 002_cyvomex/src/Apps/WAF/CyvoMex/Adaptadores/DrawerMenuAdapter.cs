@@ -792,7 +792,7 @@ namespace CyvoMex
 
                     var alert = new Android.App.AlertDialog.Builder(Activity);
                     var dialog = alert.Create();
-                    dialog.RequestWindowFeature(1);
+                    dialog.RequestWindowFeature((int)WindowFeatures.NoTitle);
 
                     dialog.SetMessage(Resources.GetString(Resource.String.dialog_Selecciona_una_udn));
 

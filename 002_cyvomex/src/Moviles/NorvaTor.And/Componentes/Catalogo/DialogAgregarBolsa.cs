@@ -397,7 +397,7 @@ namespace CyvoMex
 
         public override void OnResume()
         {
-            Dialog.Window.SetLayout(-1, -1);
+            Dialog.Window.SetLayout(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
             Dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
             WindowManagerLayoutParams attributes = Dialog.Window.Attributes;
             attributes.Flags = attributes.Flags & ~WindowManagerFlags.DimBehind;

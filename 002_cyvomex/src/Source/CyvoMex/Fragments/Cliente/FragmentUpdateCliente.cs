@@ -583,7 +583,7 @@ namespace CyvoMex
         {
             base.OnActivityResult(requestCode, resultCode, data);
 
-            if (resultCode == 0)
+            if (resultCode == (int)Result.Canceled)
                 return;
             if (requestCode == SELECT_PICTURE)
                 GetImage(data);

@@ -112,7 +112,7 @@ namespace Device
                         throw new InvalidOperationException("no hay ese elemento de menú");
                     break;
                 case "button":
-                    var cual = Arg(1) == "positive" ? -1 : Arg(1) == "negative" ? -2 : -3;
+                    var cual = Arg(1) == "positive" ? (int)DialogButtonType.Positive : Arg(1) == "negative" ? (int)DialogButtonType.Negative : (int)DialogButtonType.Neutral;
                     if (!DeviceState.DialogButton(cual))
                         throw new InvalidOperationException("no hay ese botón");
                     break;

@@ -139,7 +139,7 @@ namespace Android.App
     /// <summary>What an alert dialog shows: title, message, custom view, items and up to three buttons; builds its view tree.</summary>
     internal class AlertContent
     {
-        public const int Button1 = 16908313, Button2 = 16908314, Button3 = 16908315, TitleId = 16908310, ListId = 16908298;
+        public const int Button1 = 16908313, Button2 = 16908314, Button3 = 16908315, TitleId = 16908310, ListId = Android.Resource.Id.List;
         public string Title, Message;
         public View View;
         public int ViewLayout;
@@ -173,7 +173,7 @@ namespace Android.App
             if (View != null) { if (View.Parent is ViewGroup p) p.RemoveView(View); root.AddView(View); }
             foreach (var which in new[] { (int)DialogButtonType.Neutral, (int)DialogButtonType.Negative, (int)DialogButtonType.Positive })
             {
-                var b = new Button(ctx) { Id = which == -1 ? Button1 : which == -2 ? Button2 : Button3 };
+                var b = new Button(ctx) { Id = which == (int)DialogButtonType.Positive ? Button1 : which == (int)DialogButtonType.Negative ? Button2 : Button3 };
                 if (Buttons.TryGetValue(which, out var info))
                 {
                     b.Text = info.text ?? "";
@@ -214,9 +214,9 @@ namespace Android.App
         public TSelf SetView(int layoutResId) { C.ViewLayout = layoutResId; return Me; }
         public TSelf SetCancelable(bool cancelable) { this.cancelable = cancelable; return Me; }
         public TSelf SetInverseBackgroundForced(bool useInverseBackground) => Me;
-        public TSelf SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { C.Buttons[-1] = (text, handler); return Me; }
-        public TSelf SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { C.Buttons[-2] = (text, handler); return Me; }
-        public TSelf SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { C.Buttons[-3] = (text, handler); return Me; }
+        public TSelf SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { C.Buttons[(int)DialogButtonType.Positive] = (text, handler); return Me; }
+        public TSelf SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { C.Buttons[(int)DialogButtonType.Negative] = (text, handler); return Me; }
+        public TSelf SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { C.Buttons[(int)DialogButtonType.Neutral] = (text, handler); return Me; }
         public TSelf SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { C.Items = items; C.ItemsHandler = handler; return Me; }
         public TSelf SetAdapter(IListAdapter adapter, EventHandler<DialogClickEventArgs> handler) { C.Adapter = adapter; C.ItemsHandler = handler; return Me; }
 
@@ -259,8 +259,8 @@ namespace Android.App
         public override string Message => Content.Message;
         public void SetMessage(string message) => Content.SetMessage(message);
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => Content.Buttons[whichButton] = (text, handler);
-        public void SetButton(string text, EventHandler<DialogClickEventArgs> handler) => SetButton(-1, text, handler);
-        public void SetButton2(string text, EventHandler<DialogClickEventArgs> handler) => SetButton(-2, text, handler);
+        public void SetButton(string text, EventHandler<DialogClickEventArgs> handler) => SetButton((int)DialogButtonType.Positive, text, handler);
+        public void SetButton2(string text, EventHandler<DialogClickEventArgs> handler) => SetButton((int)DialogButtonType.Negative, text, handler);
         public Button GetButton(int whichButton) => FindViewById<Button>(whichButton == -1 ? AlertContent.Button1 : whichButton == -2 ? AlertContent.Button2 : AlertContent.Button3);
         public ListView ListView => FindViewById<ListView>(AlertContent.ListId);
     }

@@ -56,8 +56,8 @@ namespace Android.App
             DatePicker = new DatePicker(context) { Id = 16908870 };
             DatePicker.UpdateDate(year, monthOfYear, dayOfMonth);
             Content.View = DatePicker;
-            Content.Buttons[-1] = (Context.GetString(Android.Resource.String.Ok), (s, e) => callBack?.Invoke(this, new DateSetEventArgs(DatePicker, DatePicker.Year, DatePicker.Month, DatePicker.DayOfMonth)));
-            Content.Buttons[-2] = (Context.GetString(Android.Resource.String.Cancel), null);
+            Content.Buttons[(int)DialogButtonType.Positive] = (Context.GetString(Android.Resource.String.Ok), (s, e) => callBack?.Invoke(this, new DateSetEventArgs(DatePicker, DatePicker.Year, DatePicker.Month, DatePicker.DayOfMonth)));
+            Content.Buttons[(int)DialogButtonType.Negative] = (Context.GetString(Android.Resource.String.Cancel), null);
         }
 
         public DatePicker DatePicker { get; }
@@ -79,8 +79,8 @@ namespace Android.App
         {
             picker = new TimePicker(context) { Id = 16909207, Hour = hourOfDay, Minute = minute };
             Content.View = picker;
-            Content.Buttons[-1] = (Context.GetString(Android.Resource.String.Ok), (s, e) => callBack?.Invoke(this, new TimeSetEventArgs(picker, picker.Hour, picker.Minute)));
-            Content.Buttons[-2] = (Context.GetString(Android.Resource.String.Cancel), null);
+            Content.Buttons[(int)DialogButtonType.Positive] = (Context.GetString(Android.Resource.String.Ok), (s, e) => callBack?.Invoke(this, new TimeSetEventArgs(picker, picker.Hour, picker.Minute)));
+            Content.Buttons[(int)DialogButtonType.Negative] = (Context.GetString(Android.Resource.String.Cancel), null);
         }
     }
 }

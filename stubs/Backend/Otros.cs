@@ -246,8 +246,7 @@ namespace Backend
         static object BajaContacto(Solicitud s)
         {
             var clave = Num(s).ToString();
-            var r = Quitar("Contactos", "ClaveContacto", clave, "Exitoso");
-            return r;
+            return Quitar("Contactos", "ClaveContacto", clave, "Exitoso");
         }
 
         static object VentasPorContacto(Solicitud s)

@@ -734,9 +734,7 @@ namespace NorvaTor.Core.Negocio
                     if (necesitaValidar)
                     {
 
-                        var md = await ValidarMD5<T>(tipoArchivo);
-
-                        validarMD5 = md;
+                        validarMD5 = await ValidarMD5<T>(tipoArchivo);
                     }
 
                     if (!necesitaValidar || validarMD5 != null)

@@ -336,9 +336,7 @@ namespace CyvoMex
 
         bool Selected(int id)
         {
-            var selected = false;
-
-            return selected;
+            return false;
         }
     }
 }

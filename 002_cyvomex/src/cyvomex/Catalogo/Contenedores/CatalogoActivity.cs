@@ -1755,8 +1755,7 @@ namespace CyvoMex
                     fragment = new FragmentConfiguracion();
                     break;
                 case "FragmentConfigurarIdioma":
-                    FragmentConfigurarIdioma frag = new FragmentConfigurarIdioma();
-                    fragment = frag;
+                    fragment = new FragmentConfigurarIdioma();
                     ft.AddToBackStack(null);
                     break;
             }

@@ -51,8 +51,7 @@ namespace CyvoMex.Membresia.Contenedores
         public async void obtenerBeneficios()
         {
             List<DtoRespuestaBeneficios> listaDto;
-            var result = await AdministradorMembresia.Instance.ObtenerBeneficios();
-            listaDto = result;
+            listaDto = await AdministradorMembresia.Instance.ObtenerBeneficios();
             (ZalvazoApp.ActividadActual as CatalogoActivity).SetProgressVisibility(ViewStates.Gone);
 
             if (listaDto != null)

@@ -93,8 +93,7 @@ namespace CyvoMex.Membresia.Contenedores
         private async void obtenerTerminos()
         {
             DtoTerminos datos;
-            var result = await AdministradorMembresia.Instance.obtenerTerminos();
-            datos = result;
+            datos = await AdministradorMembresia.Instance.obtenerTerminos();
 
             if (datos != null)
             {

@@ -141,8 +141,7 @@ namespace CyvoMex.Promociones.Contenedor
                     rdto.Contenido = txtContenido.Text;
                     rdto.Titulo = txtTitulo.Text;
                     rdto.FechaRecordatorio = fecha + " " + txtHourReminder.Text;
-                    var ress = await AdministradorNotificaciones.Instance.ActualizarRecordatorio(rdto);
-                    res = ress;
+                    res = await AdministradorNotificaciones.Instance.ActualizarRecordatorio(rdto);
                 }
                 else
                     res = await AdministradorNotificaciones.Instance.RegistrarRecordatorio(fecha + " " + txtHourReminder.Text, txtTitulo.Text, txtContenido.Text);

@@ -67,8 +67,7 @@ namespace CyvoMex.Sucursales.Contenedores
             base.OnCreateView(inflater, container, savedInstanceState);
 
             MapsInitializer.Initialize(Context);
-            var view = inflater.Inflate(Resource.Layout.DetalleSucursalMapa, null);
-            vista = view;
+            vista = inflater.Inflate(Resource.Layout.DetalleSucursalMapa, null);
 
             string Sucursal = Arguments.GetString("Sucursales");
             sucursal = JsonConvert.DeserializeObject<SucursalDto>(Sucursal);            
@@ -342,8 +341,7 @@ namespace CyvoMex.Sucursales.Contenedores
             string resultado;
             try
             {
-                var kq = await ClienteWeb.DownloadStringTaskAsync(new Uri(strUri));
-                resultado = kq;
+                resultado = await ClienteWeb.DownloadStringTaskAsync(new Uri(strUri));
                 Console.WriteLine(resultado);
             }
             catch (Exception)

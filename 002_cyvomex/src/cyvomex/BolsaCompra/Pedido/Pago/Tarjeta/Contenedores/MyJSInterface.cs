@@ -195,8 +195,7 @@ namespace CyvoMex.BolsaCompra.Pedido.Pago.Tarjeta.Contenedores
                 
                 string tarjeta = obj.Tarjeta;
                 
-                var respucestaVerificacion = await AdministradorFormasPagoTarjeta.Instance.VerificacionBanorte(PlataformaMovil.Android);
-                respuestaVerificacion = respucestaVerificacion;
+                respuestaVerificacion = await AdministradorFormasPagoTarjeta.Instance.VerificacionBanorte(PlataformaMovil.Android);
                 if (!string.IsNullOrEmpty(respuestaVerificacion?.CodigoAutorizacion))
                 {
                     var confirmacion = new TaskCompletionSource<bool>();

@@ -200,8 +200,8 @@ namespace CyvoMex
 
             #endregion
 
-            var giro = NorvaTor.Core.Negocio.AdministradorUsuarios.Instance;
-            giro.EsProcesoAfiliacion = false;
+            var administradorUsuarios = NorvaTor.Core.Negocio.AdministradorUsuarios.Instance;
+            administradorUsuarios.EsProcesoAfiliacion = false;
 
 
             string action = intent.Action;

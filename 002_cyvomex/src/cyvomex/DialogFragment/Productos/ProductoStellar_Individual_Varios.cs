@@ -162,12 +162,12 @@ namespace CyvoMex
 				/*Creamos el regalo nuevo*/
 				////ESTE OBJETO SE GUARDA COMO REGALO EN EL PEDIDO
 				reg1.CantidadSolicitada = this._count;
-				ItemProductoPedido test1 = administradorPedidos.ConvertirDtoStellarAModelo(this.reg1, true);
+				ItemProductoPedido regalo = administradorPedidos.ConvertirDtoStellarAModelo(this.reg1, true);
 				
 				///Agregamos a la coleccion de reservados sin las propiedades de la alternativa las propiedades del regalo
-				if (test1 != null)
+				if (regalo != null)
 				{
-					administradorPedidos.PedidoActual.Reservados.Add(test1);
+					administradorPedidos.PedidoActual.Reservados.Add(regalo);
 				}
 
 				///Agregamos al regalo a Cancelados la cantidad que nos falta aceptar para cumplir con el total original

@@ -829,7 +829,7 @@ namespace CyvoMex
                     {
                         try
                         {
-                            (ZalvazoApp.ActividadActual as CatalogoActivity).CrearDialogoFechaNacimiento(okEvent2, cll);
+                            (ZalvazoApp.ActividadActual as CatalogoActivity).CrearDialogoFechaNacimiento(okEvent2, CancelarFechaNacimiento);
                             LinearLayout linearBotonesLogin = ZalvazoApp.dialogoFecha.FindViewById<LinearLayout>(Resource.Id.linear_botones_login);
                             linearBotonesLogin.Visibility = ViewStates.Gone;
                         }
@@ -843,7 +843,7 @@ namespace CyvoMex
                     string mensaje = string.Format(activityZalvazoApp.Resources.GetString(Resource.String.bienvenida_mensaje), nombre);
                     string botonIzquierdo = activityZalvazoApp.GetString(Resource.String.action_si);
                     string botonDerecho = activityZalvazoApp.GetString(Resource.String.action_no);
-                    catalogoActivity.MostrarDialogoGenerico(titulo, mensaje, ok, clm, null, botonIzquierdo, botonDerecho);
+                    catalogoActivity.MostrarDialogoGenerico(titulo, mensaje, ok, CerrarSesionAlRechazar, null, botonIzquierdo, botonDerecho);
                 }
                 else
                 {
@@ -951,7 +951,7 @@ namespace CyvoMex
             {
                 ((Activity ?? ZalvazoApp.ActividadActual) as CatalogoActivity).SetProgressVisibility(ViewStates.Gone);
             }
-            messageHandler.Post(cln);
+            messageHandler.Post(CerrarDialogoProgreso);
         }
 
         public void MostrarMensajeCambioPrecios()
@@ -1053,7 +1053,7 @@ namespace CyvoMex
             act?.MostrarWeb(url, Resources.GetText(Resource.String.FragmentLogin_lblRegistrate), false, false);
         }
 
-        private async void cll(object sen, EventArgs even)
+        private async void CancelarFechaNacimiento(object sen, EventArgs even)
         {
             EditTextNumeroAfiliacion.Text = "";
             await ((Activity ?? ZalvazoApp.ActividadActual) as CatalogoActivity).CerrarSesion(false);
@@ -1061,14 +1061,14 @@ namespace CyvoMex
             ZalvazoApp.dialogoFecha.Dismiss();
         }
 
-        private async void clm(object sender, DialogClickEventArgs e)
+        private async void CerrarSesionAlRechazar(object sender, DialogClickEventArgs e)
         {
             await ((Activity ?? ZalvazoApp.ActividadActual) as CatalogoActivity).CerrarSesion(false);
             await ((Activity ?? ZalvazoApp.ActividadActual) as CatalogoActivity).LogOut();
             EditTextNumeroAfiliacion.Text = "";
         }
 
-        private  void cln()
+        private  void CerrarDialogoProgreso()
         {
             dialog.Dismiss();
         }

@@ -125,8 +125,8 @@ namespace CyvoMex
             {
                 if(selectAddress)
                 {
-                    int wooosh = int.Parse(vh.view.Tag.ToString());
-                    var direccion = ObtenerContactoActual(wooosh);
+                    int posicion = int.Parse(vh.view.Tag.ToString());
+                    var direccion = ObtenerContactoActual(posicion);
                     AdministradorPedidos.Instance.PagoActual.DireccionEnvio.DomicilioEntrega = direccion.Direccion;
                     AdministradorPedidos.Instance.PagoActual.DireccionEnvio.DomicilioEntrega = direccion.Direccion;
 
@@ -260,12 +260,12 @@ namespace CyvoMex
                     {
                         bool ck = CheckClientes.Checked;
 
-                        int wooosh = int.Parse(view.Tag.ToString());
+                        int posicion = int.Parse(view.Tag.ToString());
 
-                        actividad.ObtenerContactoActual(wooosh).Checked = ck;
+                        actividad.ObtenerContactoActual(posicion).Checked = ck;
 
                         if (actividad.ItemCheck != null)
-                            actividad.ItemCheck(this, new ClickArgs() { Position = wooosh, Seleccionado = ck });
+                            actividad.ItemCheck(this, new ClickArgs() { Position = posicion, Seleccionado = ck });
 
                         actividad?.seleccionarTodos?.Invoke();
                     };
@@ -281,12 +281,12 @@ namespace CyvoMex
 
                     bool ck = CheckClientes.Checked;
 
-                    int wooosh = int.Parse(view.Tag.ToString());
+                    int posicion = int.Parse(view.Tag.ToString());
 
-                    actividad.ObtenerContactoActual(wooosh).Checked = ck;
+                    actividad.ObtenerContactoActual(posicion).Checked = ck;
 
                     if (actividad.ItemCheck != null)
-                        actividad.ItemCheck(this, new ClickArgs() { Position = wooosh, Seleccionado = ck });
+                        actividad.ItemCheck(this, new ClickArgs() { Position = posicion, Seleccionado = ck });
 
                     actividad?.seleccionarTodos?.Invoke();
                 };

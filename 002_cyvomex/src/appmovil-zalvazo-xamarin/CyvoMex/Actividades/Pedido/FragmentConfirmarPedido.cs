@@ -179,8 +179,8 @@ namespace CyvoMex
 
             var linearLayoutManager = new LinearLayoutManager(ZalvazoApp.ActividadActual, 1, false);
 
-            var step2 = new StepView();
-            step2.CambiarPaso(3, view);
+            var stepView = new StepView();
+            stepView.CambiarPaso(3, view);
 
 
             var productosDisponiblesConfirmacion = adminitradorPedidos.obtenerListaProductosConfirmados(adminitradorPedidos.PedidoActual.Reservados.Where(x => x.Seleccionado).ToList(), adminitradorPedidos.PedidoActual.EnBusqueda.Where(x => x.Seleccionado).ToList());

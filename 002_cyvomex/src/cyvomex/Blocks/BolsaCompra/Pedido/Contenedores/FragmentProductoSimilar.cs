@@ -207,9 +207,9 @@ namespace CyvoMex.BolsaCompra.Pedido.Contenedores
                         {
                             AdministradorPedidos.Instance.AgregarASimilares(productoPedido);
 
-                            var obj6 = AdministradorPedidos.Instance.PedidoActual.Similares.Where(x => x.ClaveProductoBase == productoPedido.ClaveProducto && x.ClaveContacto == productoPedido.ClaveContacto).FirstOrDefault();
+                            var similarEnPedido = AdministradorPedidos.Instance.PedidoActual.Similares.Where(x => x.ClaveProductoBase == productoPedido.ClaveProducto && x.ClaveContacto == productoPedido.ClaveContacto).FirstOrDefault();
 
-                            obj6.EsSimilar = true;
+                            similarEnPedido.EsSimilar = true;
                             productoPedido.MostrarCheckSimilar = true;
 
                             ItemProductoPedido tieneSimilar = null;
@@ -306,17 +306,17 @@ namespace CyvoMex.BolsaCompra.Pedido.Contenedores
                         var obj = AdministradorPedidos.Instance.PedidoActual?.Similares?.Where(x => x.UltimoSeleccionado)?.FirstOrDefault();
                         ItemProductoPedido tieneSimilar = null;
 
-                        AdministradorPedidos.Instance.PedidoActual.Similares.ForEach(obj6 =>
+                        AdministradorPedidos.Instance.PedidoActual.Similares.ForEach(similarEnPedido =>
                         {
                             if (productoPedido?.TallasSugeridas != null)
                             {
                                 foreach (var item in productoPedido?.TallasSugeridas)
                                 {
-                                    if (obj6.Indice == item.Indice && obj6.IndiceBase == productoPedido?.IndicePadreBase && item.TallaId == obj6.ClaveTalla)
+                                    if (similarEnPedido.Indice == item.Indice && similarEnPedido.IndiceBase == productoPedido?.IndicePadreBase && item.TallaId == similarEnPedido.ClaveTalla)
                                     {
-                                        if (obj6.ClaveProducto == productoPedido?.ClaveProducto && (obj6.ClaveContacto == productoPedido?.ClaveContacto && item.Indice == obj6.Indice))
+                                        if (similarEnPedido.ClaveProducto == productoPedido?.ClaveProducto && (similarEnPedido.ClaveContacto == productoPedido?.ClaveContacto && item.Indice == similarEnPedido.Indice))
                                         {
-                                            tieneSimilar = obj6;
+                                            tieneSimilar = similarEnPedido;
                                         }
                                     }
                                 }
@@ -326,9 +326,9 @@ namespace CyvoMex.BolsaCompra.Pedido.Contenedores
                             {
                                 foreach (var item in productoPedido?.ProductosSimilares)
                                 {
-                                    if (obj6.Indice == item.Indice && obj6.IndiceBase == productoPedido?.IndicePadreBase && (obj6.ClaveContacto == productoPedido?.ClaveContacto && obj6.ClaveProductoBase == productoPedido.ClaveProducto))
+                                    if (similarEnPedido.Indice == item.Indice && similarEnPedido.IndiceBase == productoPedido?.IndicePadreBase && (similarEnPedido.ClaveContacto == productoPedido?.ClaveContacto && similarEnPedido.ClaveProductoBase == productoPedido.ClaveProducto))
                                     {
-                                        tieneSimilar = obj6;
+                                        tieneSimilar = similarEnPedido;
                                     }
                                 }
                             }

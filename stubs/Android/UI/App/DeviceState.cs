@@ -287,7 +287,7 @@ namespace Android.App
         public static bool DialogButton(int which)
         {
             var d = TopDialog;
-            var b = d?.Window.DecorView.FindViewById(which == (int)DialogButtonType.Positive ? AlertContent.Button1 : which == (int)DialogButtonType.Negative ? AlertContent.Button2 : AlertContent.Button3);
+            var b = d?.Window.DecorView.FindViewById(AlertContent.ButtonId(which));
             if (b == null || b.Visibility != ViewStates.Visible) return false;
             Click(b);
             return true;

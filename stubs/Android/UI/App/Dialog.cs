@@ -140,6 +140,8 @@ namespace Android.App
     internal class AlertContent
     {
         public const int Button1 = 16908313, Button2 = 16908314, Button3 = 16908315, TitleId = 16908310, ListId = Android.Resource.Id.List;
+        /// <summary>The view id of a dialog button (DialogButtonType value).</summary>
+        public static int ButtonId(int which) => which == (int)DialogButtonType.Positive ? Button1 : which == (int)DialogButtonType.Negative ? Button2 : Button3;
         public string Title, Message;
         public View View;
         public int ViewLayout;
@@ -173,7 +175,7 @@ namespace Android.App
             if (View != null) { if (View.Parent is ViewGroup p) p.RemoveView(View); root.AddView(View); }
             foreach (var which in new[] { (int)DialogButtonType.Neutral, (int)DialogButtonType.Negative, (int)DialogButtonType.Positive })
             {
-                var b = new Button(ctx) { Id = which == (int)DialogButtonType.Positive ? Button1 : which == (int)DialogButtonType.Negative ? Button2 : Button3 };
+                var b = new Button(ctx) { Id = ButtonId(which) };
                 if (Buttons.TryGetValue(which, out var info))
                 {
                     b.Text = info.text ?? "";
@@ -261,7 +263,7 @@ namespace Android.App
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => Content.Buttons[whichButton] = (text, handler);
         public void SetButton(string text, EventHandler<DialogClickEventArgs> handler) => SetButton((int)DialogButtonType.Positive, text, handler);
         public void SetButton2(string text, EventHandler<DialogClickEventArgs> handler) => SetButton((int)DialogButtonType.Negative, text, handler);
-        public Button GetButton(int whichButton) => FindViewById<Button>(whichButton == -1 ? AlertContent.Button1 : whichButton == -2 ? AlertContent.Button2 : AlertContent.Button3);
+        public Button GetButton(int whichButton) => FindViewById<Button>(AlertContent.ButtonId(whichButton));
         public ListView ListView => FindViewById<ListView>(AlertContent.ListId);
     }
 

@@ -61,12 +61,11 @@ namespace NorvaTor.Core.Negocio
 
                 if (!string.IsNullOrEmpty(aExpiracion) && !string.IsNullOrEmpty(pais) && !string.IsNullOrEmpty(codigoSeguridad) && !string.IsNullOrEmpty(mesExpiracion) && !string.IsNullOrEmpty(nombreCliente) && !string.IsNullOrEmpty(numeroOrden) && !string.IsNullOrEmpty(numeroTarjeta) && !string.IsNullOrEmpty(street) && datosAntifraude != null && !string.IsNullOrEmpty(udn) && !string.IsNullOrEmpty(clave) && !string.IsNullOrEmpty(tipoTarjeta) && !string.IsNullOrEmpty(codigoPostal) && !string.IsNullOrEmpty(totalCargo))
                 {
-                    var respuesta = await servicioFormarPagoTarjeta.PagoPayPal(aExpiracion, pais, codigoSeguridad, medioPago, mesExpiracion, nombreCliente, numeroOrden, numeroTarjeta, street, tipoTarjeta.ToUpper(), udn, centinela, codigoPostal, datosAntifraude, clave, totalCargo, 0);
-
                     if (ConfiguracionLocal.Instance.Configuracion.Debug && ConfiguracionLocal.Instance.Configuracion.PagoTarjetaSimulado)
                     {
                         return ConfiguracionLocal.Instance.Configuracion.RespuestaBancoUSA;
                     }
+                    var respuesta = await servicioFormarPagoTarjeta.PagoPayPal(aExpiracion, pais, codigoSeguridad, medioPago, mesExpiracion, nombreCliente, numeroOrden, numeroTarjeta, street, tipoTarjeta.ToUpper(), udn, centinela, codigoPostal, datosAntifraude, clave, totalCargo, 0);
 
                     if (respuesta != null)
                     {
@@ -212,11 +211,11 @@ namespace NorvaTor.Core.Negocio
 
                 if (!string.IsNullOrEmpty(aExpiracion) && !string.IsNullOrEmpty(codigoSeguridad) && !string.IsNullOrEmpty(mesExpiracion) && !string.IsNullOrEmpty(nombreCliente) && !string.IsNullOrEmpty(numeroOrden) && !string.IsNullOrEmpty(numeroTarjeta) && !string.IsNullOrEmpty(street) && !string.IsNullOrEmpty(udn) && !string.IsNullOrEmpty(clave) && !string.IsNullOrEmpty(tipoTarjeta) && !string.IsNullOrEmpty(codigoPostal) && !string.IsNullOrEmpty(totalCargo))
                 {
-                    var respuesta = await servicioFormarPagoStripe.PagoStripe(numeroTarjeta, codigoSeguridad, mesExpiracion, aExpiracion, tipoTarjeta.ToUpper(), totalCargo, monedad, numeroOrden, clave, nombreCliente, street, codigoPostal, centinela, udn, email, medioPago, 0);
                     if (ConfiguracionLocal.Instance.Configuracion.Debug && ConfiguracionLocal.Instance.Configuracion.PagoTarjetaSimulado)
                     {
                         return ConfiguracionLocal.Instance.Configuracion.RespuestaBancoUSA;
                     }
+                    var respuesta = await servicioFormarPagoStripe.PagoStripe(numeroTarjeta, codigoSeguridad, mesExpiracion, aExpiracion, tipoTarjeta.ToUpper(), totalCargo, monedad, numeroOrden, clave, nombreCliente, street, codigoPostal, centinela, udn, email, medioPago, 0);
 
                     if (respuesta != null)
                     {

@@ -54,6 +54,16 @@ namespace NorvaTor.Tests.Jobs
             Assert.Contains("dialog: AlertDialog \"Galería\" message=\"La imagen es obligatoria\"", p[1]);
         }
 
+        // Carla's jeans were paid 100 days ago: "Últimos seis meses" lists them, "Último mes" does not.
+        [Fact]
+        public void CadaPeriodoListaLasComprasDeSusMeses()
+        {
+            var p = Telefono.Pantallas(Telefono.Ejecutar(Telefono.Carla + "menu home\nitem list_slidermenu 5\nselect listView 3\ntap btnDevolucion\nselect spnMeses 2\ndump\nselect spnMeses 3\ndump"));
+            Assert.Contains("lblNumPedido TextView \"400008\"", p[0]);
+            Assert.Contains("recyclerDevoluciones", p[1]);
+            Assert.DoesNotContain("lblNumPedido TextView \"400008\"", p[1]);
+        }
+
         [Fact]
         public void LaDevolucionPorTallaPagaLaGuiaConTarjetaYSeRegistraConGuia()
         {

@@ -364,17 +364,17 @@ namespace CyvoMex.Seguimiento.Compras.Contenedores
             {
                 var instanciaAdministradora = AdministradorConsultaPedidos.Instance;
                 var diaActual = DateTime.Now.Day - 1;
-                if (enumHistorico == EnumHistoricoMes.UltimosTresMeses)
+                if (enumHistorico == EnumHistoricoMes.UltimoMes)
                 {
                     diaActual += Enumerable.ToList(Enumerable.Range(1, DateTime.DaysInMonth(DateTime.Now.AddMonths(-1).Year, DateTime.Now.AddMonths(-1).Month))).Count();
                 }
-                else if (enumHistorico == EnumHistoricoMes.UltimosSeisMeses)
+                else if (enumHistorico == EnumHistoricoMes.UltimosTresMeses)
                 {
                     diaActual += Enumerable.ToList(Enumerable.Range(1, DateTime.DaysInMonth(DateTime.Now.AddMonths(-2).Year, DateTime.Now.AddMonths(-2).Month))).Count() + Enumerable.ToList(Enumerable.Range(1, DateTime.DaysInMonth(DateTime.Now.AddMonths(-1).Year, DateTime.Now.AddMonths(-1).Month))).Count();
                 }
-                else if (enumHistorico == EnumHistoricoMes.UltimoMes)
+                else if (enumHistorico == EnumHistoricoMes.UltimosSeisMeses)
                 {
-                    diaActual += Enumerable.ToList(Enumerable.Range(1, DateTime.DaysInMonth(DateTime.Now.AddMonths(-2).Year, DateTime.Now.AddMonths(-2).Month))).Count() + Enumerable.ToList(Enumerable.Range(1, DateTime.DaysInMonth(DateTime.Now.AddMonths(-1).Year, DateTime.Now.AddMonths(-1).Month))).Count() + Enumerable.ToList(Enumerable.Range(1, DateTime.DaysInMonth(DateTime.Now.AddMonths(-3).Year, DateTime.Now.AddMonths(-3).Month))).Count();
+                    diaActual += Enumerable.ToList(Enumerable.Range(1, DateTime.DaysInMonth(DateTime.Now.AddMonths(-2).Year, DateTime.Now.AddMonths(-2).Month))).Count() + Enumerable.ToList(Enumerable.Range(1, DateTime.DaysInMonth(DateTime.Now.AddMonths(-1).Year, DateTime.Now.AddMonths(-1).Month))).Count() + Enumerable.ToList(Enumerable.Range(1, DateTime.DaysInMonth(DateTime.Now.AddMonths(-3).Year, DateTime.Now.AddMonths(-3).Month))).Count() + Enumerable.ToList(Enumerable.Range(1, DateTime.DaysInMonth(DateTime.Now.AddMonths(-4).Year, DateTime.Now.AddMonths(-4).Month))).Count() + Enumerable.ToList(Enumerable.Range(1, DateTime.DaysInMonth(DateTime.Now.AddMonths(-5).Year, DateTime.Now.AddMonths(-5).Month))).Count();
                 }
                 var hoy = DateTime.Now.Date;
                 var fechaInicio = hoy.AddDays(-diaActual);

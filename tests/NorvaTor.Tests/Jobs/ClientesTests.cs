@@ -103,14 +103,19 @@ namespace NorvaTor.Tests.Jobs
             var carpeta = Telefono.Carpeta();
             var p = Telefono.Pantallas(Telefono.Ejecutar(MisClientes + "item recyclerview_contactos 1\ntap btnRegistroVentas\nmenu itemEditar\n" +
                 "tap btnAgregar_view_detalle_registros\ndump\nbutton positive\n" +
-                "type edtMontoPago_view_detalle_registros 250.50\ntap rbtCargoMontoPago_view_detalle_registros\ntap btnAgregar_view_detalle_registros\n" +
+                "type edtFechaVenta_view_detalle_registros 31/02/2026\ntype edtMontoPago_view_detalle_registros 250.50\ntap rbtCargoMontoPago_view_detalle_registros\n" +
+                "tap btnAgregar_view_detalle_registros\ndump\nbutton positive\ntype edtFechaVenta_view_detalle_registros " + DateTime.Now.ToString("dd/MM/yyyy") + "\n" +
+                "network off\ntap btnAgregar_view_detalle_registros\nwait 5000\ndump\nbutton positive\nnetwork on\ntap btnAgregar_view_detalle_registros\n" +
                 "menu itemEditar\ntype edtMontoPago_view_detalle_registros 100\ntap rbtAbonoMontoPago_view_detalle_registros\n" +
                 "tap btnAgregar_view_detalle_registros\nback\nitem recyclerview_contactos 1\ntap btnRegistroVentas\ndump", carpeta));
             Assert.Contains("message=\"Completa todos los datos\"", p[0]);
-            Assert.Contains("inputNombreContacto EditText \"Tomás Herrera\"", p[1]);
-            Assert.Contains("simpleRecyclerView RecyclerView items=2", p[1]);
-            Assert.Contains("tvImportePago_tarjetaFechaPago TextView \"-$100.00\"", p[1]);
-            Assert.Contains("lblImporteVentas TextView \"$150.50\"", p[1]);
+            // An impossible date is refused as incomplete; a save the server never gets says so.
+            Assert.Contains("message=\"Completa todos los datos\"", p[1]);
+            Assert.Contains("message=\"No se pudo conectar con el servidor\"", p[2]);
+            Assert.Contains("inputNombreContacto EditText \"Tomás Herrera\"", p[3]);
+            Assert.Contains("simpleRecyclerView RecyclerView items=2", p[3]);
+            Assert.Contains("tvImportePago_tarjetaFechaPago TextView \"-$100.00\"", p[3]);
+            Assert.Contains("lblImporteVentas TextView \"$150.50\"", p[3]);
             var registros = Lista(carpeta, "VentasContacto");
             Assert.Equal(new[] { 250.5m, -100m }, registros.Select(r => (decimal)r["Importe"]).ToArray());
             Assert.All(registros, r => Assert.Equal(300102, (int)r["ContactoId"]));

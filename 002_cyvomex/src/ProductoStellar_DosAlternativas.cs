@@ -184,6 +184,11 @@ namespace CyvoMex
             #endregion
             btn_aplicar.Click += (sender, e) =>
             {
+                if (!reg1.Check && !reg2.Check)
+                {
+                    Toast.MakeText(Application.Context, Resources.GetString(Resource.String.msg_opcion_no_seleccionada), ToastLength.Short).Show();
+                    return;
+                }
                 btn_aplicar.Enabled = false;
                 btn_noAplicar.Enabled = false;
 

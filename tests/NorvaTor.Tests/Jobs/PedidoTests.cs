@@ -129,7 +129,7 @@ namespace NorvaTor.Tests.Jobs
             Assert.Single(Telefono.Estado(carpeta)["Sesiones"].Single()["Alternativas"]);
         }
 
-        // Jeans reach three gift promotions: the single gift is declined, the second of two alternatives chosen, one of two units taken.
+        // Jeans reach three gift promotions: the single gift is declined, the second of two alternatives chosen (after applying with none), one of two units taken.
         // They are looked up by code: their category lists its products in whichever order the app's delayed publications of them run.
         [Fact]
         public void LosRegalosConAlternativasYVariasPiezasQuedanEnElPedidoComoSeEligieron()
@@ -140,18 +140,21 @@ namespace NorvaTor.Tests.Jobs
                 "tap BtnLoginCorreoAceptar\ntap btnCancelarOpcion\nmenu home\nitem list_slidermenu 0\ntype search_src_text 1000201\\n\n" +
                 "tap agregarABolsaButton\nitem lv_clientes_bolsa 0\nselect product_seek 1\ntap btn_aceptar_dialog\nwait 1000\n" +
                 "menu app_bar_cart\ntap buttonaccion\nbutton positive\ntap btnOrderFooter\n" +
-                "tap confirmarpedidobtn\ntap btn_noaplicar_stell\ndump\ntap rbTwoAlternativa\ntap btn_aplicar_stell_dosalter\n" +
+                "tap confirmarpedidobtn\ntap btn_noaplicar_stell\ndump\ntap btn_aplicar_stell_dosalter\ndump\ntap rbTwoAlternativa\ntap btn_aplicar_stell_dosalter\n" +
                 "dump\ntap menos\ntap button_aceptar\nbutton positive\ndump", carpeta));
             Assert.Contains("ProductoStellar_DosAlternativas", p[0]);
             Assert.Contains("tvtextoStell TextView \"Elige una alternativa por $ 5.00  MXN\"", p[0]);
-            Assert.Contains("ProductoStellar_Individual_Varios", p[1]);
-            Assert.Contains("Cantidad TextView \"2\"", p[1]);
+            // Applying with no alternative chosen only asks for one.
+            Assert.Contains("ProductoStellar_DosAlternativas", p[1]);
+            Assert.Contains("toast: Selecciona una opción", p[1]);
+            Assert.Contains("ProductoStellar_Individual_Varios", p[2]);
+            Assert.Contains("Cantidad TextView \"2\"", p[2]);
             var pedido = Telefono.Estado(carpeta)["Pedidos"].Single(o => (string)o["ClaveCliente"] == "100001" && (int)o["Estatus"] == 9);
             var productos = pedido["Productos"].ToDictionary(x => (string)x["Code"], x => (int)x["Cantidad"]);
             Assert.Equal(new[] { "1000102", "1000201", "3000101" }, productos.Keys.OrderBy(x => x));
             Assert.Equal(1, productos["3000101"]);
             Assert.Equal(10m, (decimal)pedido["Productos"].Single(x => (string)x["Code"] == "3000101")["Importe"]);
-            Assert.Contains("cantidadarticulos TextView \"3\"", p[2]);
+            Assert.Contains("cantidadarticulos TextView \"3\"", p[3]);
         }
     }
 }

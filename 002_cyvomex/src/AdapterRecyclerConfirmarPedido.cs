@@ -72,7 +72,7 @@ namespace CyvoMex
                 view.Talla.Text = producto.DescripcionTalla;
                 var admin = AdministradorUsuarios.Instance;
 
-                if (producto.CantidadReservada == 0 && producto.TipoProducto == EnumTipoProducto.Descatalogado)
+                if (producto.CantidadReservada == 0 && (producto.TipoProducto == EnumTipoProducto.Descatalogado || producto.TipoProducto == EnumTipoProducto.Armado))
                 {
                     view.lblDescuento.Text = (ZalvazoApp.ActividadActual as CatalogoActivity).Resources.GetString(Resource.String.no_disponible);
                     view.Precio.SetTextColor(Color.Red);

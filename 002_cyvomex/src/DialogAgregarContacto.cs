@@ -624,7 +624,7 @@ namespace CyvoMex
             row.LayoutParameters = layoutParams;
             row.SetBackgroundResource(Resource.Drawable.row_down_rouded_corner);
 
-            var btn = rootView.FindViewById(2131362063);
+            var btn = rootView.FindViewById(Resource.Id.btn_container);
             btn.SetBackgroundResource(Resource.Drawable.row_down_rouded_corner);
         }
 

@@ -340,9 +340,9 @@ namespace CyvoMex
 					var estadoDireccion = respuesta.CondadosPorEstado.FirstOrDefault();
 
 					txtClienteEstado.Enabled = false;
-					txtClienteEstado.Text = Estados.ElementAt(Estados.IndexOf(Estados.FirstOrDefault(x => x.Id == estadoDireccion.ClaveEstado))).Nombre; ;
+					txtClienteEstado.Text = (Estados.FirstOrDefault(x => x.Id == estadoDireccion.ClaveEstado)?.Nombre ?? estadoDireccion.NombreEstado); ;
 
-					Estado = Estados.FirstOrDefault(x => x.Id == estadoDireccion.ClaveEstado);
+					Estado = Estados.FirstOrDefault(x => x.Id == estadoDireccion.ClaveEstado) ?? new EstadosPorPaisDto { Id = estadoDireccion.ClaveEstado, Nombre = estadoDireccion.NombreEstado };
 
 					List<CiudadesPorCondadoDto> consulta = estadoDireccion.Condados;
 					Ciudades?.Clear();

@@ -220,7 +220,7 @@ namespace CyvoMex.Promociones.Contenedor
         {
             (ZalvazoApp.ActividadActual as CatalogoActivity).SetProgressVisibility(ViewStates.Visible);
             var permiso = await new ChecarPermisos().VerificarPermiso(Permission.Storage);
-            if (permiso)
+            if (permiso && lista[postionViePager].NombreImagen.Any(x => x.IdiomaId == AdministradorComun.Instance.PaisActualNumerico))
             {
                 var nombrePromo = AdministradorComun.Instance.ImagenesPromo + lista[postionViePager].NombreImagen.Where(x => x.IdiomaId == AdministradorComun.Instance.PaisActualNumerico).FirstOrDefault().Imagen;
                 var nombrePromocion = nombrePromo.Replace("\r", "");

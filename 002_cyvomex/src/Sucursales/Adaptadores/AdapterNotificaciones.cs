@@ -55,16 +55,16 @@ namespace CyvoMex.Sucursales.Adaptadores
                         if (_not.IsExpanded)
                         {
                             Expandir.SetBackgroundResource(Resource.Drawable.iconExpand);
-                            Titulo.SetMaxLines(10);
-                            Contenido.SetMaxLines(20);
+                            Titulo.SetMaxLines(3);
+                            Contenido.SetMaxLines(3);
                             Contenido.Visibility = ViewStates.Gone;
                             _adapter.Notificaciones[pos].IsExpanded = false;
                         }
                         else
                         {
                             Expandir.SetBackgroundResource(Resource.Drawable.iconExpandUp);
-                            Titulo.SetMaxLines(3);
-                            Contenido.SetMaxLines(3);
+                            Titulo.SetMaxLines(10);
+                            Contenido.SetMaxLines(20);
                             Contenido.Visibility = ViewStates.Visible;
                             _adapter.Notificaciones[pos].IsExpanded = true;
                         }
@@ -123,6 +123,10 @@ namespace CyvoMex.Sucursales.Adaptadores
             if (string.IsNullOrWhiteSpace(not.Contenido))
             {
                 h.Expandir.Visibility = ViewStates.Gone;
+            }
+            else
+            {
+                h.Expandir.Visibility = ViewStates.Visible;
             }
 
             if (!not.IsExpanded)

@@ -179,6 +179,8 @@ namespace CyvoMex.Sucursales.Utilerias
 
         var trans = SupportFragmentManager.BeginTransaction();
         _mapFragment = SupportMapFragment.NewInstance(mapOptions);
+        trans.Add(Resource.Id.mapView, _mapFragment, "mapa");
+        trans.Commit();
       }
       (myFragment as SupportMapFragment ?? _mapFragment)?.GetMapAsync(new MapaListo(this));
     }

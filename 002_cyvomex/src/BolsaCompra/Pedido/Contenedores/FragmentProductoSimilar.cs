@@ -40,14 +40,23 @@ namespace CyvoMex.BolsaCompra.Pedido.Contenedores
         private bool previoSeleccionado;
 
 
+        public FragmentProductoSimilar()
+        {
+        }
+
         public FragmentProductoSimilar(ItemProductoPedido item)
         {
             productoPedido = item;
+            Bundle args = new Bundle();
+            args.PutString("producto", Newtonsoft.Json.JsonConvert.SerializeObject(item));
+            Arguments = args;
         }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (productoPedido == null && Arguments != null && Arguments.GetString("producto") != null)
+                productoPedido = Newtonsoft.Json.JsonConvert.DeserializeObject<ItemProductoPedido>(Arguments.GetString("producto"));
             ZalvazoApp.CambiarFragmentReservado = false;
         }
 

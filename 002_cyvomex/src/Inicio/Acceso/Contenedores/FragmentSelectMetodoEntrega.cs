@@ -96,6 +96,8 @@ namespace CyvoMex.Inicio.Acceso.Contenedores
             
             var listaUdns = Usuario.ListaUdns;
             
+            listaUdnCliente = Usuario.ListaUdns.Where(x => x.UDN != AdministradorComun.Instance.ObtenerValorDeParametros("ClaveCallCenterNacional") && x.UDN != AdministradorComun.Instance.ObtenerValorDeParametros("ClaveCallCenterInternacional")).ToList(); ;
+
             if (listaUdnCliente != null && listaUdnCliente.Count > 0)
             {
                 _adapter = new DialogSelectUDN.AdapterListUdn(Activity, listaUdnCliente);
@@ -104,8 +106,6 @@ namespace CyvoMex.Inicio.Acceso.Contenedores
             }
 
             if (AdministradorComun.Instance.PaisActualNumerico != 2) BtnEnvioOcurre.Visibility = ViewStates.Gone;
-
-            listaUdnCliente = Usuario.ListaUdns.Where(x => x.UDN != AdministradorComun.Instance.ObtenerValorDeParametros("ClaveCallCenterNacional") && x.UDN != AdministradorComun.Instance.ObtenerValorDeParametros("ClaveCallCenterInternacional")).ToList(); ;
 
             listViewUdns.ItemClick += ListViewUdns_ItemClick;
             
